@@ -1,0 +1,52 @@
+using System.Runtime.Serialization.Json;
+using System.Web.Http;
+using System.Net.Http;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.Text;
+using GenericDBManipulation;
+using System.Net.Configuration;
+using FT.TradingBL;
+using FT.UI.Services;
+using FT.Constant;
+using Microsoft.Practices.EnterpriseLibrary.Data;
+using System.Data.Common;
+using ASCrypt;
+using UserBL;
+using System.Threading;
+using GenericBL;
+using FT.UserBL;
+using System.Security.Cryptography;
+using FT.TradingBL.RestData;
+using FT.UI;
+using System.Resources;
+using MActionResult = System.Web.Http.IHttpActionResult;
+using HttpReqMessage = System.Net.Http.HttpRequestMessage;
+using System.Net.Http.Headers;
+
+
+namespace NetNet
+{
+    public class JSONResult : IHttpActionResult
+    {
+        string _value;
+        HttpRequestMessage _request;
+
+        public JSONResult(string value, HttpRequestMessage request)
+        {
+            _value = value;
+            _request = request;
+        }
+
+        public System.Threading.Tasks.Task<HttpResponseMessage> ExecuteAsync(System.Threading.CancellationToken cancellationToken)
+        {
+            var response = new HttpResponseMessage()
+            {
+                Content = new StringContent(_value, Encoding.UTF8, "text/plain"),// Set encoding to UTF-8 as its standared to support all characters
+                RequestMessage = _request
+            };
+
+            return System.Threading.Tasks.Task.FromResult(response);
+        }
+    }
+}
