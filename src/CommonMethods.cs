@@ -49,7 +49,7 @@ namespace LORVETRO.iNetNet
                 
                 strSQL = "Exec stp_GetIndexData";
 
-                ds = dbCommon.ExecuteDataSet(strSQL, out iRetVal, out sMessage);
+                ds = dbCommon.ExecuteDataSet(strSQL, ref iRetVal, ref sMessage);
                 if (iRetVal != 0)
                 {
                     LogWriter.WriteLog("CommonMethods", "GetIndexInfo", sMessage.Trim());
@@ -81,7 +81,7 @@ namespace LORVETRO.iNetNet
                 GenericDBManipulation.DataFetcher dbCommon = new GenericDBManipulation.DataFetcher(SetUserInfo(Convert.ToString(HttpContext.Current.Session["UserID"])).OFConString.ToString());
 
                 strSQL = " Exec stp_GetMarketStatus ";
-                ds = dbCommon.ExecuteDataSet(strSQL, out iRetVal, out sMessage);
+                ds = dbCommon.ExecuteDataSet(strSQL, ref iRetVal, ref sMessage);
                 System.Collections.Hashtable htMarketStatus = new System.Collections.Hashtable();
                 htMarketStatus[(1).ToString()] = "";
                 htMarketStatus[(2).ToString()] = "";
@@ -270,7 +270,7 @@ namespace LORVETRO.iNetNet
                     LogWriter.WriteLog("CommonFunctions.aspx", "DeleteSession", sMessage.Trim());
                 }
                 strSQL = " update tbl_RetailUserMaster set SessionId='' where UserId='" + EscapeSqlValue(strUserId.Trim()) + "' ";
-                dbCommon.ExecuteQuery(strSQL, out iRetVal, out sMessage);
+                dbCommon.ExecuteQuery(strSQL, ref iRetVal, ref sMessage);
                 if (iRetVal != 0)
                 {
                     LogWriter.WriteLog("CommonFunctions.aspx", "DeleteSession", sMessage.Trim());
@@ -366,7 +366,7 @@ namespace LORVETRO.iNetNet
                     string sMessage = "";
                     GenericDBManipulation.DataFetcher dbCommon = new GenericDBManipulation.DataFetcher(LORVETRO.GenericBL.GenericConfigManager.WEBADMIN_CONN_STRING);
                     string strSQL = "Exec stp_DeleteSession '" + EscapeSqlValue(strUserId.Trim()) + "','','" + EscapeSqlValue(strClientIPAddress.Trim()) + "' ";
-                    dbCommon.ExecuteQuery(strSQL, out iRetVal, out sMessage);
+                    dbCommon.ExecuteQuery(strSQL, ref iRetVal, ref sMessage);
                     if (iRetVal != 0)
                     {
                         LogWriter.WriteLog("CommonMethods.cs", "DeleteSessionWebAdmin", sMessage.Trim());
@@ -531,7 +531,7 @@ namespace LORVETRO.iNetNet
 
                 sSQL = "Exec stp_WAGetSessionId '" + EscapeSqlValue(strUserId) + "','" + EscapeSqlValue(strGroupID) + "'," + nProductCode;
 
-                dtClient = dbCommon.ExecuteTable(sSQL, out iRetVal, out sMessage, 0);
+                dtClient = dbCommon.ExecuteTable(sSQL, ref iRetVal, ref sMessage, 0);
                 if (iRetVal == 0)
                 {
                     if (dtClient.Rows.Count > 0)
@@ -578,7 +578,7 @@ namespace LORVETRO.iNetNet
 
                 sSQL = "Exec stp_GetSessionId '" + EscapeSqlValue(strUserId) + "','" + EscapeSqlValue(strGroupID) + "','" + EscapeSqlValue(strSessionId) + "'";
 
-                dtClient = dbCommon.ExecuteTable(sSQL, out iRetVal, out sMessage, 0);
+                dtClient = dbCommon.ExecuteTable(sSQL, ref iRetVal, ref sMessage, 0);
                 if (iRetVal == 0)
                 {
                     if (dtClient.Rows.Count > 0)
@@ -622,7 +622,7 @@ namespace LORVETRO.iNetNet
 
                 sSQL = "Exec stp_UpdatePasswordFromNetNetLite '" + EscapeSqlValue(strUserId) + "','" + EscapeSqlValue(strGroupId) + "','" + EscapeSqlValue(strPassword) + "'";
 
-                dbCommon.ExecuteQuery(sSQL, out iRetVal, out sMessage);
+                dbCommon.ExecuteQuery(sSQL, ref iRetVal, ref sMessage);
                 dbCommon.CloseConnection();
                 if (iRetVal != 0)
                 {
@@ -679,7 +679,7 @@ namespace LORVETRO.iNetNet
                 GenericDBManipulation.DataFetcher dbCommon = new GenericDBManipulation.DataFetcher(SetUserInfo(strUserId).EIPOConString);
 
                 strSQL = " Delete from tbl_SessionMaster where sUserId= '" + EscapeSqlValue(strUserId.Trim()) + "' ";
-                dbCommon.ExecuteQuery(strSQL, out iRetVal, out sMessage);
+                dbCommon.ExecuteQuery(strSQL, ref iRetVal, ref sMessage);
                 if (iRetVal != 0)
                 {
                     LogWriter.WriteLog("CommonMethods.cs", "DeleteSessionWebAdmin", sMessage.Trim());
@@ -731,7 +731,7 @@ namespace LORVETRO.iNetNet
                 GenericDBManipulation.DataFetcher dbCommon = new GenericDBManipulation.DataFetcher(LORVETRO.GenericBL.GenericConfigManager.PG_CONN_STRING);
 
                 sSQL = "Exec stp_GetAllExchangeCombinedPeriodicity '" + EscapeSqlValue(strManagerVersion) + "'";
-                iCombinedPeriodicity = Convert.ToInt64(dbCommon.ExecuteScalar(sSQL, out iRetVal, out sMessage));
+                iCombinedPeriodicity = Convert.ToInt64(dbCommon.ExecuteScalar(sSQL, ref iRetVal, ref sMessage));
                 if (iRetVal != 0)
                 {
                     LogWriter.WriteLog("CommonMethods.cs", "GetAllExchangeCombinedPeriodicity", sMessage);
@@ -758,7 +758,7 @@ namespace LORVETRO.iNetNet
 
                 GenericDBManipulation.DataFetcher dbCommon = new GenericDBManipulation.DataFetcher(LORVETRO.GenericBL.GenericConfigManager.PG_CONN_STRING);
                 strSQL = "Exec stp_GetUrlReferrer '" + EscapeSqlValue(strBankId) + "'";
-                dtGetUrlReferrer = dbCommon.ExecuteTable(strSQL, out iRetVal, out sMessage, 0);
+                dtGetUrlReferrer = dbCommon.ExecuteTable(strSQL, ref iRetVal, ref sMessage, 0);
                 dbCommon.CloseConnection();
             }
             catch (Exception ex)
@@ -898,7 +898,7 @@ namespace LORVETRO.iNetNet
                 request.UserAgent = "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; SV1; CK={CVxk71YSfgiE6+6P6ftT7lWzblrdvMbRqavYf/6OcMIH8wfE6iK7TNkcwFAsxeChX7qRAlQhvPWso3KI6Jthvnvls9scl+OnAEhsgv+tuvs=}; .NET CLR 1.1.4322; .NET CLR 2.0.50727)";
                 string strRequestBody = string.Empty;
                 string strSQL = "Exec stp_PGGetINBRefNo '" + EscapeSqlValue(strClientCode) + "','" + EscapeSqlValue(strGroupId) + "','" + EscapeSqlValue(strBankId) + "','" + DateTime.Now.ToString("MM/dd/yyyy") + "'";
-                object objDBRefNo = Db.ExecuteScalar(strSQL, out iRetStatus, out sRetMessage);
+                object objDBRefNo = Db.ExecuteScalar(strSQL, ref iRetStatus, ref sRetMessage);
                 string sFetchInterbankrefNo = Convert.ToString(objDBRefNo);
 
                 int iLenCBIAccNo = strClientAcctNo.Trim().Length;
@@ -1070,7 +1070,7 @@ namespace LORVETRO.iNetNet
                     strSQL = "Exec stp_GetBankMerchantAndGroupId '" + EscapeSqlValue(strBankId.ToUpper().Trim()) + "', ";
                     strSQL = strSQL + "'" + EscapeSqlValue(nProductId) + "', ''";
                 }
-                dsMember = Db.ExecuteDataSet(strSQL, out iRetStatus, out sRetMessage);
+                dsMember = Db.ExecuteDataSet(strSQL, ref iRetStatus, ref sRetMessage);
                 if (iRetStatus == 0 && dsMember.Tables.Count > 0 && dsMember.Tables[0].Rows.Count > 0)
                 {
                     strMemberLoginId = Convert.ToString(dsMember.Tables[0].Rows[0]["sMemberLoginId"]);
@@ -1273,7 +1273,7 @@ namespace LORVETRO.iNetNet
                 Db = new GenericDBManipulation.DataFetcher(LORVETRO.GenericBL.GenericConfigManager.PG_CONN_STRING);
 
                 strSQL = "EXEC stp_PGFetchCITITraceNumber '" + EscapeSqlValue(strTxnRefNo) + "','" + EscapeSqlValue(strBankId) + "'";
-                object objCITIRefNo = Db.ExecuteScalar(strSQL, out iRetStatus, out sRetMessage);
+                object objCITIRefNo = Db.ExecuteScalar(strSQL, ref iRetStatus, ref sRetMessage);
 
                 Db.CloseConnection();
 
@@ -1447,7 +1447,7 @@ namespace LORVETRO.iNetNet
                     strSQL = "Exec stp_GetBankMerchantAndGroupId '" + EscapeSqlValue(strBankId) + "', ";
                     strSQL = strSQL + "'" + EscapeSqlValue(strProductId) + "', ''";
                 }
-                dsData = dtFetcher.ExecuteDataSet(strSQL, out iRetStatus, out sRetMessage);
+                dsData = dtFetcher.ExecuteDataSet(strSQL, ref iRetStatus, ref sRetMessage);
 
             }
             catch (Exception ex)
@@ -1486,7 +1486,7 @@ namespace LORVETRO.iNetNet
                 string sMessage = "";
                 DataSet dsData = new DataSet();
                 strSQL = "Exec stp_GetBankDetails '" + EscapeSqlValue(sBankId) + "'";
-                dsData = Db.ExecuteDataSet(strSQL, out iRetStatus, out sMessage);
+                dsData = Db.ExecuteDataSet(strSQL, ref iRetStatus, ref sMessage);
                 Db.CloseConnection();
                 if (iRetStatus != 0)
                 {
@@ -1521,7 +1521,7 @@ namespace LORVETRO.iNetNet
                 string sMessage = "";
                 DataSet dsData = new DataSet();
                 strSQL = "Exec stp_GetProductName '" + EscapeSqlValue(sProductId) + "', '" + EscapeSqlValue(sMgrVersion) + "'";
-                dsData = Db.ExecuteDataSet(strSQL, out iRetStatus, out sMessage);
+                dsData = Db.ExecuteDataSet(strSQL, ref iRetStatus, ref sMessage);
                 Db.CloseConnection();
                 if (iRetStatus != 0)
                 {

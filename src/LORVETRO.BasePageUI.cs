@@ -3,7 +3,7 @@ using LORVETRO.GenericBL;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using LORVETRO.GenericDBManipulation;
+using GenericDBManipulation;
 
 namespace LORVETRO
 {

@@ -1,5 +1,5 @@
 using FT.GenericBL;
-using FT.GenericDBManipulation;
+using GenericDBManipulation;
 using FT.UserBL;
 using RestDataContracts;
 using System;

@@ -7,7 +7,7 @@ using System.Xml;
 using System.Data;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Collections.Generic;
-using FT.GenericDBManipulation;
+using GenericDBManipulation;
 using MSMQHandler;
 
 namespace LORVETRO.EndUserDetails

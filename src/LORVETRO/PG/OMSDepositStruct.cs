@@ -1,6 +1,6 @@
 using System;
 using FT.GenericBL;
-using FT.GenericDBManipulation;
+using GenericDBManipulation;
 using System.Xml.Serialization;
 using FT.TradingBL;
 

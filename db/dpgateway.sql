@@ -1,0 +1,1 @@
+-- netnet_dpgateway: the DPGATEWAY database (stands in for its SQL Server database). Loaded by db/load.sh.

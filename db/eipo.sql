@@ -1,0 +1,1 @@
+-- netnet_eipo: the EIPO database (stands in for its SQL Server database). Loaded by db/load.sh.

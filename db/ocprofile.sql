@@ -1,0 +1,1 @@
+-- netnet_ocprofile: the OC profile database (stands in for its SQL Server database). Loaded by db/load.sh.

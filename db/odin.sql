@@ -1,0 +1,1 @@
+-- netnet_odin: the OM/ODIN database (stands in for its SQL Server database). Loaded by db/load.sh.
