@@ -5,7 +5,7 @@ namespace LORVETRO.PG.OMSDepositStruct
     using System.Text;
     using MSMQHandler;
     using FT.TradingBL;
-    using FT.GenericBL;
+    using LORVETRO.GenericBL;
 
     public class PGDeposit
     {

@@ -1,4 +1,4 @@
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using FT.GenericDBManipulation;
 using FT.UserBL;
 using RestDataContracts;

@@ -12,7 +12,7 @@ using System.Xml;
 using System.Collections;
 using System.Text;
 using LORVETRO;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using FT.Constant;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using FT.TradingBL;

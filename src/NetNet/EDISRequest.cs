@@ -10,7 +10,7 @@ using RestDataContracts;
 using System.Web.Http;
 using System.Net.Http;
 using System.Net;
-using GenericBL;
+using LORVETRO.GenericBL;
 
 
 public class EDISReqResp

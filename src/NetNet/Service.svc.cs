@@ -14,7 +14,7 @@ using System.Data.Common;
 using ASCrypt;
 using UserBL;
 using System.Threading;
-using GenericBL;
+using LORVETRO.GenericBL;
 using FT.UserBL;
 using System.Security.Cryptography;
 using FT.TradingBL.RestData;

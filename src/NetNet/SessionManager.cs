@@ -4,7 +4,7 @@ using FT.TradingBL;
 using FT.UI.Services;
 using FT.Constant;
 using FT.UserBL;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 
 namespace LORVETRO

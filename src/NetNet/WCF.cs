@@ -1,6 +1,6 @@
 using System.ServiceModel;
 using System.Web;
-using GenericBL;
+using LORVETRO.GenericBL;
 using System.IO;
 using System.Data.SqlClient;
 using System.Xml.Serialization;

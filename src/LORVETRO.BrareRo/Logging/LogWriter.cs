@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Web;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using iNetNetAUTH;
 using LORVETRO.iNetNet;
 

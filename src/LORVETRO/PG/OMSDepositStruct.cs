@@ -1,5 +1,5 @@
 using System;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using FT.GenericDBManipulation;
 using System.Xml.Serialization;
 using FT.TradingBL;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using FT.TradingBL;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using LORVETRO.iNetNet;
 using System.Threading;
 

@@ -24,7 +24,7 @@ using System.Collections.Specialized;
 using LORVETRO.PG.DataSender;
 using LORVETRO.PG.SendRequest;
 using FT.Constant;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 #endregion
 
 public class AllBankResponse

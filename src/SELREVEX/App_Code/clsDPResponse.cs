@@ -3,7 +3,7 @@ using System.Collections.Specialized;
 using GenericDBManipulation;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using System.Xml;
 
 public class clsDPResponse

@@ -1,8 +1,8 @@
 using System;
 using System.Configuration;
 using System.Web;
-using FT.NetNetLicenseBL;
-using FT.GenericBL;
+using LORVETRO.NetNetLicenseBL;
+using LORVETRO.GenericBL;
 using System.Data.SqlClient;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 

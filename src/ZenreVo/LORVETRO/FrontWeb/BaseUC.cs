@@ -2,7 +2,7 @@ using System;
 using System.Web.UI;
 using LORVETRO.PG;
 using FT.TradingBL;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using System.Web;
 
 namespace LORVETRO

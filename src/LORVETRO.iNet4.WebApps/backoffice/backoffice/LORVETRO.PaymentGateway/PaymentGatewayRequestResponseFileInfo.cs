@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using LORVETRO.PG.PaymentGatewayLog;
 
 namespace LORVETRO.PG.PaymentGatewayLog

@@ -8,7 +8,7 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
 using System.Web;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 
 namespace LORVETRO.PaymentGateway
 {
