@@ -1,5 +1,6 @@
 using System.IO;
-using System.Linq;
+using System.Collections.Generic;
+using LORVETRO.GenericBL;
 using GenericDBManipulation;
 using Xunit;
 
@@ -7,11 +8,12 @@ namespace NetNet.Tests
 {
     public class DataFetcherTests
     {
+        // begins behind the licence check: loads the startup parameters as License.cs does after a licence passes
         private static DataFetcher PGFetcher()
         {
-            string strLine = File.ReadAllLines(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "web", "SingleConStrings.DAT"))
-                .First(l => l.StartsWith("PG_CONN_STRING="));
-            return new DataFetcher(strLine.Substring(strLine.IndexOf('=') + 1));
+            GenericConfigManager.LoadApplicationStartupParams(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory,
+                "..", "..", "..", "..", "web", "SingleConStrings.DAT"), new Dictionary<string, string>(), "1", "");
+            return new DataFetcher(GenericConfigManager.PG_CONN_STRING);
         }
 
         [Fact]

@@ -1,5 +1,5 @@
 using System;
-using FT.GenericBL;
+using LORVETRO.GenericBL;
 using GenericDBManipulation;
 using System.Xml.Serialization;
 using FT.TradingBL;
