@@ -9,6 +9,8 @@ namespace LORVETRO
         protected void Application_Start(object sender, EventArgs e)
         {
             GlobalConfiguration.Configure(WebApiConfig.Register);
+            License.LoadConfigParam();
+            License.VerifyLicense();
         }
     }
 }

@@ -436,7 +436,7 @@ namespace LORVETRO
             {
                 Server.Transfer("~/ApplicationError.aspx?Type=L");
             }
-            else if (CommonMethods.StartUpFlag == 1)
+            else if (GenericMethods.StartUpFlag == 1)
             {
                 Server.Transfer("~/ApplicationError.aspx?Type=A");
             }
@@ -934,7 +934,7 @@ namespace LORVETRO
             {
                 Server.Transfer("~/ApplicationError.aspx?Type=L");
             }
-            else if (CommonMethods.StartUpFlag == 1)
+            else if (GenericMethods.StartUpFlag == 1)
             {
                 Server.Transfer("~/ApplicationError.aspx?Type=A");
             }
