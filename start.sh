@@ -9,6 +9,7 @@ mkdir -p $RUN
 stop() {
     [ -f $RUN/nginx.pid ] && kill $(cat $RUN/nginx.pid) 2>/dev/null || true
     [ -f $RUN/fastcgi.pid ] && kill $(cat $RUN/fastcgi.pid) 2>/dev/null || true
+    [ -f $RUN/bank.pid ] && kill $(cat $RUN/bank.pid) 2>/dev/null || true
     rm -f $RUN/*.pid
 }
 if [ "$1" = "stop" ]; then stop; echo "stopped"; exit 0; fi

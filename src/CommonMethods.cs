@@ -6,8 +6,6 @@ using System.Data.SqlClient;
 using System.Data;
 using System.IO;
 
-using TradingPulse.Common;
-using LORVETRO.SLDataContract;
 using System.Net;
 using System.Text;
 using BouncyCastleAESEncryption;
@@ -16,7 +14,6 @@ using System.Web.Configuration;
 using LORVETRO.PG.SendRequest;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using RestAPIDataContracts;
 using System.Web.Script.Serialization;
 using System.Collections;
 using System.Xml;

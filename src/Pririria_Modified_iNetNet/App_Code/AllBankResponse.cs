@@ -10,20 +10,17 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Text;
-using LORVETRO.PG.LogCipher;
 using LORVETRO.PG.eBuzzIntegration;
-using LORVETRO.PG.RMS;
 using PGRMS;
 using LORVETRO.PG.PaymentGatewayLog;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using iNet.WebPayment;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using LORVETRO.PG.DataSender;
 using LORVETRO.PG.SendRequest;
-using FT.Constant;
+using LORVETRO.Constant;
 using LORVETRO.GenericBL;
 #endregion
 
