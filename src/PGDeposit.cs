@@ -4,7 +4,7 @@ namespace LORVETRO.PG.OMSDepositStruct
     using System.Collections;
     using System.Text;
     using MSMQHandler;
-    using FT.TradingBL;
+    using LORVETRO.TradingBL;
     using LORVETRO.GenericBL;
 
     public class PGDeposit

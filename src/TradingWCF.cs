@@ -1,6 +1,5 @@
 using LORVETRO.GenericBL;
 using FT.GenericDBManipulation;
-using FT.UserBL;
 using RestDataContracts;
 using System;
 using System.Collections.Generic;
@@ -17,7 +16,7 @@ using System.ServiceModel.Syndication;
 using System.Web;
 using System.Web.Http;
 using System.Xml;
-using FT.Constant;
+using LORVETRO.Constant;
 
 namespace NetNetSL.Web
 {

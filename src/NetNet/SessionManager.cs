@@ -1,9 +1,7 @@
 using System;
 using System.Web;
-using FT.TradingBL;
-using FT.UI.Services;
-using FT.Constant;
-using FT.UserBL;
+using LORVETRO.TradingBL;
+using LORVETRO.Constant;
 using LORVETRO.GenericBL;
 
 

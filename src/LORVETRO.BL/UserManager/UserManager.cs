@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.SqlClient;
 using System.Web;
-using Constants;
 
 namespace LORVETRO
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Web;
-using FT.TradingBL;
+using LORVETRO.TradingBL;
 
 namespace LORVETRO
 {

@@ -2,7 +2,6 @@ using System;
 using LORVETRO.GenericBL;
 using FT.GenericDBManipulation;
 using System.Xml.Serialization;
-using FT.TradingBL;
 
 namespace LORVETRO.PG.OMSDepositStruct
 {

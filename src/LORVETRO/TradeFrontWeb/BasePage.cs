@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Web;
 using System.Web.UI;
-using FT.TradingBL;
+using LORVETRO.TradingBL;
 using LORVETRO.GenericBL;
 using LORVETRO.iNetNet;
 using System.Threading;

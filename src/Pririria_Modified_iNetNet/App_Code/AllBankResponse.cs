@@ -23,7 +23,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using LORVETRO.PG.DataSender;
 using LORVETRO.PG.SendRequest;
-using FT.Constant;
+using LORVETRO.Constant;
 using LORVETRO.GenericBL;
 #endregion
 

@@ -1,7 +1,6 @@
 using System;
 using System.Web.UI;
 using LORVETRO.PG;
-using FT.TradingBL;
 using LORVETRO.GenericBL;
 using System.Web;
 

@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Specialized;
+using System.Security.Cryptography;
+using System.Text;
+using LORVETRO.GenericBL;
+
+namespace LORVETRO.TradingBL
+{
+    /// <summary>Common helpers of the trading business layer (also imported as FT.TradingBL).</summary>
+    public static class CommonMethods
+    {
+        private const string C_S_BACKOFFICE_KEY = "<BACKOFFICE_QUERYSTRING_KEY>";
+
+        /// <summary>The start-up state that the licence check sets (GenericMethods.StartUpFlag): 1 when it failed.</summary>
+        public static int StartUpFlag
+        {
+            get { return GenericMethods.StartUpFlag; }
+            set { GenericMethods.StartUpFlag = value; }
+        }
+
+        /// <summary>The value of "key=value" among the pairs (key compared without case); "" when absent.</summary>
+        public static string FindValue(string[] arrKeysAndValues, string strKey)
+        {
+            if (arrKeysAndValues == null) return string.Empty;
+            foreach (string strPair in arrKeysAndValues)
+            {
+                int intPos = strPair.IndexOf('=');
+                if (intPos > 0 && string.Equals(strPair.Substring(0, intPos).Trim(), strKey, StringComparison.OrdinalIgnoreCase))
+                {
+                    return strPair.Substring(intPos + 1);
+                }
+            }
+            return string.Empty;
+        }
+
+        /// <summary>The encrypted query string ("enc=...") that opens a back-office menu link for the user.</summary>
+        public static string ProcessUserIdForBackOffice(string strUserId, int intMenuLink)
+        {
+            NameValueCollection colValues = new NameValueCollection();
+            colValues.Add("UserId", strUserId);
+            colValues.Add("MenuLink", Convert.ToString(intMenuLink));
+            return CryptoQueryStringHandler.EncryptQueryStrings(colValues, C_S_BACKOFFICE_KEY);
+        }
+
+        /// <summary>Triple DES (ECB, PKCS7, key = MD5 of the pass phrase) of a Base64 text, decrypted to UTF-8.</summary>
+        public static string DecryptTDES(string strCipherText, string strKey)
+        {
+            using (MD5 md5 = MD5.Create())
+            using (TripleDES tdes = TripleDES.Create())
+            {
+                tdes.Key = md5.ComputeHash(Encoding.UTF8.GetBytes(strKey));
+                tdes.Mode = CipherMode.ECB;
+                tdes.Padding = PaddingMode.PKCS7;
+                byte[] arrCipher = Convert.FromBase64String(strCipherText);
+                return Encoding.UTF8.GetString(tdes.CreateDecryptor().TransformFinalBlock(arrCipher, 0, arrCipher.Length));
+            }
+        }
+    }
+}
