@@ -1,5 +1,5 @@
 using LORVETRO.GenericBL;
-using FT.GenericDBManipulation;
+using GenericDBManipulation;
 using RestDataContracts;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System;
 using LORVETRO.GenericBL;
-using FT.GenericDBManipulation;
+using GenericDBManipulation;
 using System.Xml.Serialization;
 
 namespace LORVETRO.PG.OMSDepositStruct
