@@ -1,1 +1,86 @@
 -- netnet_webadmin: the WEBADMIN database (stands in for its SQL Server database). Loaded by db/load.sh.
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 4: users, their groups and managers (UserInfo: connection strings, queues, OC servers), WEBADMIN sessions,
+-- the form session types of the base pages.
+CREATE TABLE tbl_ManagerMaster (
+    nManagerId INT PRIMARY KEY, sManagerVersion VARCHAR(20), sOMIP VARCHAR(50), sPGOMIP VARCHAR(50),
+    sOMConString VARCHAR(300), sOCProfileConString VARCHAR(300), sOFConString VARCHAR(300), sEIPOConString VARCHAR(300),
+    sOCMsmqPath VARCHAR(200), sPGMsmqPath VARCHAR(200), sMultiOC CHAR(1), nTemplateId INT,
+    sOCInteractiveIP VARCHAR(50), nOCInteractivePort INT, sOCBroadcastIP VARCHAR(50), nOCBroadcastPort INT,
+    sOCPolicyIP VARCHAR(50), nOCPolicyPort INT, sOCBcastPolicyIP VARCHAR(50), nOCBcastPolicyPort INT);
+CREATE TABLE tbl_GroupMaster (sGroupId VARCHAR(20) PRIMARY KEY, sGroupCode VARCHAR(20), nManagerId INT);
+CREATE TABLE tbl_UserMaster (
+    sUserId VARCHAR(50), sGroupId VARCHAR(20), sUserCode VARCHAR(50), nCategory INT, sProduct VARCHAR(30),
+    nStatus INT, cOdinUser CHAR(1), cStreamingAllowed CHAR(1), nLoginMode INT, sLoginAllowed VARCHAR(200),
+    nOnlineMsgMode INT, sNewsVendorId VARCHAR(20), sNewsCategories VARCHAR(200), sNewsVendorCategories VARCHAR(200),
+    s2FAVendorId VARCHAR(20), cSSOEnabled CHAR(1), sSSOAppId VARCHAR(50), cLoginThroughOdin CHAR(1),
+    sSessionId VARCHAR(100) NOT NULL DEFAULT '', PRIMARY KEY (sUserId, sGroupId), KEY (sSessionId));
+CREATE TABLE tbl_FormMaster (sFormId VARCHAR(100) PRIMARY KEY, nSessionType INT, nViewStateType INT);
+
+INSERT INTO tbl_ManagerMaster VALUES
+ (1, '10.0.0.2', '127.0.0.1', '127.0.0.1',
+  'Server=127.0.0.1;Port=3306;Database=netnet_odin;User ID=netnet;Password=netnet;',
+  'Server=127.0.0.1;Port=3306;Database=netnet_ocprofile;User ID=netnet;Password=netnet;',
+  'Server=127.0.0.1;Port=3306;Database=netnet_of;User ID=netnet;Password=netnet;',
+  'Server=127.0.0.1;Port=3306;Database=netnet_eipo;User ID=netnet;Password=netnet;',
+  '.\\private$\\ocmessages', '.\\private$\\pgdeposit', 'N', 1,
+  '127.0.0.1', 9001, '127.0.0.1', 9002, '127.0.0.1', 9003, '127.0.0.1', 9004),
+ (2, '9.1.0.5', '127.0.0.1', '127.0.0.1',
+  'Server=127.0.0.1;Port=3306;Database=netnet_odin;User ID=netnet;Password=netnet;',
+  'Server=127.0.0.1;Port=3306;Database=netnet_ocprofile;User ID=netnet;Password=netnet;',
+  'Server=127.0.0.1;Port=3306;Database=netnet_of;User ID=netnet;Password=netnet;',
+  'Server=127.0.0.1;Port=3306;Database=netnet_eipo;User ID=netnet;Password=netnet;',
+  '.\\private$\\ocmessages', '.\\private$\\pgdeposit', 'Y', 2,
+  '127.0.0.1', 9011, '127.0.0.1', 9012, '127.0.0.1', 9013, '127.0.0.1', 9014);
+INSERT INTO tbl_GroupMaster VALUES ('HO', 'HO', 1), ('BR1', 'BR1', 2);
+INSERT INTO tbl_UserMaster VALUES
+ ('CLIENT1', 'HO', 'C001', 4, 'NETNET', 1, 'Y', 'Y', 2, '1,2,3', 1, '1', 'MARKETS,IPO', '1:MARKETS,1:IPO', '', 'N', '', 'Y', 'WA-SESSION-CLIENT1'),
+ ('CLIENT2', 'BR1', 'C002', 4, 'DIET', 1, 'Y', 'N', 1, '1,3', 0, '', '', '', 'TOTP', 'Y', 'ODINAPP', 'Y', 'WA-SESSION-CLIENT2'),
+ ('CLIENT3', 'HO', 'C003', 4, 'NETNET', 0, 'Y', 'Y', 2, '1', 0, '', '', '', '', 'N', '', 'Y', ''),
+ ('MANAGER1', 'HO', 'M001', 8, 'ADMIN', 1, 'N', 'N', 2, '', 0, '', '', '', '', 'N', '', 'N', 'WA-SESSION-MANAGER1'),
+ ('GADMIN1', 'BR1', 'G001', 16, 'ADMIN', 1, 'N', 'N', 2, '', 0, '', '', '', '', 'N', '', 'N', '');
+INSERT INTO tbl_FormMaster VALUES ('frmLogin', 1, 1), ('frmSessionExpire', 1, 0), ('frmApplicationError', 1, 0);
+
+DELIMITER //
+CREATE PROCEDURE stp_GetUserDetails(IN p_UserId VARCHAR(50), IN p_GroupId VARCHAR(20))
+BEGIN
+    SELECT u.*, g.sGroupCode, m.* FROM tbl_UserMaster u
+      JOIN tbl_GroupMaster g ON g.sGroupId = u.sGroupId JOIN tbl_ManagerMaster m ON m.nManagerId = g.nManagerId
+     WHERE u.sUserId = p_UserId AND (p_GroupId = '' OR u.sGroupId = p_GroupId) ORDER BY u.sGroupId LIMIT 1;
+END //
+CREATE PROCEDURE stp_GetUserDetailsDiet(IN p_SessionId VARCHAR(100))
+BEGIN
+    SELECT sUserId, sGroupId AS sGroupID FROM tbl_UserMaster WHERE sSessionId = p_SessionId AND p_SessionId <> '';
+END //
+CREATE PROCEDURE stp_WAGetSessionId(IN p_UserId VARCHAR(50), IN p_GroupId VARCHAR(20), IN p_ProductCode INT)
+BEGIN
+    SELECT sSessionId AS SessionId FROM tbl_UserMaster
+     WHERE sUserId = p_UserId AND (p_GroupId = '' OR sGroupId = p_GroupId) ORDER BY sGroupId LIMIT 1;
+END //
+CREATE PROCEDURE stp_CheckWebAdminSession(IN p_UserId VARCHAR(50), IN p_SessionId VARCHAR(100))
+BEGIN
+    SELECT IF(COUNT(*) > 0, 1, 0) FROM tbl_UserMaster WHERE sUserId = p_UserId AND sSessionId = p_SessionId AND p_SessionId <> '';
+END //
+CREATE PROCEDURE stp_GetFormMaster()
+BEGIN
+    SELECT sFormId, nSessionType, nViewStateType FROM tbl_FormMaster;
+END //
+CREATE PROCEDURE stp_Get2FAVendorId(IN p_ClientCode VARCHAR(50))
+BEGIN
+    SELECT s2FAVendorId FROM tbl_UserMaster WHERE sUserId = p_ClientCode ORDER BY sGroupId LIMIT 1;
+END //
+CREATE PROCEDURE stp_GetSSOUserDetails(IN p_ClientCode VARCHAR(50))
+BEGIN
+    SELECT cSSOEnabled, sSSOAppId, cLoginThroughOdin FROM tbl_UserMaster WHERE sUserId = p_ClientCode ORDER BY sGroupId LIMIT 1;
+END //
+-- a manager (8) looks after the retail users (4) of the groups on his manager, a group admin (16) those of his group
+CREATE PROCEDURE stp_GetMappedRetailUsers(IN p_UserId VARCHAR(50), IN p_GroupId VARCHAR(20))
+BEGIN
+    SELECT u.sUserId, u.sGroupId, u.sUserCode, u.nStatus FROM tbl_UserMaster a
+      JOIN tbl_GroupMaster ga ON ga.sGroupId = a.sGroupId
+      JOIN tbl_GroupMaster g ON (a.nCategory = 8 AND g.nManagerId = ga.nManagerId) OR (a.nCategory = 16 AND g.sGroupId = a.sGroupId)
+      JOIN tbl_UserMaster u ON u.sGroupId = g.sGroupId AND u.nCategory = 4
+     WHERE a.sUserId = p_UserId AND a.sGroupId = p_GroupId ORDER BY u.sUserId;
+END //
+DELIMITER ;
