@@ -85,15 +85,14 @@ namespace NetNet.Tests
     /// <summary>One ASP.NET host over web/ for the test run, behind the licence check.</summary>
     public class WebHostFixture
     {
-        public static readonly string WebFolder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "web"));
         public readonly WebHostRunner Runner;
 
         public WebHostFixture()
         {
             string strAssembly = typeof(WebHostRunner).Assembly.Location;
-            File.Copy(strAssembly, Path.Combine(WebFolder, "bin", Path.GetFileName(strAssembly)), true);
-            Runner = (WebHostRunner)ApplicationHost.CreateApplicationHost(typeof(WebHostRunner), "/", WebFolder);
-            Runner.LoadStartupParameters(Path.Combine(WebFolder, "SingleConStrings.DAT"));
+            File.Copy(strAssembly, Path.Combine(TestSettings.WebFolder, "bin", Path.GetFileName(strAssembly)), true);
+            Runner = (WebHostRunner)ApplicationHost.CreateApplicationHost(typeof(WebHostRunner), "/", TestSettings.WebFolder);
+            Runner.LoadStartupParameters(Path.Combine(TestSettings.WebFolder, "SingleConStrings.DAT"));
         }
     }
 

@@ -11,13 +11,6 @@ namespace LORVETRO.TradingBL
     {
         private const string C_S_BACKOFFICE_KEY = "<BACKOFFICE_QUERYSTRING_KEY>";
 
-        /// <summary>The start-up state that the licence check sets (GenericMethods.StartUpFlag): 1 when it failed.</summary>
-        public static int StartUpFlag
-        {
-            get { return GenericMethods.StartUpFlag; }
-            set { GenericMethods.StartUpFlag = value; }
-        }
-
         /// <summary>The value of "key=value" among the pairs (key compared without case); "" when absent.</summary>
         public static string FindValue(string[] arrKeysAndValues, string strKey)
         {
