@@ -33,13 +33,13 @@ INSERT INTO tbl_ManagerMaster VALUES
   'Server=127.0.0.1;Port=3306;Database=netnet_eipo;User ID=netnet;Password=netnet;',
   '.\\private$\\ocmessages', '.\\private$\\pgdeposit', 'Y', 2,
   '127.0.0.1', 9011, '127.0.0.1', 9012, '127.0.0.1', 9013, '127.0.0.1', 9014);
-INSERT INTO tbl_GroupMaster VALUES ('HO', 'HO', 1), ('BR1', 'BR1', 2);
+INSERT INTO tbl_GroupMaster VALUES ('GRP1', 'G1', 1), ('GRP2', 'G2', 2);
 INSERT INTO tbl_UserMaster VALUES
- ('CLIENT1', 'HO', 'C001', 4, 'NETNET', 1, 'Y', 'Y', 2, '1,2,3', 1, '1', 'MARKETS,IPO', '1:MARKETS,1:IPO', '', 'N', '', 'Y', 'WA-SESSION-CLIENT1'),
- ('CLIENT2', 'BR1', 'C002', 4, 'DIET', 1, 'Y', 'N', 1, '1,3', 0, '', '', '', 'TOTP', 'Y', 'ODINAPP', 'Y', 'WA-SESSION-CLIENT2'),
- ('CLIENT3', 'HO', 'C003', 4, 'NETNET', 0, 'Y', 'Y', 2, '1', 0, '', '', '', '', 'N', '', 'Y', ''),
- ('MANAGER1', 'HO', 'M001', 8, 'ADMIN', 1, 'N', 'N', 2, '', 0, '', '', '', '', 'N', '', 'N', 'WA-SESSION-MANAGER1'),
- ('GADMIN1', 'BR1', 'G001', 16, 'ADMIN', 1, 'N', 'N', 2, '', 0, '', '', '', '', 'N', '', 'N', '');
+ ('CLIENT1', 'GRP1', 'C001', 4, 'NETNET', 1, 'Y', 'Y', 2, '1,2,3', 1, '1', 'MARKETS,IPO', '1:MARKETS,1:IPO', '', 'N', '', 'Y', 'WA-SESSION-CLIENT1'),
+ ('CLIENT2', 'GRP2', 'C002', 4, 'DIET', 1, 'Y', 'N', 1, '1,3', 0, '', '', '', 'TOTP', 'Y', 'ODINAPP', 'Y', 'WA-SESSION-CLIENT2'),
+ ('CLIENT3', 'GRP1', 'C003', 4, 'NETNET', 0, 'Y', 'Y', 2, '1', 0, '', '', '', '', 'N', '', 'Y', ''),
+ ('MANAGER1', 'GRP1', 'M001', 8, 'ADMIN', 1, 'N', 'N', 2, '', 0, '', '', '', '', 'N', '', 'N', 'WA-SESSION-MANAGER1'),
+ ('GADMIN1', 'GRP2', 'G001', 16, 'ADMIN', 1, 'N', 'N', 2, '', 0, '', '', '', '', 'N', '', 'N', '');
 INSERT INTO tbl_FormMaster VALUES ('frmLogin', 1, 1), ('frmSessionExpire', 1, 0), ('frmApplicationError', 1, 0);
 
 DELIMITER //
@@ -82,6 +82,10 @@ BEGIN
       JOIN tbl_GroupMaster g ON (a.nCategory = 8 AND g.nManagerId = ga.nManagerId) OR (a.nCategory = 16 AND g.sGroupId = a.sGroupId)
       JOIN tbl_UserMaster u ON u.sGroupId = g.sGroupId AND u.nCategory = 4
      WHERE a.sUserId = p_UserId AND a.sGroupId = p_GroupId ORDER BY u.sUserId;
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
 -- issue 3: server-instance templates (SITemplate.GetTemplate) and the message master (MsgManager).
 CREATE TABLE tbl_SITemplateMaster (sTemplateName VARCHAR(50) PRIMARY KEY, sOCProfileConString VARCHAR(300) NOT NULL);
 INSERT INTO tbl_SITemplateMaster VALUES
