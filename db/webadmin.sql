@@ -17,6 +17,9 @@ CREATE TABLE tbl_UserMaster (
     s2FAVendorId VARCHAR(20), cSSOEnabled CHAR(1), sSSOAppId VARCHAR(50), cLoginThroughOdin CHAR(1),
     sSessionId VARCHAR(100) NOT NULL DEFAULT '', PRIMARY KEY (sUserId, sGroupId), KEY (sSessionId));
 CREATE TABLE tbl_FormMaster (sFormId VARCHAR(100) PRIMARY KEY, nSessionType INT, nViewStateType INT);
+CREATE TABLE tbl_Dictionary (sCulture VARCHAR(10), sKeyV VARCHAR(100), sValue VARCHAR(500), PRIMARY KEY (sCulture, sKeyV));
+INSERT INTO tbl_Dictionary VALUES ('en-GB', 'lblUserId', 'User Id'), ('en-GB', 'lblGroupId', 'Group Id'),
+    ('hi-IN', 'lblUserId', 'उपयोगकर्ता आईडी'), ('hi-IN', 'lblGroupId', 'समूह आईडी');
 
 INSERT INTO tbl_ManagerMaster VALUES
  (1, '10.0.0.2', '127.0.0.1', '127.0.0.1',
@@ -82,6 +85,13 @@ BEGIN
       JOIN tbl_GroupMaster g ON (a.nCategory = 8 AND g.nManagerId = ga.nManagerId) OR (a.nCategory = 16 AND g.sGroupId = a.sGroupId)
       JOIN tbl_UserMaster u ON u.sGroupId = g.sGroupId AND u.nCategory = 4
      WHERE a.sUserId = p_UserId AND a.sGroupId = p_GroupId ORDER BY u.sUserId;
+END //
+-- the masters CacheManager keeps, by id; 17: the dictionary of page texts per culture (the other ids come with their pages)
+CREATE PROCEDURE stp_GetAdminMaster(IN p_MasterId INT)
+BEGIN
+    IF p_MasterId = 17 THEN
+        SELECT sCulture, sKeyV, sValue FROM tbl_Dictionary ORDER BY sCulture, sKeyV;
+    END IF;
 END //
 DELIMITER ;
 
