@@ -50,12 +50,19 @@ namespace NetNet.Tests
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
             public int Status = 200;
             public string Location, SetCookie;
-            private readonly string strCookie;
+            private readonly string strCookie, strPage;
 
             public Worker(string strPage, string strQuery, TextWriter writer, string strCookie) : base(strPage, strQuery, writer)
             {
                 this.strCookie = strCookie;
+                this.strPage = strPage;
             }
+
+            // pages in sub-folders: the whole page is the file path (no path info)
+            public override string GetUriPath() { return "/" + strPage; }
+            public override string GetFilePath() { return "/" + strPage; }
+            public override string GetPathInfo() { return string.Empty; }
+            public override string GetFilePathTranslated() { return Path.Combine(HttpRuntime.AppDomainAppPath, strPage); }
 
             public override string GetKnownRequestHeader(int index)
             {

@@ -118,11 +118,11 @@ namespace LORVETRO.TradingBL
             }
         }
 
-        /// <summary>The user (sUserId, sGroupID) whose WEBADMIN session a DIET terminal hands over.</summary>
+        /// <summary>The user (sUserId, sGroupID) whose WEBADMIN session a DIET terminal hands over (NUL padding ignored).</summary>
         public static DataTable GetUserDetailsDiet(string strSessionId)
         {
             return DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true)
-                .ExecuteDataSet("stp_GetUserDetailsDiet", strSessionId ?? "").Tables[0];
+                .ExecuteDataSet("stp_GetUserDetailsDiet", (strSessionId ?? "").TrimEnd('\0')).Tables[0];
         }
 
         /// <summary>The second-factor vendor of a client ("" when none).</summary>

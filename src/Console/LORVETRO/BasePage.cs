@@ -7,7 +7,6 @@ using System.Threading;
 using System.Globalization;
 using LORVETRO.TradingBL;
 using System.Data;
-using BouncyCastleAESEncryption;
 using System.Web.UI.WebControls;
 
 namespace LORVETRO

@@ -1,0 +1,5 @@
+<%@ Page Language="C#" Inherits="LORVETRO.MutualFund.BasePage" MasterPageFile="MFMaster.master" %>
+<asp:Content ContentPlaceHolderID="cphMain" runat="server">
+    <p>User <%: Session["UserID"] %> (<%: Session["DealerCode"] %>), group <%: Session["GroupId"] %> (<%: Session["GroupCode"] %>),
+       product <%: Session["Product"] %></p>
+</asp:Content>
