@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using LORVETRO.GenericBL;
@@ -33,7 +34,7 @@ namespace LORVETRO.TradingBL
         public int UserOnlineMsgMode { get; private set; }
         public string NewsVendorId { get; private set; }
         public string NewsCategories { get; private set; }
-        public string NewsVendorCategories { get; private set; }
+        public Dictionary<string, string> NewsVendorCategories { get; private set; }
         public string OCToken { get; private set; }
         public int SessionExpiryCode { get; set; }
         public iNetNetAUTH.UserInfo UserInfo { get; private set; }
@@ -104,7 +105,11 @@ namespace LORVETRO.TradingBL
                 UserOnlineMsgMode = Convert.ToInt32(dr["nOnlineMsgMode"]);
                 NewsVendorId = Convert.ToString(dr["sNewsVendorId"]);
                 NewsCategories = Convert.ToString(dr["sNewsCategories"]);
-                NewsVendorCategories = Convert.ToString(dr["sNewsVendorCategories"]);
+                NewsVendorCategories = new Dictionary<string, string>();
+                foreach (string strVendor in Convert.ToString(dr["sNewsVendorCategories"]).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    NewsVendorCategories[strVendor.Split(':')[0]] = strVendor.Substring(strVendor.IndexOf(':') + 1);
+                }
                 intStatus = Convert.ToInt32(dr["nStatus"]);
                 if (string.IsNullOrEmpty(OCToken))
                 {
