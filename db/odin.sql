@@ -1,1 +1,56 @@
 -- netnet_odin: the OM/ODIN database (stands in for its SQL Server database). Loaded by db/load.sh.
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 8 (trading services core): scrip master, one-minute price history for the charts, the manager's clock.
+CREATE TABLE tbl_ScripMaster (
+    nMarketSegmentId INT NOT NULL,
+    nToken INT NOT NULL,
+    sSymbol VARCHAR(30) NOT NULL,
+    sSeries VARCHAR(10) NOT NULL DEFAULT '',
+    sInstrumentName VARCHAR(10) NOT NULL DEFAULT 'EQUITIES',
+    sContractCode VARCHAR(40) NOT NULL,
+    PRIMARY KEY (nMarketSegmentId, nToken)
+);
+-- NSE cash is market segment 1, BSE cash 3 (LORVETRO.iNetNet.Constants)
+INSERT INTO tbl_ScripMaster (nMarketSegmentId, nToken, sSymbol, sSeries, sContractCode) VALUES
+    (1, 2885, 'RELIANCE', 'EQ', 'RELIANCE-EQ'), (1, 1594, 'INFY', 'EQ', 'INFY-EQ'),
+    (3, 500325, 'RELIANCE', 'A', 'RELIANCE-A-500325'), (3, 500209, 'INFY', 'A', 'INFY-A-500209');
+CREATE TABLE tbl_PriceHistory (
+    nMarketSegmentId INT NOT NULL,
+    nToken INT NOT NULL,
+    dtTime DATETIME NOT NULL,
+    nOpen DECIMAL(18,2) NOT NULL, nHigh DECIMAL(18,2) NOT NULL, nLow DECIMAL(18,2) NOT NULL, nClose DECIMAL(18,2) NOT NULL,
+    nVolume BIGINT NOT NULL,
+    PRIMARY KEY (nMarketSegmentId, nToken, dtTime)
+);
+-- ten one-minute bars from 09:15 on 2 Dec 2024 for RELIANCE on both exchanges: minute n opens at 1000+n
+-- (BSE 0.50 higher), trades 2 above and 1 below, closes at 1000+n+1, with volume 100*(n+1)
+INSERT INTO tbl_PriceHistory
+WITH RECURSIVE tblMinutes(n) AS (SELECT 0 UNION ALL SELECT n + 1 FROM tblMinutes WHERE n < 9)
+SELECT s.nSeg, s.nToken, TIMESTAMP('2024-12-02 09:15:00') + INTERVAL n MINUTE,
+       1000 + n + s.nAdd, 1002 + n + s.nAdd, 999 + n + s.nAdd, 1001 + n + s.nAdd, 100 * (n + 1)
+FROM tblMinutes, (SELECT 1 AS nSeg, 2885 AS nToken, 0 AS nAdd UNION ALL SELECT 3, 500325, 0.5) s;
+DELIMITER //
+-- bars of p_nInterval minutes (1440: daily) counted from midnight; null dates leave the range open
+CREATE PROCEDURE stp_GetChartData(IN p_nMarketSegmentId INT, IN p_nToken INT, IN p_nInterval INT, IN p_dtFrom DATETIME, IN p_dtTo DATETIME)
+BEGIN
+    SELECT DATE(dtTime) + INTERVAL (FLOOR((HOUR(dtTime) * 60 + MINUTE(dtTime)) / p_nInterval) * p_nInterval) MINUTE AS dtBarTime,
+           CAST(SUBSTRING_INDEX(GROUP_CONCAT(nOpen ORDER BY dtTime), ',', 1) AS DECIMAL(18,2)) AS nOpen,
+           MAX(nHigh) AS nHigh, MIN(nLow) AS nLow,
+           CAST(SUBSTRING_INDEX(GROUP_CONCAT(nClose ORDER BY dtTime DESC), ',', 1) AS DECIMAL(18,2)) AS nClose,
+           SUM(nVolume) AS nVolume
+    FROM tbl_PriceHistory
+    WHERE nMarketSegmentId = p_nMarketSegmentId AND nToken = p_nToken
+      AND (p_dtFrom IS NULL OR dtTime >= p_dtFrom) AND (p_dtTo IS NULL OR dtTime <= p_dtTo)
+    GROUP BY dtBarTime ORDER BY dtBarTime;
+END //
+CREATE PROCEDURE stp_GetScripContractCode(IN p_nMarketSegmentId INT, IN p_nToken INT)
+BEGIN
+    SELECT nMarketSegmentId, nToken, sSymbol, sSeries, sContractCode FROM tbl_ScripMaster
+    WHERE nMarketSegmentId = p_nMarketSegmentId AND nToken = p_nToken;
+END //
+CREATE PROCEDURE stp_GetCurrentDateTime()
+BEGIN
+    SELECT NOW() AS dtCurrent;
+END //
+DELIMITER ;

@@ -10,6 +10,7 @@ namespace LORVETRO.GenericBL
     {
         public string TemplateName { get; set; }
         public string OCProfileDBConString { get; set; }
+        public string OMConString { get; set; }
 
         /// <summary>All templates of the WEBADMIN database, by template name.</summary>
         public static Dictionary<string, object> GetTemplate()
@@ -24,6 +25,7 @@ namespace LORVETRO.GenericBL
                     SITemplate objTemplate = new SITemplate();
                     objTemplate.TemplateName = Convert.ToString(dr["sTemplateName"]);
                     objTemplate.OCProfileDBConString = Convert.ToString(dr["sOCProfileConString"]);
+                    objTemplate.OMConString = Convert.ToString(dr["sOMConString"]);
                     dictTemplates[objTemplate.TemplateName] = objTemplate;
                 }
             }

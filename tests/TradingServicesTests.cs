@@ -1,0 +1,87 @@
+using System;
+using System.Data;
+using System.Globalization;
+using LORVETRO.Constant;
+using Microsoft.Practices.EnterpriseLibrary.Data;
+using NetNetSL.Web;
+using WEBBL;
+using Xunit;
+
+namespace NetNet.Tests
+{
+    /// <summary>The session, chart and server-time jobs of the terminal services, behind the licence check.</summary>
+    public class TradingServicesTests
+    {
+        private const string C_LIVE = "TOKEN-LIVE-1", C_EXPIRED = "TOKEN-OLD-2";
+
+        public TradingServicesTests()
+        {
+            TestSettings.LoadStartupParams();
+            // the seed's live session was used just now, the expired one a day ago
+            DatabaseFactory.CreateDatabase(GenericMethods.GetSITemplateObject("DEFAULT").OCProfileDBConString, true).ExecuteNonQuery(CommandType.Text,
+                "update tbl_RetailUserMaster set dtSessionTime = case UserId when 'CLIENT1' then NOW() else NOW() - INTERVAL 1 DAY end");
+        }
+
+        [Fact]
+        public void OnlyALiveTokenIsAValidSession()
+        {
+            var check = new NetNetSLSessionCheck();
+            Assert.True(check.CheckSession(C_LIVE, "DEFAULT"));
+            Assert.False(check.CheckSession(C_EXPIRED, "DEFAULT"));
+            Assert.False(check.CheckSession("NO-SUCH-TOKEN", "DEFAULT"));
+            Assert.False(check.CheckSession(C_LIVE, "NO-SUCH-TEMPLATE"));
+
+            // as TradingWCF.CheckSession asks
+            var live = DataFetcher.CheckSession(C_LIVE, "DEFAULT", false, Constants.RequestProduct.SL, "T1");
+            Assert.True(live.ResponseStatus);
+            Assert.Equal("CLIENT1", live.ResponseString);
+            var expired = DataFetcher.CheckSession(C_EXPIRED, "DEFAULT", false, Constants.RequestProduct.SL, "T1");
+            Assert.False(expired.ResponseStatus);
+            Assert.Equal(DataFetcher.C_S_INVALID_SESSION, expired.ResponseString);
+        }
+
+        [Fact]
+        public void ChartBarsAggregateThePriceHistoryByInterval()
+        {
+            var chart = new ChartWCF();
+            var fiveMinutes = chart.GetChartData(new ChartDataParameters { MarketSegmentId = 1, Token = 2885, Interval = 5 }, C_LIVE, "T1", "DEFAULT");
+            Assert.True(fiveMinutes.ResponseStatus);
+            Assert.Equal(2, fiveMinutes.ResponseDictList.Count);
+            var first = fiveMinutes.ResponseDictList[0];
+            Assert.Equal(new[] { "2024-12-02 09:15:00", "1000.00", "1006.00", "999.00", "1005.00", "1500" },
+                new[] { first["dtBarTime"], first["nOpen"], first["nHigh"], first["nLow"], first["nClose"], first["nVolume"] });
+
+            // a daily bar of the other exchange's scrip from 09:20 on
+            var daily = chart.GetChartData(new ChartDataParameters { MarketSegmentId = 3, Token = 500325, Interval = 1440, FromDate = "2024-12-02 09:20:00" }, C_LIVE, "T1", "DEFAULT");
+            Assert.Single(daily.ResponseDictList);
+            Assert.Equal("1005.50", daily.ResponseDictList[0]["nOpen"]);
+            Assert.Equal("4000", daily.ResponseDictList[0]["nVolume"]);
+
+            var refused = chart.GetChartData(new ChartDataParameters { MarketSegmentId = 1, Token = 2885, Interval = 5 }, C_EXPIRED, "T1", "DEFAULT");
+            Assert.False(refused.ResponseStatus);
+        }
+
+        [Fact]
+        public void ContractCodeIsThatOfTheScripOnItsExchange()
+        {
+            var chart = new ChartWCF();
+            Assert.Equal("RELIANCE-EQ", chart.GetScripContractCode("1=1|7=2885", C_LIVE, "T1").ResponseString);
+            Assert.Equal("RELIANCE-A-500325", chart.GetScripContractCode("7=500325|1=3", C_LIVE, "T1").ResponseString);
+            var unknown = chart.GetScripContractCode("1=3|7=2885", C_LIVE, "T1");
+            Assert.False(unknown.ResponseStatus);
+            Assert.Equal("Scrip not found", unknown.ResponseString);
+            Assert.False(chart.GetScripContractCode("1=1|7=2885", "NO-SUCH-TOKEN", "T1").ResponseStatus);
+        }
+
+        [Fact]
+        public void ServerTimeIsTheManagersClock()
+        {
+            // as TradingWCF.GetCurrentServerDateTime asks
+            var time = DataFetcher.GetCurrentManagerDateTime("", C_LIVE, Constants.RequestProduct.SL, "T1");
+            Assert.True(time.ResponseStatus);
+            DateTime dtServer = DateTime.ParseExact(time.ResponseString, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+            Assert.InRange((dtServer - DateTime.Now).TotalMinutes, -2, 2);
+            Assert.False(DataFetcher.GetCurrentManagerDateTime("", C_EXPIRED, Constants.RequestProduct.SL, "T1").ResponseStatus);
+        }
+    }
+}
