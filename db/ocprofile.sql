@@ -7,9 +7,9 @@ CREATE TABLE IF NOT EXISTS tbl_RetailUserMaster (
     UserId VARCHAR(30) NOT NULL PRIMARY KEY,
     GroupId VARCHAR(30) NOT NULL DEFAULT '',
     SessionId VARCHAR(64) NOT NULL DEFAULT '',
-    LastAccessTime DATETIME NULL
+    dtSessionTime DATETIME NULL
 );
-INSERT IGNORE INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, LastAccessTime) VALUES
+INSERT IGNORE INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, dtSessionTime) VALUES
     ('CLIENT1', 'GRP1', 'TOKEN-LIVE-1', NOW()),
     ('CLIENT2', 'GRP2', 'TOKEN-OLD-2', NOW() - INTERVAL 1 DAY);
 DELIMITER //
@@ -18,13 +18,13 @@ CREATE OR REPLACE PROCEDURE stp_CheckAndUpdateSessionId(IN p_sSessionId VARCHAR(
 BEGIN
     DECLARE v_dtTime DATETIME;
     DECLARE v_nFound INT DEFAULT 0;
-    SELECT COUNT(*), MAX(LastAccessTime) INTO v_nFound, v_dtTime FROM tbl_RetailUserMaster WHERE p_sSessionId <> '' AND SessionId = p_sSessionId;
+    SELECT COUNT(*), MAX(dtSessionTime) INTO v_nFound, v_dtTime FROM tbl_RetailUserMaster WHERE p_sSessionId <> '' AND SessionId = p_sSessionId;
     IF v_nFound = 0 THEN
         SELECT 2 AS nResult;
     ELSEIF v_dtTime IS NULL OR v_dtTime < NOW() - INTERVAL 30 MINUTE THEN
         SELECT 1 AS nResult;
     ELSE
-        UPDATE tbl_RetailUserMaster SET LastAccessTime = NOW() WHERE SessionId = p_sSessionId;
+        UPDATE tbl_RetailUserMaster SET dtSessionTime = NOW() WHERE SessionId = p_sSessionId;
         SELECT 0 AS nResult;
     END IF;
 END //
