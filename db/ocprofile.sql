@@ -3,6 +3,8 @@
 -- ---------------------------------------------------------------------------------------------------------------
 -- issue 4: the OC sessions of the seed users (table and stp_CheckAndUpdateSessionId as issue 8 has them; written so
 -- that either block may load first) and the checks of a user's session.
+-- issue 8 (trading services core): the OC sessions that the terminal's token stands for. The token is the
+-- user's SessionId; a session is live while it was used in the last 30 minutes.
 CREATE TABLE IF NOT EXISTS tbl_RetailUserMaster (
     UserId VARCHAR(30) NOT NULL PRIMARY KEY,
     GroupId VARCHAR(30) NOT NULL DEFAULT '',
@@ -14,6 +16,10 @@ INSERT IGNORE INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, dtSessionTi
     ('CLIENT3', 'GRP1', '', NULL);
 DELIMITER //
 -- 0: live (its time is renewed), 1: timed out, 2: unknown token
+    ('CLIENT1', 'GRP1', 'TOKEN-LIVE-1', NOW()),
+    ('CLIENT2', 'GRP2', 'TOKEN-OLD-2', NOW() - INTERVAL 1 DAY);
+DELIMITER //
+-- 0: live (its time is renewed), 1: timed out, 2: unknown token. The two flags are sent as 'N','N' (check and renew).
 CREATE OR REPLACE PROCEDURE stp_CheckAndUpdateSessionId(IN p_sSessionId VARCHAR(64), IN p_sIsLogout CHAR(1), IN p_sIsAdmin CHAR(1))
 BEGIN
     DECLARE v_dtTime DATETIME;
@@ -37,5 +43,8 @@ CREATE OR REPLACE PROCEDURE stp_GetSessionId(IN p_UserId VARCHAR(30), IN p_Group
 BEGIN
     SELECT IF(COUNT(*) > 0, '1', '0') AS SessionId FROM tbl_RetailUserMaster
      WHERE UserId = p_UserId AND (p_GroupId = '' OR GroupId = p_GroupId) AND SessionId = p_SessionId AND p_SessionId <> '';
+CREATE OR REPLACE PROCEDURE stp_GetUserBySessionId(IN p_sSessionId VARCHAR(64))
+BEGIN
+    SELECT UserId, GroupId FROM tbl_RetailUserMaster WHERE p_sSessionId <> '' AND SessionId = p_sSessionId;
 END //
 DELIMITER ;
