@@ -1,10 +1,8 @@
 -- netnet_ocprofile: the OC profile database (stands in for its SQL Server database). Loaded by db/load.sh.
 
 -- ---------------------------------------------------------------------------------------------------------------
--- issue 4: the OC sessions of the seed users (table and stp_CheckAndUpdateSessionId as issue 8 has them; written so
--- that either block may load first) and the checks of a user's session.
--- issue 8 (trading services core): the OC sessions that the terminal's token stands for. The token is the
--- user's SessionId; a session is live while it was used in the last 30 minutes.
+-- issues 4 and 8: the OC sessions that the terminal's token stands for (the token is the user's SessionId; a session is
+-- live while it was used in the last 30 minutes) and the checks of a user's session.
 CREATE TABLE IF NOT EXISTS tbl_RetailUserMaster (
     UserId VARCHAR(30) NOT NULL PRIMARY KEY,
     GroupId VARCHAR(30) NOT NULL DEFAULT '',
@@ -16,10 +14,6 @@ INSERT IGNORE INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, dtSessionTi
     ('CLIENT3', 'GRP1', '', NULL);
 DELIMITER //
 -- 0: live (its time is renewed), 1: timed out, 2: unknown token
-    ('CLIENT1', 'GRP1', 'TOKEN-LIVE-1', NOW()),
-    ('CLIENT2', 'GRP2', 'TOKEN-OLD-2', NOW() - INTERVAL 1 DAY);
-DELIMITER //
--- 0: live (its time is renewed), 1: timed out, 2: unknown token. The two flags are sent as 'N','N' (check and renew).
 CREATE OR REPLACE PROCEDURE stp_CheckAndUpdateSessionId(IN p_sSessionId VARCHAR(64), IN p_sIsLogout CHAR(1), IN p_sIsAdmin CHAR(1))
 BEGIN
     DECLARE v_dtTime DATETIME;
@@ -43,6 +37,7 @@ CREATE OR REPLACE PROCEDURE stp_GetSessionId(IN p_UserId VARCHAR(30), IN p_Group
 BEGIN
     SELECT IF(COUNT(*) > 0, '1', '0') AS SessionId FROM tbl_RetailUserMaster
      WHERE UserId = p_UserId AND (p_GroupId = '' OR GroupId = p_GroupId) AND SessionId = p_SessionId AND p_SessionId <> '';
+END //
 CREATE OR REPLACE PROCEDURE stp_GetUserBySessionId(IN p_sSessionId VARCHAR(64))
 BEGIN
     SELECT UserId, GroupId FROM tbl_RetailUserMaster WHERE p_sSessionId <> '' AND SessionId = p_sSessionId;
