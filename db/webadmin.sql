@@ -17,3 +17,17 @@ BEGIN
     SELECT nMsgId, sCulture, sMessage FROM tbl_MessageMaster ORDER BY nMsgId;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 5: the result texts of a PG transaction (AllBankResponse.GetTransactionResponse reads the second column).
+CREATE TABLE tblWADisclaimer (sDisclaimerId VARCHAR(20) PRIMARY KEY, sDisclaimerText VARCHAR(2000));
+INSERT INTO tblWADisclaimer VALUES
+ ('PG-FTR', '<p><b>Transaction Completed Successfully</b></p><p>Amount : <b>%%Amount%%</b></p><p>Transaction Reference No : <b>%%TransactionRefNo%%</b></p><p>Bank Reference No : <b>%%BankRefNo%%</b></p>'),
+ ('PGFTR-INT', '<p><b>Transaction Completed Successfully</b></p><p>Amount : <b>%%Amount%%</b> will be credited to your trading limit.</p><p>Transaction Reference No : <b>%%TransactionRefNo%%</b></p><p>Bank Reference No : <b>%%BankRefNo%%</b></p>'),
+ ('PG-FTR-FAIL', '<p><b>Transaction Failed</b></p><p>Amount : <b>%%Amount%%</b></p><p>Transaction Reference No : <b>%%TransactionRefNo%%</b></p>');
+DELIMITER //
+CREATE PROCEDURE stp_WAGetDisclaimer(IN p_sDisclaimerId VARCHAR(20))
+BEGIN
+    SELECT sDisclaimerId, sDisclaimerText FROM tblWADisclaimer WHERE sDisclaimerId = p_sDisclaimerId;
+END //
+DELIMITER ;

@@ -1166,7 +1166,7 @@ public class AllBankResponse
                                    "&Amount=" + strAmount +
                                    "&ProductType=" + strProductType +
                                    "&BankRefNo=" + strBankRefIdPG +
-                                   "&SegmentId=" + "7";
+                                   "&SegmentId=" + "8";
                 HttpContext.Current.Response.Redirect("BackOfficeRequest.aspx?" + strParameters);
             }
 
@@ -1293,7 +1293,7 @@ public class AllBankResponse
                                    "&Amount=" + strAmount +
                                    "&ProductType=" + strProductType +
                                    "&BankRefNo=" + strBankRefIdPG +
-                                   "&SegmentId=" + "8";
+                                   "&SegmentId=" + "7";
                 HttpContext.Current.Response.Redirect("BackOfficeRequest.aspx?" + strParameters, true);
             }
 
