@@ -89,7 +89,7 @@ public class AllBankResponse
 
             string strQuery = "EXEC stp_GetActiveBankDetails '" + SqlText(strBankId) + "'";
 
-            SqlDataReader drBank = df.ExecuteReader(strQuery, ref intError, ref strErrorDesc);
+            IDataReader drBank = df.ExecuteReader(strQuery, ref intError, ref strErrorDesc);
 
             if (intError != 0)
             {
