@@ -1,7 +1,6 @@
 -- netnet_odin: the OM/ODIN database (stands in for its SQL Server database). Loaded by db/load.sh.
 
 -- ---------------------------------------------------------------------------------------------------------------
-<<<<<<< HEAD
 -- issue 5: the OM database's copy of a PG limit credit (AllBankResponse writes here too for ODIN users).
 CREATE TABLE tblPGFundPeriodicityMapping (sProductId VARCHAR(10), nPeriodicity BIGINT, sDealerId VARCHAR(30), sGroupId VARCHAR(20),
     nCashCollateral BIGINT, sTxnRefNo VARCHAR(30), cStatus VARCHAR(1), sCreatedBy VARCHAR(30), sManagerVersion VARCHAR(20), dtCreated DATETIME DEFAULT NOW());
@@ -19,7 +18,10 @@ CREATE PROCEDURE stp_PGInsertFundAllocationRequest(IN p_nFundRef INT, IN p_sClie
 BEGIN
     INSERT INTO tblPGFundAllocationRequest (nFundRef, sClientId, nAmount, sTxnRefNo, sSource, sCreatedBy, sGroupId)
     VALUES (p_nFundRef, p_sClientId, p_nAmount, p_sTxnRefNo, p_sSource, p_sCreatedBy, p_sGroupId);
-=======
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
 -- issue 8 (trading services core): scrip master, one-minute price history for the charts, the manager's clock.
 CREATE TABLE tbl_ScripMaster (
     nMarketSegmentId INT NOT NULL,
@@ -71,6 +73,5 @@ END //
 CREATE PROCEDURE stp_GetCurrentDateTime()
 BEGIN
     SELECT NOW() AS dtCurrent;
->>>>>>> main
 END //
 DELIMITER ;

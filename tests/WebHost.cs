@@ -35,10 +35,13 @@ namespace NetNet.Tests
 
         public void ClearCookies() { strCookie = null; }
 
-        public WebResponse Get(string strPage, string strQuery)
+        public WebResponse Get(string strPage, string strQuery) { return Send(strPage, strQuery, null, null); }
+
+        /// <summary>A request with a Referer and, when strForm is given, a form POST.</summary>
+        public WebResponse Send(string strPage, string strQuery, string strReferer, string strForm)
         {
             StringWriter writer = new StringWriter();
-            Worker worker = new Worker(strPage, strQuery, writer, strCookie);
+            Worker worker = new Worker(strPage, strQuery, writer, strCookie) { Referer = strReferer, Form = strForm };
             HttpRuntime.ProcessRequest(worker);
             worker.Done.WaitOne(120000);
             if (worker.SetCookie != null) strCookie = worker.SetCookie;
@@ -49,7 +52,7 @@ namespace NetNet.Tests
         {
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
             public int Status = 200;
-            public string Location, SetCookie;
+            public string Location, SetCookie, Referer, Form;
             private readonly string strCookie, strPage;
 
             public Worker(string strPage, string strQuery, TextWriter writer, string strCookie) : base(strPage, strQuery, writer)
@@ -66,8 +69,15 @@ namespace NetNet.Tests
 
             public override string GetKnownRequestHeader(int index)
             {
+                if (index == HeaderReferer) return Referer;
+                if (Form != null && index == HeaderContentType) return "application/x-www-form-urlencoded";
+                if (Form != null && index == HeaderContentLength) return System.Text.Encoding.UTF8.GetByteCount(Form).ToString();
                 return index == HeaderCookie ? strCookie : base.GetKnownRequestHeader(index);
             }
+
+            public override string GetHttpVerbName() { return Form == null ? base.GetHttpVerbName() : "POST"; }
+            public override byte[] GetPreloadedEntityBody() { return Form == null ? null : System.Text.Encoding.UTF8.GetBytes(Form); }
+            public override bool IsEntireEntityBodyIsPreloaded() { return Form != null; }
 
             public override void SendStatus(int statusCode, string statusDescription) { Status = statusCode; }
 

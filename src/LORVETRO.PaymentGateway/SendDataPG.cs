@@ -7,13 +7,20 @@ using LORVETRO.PG.SendRequest;
 namespace LORVETRO.PaymentGateway
 {
     /// <summary>
-    /// SendDataPG.aspx: the deposit of a handed-over user through a bank (query or form: BankId, Amount, AccountNo, ProductId,
-    /// UPIID). Records the request, logs it and hands it to DataSender.SendDataToBank, which sends the client to the bank.
+    /// SendDataPG.aspx: the deposit of a handed-over user through a bank. Opened with the hand-off it shows the deposit form,
+    /// which posts back (BankId, Amount, AccountNo, ProductId, UPIID); the posted deposit is recorded, logged and handed to
+    /// DataSender.SendDataToBank, which sends the client to the bank.
     /// </summary>
     public class SendDataPG : BasePage
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Request.HttpMethod != "POST")
+            {
+                Response.Write("<html><head><title>Deposit</title></head><body><form method=\"post\"><p>Bank <input name=\"BankId\"/> Amount <input name=\"Amount\"/>" +
+                    " Account No <input name=\"AccountNo\"/> <input type=\"submit\" value=\"Deposit\"/></p></form></body></html>");
+                return;
+            }
             try
             {
                 string strBankId = Convert.ToString(Request["BankId"]);

@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Messaging;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.SessionState;
+using LORVETRO.GenericBL;
+using LORVETRO.PG.SendRequest;
+using Xunit;
+
+namespace NetNet.Tests
+{
+    /// <summary>Deposits through the bank stand-in (stubs/bank/bank.py on 127.0.0.1:8090), behind the licence check.</summary>
+    [Collection("WebHost")]
+    public class PGDepositTests
+    {
+        private const string C_S_BANK = "http://127.0.0.1:8090";
+        private const string C_S_QUEUE = @".\private$\pgdeposit";
+        private readonly WebHostRunner runner;
+
+        public PGDepositTests(WebHostFixture fixture)
+        {
+            Environment.SetEnvironmentVariable("MONO_MESSAGING_PROVIDER", "Mono.Messaging.RabbitMQ.RabbitMQMessagingProvider,Mono.Messaging.RabbitMQ");
+            TestSettings.LoadStartupParams();
+            runner = fixture.Runner;
+        }
+
+        /// <summary>The hand-off of CLIENT1 to the deposit page, then the deposit form posted: where the page sends the browser.</summary>
+        private string Deposit(string strAccountNo, int iAmount)
+        {
+            runner.ClearCookies();
+            string strHandOff = HttpUtility.UrlEncode(GenericMethods.EncryptData(
+                "UserID=CLIENT1&UserCode=C001&GroupId=GRP1&GroupCode=G1&Product=NETNET&Key=WA-SESSION-CLIENT1&ManagerId=MGR1", "<HANDOFF_AES_KEY>", false));
+            WebResponse res = runner.Send("PG/SendDataPG.aspx", strHandOff, null, "BankId=HDFCEPI&AccountNo=" + strAccountNo + "&Amount=" + iAmount);
+            Assert.Equal(302, res.Status);
+            return res.Location;
+        }
+
+        /// <summary>What a browser does with the bank's page: the form's action and fields.</summary>
+        private static Tuple<string, NameValueCollection> BankPage(string strUrl, string strPost = null)
+        {
+            using (WebClient client = new WebClient())
+            {
+                string strHtml;
+                if (strPost == null) strHtml = client.DownloadString(strUrl);
+                else { client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded"; strHtml = client.UploadString(strUrl, strPost); }
+                NameValueCollection nvc = new NameValueCollection();
+                foreach (Match m in Regex.Matches(strHtml, "<input type=\"hidden\" name=\"([^\"]*)\" value=\"([^\"]*)\"/>"))
+                    nvc[HttpUtility.HtmlDecode(m.Groups[1].Value)] = HttpUtility.HtmlDecode(m.Groups[2].Value);
+                return Tuple.Create(HttpUtility.HtmlDecode(Regex.Match(strHtml, "action=\"([^\"]*)\"").Groups[1].Value), nvc);
+            }
+        }
+
+        private static string Query(NameValueCollection nvc)
+        {
+            List<string> lst = new List<string>();
+            foreach (string k in nvc.AllKeys) lst.Add(k + "=" + HttpUtility.UrlEncode(nvc[k]));
+            return string.Join("&", lst);
+        }
+
+        private static List<byte[]> ReadQueue()
+        {
+            List<byte[]> lst = new List<byte[]>();
+            MessageQueue mq = MessageQueue.Exists(C_S_QUEUE) ? new MessageQueue(C_S_QUEUE) : MessageQueue.Create(C_S_QUEUE);
+            try
+            {
+                while (true)
+                {
+                    MemoryStream ms = new MemoryStream();
+                    mq.Receive(TimeSpan.FromMilliseconds(500)).BodyStream.CopyTo(ms);
+                    lst.Add(ms.ToArray());
+                }
+            }
+            catch (MessageQueueException) { }
+            return lst;
+        }
+
+        private static object Scalar(string strSql)
+        {
+            int iErr = 0; string strMsg = "";
+            return new GenericDBManipulation.DataFetcher(GenericConfigManager.PG_CONN_STRING).ExecuteScalar(strSql, ref iErr, ref strMsg);
+        }
+
+        [Fact]
+        public void HdfcDepositReturnsStoresResponseAndCreditsOneLimitMessagePerPeriodicity()
+        {
+            ReadQueue();
+            string strBankUrl = Deposit("1001001001", 1000);
+            Assert.StartsWith(C_S_BANK + "/hdfc?", strBankUrl);
+            var reply = BankPage(strBankUrl);                       // the stand-in accepted the checksum: it sends the browser back
+            Assert.Equal("http://127.0.0.1:8080/PG/ResultHDFC.aspx", reply.Item1);
+            string strTxn = reply.Item2["MerchRefNo"];
+
+            // a reply that does not come from the bank's site is refused and stores nothing
+            Assert.Contains("could not be accepted", runner.Send("PG/ResultHDFC.aspx", Query(reply.Item2), "http://127.0.0.1:9999/x", null).Body);
+            Assert.Equal(0L, Convert.ToInt64(Scalar("select count(*) from tblPGBankResponse where nTxnRefNo = '" + strTxn + "'")));
+
+            WebResponse res = runner.Send("PG/ResultHDFC.aspx", Query(reply.Item2), C_S_BANK + "/", null);
+            Assert.Contains("Transaction Completed Successfully", res.Body);
+            Assert.Equal(0, Convert.ToInt32(Scalar("select nResponseCode from tblPGBankResponse where nTxnRefNo = '" + strTxn + "'")));
+
+            List<byte[]> lstMessages = ReadQueue();
+            Assert.Equal(2, lstMessages.Count);
+            for (int i = 0; i < 2; i++)
+            {
+                byte[] b = lstMessages[i];
+                Assert.Equal(150, b.Length);
+                Assert.Equal(13000, BitConverter.ToInt16(b, 57));
+                Assert.Equal("CLIENT1", System.Text.Encoding.ASCII.GetString(b, 76, 16).TrimEnd('\0'));
+                Assert.Equal("GRP1", System.Text.Encoding.ASCII.GetString(b, 92, 16).TrimEnd('\0'));
+                Assert.Equal(100000, BitConverter.ToInt32(b, 108));     // Rs 1000 in paise
+                Assert.Equal(i + 1, BitConverter.ToInt32(b, 112));      // periodicities 1 and 2 of product 1
+                Assert.Equal(strTxn, System.Text.Encoding.ASCII.GetString(b, 120, 20).TrimEnd('\0'));
+            }
+        }
+
+        [Fact]
+        public void FailedReturnStoresTheFailureAndQueuesNothing()
+        {
+            ReadQueue();
+            var reply = BankPage(Deposit("2002002002", 1000));      // more than the account's balance
+            string strTxn = reply.Item2["MerchRefNo"];
+            Assert.Contains("Transaction Failed", runner.Send("PG/ResultHDFC.aspx", Query(reply.Item2), C_S_BANK, null).Body);
+            Assert.Equal(1, Convert.ToInt32(Scalar("select nResponseCode from tblPGBankResponse where nTxnRefNo = '" + strTxn + "'")));
+            Assert.Empty(ReadQueue());
+        }
+
+        /// <summary>BankResponse keeps the reference numbers in the session: a request context with a session.</summary>
+        private static void WithSession()
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+        }
+
+        private static BankRequest Request(string strAccountNo, double dblAmount)
+        {
+            return new BankRequest { AgencyId = "AXISNETNET", MemberLoginId = "ATOMNETNET", MemberPassword = "Test@123", TransactionType = "NBFundTransfer",
+                Product = "1", ATOMRequestHASHKey = "QVRPTVJFUUhBU0hLRVkwMQ==", BlockThirdParty = "1", FromCustomerId = "CLIENT1", AccountCustId = "CLIENT1",
+                FromAccountNo = strAccountNo, Amount = dblAmount, TransactionRefNo = DateTime.Now.Ticks.ToString().Substring(4), DateTime = "10/12/2026 10:00:00" };
+        }
+
+        [Fact]
+        public void AxisAtomAndS2SRepliesParseToTheirResponseCodes()
+        {
+            WithSession();
+            BankResponse axis = new BankResponse();
+            string strAxisQS = Request("1001001001", 10).FormQueryString("2", "http://127.0.0.1:8080/PG/ResultAxis.aspx");
+            axis.FromQueryString(BankPage(C_S_BANK + "/axis", "QS=" + HttpUtility.UrlEncode(strAxisQS) + "&RU=x").Item2, "2", "AXIS", "1");
+            Assert.Equal(0, axis.ResponseCode);
+
+            BankRequest atomRequest = Request("2002002002", 500);   // more than the balance: the bank answers with a failure
+            string strAtom = atomRequest.FormQueryString("10", "http://127.0.0.1:8080/PG/ResultAtom.aspx");
+            BankResponse atom = new BankResponse();
+            atom.FromQueryString(BankPage(C_S_BANK + "/atom", strAtom).Item2, "10", "ATOMPG", "1");
+            Assert.Equal(1, atom.ResponseCode);
+            Assert.Equal(atomRequest.TransactionRefNo, atom.TransactionReferenceNo);
+            Assert.Equal(400, BankStatus(C_S_BANK + "/atom", strAtom.Replace("amt=500", "amt=5")));   // signature no longer matches
+
+            XMLGenerator xml = new XMLGenerator();
+            foreach (var hold in new[] { Tuple.Create(25.0, 0), Tuple.Create(1e9, 1) })
+            {
+                BankRequest s2s = Request("1001001001", hold.Item1);
+                s2s.AgencyId = "BOINETNET";
+                s2s.TransactionId = 1;
+                BankResponse boi = new BankResponse();
+                boi.FromXML(xml.CreateHTTPRequest(C_S_BANK + "/fcrtxn", HttpUtility.UrlEncode(s2s.FormXMLString("3"))), "3", "BOIHOLD");
+                Assert.Equal(hold.Item2, boi.ResponseCode);
+                Assert.Equal("17P", boi.MessageId);
+            }
+        }
+
+        private static int BankStatus(string strUrl, string strPost)
+        {
+            try { new WebClient().UploadString(strUrl, strPost); return 200; }
+            catch (WebException ex) { return (int)((HttpWebResponse)ex.Response).StatusCode; }
+        }
+    }
+}
