@@ -33,7 +33,7 @@ namespace NetNet.Tests
         {
             runner.ClearCookies();
             string strHandOff = HttpUtility.UrlEncode(GenericMethods.EncryptData(
-                "UserID=CLIENT1&UserCode=C001&GroupId=GRP1&GroupCode=G1&Product=NETNET&Key=WA-SESSION-CLIENT1&ManagerId=MGR1", "<HANDOFF_AES_KEY>", false));
+                "UserID=CLIENT1&UserCode=C001&GroupId=GRP1&GroupCode=G1&Product=NETNETSL&Key=WA-SESSION-CLIENT1&ManagerId=MGR1", "<HANDOFF_AES_KEY>", false));
             WebResponse res = runner.Send("PG/SendDataPG.aspx", strHandOff, null, "BankId=HDFCEPI&AccountNo=" + strAccountNo + "&Amount=" + iAmount);
             Assert.Equal(302, res.Status);
             return res.Location;
@@ -70,7 +70,9 @@ namespace NetNet.Tests
                 while (true)
                 {
                     MemoryStream ms = new MemoryStream();
-                    mq.Receive(TimeSpan.FromMilliseconds(500)).BodyStream.CopyTo(ms);
+                    Stream body = mq.Receive(TimeSpan.FromMilliseconds(500)).BodyStream;
+                    body.Position = 0;
+                    body.CopyTo(ms);
                     lst.Add(ms.ToArray());
                 }
             }
@@ -146,31 +148,39 @@ namespace NetNet.Tests
         [Fact]
         public void AxisAtomAndS2SRepliesParseToTheirResponseCodes()
         {
+            // Axis within the balance; ATOM past it, then with a tampered amount; BOI FCRTXN hold within and past the balance
+            Assert.Equal("0|1|True|400|0 17P|1 17P", runner.Call(AxisAtomAndS2SReplies));
+        }
+
+        /// <summary>Runs in the ASP.NET domain (BankResponse keeps the reference numbers in the session).</summary>
+        private static string AxisAtomAndS2SReplies()
+        {
             WithSession();
+            List<string> lst = new List<string>();
             BankResponse axis = new BankResponse();
             string strAxisQS = Request("1001001001", 10).FormQueryString("2", "http://127.0.0.1:8080/PG/ResultAxis.aspx");
             axis.FromQueryString(BankPage(C_S_BANK + "/axis", "QS=" + HttpUtility.UrlEncode(strAxisQS) + "&RU=x").Item2, "2", "AXIS", "1");
-            Assert.Equal(0, axis.ResponseCode);
+            lst.Add(axis.ResponseCode.ToString());
 
             BankRequest atomRequest = Request("2002002002", 500);   // more than the balance: the bank answers with a failure
             string strAtom = atomRequest.FormQueryString("10", "http://127.0.0.1:8080/PG/ResultAtom.aspx");
             BankResponse atom = new BankResponse();
             atom.FromQueryString(BankPage(C_S_BANK + "/atom", strAtom).Item2, "10", "ATOMPG", "1");
-            Assert.Equal(1, atom.ResponseCode);
-            Assert.Equal(atomRequest.TransactionRefNo, atom.TransactionReferenceNo);
-            Assert.Equal(400, BankStatus(C_S_BANK + "/atom", strAtom.Replace("amt=500", "amt=5")));   // signature no longer matches
+            lst.Add(atom.ResponseCode.ToString());
+            lst.Add((atomRequest.TransactionRefNo == atom.TransactionReferenceNo).ToString());
+            lst.Add(BankStatus(C_S_BANK + "/atom", strAtom.Replace("amt=500", "amt=5")).ToString());   // signature no longer matches
 
             XMLGenerator xml = new XMLGenerator();
-            foreach (var hold in new[] { Tuple.Create(25.0, 0), Tuple.Create(1e9, 1) })
+            foreach (double dblHold in new[] { 25.0, 1e9 })
             {
-                BankRequest s2s = Request("1001001001", hold.Item1);
+                BankRequest s2s = Request("1001001001", dblHold);
                 s2s.AgencyId = "BOINETNET";
                 s2s.TransactionId = 1;
                 BankResponse boi = new BankResponse();
                 boi.FromXML(xml.CreateHTTPRequest(C_S_BANK + "/fcrtxn", HttpUtility.UrlEncode(s2s.FormXMLString("3"))), "3", "BOIHOLD");
-                Assert.Equal(hold.Item2, boi.ResponseCode);
-                Assert.Equal("17P", boi.MessageId);
+                lst.Add(boi.ResponseCode + " " + boi.MessageId);
             }
+            return string.Join("|", lst);
         }
 
         private static int BankStatus(string strUrl, string strPost)

@@ -35,6 +35,9 @@ namespace NetNet.Tests
 
         public void ClearCookies() { strCookie = null; }
 
+        /// <summary>Runs a test's check inside the ASP.NET domain.</summary>
+        public T Call<T>(Func<T> fnCheck) { return fnCheck(); }
+
         public WebResponse Get(string strPage, string strQuery) { return Send(strPage, strQuery, null, null); }
 
         /// <summary>A request with a Referer and, when strForm is given, a form POST.</summary>

@@ -28,7 +28,7 @@ namespace LORVETRO.PaymentGateway
                 string strUserId = Convert.ToString(Session["UserID"]);
                 string strGroupId = Convert.ToString(Session["GroupId"]);
                 double dblAmount;
-                if (IsInactiveUser || strUserId == "" || !double.TryParse(Request["Amount"], out dblAmount) || dblAmount <= 0)
+                if (strUserId == "" || !double.TryParse(Request["Amount"], out dblAmount) || dblAmount <= 0)
                 {
                     Response.Redirect("Error.aspx?Msg=" + Server.UrlEncode("Invalid deposit request"), false);
                     return;
