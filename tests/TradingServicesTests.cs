@@ -10,12 +10,15 @@ using Xunit;
 namespace NetNet.Tests
 {
     /// <summary>The session, chart and server-time jobs of the terminal services, behind the licence check.</summary>
+    [Collection("WebHost")]
     public class TradingServicesTests
     {
         private const string C_LIVE = "TOKEN-LIVE-1", C_EXPIRED = "TOKEN-OLD-2";
+        private readonly WebHostFixture host;
 
-        public TradingServicesTests()
+        public TradingServicesTests(WebHostFixture host)
         {
+            this.host = host;
             TestSettings.LoadStartupParams();
             // the seed's live session was used just now, the expired one a day ago
             DatabaseFactory.CreateDatabase(GenericMethods.GetSITemplateObject("DEFAULT").OCProfileDBConString, true).ExecuteNonQuery(CommandType.Text,
@@ -82,6 +85,17 @@ namespace NetNet.Tests
             DateTime dtServer = DateTime.ParseExact(time.ResponseString, "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             Assert.InRange((dtServer - DateTime.Now).TotalMinutes, -2, 2);
             Assert.False(DataFetcher.GetCurrentManagerDateTime("", C_EXPIRED, Constants.RequestProduct.SL, "T1").ResponseStatus);
+        }
+
+        [Fact]
+        public void SoapCallThroughTheHostIsAnsweredByTheService()
+        {
+            var response = host.Runner.PostSoap("ChartWCF.svc", "\"urn:ChartWCF/GetScripContractCode\"",
+                "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><GetScripContractCode>" +
+                "<strRequest>1=1|7=2885</strRequest><strOCToken>TOKEN-LIVE-1</strOCToken><strOCTransactionId>T1</strOCTransactionId>" +
+                "</GetScripContractCode></s:Body></s:Envelope>");
+            Assert.Equal(200, response.Status);
+            Assert.Contains(">RELIANCE-EQ<", response.Body);
         }
     }
 }

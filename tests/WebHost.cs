@@ -37,8 +37,19 @@ namespace NetNet.Tests
 
         public WebResponse Get(string strPage, string strQuery)
         {
+            return Send(strPage, strQuery, null, null);
+        }
+
+        /// <summary>A SOAP 1.1 call: the envelope POSTed as text/xml with its SOAPAction.</summary>
+        public WebResponse PostSoap(string strPage, string strSoapAction, string strEnvelope)
+        {
+            return Send(strPage, string.Empty, strSoapAction, System.Text.Encoding.UTF8.GetBytes(strEnvelope));
+        }
+
+        private WebResponse Send(string strPage, string strQuery, string strSoapAction, byte[] arrBody)
+        {
             StringWriter writer = new StringWriter();
-            Worker worker = new Worker(strPage, strQuery, writer, strCookie);
+            Worker worker = new Worker(strPage, strQuery, writer, strCookie) { SoapAction = strSoapAction, Body = arrBody };
             HttpRuntime.ProcessRequest(worker);
             worker.Done.WaitOne(120000);
             if (worker.SetCookie != null) strCookie = worker.SetCookie;
@@ -49,7 +60,8 @@ namespace NetNet.Tests
         {
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
             public int Status = 200;
-            public string Location, SetCookie;
+            public string Location, SetCookie, SoapAction;
+            public byte[] Body;
             private readonly string strCookie, strPage;
 
             public Worker(string strPage, string strQuery, TextWriter writer, string strCookie) : base(strPage, strQuery, writer)
@@ -66,8 +78,17 @@ namespace NetNet.Tests
 
             public override string GetKnownRequestHeader(int index)
             {
-                return index == HeaderCookie ? strCookie : base.GetKnownRequestHeader(index);
+                if (index == HeaderCookie) return strCookie;
+                if (Body != null && index == HeaderContentType) return "text/xml; charset=utf-8";
+                if (Body != null && index == HeaderContentLength) return Body.Length.ToString();
+                return base.GetKnownRequestHeader(index);
             }
+
+            public override string GetHttpVerbName() { return Body == null ? base.GetHttpVerbName() : "POST"; }
+            public override string GetUnknownRequestHeader(string name) { return name == "SOAPAction" ? SoapAction : base.GetUnknownRequestHeader(name); }
+            public override string[][] GetUnknownRequestHeaders() { return SoapAction == null ? base.GetUnknownRequestHeaders() : new[] { new[] { "SOAPAction", SoapAction } }; }
+            public override byte[] GetPreloadedEntityBody() { return Body; }
+            public override bool IsEntireEntityBodyIsPreloaded() { return Body != null; }
 
             public override void SendStatus(int statusCode, string statusDescription) { Status = statusCode; }
 
