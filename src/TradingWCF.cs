@@ -1,6 +1,5 @@
 using LORVETRO.GenericBL;
 using GenericDBManipulation;
-using RestDataContracts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
