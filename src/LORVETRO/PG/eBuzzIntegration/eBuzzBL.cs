@@ -4,7 +4,7 @@ namespace LORVETRO.PG.eBuzzIntegration
 {
     /// <summary>
     /// eBuzz alerts to the client. No alert gateway is reachable here, so each alert is written to the PG log's
-    /// eBuzz outbox (PG_LOGFILE_PATH\eBuzz) as the text the client would receive.
+    /// eBuzz outbox (PG_LOGFILE_PATH/eBuzz/yyyyMMdd.txt) as the text the client would receive.
     /// </summary>
     public class eBuzzBL
     {
@@ -20,7 +20,10 @@ namespace LORVETRO.PG.eBuzzIntegration
                 {
                     string strAlert = "Dear " + strLoginId + " (" + strGroupId + "), Rs. " + strAmount + " transferred " + strMode.ToLower() + " from " +
                         strBankName + " a/c " + strFromAccNo + " to your " + strProductName + " account on " + strDate + ". Ref No " + strTxnRefNo + ".";
-                    new LORVETRO.PG.LogWriter(System.IO.Path.Combine(LORVETRO.GenericBL.PGConfigManager.PG_LOGFILE_PATH, "eBuzz")).WriteLog(strAlert);
+                    string strFolder = System.IO.Path.Combine(LORVETRO.GenericBL.PGConfigManager.PG_LOGFILE_PATH, "eBuzz");
+                    System.IO.Directory.CreateDirectory(strFolder);
+                    System.IO.File.AppendAllText(System.IO.Path.Combine(strFolder, DateTime.Now.ToString("yyyyMMdd") + ".txt"),
+                        DateTime.Now.ToString("HH:mm:ss") + " : " + strAlert + Environment.NewLine);
                 }
                 catch (Exception ex)
                 {
