@@ -245,3 +245,67 @@ BEGIN
      WHERE s.nMarketSegmentId = p_nSeg AND s.nToken = p_nToken GROUP BY s.nLowDPR, s.nHighDPR;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 6: the OM database's side of fund allocation and withdrawals (clsPGFundAllocation runs the same statements on the
+-- PG and, for ODIN users, the OM database; see db/pg.sql's issue 6 block for the rules; amounts in paise). The OMS marks
+-- a withdrawal it has carried out with nOMSStatus = 1, which CheckResponse polls through stp_GetPGTransactionId.
+CREATE TABLE tblPGProductBalance (sClientId VARCHAR(30), sGroupId VARCHAR(20), nProductId INT, nAmount DECIMAL(18,2),
+    PRIMARY KEY (sClientId, sGroupId, nProductId));
+CREATE TABLE tblPGFundWithdrawalRequest (nId INT AUTO_INCREMENT PRIMARY KEY, nFromProduct INT, nToProduct INT, sClientId VARCHAR(30),
+    nAmount DECIMAL(18,2), sTxnRefNo VARCHAR(30), sCreatedBy VARCHAR(30), sGroupId VARCHAR(20), nSentToOMS INT, cStatus VARCHAR(1) DEFAULT 'P',
+    nOMSStatus INT DEFAULT 0, dtCreated DATETIME DEFAULT NOW(), dtUpdated DATETIME);
+CREATE TABLE tblPGFundMovement (nId INT AUTO_INCREMENT PRIMARY KEY, nFromProduct INT, nToProduct INT, sClientId VARCHAR(30), nAmount DECIMAL(18,2),
+    sTxnRefNo VARCHAR(30), sSource VARCHAR(10), sCreatedBy VARCHAR(30), sGroupId VARCHAR(20), dtCreated DATETIME DEFAULT NOW());
+INSERT INTO tblPGProductBalance VALUES ('CLIENT1', 'GRP1', 1, 500000), ('CLIENT1', 'GRP1', 7, 0), ('CLIENT1', 'GRP1', 8, 100000);
+
+DELIMITER //
+-- 'A' (product 0): the total of the client's products; 'S': the one product
+CREATE PROCEDURE stp_PGGetAvailableBalance(IN p_nProductCode INT, IN p_sUserId VARCHAR(30), IN p_cFlag VARCHAR(1), IN p_sGroupId VARCHAR(20))
+BEGIN
+    SELECT COALESCE(SUM(nAmount), 0) AS nAmount FROM tblPGProductBalance
+    WHERE sClientId = p_sUserId AND sGroupId = p_sGroupId AND (p_cFlag = 'A' OR nProductId = p_nProductCode);
+END //
+CREATE PROCEDURE stp_GetPGTransactionId(IN p_sTxnRefNo VARCHAR(30))
+BEGIN
+    SELECT COALESCE(MAX(nOMSStatus), 0) AS nOMSStatus FROM tblPGFundWithdrawalRequest WHERE sTxnRefNo = p_sTxnRefNo;
+END //
+CREATE PROCEDURE stp_PGInsertFundWithdrawalRequest(IN p_nFromProduct INT, IN p_nToProduct INT, IN p_sClientId VARCHAR(30), IN p_nAmount DECIMAL(18,2),
+    IN p_sTxnRefNo VARCHAR(30), IN p_sCreatedBy VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_nSentToOMS INT)
+BEGIN
+    INSERT INTO tblPGFundWithdrawalRequest (nFromProduct, nToProduct, sClientId, nAmount, sTxnRefNo, sCreatedBy, sGroupId, nSentToOMS)
+    VALUES (p_nFromProduct, p_nToProduct, p_sClientId, p_nAmount, p_sTxnRefNo, p_sCreatedBy, p_sGroupId, p_nSentToOMS);
+END //
+CREATE PROCEDURE stp_PGMoveFunds(IN p_nFromProduct INT, IN p_nToProduct INT, IN p_sClientId VARCHAR(30), IN p_nAmount DECIMAL(18,2),
+    IN p_sTxnRefNo VARCHAR(30), IN p_sSource VARCHAR(10), IN p_sCreatedBy VARCHAR(30), IN p_sGroupId VARCHAR(20))
+BEGIN
+    IF p_nAmount <= 0 OR p_nFromProduct = p_nToProduct OR COALESCE((SELECT nAmount FROM tblPGProductBalance WHERE sClientId = p_sClientId
+        AND sGroupId = p_sGroupId AND nProductId = p_nFromProduct), 0) < p_nAmount THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Insufficient balance in the product';
+    END IF;
+    UPDATE tblPGProductBalance SET nAmount = nAmount - p_nAmount WHERE sClientId = p_sClientId AND sGroupId = p_sGroupId AND nProductId = p_nFromProduct;
+    INSERT INTO tblPGProductBalance VALUES (p_sClientId, p_sGroupId, p_nToProduct, p_nAmount) ON DUPLICATE KEY UPDATE nAmount = nAmount + p_nAmount;
+    INSERT INTO tblPGFundMovement (nFromProduct, nToProduct, sClientId, nAmount, sTxnRefNo, sSource, sCreatedBy, sGroupId)
+    VALUES (p_nFromProduct, p_nToProduct, p_sClientId, p_nAmount, p_sTxnRefNo, p_sSource, p_sCreatedBy, p_sGroupId);
+END //
+CREATE PROCEDURE stp_PGUpdateFundWithdrawalStatus(IN p_sClientId VARCHAR(30), IN p_sTxnRefNo VARCHAR(30), IN p_sStatus VARCHAR(1), IN p_nAdminUser INT)
+BEGIN
+    DECLARE v_cStatus VARCHAR(1);
+    DECLARE v_nFrom, v_nTo INT;
+    DECLARE v_nAmount DECIMAL(18,2);
+    DECLARE v_sGroupId VARCHAR(20);
+    SELECT cStatus, nFromProduct, nToProduct, nAmount, sGroupId INTO v_cStatus, v_nFrom, v_nTo, v_nAmount, v_sGroupId
+    FROM tblPGFundWithdrawalRequest WHERE sTxnRefNo = p_sTxnRefNo AND sClientId = p_sClientId LIMIT 1;
+    IF v_cStatus IS NULL THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'No such withdrawal request';
+    ELSEIF v_cStatus <> 'P' THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'The request is no longer pending';
+    ELSEIF (p_nAdminUser = 0 AND p_sStatus <> 'C') OR (p_nAdminUser <> 0 AND p_sStatus NOT IN ('A', 'R')) THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'The status may not be set by this user';
+    END IF;
+    IF p_sStatus = 'A' THEN
+        CALL stp_PGMoveFunds(v_nFrom, v_nTo, p_sClientId, v_nAmount, p_sTxnRefNo, 'FW', 'ADMIN', v_sGroupId);
+    END IF;
+    UPDATE tblPGFundWithdrawalRequest SET cStatus = p_sStatus, dtUpdated = NOW() WHERE sTxnRefNo = p_sTxnRefNo AND sClientId = p_sClientId;
+END //
+DELIMITER ;

@@ -152,3 +152,197 @@ BEGIN
     VALUES (p_nFundRef, p_sClientId, p_nAmount, p_sTxnRefNo, p_sSource, p_sCreatedBy, p_sGroupId);
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 6: fund allocation between products (clsPGFundAllocation; FundAllocation.aspx, ProcessSendData.aspx), withdrawal
+-- requests (FundWithdrawalRequests.aspx), BOB/Axis hold and release (ResultBOB.aspx, AxisHoldRelease.aspx), ING OTAC
+-- records (OTACDetails.aspx) and the terminal's PG service (PGWCF, WEBBL/DataFetcher.PG.cs). Product balances, moves
+-- and withdrawals are kept in paise (clsPGFundAllocation's "DB unit", amount x 100); the reports answer rupees.
+-- Products: 1 equity (the OMS's limits), 7 IPO, 8 mutual fund. A withdrawal request is P(ending) until the client
+-- C(ancels) it or an admin A(pproves: the funds move) or R(ejects) it; the OM database keeps a copy (db/odin.sql).
+-- Dates are asked as yyyyMMdd numbers.
+CREATE TABLE tblPGProductBalance (sClientId VARCHAR(30), sGroupId VARCHAR(20), nProductId INT, nAmount DECIMAL(18,2),
+    PRIMARY KEY (sClientId, sGroupId, nProductId));
+CREATE TABLE tblPGFundWithdrawalRequest (nId INT AUTO_INCREMENT PRIMARY KEY, nFromProduct INT, nToProduct INT, sClientId VARCHAR(30),
+    nAmount DECIMAL(18,2), sTxnRefNo VARCHAR(30), sCreatedBy VARCHAR(30), sGroupId VARCHAR(20), nSentToOMS INT, cStatus VARCHAR(1) DEFAULT 'P',
+    nOMSStatus INT DEFAULT 0, dtCreated DATETIME DEFAULT NOW(), dtUpdated DATETIME);
+CREATE TABLE tblPGFundMovement (nId INT AUTO_INCREMENT PRIMARY KEY, nFromProduct INT, nToProduct INT, sClientId VARCHAR(30), nAmount DECIMAL(18,2),
+    sTxnRefNo VARCHAR(30), sSource VARCHAR(10), sCreatedBy VARCHAR(30), sGroupId VARCHAR(20), dtCreated DATETIME DEFAULT NOW());
+CREATE TABLE tblPGPrioritySettings (sClientId VARCHAR(30), sGroupId VARCHAR(20), nProductId INT, nPriority INT);
+CREATE TABLE tblPGManagerStatus (sManagerIp VARCHAR(50) PRIMARY KEY, sStatus VARCHAR(2));
+CREATE TABLE tblPGUniqueId (sType VARCHAR(5) PRIMARY KEY, nLastId BIGINT);
+CREATE TABLE tblPGOMSError (sTxnRefNo VARCHAR(30), dtCreated DATETIME DEFAULT NOW());
+CREATE TABLE tblPGOTACDetails (sClientId VARCHAR(30), sGroupId VARCHAR(20), nFailureAttempts INT, sTxnRefNo VARCHAR(30), dtUpdated DATETIME,
+    PRIMARY KEY (sClientId, sGroupId));
+CREATE TABLE tblPGBOBRequestResponse (sTxnRefNo VARCHAR(30) PRIMARY KEY, sBankId VARCHAR(20), sUserId VARCHAR(30), sGroupId VARCHAR(20),
+    nRequestType INT, nBlockedAmt DECIMAL(18,2), nAvailBalance DECIMAL(18,2), bRespReceived INT, sResponse VARCHAR(500), sEnteredBy VARCHAR(30),
+    dtUpdated DATETIME);
+CREATE TABLE tblPGPayoutRequest (sTxnRefNo VARCHAR(30) PRIMARY KEY, sClientId VARCHAR(30), sGroupId VARCHAR(20), sExchange VARCHAR(20),
+    sNarration VARCHAR(200), nAmount DECIMAL(18,2), cStatus VARCHAR(1) DEFAULT 'P', dtCreated DATETIME DEFAULT NOW());
+
+INSERT INTO tblPGProductBalance VALUES ('CLIENT1', 'GRP1', 1, 500000), ('CLIENT1', 'GRP1', 7, 0), ('CLIENT1', 'GRP1', 8, 100000);
+INSERT INTO tblPGPrioritySettings VALUES ('CLIENT1', 'GRP1', 1, 1), ('CLIENT1', 'GRP1', 8, 2);
+INSERT INTO tblPGManagerStatus VALUES ('127.0.0.1', '1');
+INSERT INTO tblPGUniqueId VALUES ('12', 1000);
+-- BOB eDrishti (group 30): DataSender sends the client to ResultBOB.aspx, which puts the hold on the bank's queue
+INSERT INTO tblPGBankMaster VALUES ('BOB', 'Bank of Baroda', 30, 'EPI', '1', '', 'http://127.0.0.1:8080/PG/ResultBOB.aspx', '', '', 1);
+INSERT INTO tblPGBankMerchant VALUES ('BOB', '1', '', 'BOBNETNET', '', '', '', '', '');
+
+DELIMITER //
+CREATE PROCEDURE stp_PGInsertFundWithdrawalRequest(IN p_nFromProduct INT, IN p_nToProduct INT, IN p_sClientId VARCHAR(30), IN p_nAmount DECIMAL(18,2),
+    IN p_sTxnRefNo VARCHAR(30), IN p_sCreatedBy VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_nSentToOMS INT)
+BEGIN
+    INSERT INTO tblPGFundWithdrawalRequest (nFromProduct, nToProduct, sClientId, nAmount, sTxnRefNo, sCreatedBy, sGroupId, nSentToOMS)
+    VALUES (p_nFromProduct, p_nToProduct, p_sClientId, p_nAmount, p_sTxnRefNo, p_sCreatedBy, p_sGroupId, p_nSentToOMS);
+END //
+CREATE PROCEDURE stp_PGMoveFunds(IN p_nFromProduct INT, IN p_nToProduct INT, IN p_sClientId VARCHAR(30), IN p_nAmount DECIMAL(18,2),
+    IN p_sTxnRefNo VARCHAR(30), IN p_sSource VARCHAR(10), IN p_sCreatedBy VARCHAR(30), IN p_sGroupId VARCHAR(20))
+BEGIN
+    IF p_nAmount <= 0 OR p_nFromProduct = p_nToProduct OR COALESCE((SELECT nAmount FROM tblPGProductBalance WHERE sClientId = p_sClientId
+        AND sGroupId = p_sGroupId AND nProductId = p_nFromProduct), 0) < p_nAmount THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Insufficient balance in the product';
+    END IF;
+    UPDATE tblPGProductBalance SET nAmount = nAmount - p_nAmount WHERE sClientId = p_sClientId AND sGroupId = p_sGroupId AND nProductId = p_nFromProduct;
+    INSERT INTO tblPGProductBalance VALUES (p_sClientId, p_sGroupId, p_nToProduct, p_nAmount) ON DUPLICATE KEY UPDATE nAmount = nAmount + p_nAmount;
+    INSERT INTO tblPGFundMovement (nFromProduct, nToProduct, sClientId, nAmount, sTxnRefNo, sSource, sCreatedBy, sGroupId)
+    VALUES (p_nFromProduct, p_nToProduct, p_sClientId, p_nAmount, p_sTxnRefNo, p_sSource, p_sCreatedBy, p_sGroupId);
+END //
+-- a client (p_nAdminUser 0) may only cancel, an admin approve or reject, a pending request; approval moves the funds
+CREATE PROCEDURE stp_PGUpdateFundWithdrawalStatus(IN p_sClientId VARCHAR(30), IN p_sTxnRefNo VARCHAR(30), IN p_sStatus VARCHAR(1), IN p_nAdminUser INT)
+BEGIN
+    DECLARE v_cStatus VARCHAR(1);
+    DECLARE v_nFrom, v_nTo INT;
+    DECLARE v_nAmount DECIMAL(18,2);
+    DECLARE v_sGroupId VARCHAR(20);
+    SELECT cStatus, nFromProduct, nToProduct, nAmount, sGroupId INTO v_cStatus, v_nFrom, v_nTo, v_nAmount, v_sGroupId
+    FROM tblPGFundWithdrawalRequest WHERE sTxnRefNo = p_sTxnRefNo AND sClientId = p_sClientId LIMIT 1;
+    IF v_cStatus IS NULL THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'No such withdrawal request';
+    ELSEIF v_cStatus <> 'P' THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'The request is no longer pending';
+    ELSEIF (p_nAdminUser = 0 AND p_sStatus <> 'C') OR (p_nAdminUser <> 0 AND p_sStatus NOT IN ('A', 'R')) THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'The status may not be set by this user';
+    END IF;
+    IF p_sStatus = 'A' THEN
+        CALL stp_PGMoveFunds(v_nFrom, v_nTo, p_sClientId, v_nAmount, p_sTxnRefNo, 'FW', 'ADMIN', v_sGroupId);
+    END IF;
+    UPDATE tblPGFundWithdrawalRequest SET cStatus = p_sStatus, dtUpdated = NOW() WHERE sTxnRefNo = p_sTxnRefNo AND sClientId = p_sClientId;
+END //
+-- a client sees his own requests; an admin those of the client asked for (all when none), of every group
+CREATE PROCEDURE stp_PGGetFundsWithdrawalRequests(IN p_sClientId VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_nFromDate BIGINT, IN p_nToDate BIGINT,
+    IN p_sStatus VARCHAR(1), IN p_bAdminUser INT)
+BEGIN
+    SELECT sTxnRefNo, sClientId, sGroupId, nFromProduct, nToProduct, CAST(nAmount / 100 AS DECIMAL(18,2)) AS nAmount, cStatus, dtCreated FROM tblPGFundWithdrawalRequest
+    WHERE (p_sClientId = '' AND p_bAdminUser <> 0 OR sClientId = p_sClientId AND (p_bAdminUser <> 0 OR sGroupId = p_sGroupId))
+      AND DATE_FORMAT(dtCreated, '%Y%m%d') + 0 BETWEEN p_nFromDate AND p_nToDate AND (p_sStatus = '' OR cStatus = p_sStatus)
+    ORDER BY nId DESC;
+END //
+CREATE PROCEDURE stp_PGDeleteFundAllocation(IN p_sTxnRefNo VARCHAR(30))
+BEGIN
+    DELETE FROM tblPGFundAllocationRequest WHERE sTxnRefNo = p_sTxnRefNo;
+    IF ROW_COUNT() = 0 THEN
+        SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'No fund allocation on hold';
+    END IF;
+END //
+-- the user's products in his priority order (unset ones last); 'A' (the addition screen): those without a priority
+CREATE PROCEDURE stp_GetPGPrioritySettings(IN p_sUserId VARCHAR(30), IN p_sFlag VARCHAR(1), IN p_sGroupId VARCHAR(20))
+BEGIN
+    SELECT p.sProductId, p.sProductName, s.nPriority FROM tblPGProduct p
+    LEFT JOIN tblPGPrioritySettings s ON s.nProductId = p.sProductId AND s.sClientId = p_sUserId AND s.sGroupId = p_sGroupId
+    WHERE p.sManagerVersion = '' AND (p_sFlag <> 'A' OR s.nPriority IS NULL) ORDER BY COALESCE(s.nPriority, 99), p.sProductId + 0;
+END //
+CREATE PROCEDURE stp_GetManagerStatus(IN p_sManagerIp VARCHAR(50))
+BEGIN
+    SELECT sStatus FROM tblPGManagerStatus WHERE sManagerIp = p_sManagerIp;
+END //
+CREATE PROCEDURE stp_GetUniqueID(IN p_sType VARCHAR(5))
+BEGIN
+    UPDATE tblPGUniqueId SET nLastId = LAST_INSERT_ID(nLastId + 1) WHERE sType = p_sType;
+    SELECT CONCAT(DATE_FORMAT(NOW(), '%y%m%d'), LAST_INSERT_ID()) AS sUniqueId;
+END //
+CREATE PROCEDURE stp_InsertPGOMSError(IN p_sTxnRefNo VARCHAR(30))
+BEGIN
+    INSERT INTO tblPGOMSError (sTxnRefNo) VALUES (p_sTxnRefNo);
+END //
+-- ING OTAC: the client's record while it is younger than the expiry (minutes), flagged blocked at the failure limit
+CREATE PROCEDURE stp_PGGetOTACDetails(IN p_sClientId VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_nExpiryMinutes INT, IN p_nMaxFailures INT)
+BEGIN
+    SELECT sClientId, sGroupId, nFailureAttempts, sTxnRefNo, dtUpdated, IF(nFailureAttempts >= p_nMaxFailures, 'Y', 'N') AS cBlocked
+    FROM tblPGOTACDetails WHERE sClientId = p_sClientId AND sGroupId = p_sGroupId AND dtUpdated >= NOW() - INTERVAL p_nExpiryMinutes MINUTE;
+END //
+CREATE PROCEDURE stp_PGAddUpdateOTACDetails(IN p_sClientId VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_nFailureAttempts INT, IN p_sTxnRefNo VARCHAR(30))
+BEGIN
+    INSERT INTO tblPGOTACDetails VALUES (p_sClientId, p_sGroupId, p_nFailureAttempts, p_sTxnRefNo, NOW())
+    ON DUPLICATE KEY UPDATE nFailureAttempts = p_nFailureAttempts, sTxnRefNo = p_sTxnRefNo, dtUpdated = NOW();
+END //
+CREATE PROCEDURE stp_PGDeleteOTACDetails(IN p_sClientId VARCHAR(30), IN p_sGroupId VARCHAR(20))
+BEGIN
+    DELETE FROM tblPGOTACDetails WHERE sClientId = p_sClientId AND sGroupId = p_sGroupId;
+END //
+-- BOB/Axis: the hold, release or balance enquiry sent to the bank's queue (1 balance, 2 hold, 3 release), updated on a resend
+CREATE PROCEDURE stp_PGUpdateBOBRequestResponse(IN p_sBankId VARCHAR(20), IN p_sTxnRefNo VARCHAR(30), IN p_sUserId VARCHAR(30), IN p_sGroupId VARCHAR(20),
+    IN p_nRequestType INT, IN p_nBlockedAmt DECIMAL(18,2), IN p_nAvailBalance DECIMAL(18,2), IN p_bRespReceived INT, IN p_sResponse VARCHAR(500),
+    IN p_sEnteredBy VARCHAR(30))
+BEGIN
+    INSERT INTO tblPGBOBRequestResponse VALUES (p_sTxnRefNo, p_sBankId, p_sUserId, p_sGroupId, p_nRequestType, p_nBlockedAmt, p_nAvailBalance,
+        p_bRespReceived, p_sResponse, p_sEnteredBy, NOW())
+    ON DUPLICATE KEY UPDATE nRequestType = p_nRequestType, nBlockedAmt = p_nBlockedAmt, nAvailBalance = p_nAvailBalance,
+        bRespReceived = p_bRespReceived, sResponse = p_sResponse, sEnteredBy = p_sEnteredBy, dtUpdated = NOW();
+END //
+-- PGWCF: what is on hold with a bank (holds less releases) and whether the bank serves the product
+CREATE PROCEDURE stp_PGGetHoldDetails(IN p_sUserId VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_sBankId VARCHAR(20), IN p_sProductId VARCHAR(10))
+BEGIN
+    SELECT COALESCE(SUM(CASE nRequestType WHEN 2 THEN nBlockedAmt WHEN 3 THEN -nBlockedAmt ELSE 0 END), 0) AS nHeld,
+        (SELECT COUNT(*) FROM tblPGBankMerchant WHERE sBankId = p_sBankId AND sProductId = p_sProductId) AS nBankAllowed
+    FROM tblPGBOBRequestResponse WHERE sUserId = p_sUserId AND sGroupId = p_sGroupId AND sBankId = p_sBankId;
+END //
+CREATE PROCEDURE stp_PGGetBanks(IN p_nActiveOnly INT)
+BEGIN
+    SELECT sBankId, sBankName, nGroupId, sInterfaceType FROM tblPGBankMaster WHERE p_nActiveOnly = 0 OR nActive = 1 ORDER BY sBankName;
+END //
+CREATE PROCEDURE stp_PGGetProductBankDetails(IN p_sGroupCode VARCHAR(20))
+BEGIN
+    SELECT DISTINCT m.sProductId, p.sProductName, b.sBankId, b.sBankName FROM tblPGBankMerchant m
+    JOIN tblPGBankMaster b ON b.sBankId = m.sBankId AND b.nActive = 1 JOIN tblPGProduct p ON p.sProductId = m.sProductId AND p.sManagerVersion = ''
+    WHERE m.sGroupId = '' OR m.sGroupId = p_sGroupCode ORDER BY m.sProductId, b.sBankName;
+END //
+CREATE PROCEDURE stp_PGGetProducts()
+BEGIN
+    SELECT sProductId, sProductName, sProductType FROM tblPGProduct WHERE sManagerVersion = '' ORDER BY sProductId + 0;
+END //
+CREATE PROCEDURE stp_PGGetProductBalances(IN p_sClientId VARCHAR(30), IN p_sGroupId VARCHAR(20))
+BEGIN
+    SELECT p.sProductId, p.sProductName, CAST(COALESCE(b.nAmount, 0) / 100 AS DECIMAL(18,2)) AS nBalance FROM tblPGProduct p
+    LEFT JOIN tblPGProductBalance b ON b.nProductId = p.sProductId AND b.sClientId = p_sClientId AND b.sGroupId = p_sGroupId
+    WHERE p.sManagerVersion = '' ORDER BY p.sProductId + 0;
+END //
+-- the deposits through the banks with the bank's latest reply (S success, F failure, P no reply yet)
+CREATE PROCEDURE stp_PGGetFundsReport(IN p_sClientId VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_nFromDate BIGINT, IN p_nToDate BIGINT, IN p_sBankId VARCHAR(20))
+BEGIN
+    SELECT r.nTxnRefNo, r.sBankId, b.sBankName, r.sProductId, r.nAmount, r.sDateTime,
+        CASE WHEN s.nResponseCode IS NULL THEN 'P' WHEN s.nResponseCode = 0 THEN 'S' ELSE 'F' END AS cStatus, s.sBankRefNo, s.sResponseMsg
+    FROM tblPGBankRequest r JOIN tblPGBankMaster b ON b.sBankId = r.sBankId
+    LEFT JOIN tblPGBankResponse s ON s.nId = (SELECT MAX(nId) FROM tblPGBankResponse WHERE nTxnRefNo = r.nTxnRefNo)
+    WHERE r.sFromCustId = p_sClientId AND r.sGroupId = p_sGroupId AND (p_sBankId = '' OR r.sBankId = p_sBankId)
+      AND REPLACE(LEFT(r.sDateTime, 10), '-', '') + 0 BETWEEN p_nFromDate AND p_nToDate
+    ORDER BY r.sDateTime DESC;
+END //
+CREATE PROCEDURE stp_PGGetFundAllocationReport(IN p_sClientId VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_nFromDate BIGINT, IN p_nToDate BIGINT)
+BEGIN
+    SELECT sTxnRefNo, nFromProduct, nToProduct, CAST(nAmount / 100 AS DECIMAL(18,2)) AS nAmount, sSource, dtCreated FROM tblPGFundMovement
+    WHERE sClientId = p_sClientId AND sGroupId = p_sGroupId AND DATE_FORMAT(dtCreated, '%Y%m%d') + 0 BETWEEN p_nFromDate AND p_nToDate
+    ORDER BY nId DESC;
+END //
+CREATE PROCEDURE stp_PGInsertPayoutRequest(IN p_sTxnRefNo VARCHAR(30), IN p_sClientId VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_sExchange VARCHAR(20),
+    IN p_sNarration VARCHAR(200), IN p_nAmount DECIMAL(18,2))
+BEGIN
+    INSERT INTO tblPGPayoutRequest (sTxnRefNo, sClientId, sGroupId, sExchange, sNarration, nAmount)
+    VALUES (p_sTxnRefNo, p_sClientId, p_sGroupId, p_sExchange, p_sNarration, p_nAmount);
+END //
+CREATE PROCEDURE stp_PGGetPayoutReport(IN p_sClientId VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_nFromDate BIGINT, IN p_nToDate BIGINT, IN p_nRecords INT)
+BEGIN
+    SELECT sTxnRefNo, sExchange, sNarration, nAmount, cStatus, dtCreated FROM tblPGPayoutRequest
+    WHERE sClientId = p_sClientId AND sGroupId = p_sGroupId AND DATE_FORMAT(dtCreated, '%Y%m%d') + 0 BETWEEN p_nFromDate AND p_nToDate
+    ORDER BY dtCreated DESC, sTxnRefNo DESC LIMIT p_nRecords;
+END //
+DELIMITER ;

@@ -5,16 +5,10 @@ using System.IO;
 using System.Data.SqlClient;
 using System.Xml.Serialization;
 using System.Web.UI;
-using MutualFundBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using FT.UI.Services;
 using LORVETRO.Constant;
-using FT.OtherBL;
 using System.Web.Configuration;
-using SLDataContracts;
 using System.Messaging;
-using GenericDBManipulation;
-using ASCrypt;
 using WEBBL;
 
 
