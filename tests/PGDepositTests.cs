@@ -131,7 +131,7 @@ namespace NetNet.Tests
         }
 
         /// <summary>BankResponse keeps the reference numbers in the session: a request context with a session.</summary>
-        private static void WithSession()
+        internal static void WithSession()
         {
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
             SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("t", new SessionStateItemCollection(),

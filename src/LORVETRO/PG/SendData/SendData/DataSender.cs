@@ -596,7 +596,7 @@ namespace LORVETRO.PG.DataSender
                         objNV.Add(keyVal[0], HttpUtility.UrlEncode(str, Encoding.Default));
                     }
                 }
-                strEncrytedString = CryptoQueryStringHandler.EncryptQueryStrings(objNV, "<QUERYSTRING_ENCRYPTION_KEY>");
+                strEncrytedString = CryptoQueryStringHandler.EncryptQueryStrings(objNV, "<QUERYSTRING_PASSWORD>");
             }
             catch (Exception ex)
             {
