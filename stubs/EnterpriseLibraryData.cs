@@ -38,8 +38,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
 
         public Database(string strConnectionString)
         {
-            // the batch form reads @variables back, so MySqlConnector must leave them to the server
-            ConnectionString = new MySqlConnectionStringBuilder(strConnectionString) { AllowUserVariables = true }.ConnectionString;
+            // the batch form reads @variables back, so MySqlConnector must leave them to the server; the code uses no System.Transactions,
+            // and Mono's WCF leaves an ambient transaction on its thread, which later commands must not join (XA, never committed)
+            ConnectionString = new MySqlConnectionStringBuilder(strConnectionString) { AllowUserVariables = true, AutoEnlist = false }.ConnectionString;
         }
 
         public string ConnectionString { get; private set; }
