@@ -145,3 +145,97 @@ BEGIN
     SELECT sPreferences FROM tbl_UserSLPreferences WHERE sUserId = p_sUserId AND sPrefType = p_sPrefType;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 12: the terminal user's sign-in (NetNetWCF login, password and account operations): the password (SHA-256 of
+-- user id ':' password), the failed logins in a row (the caller gives the limit at which the user is locked), the secret
+-- question and answer of the password settings (answer kept as SHA-256 of user id ':' the answer in small letters), the
+-- last login; the client's inbox and its subject categories. Status codes are those of src/Constants.cs (10000 ...).
+CREATE TABLE tbl_UserLogin (UserId VARCHAR(30) PRIMARY KEY, sPassword CHAR(64) NOT NULL, nFailedLogins INT NOT NULL DEFAULT 0,
+    cLocked CHAR(1) NOT NULL DEFAULT 'N', nQuestionId INT NOT NULL DEFAULT 0, sAnswer CHAR(64) NOT NULL DEFAULT '', dtLastLogin DATETIME NULL);
+INSERT INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, dtSessionTime) VALUES ('CLIENT5', 'GRP1', '', NULL), ('CLIENT6', 'GRP1', '', NULL),
+    ('CLIENT7', 'GRP2', '', NULL);
+INSERT INTO tbl_UserLogin (UserId, sPassword, cLocked, nQuestionId, sAnswer)
+    SELECT UserId, SHA2(CONCAT(UserId, ':Secret12'), 256), IF(UserId = 'CLIENT6', 'Y', 'N'), IF(UserId = 'CLIENT7', 1, 0),
+           IF(UserId = 'CLIENT7', SHA2(CONCAT(UserId, ':mumbai'), 256), '') FROM tbl_RetailUserMaster;
+CREATE TABLE tbl_MailCategory (nCategoryId INT PRIMARY KEY, sCategory VARCHAR(50));
+INSERT INTO tbl_MailCategory VALUES (1, 'Funds'), (2, 'Orders and trades'), (3, 'Account');
+CREATE TABLE tbl_ClientMail (nMailId INT AUTO_INCREMENT PRIMARY KEY, sUserId VARCHAR(30), nCategoryId INT, cFromClient CHAR(1),
+    sSubject VARCHAR(100), sMessage VARCHAR(2000), dtTime DATETIME);
+INSERT INTO tbl_ClientMail (sUserId, nCategoryId, cFromClient, sSubject, sMessage, dtTime) VALUES
+    ('CLIENT5', 1, 'N', 'Funds received', 'Your deposit of 5000 is credited.', '2024-12-02 10:00');
+DELIMITER //
+-- p_sSessionId '' only checks the password; else a right one opens that session. Answers nStatus: 10000 right, 10001 no
+-- such user, 10002 wrong, 10003 locked, 10005 wrong and now locked; and the login before this one.
+CREATE PROCEDURE stp_LoginUser(IN p_UserId VARCHAR(30), IN p_sPassword VARCHAR(100), IN p_sSessionId VARCHAR(64), IN p_nMaxFailed INT)
+BEGIN
+    DECLARE v_nFound INT; DECLARE v_cLocked CHAR(1); DECLARE v_nRight INT; DECLARE v_nFailed INT; DECLARE v_dtLast DATETIME;
+    SELECT COUNT(*), MAX(cLocked), MAX(sPassword = SHA2(CONCAT(UserId, ':', p_sPassword), 256)), MAX(nFailedLogins) + 1, MAX(dtLastLogin)
+      INTO v_nFound, v_cLocked, v_nRight, v_nFailed, v_dtLast FROM tbl_UserLogin WHERE UserId = p_UserId;
+    IF v_nFound = 0 THEN
+        SELECT 10001 AS nStatus, NULL AS dtLastLogin;
+    ELSEIF v_cLocked = 'Y' THEN
+        SELECT 10003 AS nStatus, NULL AS dtLastLogin;
+    ELSEIF v_nRight = 0 THEN
+        UPDATE tbl_UserLogin SET nFailedLogins = v_nFailed, cLocked = IF(v_nFailed >= p_nMaxFailed, 'Y', 'N') WHERE UserId = p_UserId;
+        SELECT IF(v_nFailed >= p_nMaxFailed, 10005, 10002) AS nStatus, NULL AS dtLastLogin;
+    ELSE
+        UPDATE tbl_UserLogin SET nFailedLogins = 0, dtLastLogin = IF(p_sSessionId = '', dtLastLogin, NOW()) WHERE UserId = p_UserId;
+        UPDATE tbl_RetailUserMaster SET SessionId = p_sSessionId, dtSessionTime = NOW() WHERE UserId = p_UserId AND p_sSessionId <> '';
+        SELECT 10000 AS nStatus, v_dtLast AS dtLastLogin;
+    END IF;
+END //
+CREATE PROCEDURE stp_LogoutSession(IN p_sSessionId VARCHAR(64))
+BEGIN
+    UPDATE tbl_RetailUserMaster SET SessionId = '', dtSessionTime = NULL WHERE SessionId = p_sSessionId AND p_sSessionId <> '';
+END //
+-- a new password (NULL: the password stays) clears the failed logins and unlocks the user; 10013 when it is the one in use
+CREATE PROCEDURE stp_SetPassword(IN p_UserId VARCHAR(30), IN p_sPassword VARCHAR(100))
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM tbl_UserLogin WHERE UserId = p_UserId) THEN
+        SELECT 10001 AS nStatus;
+    ELSEIF EXISTS (SELECT 1 FROM tbl_UserLogin WHERE UserId = p_UserId AND sPassword = SHA2(CONCAT(UserId, ':', p_sPassword), 256)) THEN
+        SELECT 10013 AS nStatus;
+    ELSE
+        UPDATE tbl_UserLogin SET sPassword = IFNULL(SHA2(CONCAT(UserId, ':', p_sPassword), 256), sPassword), nFailedLogins = 0, cLocked = 'N'
+         WHERE UserId = p_UserId;
+        SELECT 10006 AS nStatus;
+    END IF;
+END //
+CREATE PROCEDURE stp_SavePasswordSettings(IN p_UserId VARCHAR(30), IN p_nQuestionId INT, IN p_sAnswer VARCHAR(100))
+BEGIN
+    UPDATE tbl_UserLogin SET nQuestionId = p_nQuestionId, sAnswer = SHA2(CONCAT(UserId, ':', LOWER(TRIM(p_sAnswer))), 256) WHERE UserId = p_UserId;
+END //
+CREATE PROCEDURE stp_GetPasswordSettings(IN p_UserId VARCHAR(30))
+BEGIN
+    SELECT nQuestionId, nFailedLogins, cLocked, dtLastLogin FROM tbl_UserLogin WHERE UserId = p_UserId AND nQuestionId > 0 AND sAnswer <> '';
+END //
+CREATE PROCEDURE stp_CheckSecretAnswer(IN p_UserId VARCHAR(30), IN p_nQuestionId INT, IN p_sAnswer VARCHAR(100))
+BEGIN
+    SELECT COUNT(*) AS nRight FROM tbl_UserLogin WHERE UserId = p_UserId AND nQuestionId = p_nQuestionId AND p_nQuestionId > 0
+       AND sAnswer = SHA2(CONCAT(UserId, ':', LOWER(TRIM(p_sAnswer))), 256);
+END //
+CREATE PROCEDURE stp_GetUserSLPreferences(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT sPrefType, sPreferences FROM tbl_UserSLPreferences WHERE sUserId = p_sUserId ORDER BY sPrefType;
+END //
+CREATE PROCEDURE stp_GetMailCategories()
+BEGIN
+    SELECT nCategoryId, sCategory FROM tbl_MailCategory ORDER BY nCategoryId;
+END //
+CREATE PROCEDURE stp_GetClientInbox(IN p_UserId VARCHAR(30))
+BEGIN
+    SELECT m.nMailId, c.sCategory, m.cFromClient, m.sSubject, m.sMessage, m.dtTime FROM tbl_ClientMail m
+      JOIN tbl_MailCategory c ON c.nCategoryId = m.nCategoryId WHERE m.sUserId = p_UserId ORDER BY m.dtTime DESC, m.nMailId DESC;
+END //
+-- the client's mail to the broker: its id, 0 when the category is not known
+CREATE PROCEDURE stp_InsertClientMail(IN p_UserId VARCHAR(30), IN p_nCategoryId INT, IN p_sSubject VARCHAR(100), IN p_sMessage VARCHAR(2000))
+BEGIN
+    IF EXISTS (SELECT 1 FROM tbl_MailCategory WHERE nCategoryId = p_nCategoryId) THEN
+        INSERT INTO tbl_ClientMail (sUserId, nCategoryId, cFromClient, sSubject, sMessage, dtTime) VALUES (p_UserId, p_nCategoryId, 'Y', p_sSubject, p_sMessage, NOW());
+        SELECT LAST_INSERT_ID() AS nMailId;
+    ELSE
+        SELECT 0 AS nMailId;
+    END IF;
+END //
+DELIMITER ;

@@ -130,3 +130,88 @@ BEGIN
     SELECT sDisclaimerId, sDisclaimerText FROM tblWADisclaimer WHERE sDisclaimerId = p_sDisclaimerId;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 12: what the terminal reads before and around login (NetNetWCF): its menus (nPlatform 1 Silverlight, 2 WinRT;
+-- sGroupId '' for every group), the links of its frames, the broker's exchange memberships and market timings, the
+-- secret questions, the groups' facility templates, the hotkeys and the cipher type of the second factor; the state
+-- that the second-level authentication stand-in (stubs/SecondLevelAuth.cs) keeps per client and that the cipher check
+-- reads (sCard: the client's cipher card, 25 values of rows A-E by columns 1-5; sCipher: the cells asked, sExpected:
+-- their values; nStatus 0 none, 1 started, 2 authenticated under sAccessToken); and the terminal's test users.
+CREATE TABLE tbl_SLMenu (nMenuId INT PRIMARY KEY, nParentId INT NOT NULL DEFAULT 0, sMenuName VARCHAR(50), sLink VARCHAR(200),
+    nPlatform INT NOT NULL, sGroupId VARCHAR(20) NOT NULL DEFAULT '', nSequence INT NOT NULL DEFAULT 0);
+INSERT INTO tbl_SLMenu VALUES (1, 0, 'Market', '', 1, '', 1), (2, 1, 'Market Watch', 'MarketWatch', 1, '', 1),
+    (3, 0, 'Orders', '', 1, '', 2), (4, 3, 'Order Book', 'OrderBook', 1, '', 1), (5, 3, 'Net Position', 'NetPosition', 1, '', 2),
+    (6, 0, 'Group 2 desk', 'Grp2Desk', 1, 'GRP2', 3), (11, 0, 'Watch', 'MarketWatch', 2, '', 1), (12, 0, 'Orders', 'OrderBook', 2, '', 2);
+CREATE TABLE tbl_FrameLink (nLinkId INT PRIMARY KEY, sLinkName VARCHAR(50), sURL VARCHAR(300));
+INSERT INTO tbl_FrameLink VALUES (1, 'Research', 'http://127.0.0.1:8080/research'), (2, 'Back office', 'http://127.0.0.1:8080/bo');
+CREATE TABLE tbl_Membership (sExchange VARCHAR(20) PRIMARY KEY, sMemberId VARCHAR(20));
+INSERT INTO tbl_Membership VALUES ('NSE', '90001'), ('BSE', '6012');
+CREATE TABLE tbl_MarketTiming (sSegment VARCHAR(20) PRIMARY KEY, tmOpen TIME, tmClose TIME);
+INSERT INTO tbl_MarketTiming VALUES ('NSE EQ', '09:15', '15:30'), ('NSE DERV', '09:15', '15:30'), ('BSE EQ', '09:15', '15:30');
+CREATE TABLE tbl_SecretQuestion (nQuestionId INT PRIMARY KEY, sQuestion VARCHAR(200));
+INSERT INTO tbl_SecretQuestion VALUES (1, 'In which city were you born?'), (2, 'What was the name of your first school?');
+CREATE TABLE tbl_FacilityTemplate (sGroupId VARCHAR(20), sFacility VARCHAR(50), cAllowed CHAR(1), PRIMARY KEY (sGroupId, sFacility));
+INSERT INTO tbl_FacilityTemplate VALUES ('GRP1', 'AMO', 'Y'), ('GRP1', 'BRACKETORDER', 'N'), ('GRP2', 'AMO', 'N');
+CREATE TABLE tbl_HotkeyTemplate (sFunction VARCHAR(50) PRIMARY KEY, sHotkey VARCHAR(20));
+INSERT INTO tbl_HotkeyTemplate VALUES ('BuyOrder', 'F1'), ('SellOrder', 'F2'), ('OrderBook', 'F3'), ('MarketWatch', 'F4');
+CREATE TABLE tbl_CipherType (sCipherType VARCHAR(20) PRIMARY KEY, cActive CHAR(1));
+INSERT INTO tbl_CipherType VALUES ('GRID', 'Y'), ('OTP', 'N');
+CREATE TABLE tbl_SecondLevelAuth (sUserId VARCHAR(50) PRIMARY KEY, sGroupId VARCHAR(20), sAccessToken VARCHAR(100), sCard VARCHAR(25),
+    sCipher VARCHAR(30), sExpected VARCHAR(10), dtCipher DATETIME, nStatus INT NOT NULL DEFAULT 0);
+INSERT INTO tbl_UserMaster (sUserId, sGroupId, sUserCode, nCategory, sProduct, nStatus, cOdinUser, cStreamingAllowed, nLoginMode,
+    sLoginAllowed, nOnlineMsgMode, s2FAVendorId) VALUES
+ ('CLIENT5', 'GRP1', 'C005', 4, 'NETNET', 1, 'Y', 'Y', 2, '11', 0, 'ECIPHER'), ('CLIENT6', 'GRP1', 'C006', 4, 'NETNET', 1, 'Y', 'Y', 2, '1', 0, ''),
+ ('CLIENT7', 'GRP2', 'C007', 4, 'NETNET', 1, 'Y', 'Y', 2, '9', 0, '');
+DELIMITER //
+CREATE PROCEDURE stp_GetSLMenus(IN p_UserId VARCHAR(50))
+BEGIN
+    SELECT nMenuId, nParentId, sMenuName, sLink FROM tbl_SLMenu WHERE nPlatform = 1
+       AND (sGroupId = '' OR sGroupId IN (SELECT sGroupId FROM tbl_UserMaster WHERE sUserId = p_UserId AND nStatus = 1)) ORDER BY nParentId, nSequence;
+END //
+CREATE PROCEDURE stp_GetWinRTMenus()
+BEGIN
+    SELECT nMenuId, nParentId, sMenuName, sLink FROM tbl_SLMenu WHERE nPlatform = 2 ORDER BY nParentId, nSequence;
+END //
+CREATE PROCEDURE stp_GetFrameLinks()
+BEGIN
+    SELECT sLinkName, sURL FROM tbl_FrameLink ORDER BY nLinkId;
+END //
+CREATE PROCEDURE stp_GetMembershipDetails()
+BEGIN
+    SELECT sExchange, sMemberId FROM tbl_Membership ORDER BY sExchange;
+END //
+CREATE PROCEDURE stp_GetMarketTimings()
+BEGIN
+    SELECT sSegment, CONCAT(TIME_FORMAT(tmOpen, '%H:%i'), '-', TIME_FORMAT(tmClose, '%H:%i')) AS sTiming FROM tbl_MarketTiming ORDER BY sSegment;
+END //
+CREATE PROCEDURE stp_GetSecretQuestions()
+BEGIN
+    SELECT nQuestionId, sQuestion FROM tbl_SecretQuestion ORDER BY nQuestionId;
+END //
+CREATE PROCEDURE stp_GetFacilityTemplate(IN p_GroupId VARCHAR(20))
+BEGIN
+    SELECT sFacility, cAllowed FROM tbl_FacilityTemplate WHERE sGroupId = p_GroupId ORDER BY sFacility;
+END //
+CREATE PROCEDURE stp_GetHotkeyTemplate()
+BEGIN
+    SELECT sFunction, sHotkey FROM tbl_HotkeyTemplate ORDER BY sFunction;
+END //
+CREATE PROCEDURE stp_GetCipherType()
+BEGIN
+    SELECT sCipherType FROM tbl_CipherType WHERE cActive = 'Y';
+END //
+CREATE PROCEDURE stp_Get2FAState(IN p_UserId VARCHAR(50))
+BEGIN
+    SELECT sUserId, sGroupId, sAccessToken, sCard, sCipher, sExpected, TIMESTAMPDIFF(SECOND, dtCipher, NOW()) AS nCipherAge, nStatus
+      FROM tbl_SecondLevelAuth WHERE sUserId = p_UserId;
+END //
+-- dtCipher is the time the cipher asked last changed
+CREATE PROCEDURE stp_Save2FAState(IN p_UserId VARCHAR(50), IN p_GroupId VARCHAR(20), IN p_sAccessToken VARCHAR(100), IN p_sCard VARCHAR(25),
+    IN p_sCipher VARCHAR(30), IN p_sExpected VARCHAR(10), IN p_nStatus INT)
+BEGIN
+    INSERT INTO tbl_SecondLevelAuth VALUES (p_UserId, p_GroupId, p_sAccessToken, p_sCard, p_sCipher, p_sExpected, NOW(), p_nStatus)
+        ON DUPLICATE KEY UPDATE dtCipher = IF(sCipher = p_sCipher, dtCipher, NOW()), sGroupId = p_GroupId, sAccessToken = p_sAccessToken,
+            sCard = p_sCard, sCipher = p_sCipher, sExpected = p_sExpected, nStatus = p_nStatus;
+END //
+DELIMITER ;

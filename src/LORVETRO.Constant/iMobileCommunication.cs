@@ -15,7 +15,13 @@ namespace LORVETRO.Constant
             C_ISPASSWORDFLOW = 502,
             C_ISRICHPRODUCT = 503,
             C_AUTHCIPHERDETAILS = 504,
-            C_CYPHERID = 505
+            C_CYPHERID = 505,
+            // password settings and the client's mails to the broker (NetNetWCF)
+            C_SECRETQUESTION = 506,
+            C_SECRETANSWER = 507,
+            C_MAILCATEGORY = 508,
+            C_MAILSUBJECT = 509,
+            C_MAILMESSAGE = 510
         }
     }
 }

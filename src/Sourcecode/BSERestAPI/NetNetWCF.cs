@@ -19,6 +19,7 @@ using LORVETRO.TradingBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.SqlClient;
 using CommonMethods = WEBBL.CommonMethods;
+using GenericMethods = LORVETRO.GenericBL.GenericMethods;
 
 namespace NetNetSL.Web
 {
