@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using LORVETRO.TradingBL;
+using Xunit;
+
+namespace NetNet.Tests
+{
+    [Collection("WebHost")]
+    public class UserSessionTests
+    {
+        private const string C_S_HANDOFF = "UserID=CLIENT1&UserCode=C001&GroupId=GRP1&Product=NETNETSL&Key=WA-SESSION-CLIENT1&OCTokenID=TOKEN-LIVE-1&DealerCode=C001&GroupCode=G1&ManagerId=127.0.0.1";
+        private readonly WebHostRunner runner;
+
+        public UserSessionTests(WebHostFixture fixture) { runner = fixture.Runner; }
+
+        private WebResponse NewSession(string strPage, string strQuery)
+        {
+            runner.ClearCookies();
+            return runner.Get(strPage, strQuery);
+        }
+
+        [Fact]
+        public void HandOffOpensThePGPageWithTheSessionFilled()
+        {
+            string strBody = NewSession("PG/Home.aspx", C_S_HANDOFF).Body;
+            Assert.Contains("User CLIENT1 (C001), group GRP1 (G1)", strBody);
+            Assert.Contains("product NETNETSL, manager 127.0.0.1", strBody);
+        }
+
+        [Fact]
+        public void PGPageWithoutHandOffOrForUnknownUserGoesToSessionExpire()
+        {
+            Assert.Contains("Your session has expired", NewSession("PG/Home.aspx", "").Body);
+            Assert.Contains("Your session has expired", NewSession("PG/Home.aspx", C_S_HANDOFF.Replace("CLIENT1", "NOSUCHUSER")).Body);
+        }
+
+        [Fact]
+        public void EncryptedHandOffReachesThePageDecrypted()
+        {
+            var col = new NameValueCollection();
+            foreach (string strPair in C_S_HANDOFF.Split('&')) col.Add(strPair.Split('=')[0], strPair.Split('=')[1]);
+            string strQuery = CryptoQueryStringHandler.EncryptQueryStrings(col, "<QUERYSTRING_PASSWORD>");
+            Assert.DoesNotContain("CLIENT1", strQuery);
+            Assert.Contains("User CLIENT1 (C001)", NewSession("PG/Home.aspx", strQuery).Body);
+        }
+
+        [Fact]
+        public void DietParamOpensTheIPOPageAsTheUserOfItsWebAdminSession()
+        {
+            string strParam = Uri.EscapeDataString(Zlib("WA-SESSION-CLIENT2\0\0"));
+            string strBody = NewSession("IPO/Home.aspx", "param=" + strParam).Body;
+            Assert.Contains("User CLIENT2 (C002), group GRP2 (G2)", strBody);
+            Assert.Contains("product DIET", strBody);
+        }
+
+        [Fact]
+        public void ConsolePageShowsTheLicenceRefusal()
+        {
+            Assert.Contains("licence of the application could not be verified", NewSession("Home.aspx", C_S_HANDOFF).Body);
+        }
+
+        /// <summary>A zlib stream (header, deflate data, no checksum read) in Base64, as the DIET terminal sends it.</summary>
+        private static string Zlib(string strText)
+        {
+            MemoryStream ms = new MemoryStream();
+            ms.WriteByte(0x78); ms.WriteByte(0x9C);
+            using (var deflate = new DeflateStream(ms, CompressionMode.Compress, true))
+            {
+                byte[] arr = Encoding.ASCII.GetBytes(strText);
+                deflate.Write(arr, 0, arr.Length);
+            }
+            return Convert.ToBase64String(ms.ToArray());
+        }
+    }
+}
