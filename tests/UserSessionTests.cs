@@ -3,6 +3,8 @@ using System.Collections.Specialized;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
+using System.Web;
+using System.Web.SessionState;
 using LORVETRO.TradingBL;
 using Xunit;
 
@@ -45,6 +47,27 @@ namespace NetNet.Tests
             string strQuery = CryptoQueryStringHandler.EncryptQueryStrings(col, "<QUERYSTRING_PASSWORD>");
             Assert.DoesNotContain("CLIENT1", strQuery);
             Assert.Contains("User CLIENT1 (C001)", NewSession("PG/Home.aspx", strQuery).Body);
+        }
+
+        [Fact]
+        public void HandOffBuiltBySessionManagerOpensThePGPage()
+        {
+            string strQuery = runner.Call(BuildHandOff);
+            Assert.StartsWith("enc=", strQuery);
+            string strBody = NewSession("PG/Home.aspx", strQuery).Body;
+            Assert.Contains("User CLIENT1 (C001), group GRP1 (G1)", strBody);
+            Assert.Contains("product NETNETSL, manager 127.0.0.1", strBody);
+        }
+
+        /// <summary>Runs in the ASP.NET domain: CLIENT1 signed in to the terminal hands over to the PG.</summary>
+        private static string BuildHandOff()
+        {
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new HttpSessionStateContainer("t", new SessionStateItemCollection(),
+                new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current.Session["Product"] = "NETNETSL";
+            LORVETRO.SessionManager.AddSession("NetNetUser", new User("CLIENT1", "GRP1"));
+            return LORVETRO.SessionManager.GetQueryString(new NameValueCollection());
         }
 
         [Fact]

@@ -157,7 +157,7 @@ namespace LORVETRO
             oCollection.Add("ManagerId", HttpUtility.UrlEncode(objUser.UserInfo.OMIP, System.Text.Encoding.Default));
 
             oCollection.Add(PageSpecificQueryString);
-            var strQueryString = CryptoQueryStringHandler.EncryptQueryStrings(oCollection, "YOUR_PG_QUERY_PHRASE");
+            var strQueryString = CryptoQueryStringHandler.EncryptQueryStrings(oCollection, "<QUERYSTRING_PASSWORD>");
             return strQueryString;
 
         }
