@@ -128,10 +128,11 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             foreach (MySqlParameter param in cmd.Parameters)
                 if (param.Direction != ParameterDirection.ReturnValue)
                     lstParams.Add(param);
-            if (lstParams.Count != objValues.Length)
+            if (lstParams.Count < objValues.Length)
                 throw new InvalidOperationException("The number of parameters does not match number of values for stored procedure " + cmd.CommandText);
-            for (int intIndex = 0; intIndex < objValues.Length; intIndex++)
-                lstParams[intIndex].Value = objValues[intIndex] ?? DBNull.Value;
+            // parameters past the values given take NULL, as a T-SQL parameter's default would
+            for (int intIndex = 0; intIndex < lstParams.Count; intIndex++)
+                lstParams[intIndex].Value = intIndex < objValues.Length ? objValues[intIndex] ?? DBNull.Value : DBNull.Value;
             return cmd;
         }
 

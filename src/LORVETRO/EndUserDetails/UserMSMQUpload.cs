@@ -46,7 +46,7 @@ namespace LORVETRO.EndUserDetails
         {
             StringBuilder sbMsmqData = new StringBuilder();
 
-            XDocument objXml = XDocument.Load(HttpContext.Current.Request.PhysicalApplicationPath + "\\" + "EndUser" + "\\" + "DefaultODINUser.xml");
+            XDocument objXml = XDocument.Load(System.IO.Path.Combine(HttpContext.Current.Request.PhysicalApplicationPath, "EndUser", "DefaultODINUser.xml"));
 
             var OdinUsers = from e in objXml.Elements("VTSUserRegistraion").Descendants("OdinUser")
                             select e;
