@@ -1,6 +1,16 @@
 -- netnet_eipo: the EIPO database (stands in for its SQL Server database). Loaded by db/load.sh.
 
 -- ---------------------------------------------------------------------------------------------------------------
+-- issue 4: IPO sessions (ClsNetNetUtility.IsValidIPOSession; CommonMethods.DeleteSessionIPO clears them).
+CREATE TABLE tbl_SessionMaster (sUserId VARCHAR(50) PRIMARY KEY, sSessionId VARCHAR(100) NOT NULL DEFAULT '', dtLoginTime DATETIME);
+DELIMITER //
+CREATE PROCEDURE stp_CheckIPOSession(IN p_UserId VARCHAR(50), IN p_SessionId VARCHAR(100))
+BEGIN
+    SELECT IF(COUNT(*) > 0, 1, 0) FROM tbl_SessionMaster WHERE sUserId = p_UserId AND sSessionId = p_SessionId AND p_SessionId <> '';
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
 -- issue 13: IPO/OFS applications (LORVETRO.IPO.CommonIPOMethods): the broker, IPO users and their branches, the
 -- issues on offer with their margins and discounts, the IPO clients with their DP accounts.
 -- Passwords are stored as CommonMethods.Encrypting (DES, Base64) of the text: 'ipo@123' = 'E1I2Tuq2Wvs='.
