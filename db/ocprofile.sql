@@ -32,11 +32,15 @@ CREATE OR REPLACE PROCEDURE stp_GetOCSessionId(IN p_UserId VARCHAR(30), IN p_Gro
 BEGIN
     SELECT SessionId FROM tbl_RetailUserMaster WHERE UserId = p_UserId AND (p_GroupId = '' OR GroupId = p_GroupId);
 END //
--- '1' when the session is the user's current one, '0' when not
+-- '1' when the session is the user's current one, '0' when not; given the user id alone (NewsWebService), the user's session id
 CREATE OR REPLACE PROCEDURE stp_GetSessionId(IN p_UserId VARCHAR(30), IN p_GroupId VARCHAR(30), IN p_SessionId VARCHAR(64))
 BEGIN
+    IF p_SessionId IS NULL THEN
+        SELECT SessionId FROM tbl_RetailUserMaster WHERE UserId = p_UserId;
+    ELSE
     SELECT IF(COUNT(*) > 0, '1', '0') AS SessionId FROM tbl_RetailUserMaster
      WHERE UserId = p_UserId AND (p_GroupId = '' OR GroupId = p_GroupId) AND SessionId = p_SessionId AND p_SessionId <> '';
+    END IF;
 END //
 CREATE OR REPLACE PROCEDURE stp_GetUserBySessionId(IN p_sSessionId VARCHAR(64))
 BEGIN
