@@ -1,6 +1,5 @@
 using Microsoft.CSharp.RuntimeBinder;
 using NetNetSL;
-using NetNetSL.JsonClasses.Request;
 using System;
 using System.Web;
 

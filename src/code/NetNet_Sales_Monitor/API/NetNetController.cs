@@ -1,6 +1,4 @@
 using LORVETRO.GenericBL;
-using LORVETRO.SLDataContracts.RestDataContract;
-using LORVETRO.TradingBL;
 using WEBBL;
 using Newtonsoft.Json;
 using System.Web.Http;
