@@ -89,7 +89,7 @@ public class AllBankResponse
 
             string strQuery = "EXEC stp_GetActiveBankDetails '" + SqlText(strBankId) + "'";
 
-            SqlDataReader drBank = df.ExecuteReader(strQuery, ref intError, ref strErrorDesc);
+            IDataReader drBank = df.ExecuteReader(strQuery, ref intError, ref strErrorDesc);
 
             if (intError != 0)
             {
@@ -1166,7 +1166,7 @@ public class AllBankResponse
                                    "&Amount=" + strAmount +
                                    "&ProductType=" + strProductType +
                                    "&BankRefNo=" + strBankRefIdPG +
-                                   "&SegmentId=" + "7";
+                                   "&SegmentId=" + "8";
                 HttpContext.Current.Response.Redirect("BackOfficeRequest.aspx?" + strParameters);
             }
 
@@ -1293,7 +1293,7 @@ public class AllBankResponse
                                    "&Amount=" + strAmount +
                                    "&ProductType=" + strProductType +
                                    "&BankRefNo=" + strBankRefIdPG +
-                                   "&SegmentId=" + "8";
+                                   "&SegmentId=" + "7";
                 HttpContext.Current.Response.Redirect("BackOfficeRequest.aspx?" + strParameters, true);
             }
 
