@@ -21,8 +21,8 @@ namespace LORVETRO.IPO
                 string sBroker = "", sSyndicate = "", sFMC = "", sRegNo = "", sErr = "";
                 objIPO.GetBrokerDetails(ref sBroker, ref sSyndicate, ref sFMC, ref sRegNo, ref sErr);
 
-                string sFromDate = Convert.ToString(Request["FromDate"]);
-                string sToDate = Convert.ToString(Request["ToDate"]);
+                string sFromDate = Request["FromDate"] ?? "";
+                string sToDate = Request["ToDate"] ?? "";
                 int iIPO = string.IsNullOrEmpty(Request["Type"]) ? 1 : Convert.ToInt32(Request["Type"]);
                 int iRetVal = 0;
                 DataSet dsIPOs = null;

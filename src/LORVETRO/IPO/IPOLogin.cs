@@ -21,7 +21,7 @@ namespace LORVETRO.IPO
             }
             try
             {
-                string sUserId = Convert.ToString(Request["IPOUserId"]).Trim();
+                string sUserId = (Request["IPOUserId"] ?? "").Trim();
                 string sPassword = Gfn_EncryptDecrypt(Convert.ToString(Request["Password"]), true);
                 string sNewPassword = Convert.ToString(Request["NewPassword"]);
                 if (Request["Logout"] == "1")
