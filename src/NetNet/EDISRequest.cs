@@ -6,7 +6,6 @@ using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Microsoft.Practices.EnterpriseLibrary.Data;
-using RestDataContracts;
 using System.Web.Http;
 using System.Net.Http;
 using System.Net;
