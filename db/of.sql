@@ -5,10 +5,10 @@
 -- orders; nMarketStatus 1 open, 2 closed) and the index ticker (CommonMethods.GetIndexInfo).
 CREATE TABLE tbl_MarketStatus (nMarketSegmentId INT, nMarketType INT, nMarketStatus INT, PRIMARY KEY (nMarketSegmentId, nMarketType));
 INSERT INTO tbl_MarketStatus VALUES (1, 1, 1), (1, 2, 2), (2, 1, 1), (8, 1, 2), (8, 2, 1), (64, 1, 2), (1024, 2, 2), (7003, 1, 1);
-CREATE TABLE tbl_IndexData (sIndexName VARCHAR(50) PRIMARY KEY, nMarketSegmentId INT, nIndexValue DECIMAL(18,2),
-    nPrevClose DECIMAL(18,2), dtUpdated DATETIME);
-INSERT INTO tbl_IndexData VALUES ('NIFTY 50', 1, 22450.35, 22300.10, NOW()), ('SENSEX', 8, 73890.60, 74010.25, NOW()),
-    ('NIFTY BANK', 1, 48120.00, 48120.00, NOW());
+-- index values in paise, as the exchanges broadcast them
+CREATE TABLE tbl_IndexData (sIndexName VARCHAR(50) PRIMARY KEY, nMarketSegmentId INT, nIndexValue BIGINT, nPrevClose BIGINT, dtUpdated DATETIME);
+INSERT INTO tbl_IndexData VALUES ('NIFTY 50', 1, 2245035, 2230010, NOW()), ('SENSEX', 8, 7389060, 7401025, NOW()),
+    ('NIFTY BANK', 1, 4812000, 4812000, NOW());
 DELIMITER //
 CREATE PROCEDURE stp_GetMarketStatus()
 BEGIN

@@ -41,6 +41,8 @@ CREATE TABLE tbl_MFMaster (nMasterId INT, sCode VARCHAR(20), sName VARCHAR(100),
 INSERT INTO tbl_MFMaster VALUES
  (1, 'NSE', 'NSE MF II'), (1, 'BSE', 'BSE StAR MF'), (2, 'P', 'Purchase'), (2, 'R', 'Redemption'), (2, 'SIP', 'SIP'),
  (3, 'M', 'Monthly'), (3, 'Q', 'Quarterly'), (4, '1', '1'), (4, '10', '10'), (4, '20', '20');
+-- the console pages of issue 14 need a user in the session (SessionType.STANDARD)
+INSERT INTO tbl_FormMaster VALUES ('frmCommonFunctions', 2, 1), ('frmMarketStatus', 2, 1), ('frmChangePassword', 2, 1), ('frmMarketWatch', 2, 1);
 ALTER TABLE tbl_UserMaster ADD COLUMN IF NOT EXISTS sPassword VARCHAR(100) NOT NULL DEFAULT '';
 DELIMITER //
 CREATE OR REPLACE PROCEDURE stp_GetAdminMaster(IN p_MasterId INT)
