@@ -449,7 +449,7 @@ namespace LORVETRO.iNetNet
                     case 15:
                         return 512.ToString();
                     case 16:
-                        return 1024.ToString();
+                        return 4096.ToString();
                     case 17:
                         return 8192.ToString();
                     case 18:
