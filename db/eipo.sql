@@ -9,3 +9,7 @@ BEGIN
     SELECT IF(COUNT(*) > 0, 1, 0) FROM tbl_SessionMaster WHERE sUserId = p_UserId AND sSessionId = p_SessionId AND p_SessionId <> '';
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 14: the IPO session of the console's seed user CLIENT14 (logout deletes it).
+INSERT INTO tbl_SessionMaster VALUES ('CLIENT14', 'IPO-SESSION-14', NOW());

@@ -43,3 +43,7 @@ BEGIN
     SELECT UserId, GroupId FROM tbl_RetailUserMaster WHERE p_sSessionId <> '' AND SessionId = p_sSessionId;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 14: the OC session of the console's seed user CLIENT14 (logout clears it).
+INSERT IGNORE INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, dtSessionTime) VALUES ('CLIENT14', 'GRP1', 'TOKEN-LIVE-14', NOW());

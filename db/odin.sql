@@ -56,9 +56,7 @@ BEGIN
 -- scrip's last price (paise) is its latest bar's close, its indicator compares that close with the bar before.
 CREATE TABLE tbl_MarketWatchProfile (sUserId VARCHAR(50), sProfileName VARCHAR(50), nSequence INT, nMarketSegmentId INT, nToken INT,
     PRIMARY KEY (sUserId, sProfileName, nMarketSegmentId, nToken));
-INSERT INTO tbl_MarketWatchProfile VALUES
- ('CLIENT1', 'DEFAULT', 1, 1, 2885), ('CLIENT1', 'DEFAULT', 2, 3, 500325), ('CLIENT1', 'DEFAULT', 3, 1, 1594),
- ('CLIENT1', 'BANKS', 1, 1, 1594), ('CLIENT2', 'DEFAULT', 1, 3, 500209);
+INSERT INTO tbl_MarketWatchProfile VALUES ('CLIENT14', 'DEFAULT', 1, 1, 2885), ('CLIENT14', 'DEFAULT', 2, 3, 500325);
 DELIMITER //
 CREATE PROCEDURE stp_GetMarketWatchScrips(IN p_UserId VARCHAR(50), IN p_ProfileName VARCHAR(50))
 BEGIN

@@ -141,8 +141,13 @@ INSERT INTO tbl_MFMaster VALUES
  (1, 'NSE', 'NSE MF II'), (1, 'BSE', 'BSE StAR MF'), (2, 'P', 'Purchase'), (2, 'R', 'Redemption'), (2, 'SIP', 'SIP'),
  (3, 'M', 'Monthly'), (3, 'Q', 'Quarterly'), (4, '1', '1'), (4, '10', '10'), (4, '20', '20');
 -- the console pages of issue 14 need a user in the session (SessionType.STANDARD)
-INSERT INTO tbl_FormMaster VALUES ('frmCommonFunctions', 2, 1), ('frmMarketStatus', 2, 1), ('frmChangePassword', 2, 1), ('frmMarketWatch', 2, 1);
+INSERT INTO tbl_FormMaster VALUES ('frmCommonFunctions', 2, 1), ('frmMarketStatus', 2, 1), ('frmChangePassword', 2, 1),
+    ('frmMarketWatch', 2, 1), ('frmMappedUsers', 2, 1);
 ALTER TABLE tbl_UserMaster ADD COLUMN IF NOT EXISTS sPassword VARCHAR(100) NOT NULL DEFAULT '';
+-- a retail user of GRP1 who may trade NSE cash only (segment 1)
+INSERT INTO tbl_UserMaster (sUserId, sGroupId, sUserCode, nCategory, sProduct, nStatus, cOdinUser, cStreamingAllowed, nLoginMode,
+    sLoginAllowed, nOnlineMsgMode, cLoginThroughOdin, sSessionId)
+    VALUES ('CLIENT14', 'GRP1', 'C014', 4, 'NETNET', 1, 'Y', 'Y', 2, '1', 0, 'Y', 'WA-SESSION-CLIENT14');
 DELIMITER //
 CREATE OR REPLACE PROCEDURE stp_GetAdminMaster(IN p_MasterId INT)
 BEGIN
