@@ -52,6 +52,10 @@ END //
 CREATE PROCEDURE stp_GetCurrentDateTime()
 BEGIN
     SELECT NOW() AS dtCurrent;
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
 -- issue 14: the users' market-watch profiles (the console's market-watch page) over the scrip master of issue 8; a
 -- scrip's last price (paise) is its latest bar's close, its indicator compares that close with the bar before.
 CREATE TABLE tbl_MarketWatchProfile (sUserId VARCHAR(50), sProfileName VARCHAR(50), nSequence INT, nMarketSegmentId INT, nToken INT,
