@@ -35,6 +35,9 @@ namespace NetNet.Tests
 
         public void ClearCookies() { strCookie = null; }
 
+        /// <summary>The browser's User-Agent header (null: none).</summary>
+        public string UserAgent { get; set; }
+
         /// <summary>Runs a test's check inside the ASP.NET domain.</summary>
         public T Call<T>(Func<T> fnCheck) { return fnCheck(); }
 
@@ -44,7 +47,7 @@ namespace NetNet.Tests
         public WebResponse Send(string strPage, string strQuery, string strReferer, string strForm)
         {
             return Send(new Worker(strPage, strQuery, new StringWriter(), strCookie) { Referer = strReferer, ContentType = "application/x-www-form-urlencoded",
-                Body = strForm == null ? null : System.Text.Encoding.UTF8.GetBytes(strForm) });
+                Body = strForm == null ? null : System.Text.Encoding.UTF8.GetBytes(strForm), UserAgent = UserAgent });
         }
 
         /// <summary>A SOAP 1.1 call: the envelope POSTed as text/xml with its SOAPAction.</summary>
@@ -66,7 +69,7 @@ namespace NetNet.Tests
         {
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
             public int Status = 200;
-            public string Location, SetCookie, Referer, SoapAction, ContentType;
+            public string Location, SetCookie, Referer, SoapAction, ContentType, UserAgent;
             public byte[] Body;
             public readonly TextWriter Writer;
             private readonly string strCookie, strPage;
@@ -87,6 +90,7 @@ namespace NetNet.Tests
             public override string GetKnownRequestHeader(int index)
             {
                 if (index == HeaderReferer) return Referer;
+                if (index == HeaderUserAgent) return UserAgent;
                 if (Body != null && index == HeaderContentType) return ContentType;
                 if (Body != null && index == HeaderContentLength) return Body.Length.ToString();
                 return index == HeaderCookie ? strCookie : base.GetKnownRequestHeader(index);

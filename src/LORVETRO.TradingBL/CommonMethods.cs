@@ -48,5 +48,53 @@ namespace LORVETRO.TradingBL
                 return Encoding.UTF8.GetString(tdes.CreateDecryptor().TransformFinalBlock(arrCipher, 0, arrCipher.Length));
             }
         }
+
+        #region Market watch
+        /// <summary>True when the market segment is in the user's comma-separated list of allowed segments.</summary>
+        public static bool IsLoginAllowed(string strLoginAllowed, string strMarketSegmentId)
+        {
+            foreach (string strSegment in (strLoginAllowed ?? string.Empty).Split(','))
+            {
+                if (strSegment.Trim().Length > 0 && strSegment.Trim() == (strMarketSegmentId ?? string.Empty).Trim())
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>The segment as a phone shows it: the exchange alone (NSE, BSE, MCX...).</summary>
+        public static string ConvertToMappedSegmentMobile(string strMarketSegmentId, string strInstrumentType)
+        {
+            return LORVETRO.iNetNet.Utility.GetExchangeName(Convert.ToInt32(strMarketSegmentId));
+        }
+
+        /// <summary>The segment as a tablet shows it: the exchange and, for other than equities, the instrument.</summary>
+        public static string ConvertToMappedSegmentTablet(string strMarketSegmentId, string strInstrumentType)
+        {
+            string strInstrument = (strInstrumentType ?? string.Empty).Trim().ToUpper();
+            string strExchange = ConvertToMappedSegmentMobile(strMarketSegmentId, strInstrumentType);
+            return strInstrument.Length == 0 || strInstrument == "EQUITIES" || strInstrument.Contains("NA") ? strExchange : strExchange + " " + strInstrument;
+        }
+
+        /// <summary>
+        /// The link of a market-watch action on a phone or tablet (strDevice "Mobile"/"Tablet"): Buy and Sell open the
+        /// order entry for the scrip (empty when the user may not trade the segment), BestFive its market depth.
+        /// </summary>
+        public static string GetNavigateUrl(string strPageName, string strScripToken, string strMarketSegmentId, string strQuantity, int intSource, string strPrice, string strLoginAllowed, string strDevice)
+        {
+            string strScrip = "MktSegId=" + Uri.EscapeDataString(strMarketSegmentId) + "&Token=" + Uri.EscapeDataString(strScripToken);
+            if (strPageName == "BestFive")
+            {
+                return "~/" + strDevice + "/BestFive.aspx?" + strScrip;
+            }
+            if (!IsLoginAllowed(strLoginAllowed, strMarketSegmentId))
+            {
+                return string.Empty;
+            }
+            return "~/" + strDevice + "/OrderEntry.aspx?Side=" + strPageName + "&" + strScrip + "&Qty=" + Uri.EscapeDataString(strQuantity ?? "")
+                + "&Src=" + intSource + (string.IsNullOrEmpty(strPrice) ? "" : "&Price=" + Uri.EscapeDataString(strPrice));
+        }
+        #endregion
     }
 }

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
-using LORVETRO.EncryptionEngine;
 using LORVETRO.TradingBL;
 using LORVETRO.GenericBL;
 
