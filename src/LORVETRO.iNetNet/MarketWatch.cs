@@ -7,9 +7,9 @@ using LORVETRO.GenericBL;
 namespace LORVETRO.iNetNet
 {
     /// <summary>
-    /// The market-watch page: the scrips of one of the user's profiles (query string Profile, default DEFAULT) in a
-    /// GridView whose columns are DynamicGridViewURLTemplate templates for desktop, mobile or tablet, and the
-    /// segment|token list of the scrips (rows split by ~) that the console subscribes to.
+    /// The market-watch page: the scrips of one of the user's market-watch profiles (query string Profile, else the
+    /// default profile) in a GridView whose columns are DynamicGridViewURLTemplate templates for desktop, mobile or
+    /// tablet, and the segment|token list of the scrips (rows split by ~) that the console subscribes to.
     /// </summary>
     public class MarketWatch : LORVETRO.BasePage
     {
@@ -25,7 +25,7 @@ namespace LORVETRO.iNetNet
             try
             {
                 LORVETRO.TradingBL.User objUser = SessionManager.GetLoggedinUser;
-                string strProfile = Request.QueryString["Profile"] ?? "DEFAULT";
+                string strProfile = Request.QueryString["Profile"];
                 DataTable dtScrips = GetProfileScrips(objUser, strProfile);
                 bool bMobile = LORVETRO.Utility.IsMobileDevice();
                 bool bTablet = LORVETRO.Utility.IsTabletDevice();
@@ -53,7 +53,10 @@ namespace LORVETRO.iNetNet
         }
 
         #region Helper Methods
-        /// <summary>The profile's scrips from the user's ODIN database, one row per scrip with the grid's columns.</summary>
+        /// <summary>
+        /// The scrips of the user's profile of that name (else the default one) from the OC profile database, each with its
+        /// scrip master row and last price from the user's ODIN database, one row per scrip with the grid's columns.
+        /// </summary>
         private DataTable GetProfileScrips(LORVETRO.TradingBL.User objUser, string strProfile)
         {
             DataTable dtScrips = new DataTable();
@@ -63,35 +66,46 @@ namespace LORVETRO.iNetNet
             }
             int iRetVal = 0;
             string sMessage = "";
-            GenericDBManipulation.DataFetcher dbOM = new GenericDBManipulation.DataFetcher(objUser.UserInfo.OMConString);
-            DataTable dtProfile = dbOM.ExecuteTable("Exec stp_GetMarketWatchScrips '" + objUser.UserId.Replace("'", "''") + "','"
-                + strProfile.Replace("'", "''") + "'", ref iRetVal, ref sMessage);
-            if (iRetVal != 0 || dtProfile == null)
+            string strUserId = objUser.UserId.Replace("'", "''");
+            GenericDBManipulation.DataFetcher dbProfile = new GenericDBManipulation.DataFetcher(objUser.UserInfo.OCProfileDBConString);
+            DataTable dtProfiles = dbProfile.ExecuteTable("Exec stp_GetProfileList '" + strUserId + "'", ref iRetVal, ref sMessage);
+            DataRow[] arrProfile = dtProfiles == null ? new DataRow[0] : dtProfiles.Select(strProfile == null
+                ? "bDefault = 1" : "sProfileName = '" + strProfile.Replace("'", "''") + "'");
+            if (arrProfile.Length == 0)
             {
-                LogWriter.WriteLog("MarketWatch.aspx", "GetProfileScrips", sMessage);
+                LogWriter.WriteLog("MarketWatch.aspx", "GetProfileScrips", "No profile " + strProfile + " " + sMessage);
                 return dtScrips;
             }
-            foreach (DataRow dr in dtProfile.Rows)
+            DataTable dtProfile = dbProfile.ExecuteTable("Exec stp_GetProfileScrips '" + strUserId + "'," + arrProfile[0]["nProfileId"], ref iRetVal, ref sMessage);
+            GenericDBManipulation.DataFetcher dbOM = new GenericDBManipulation.DataFetcher(objUser.UserInfo.OMConString);
+            foreach (DataRow drProfile in dtProfile.Rows)
             {
-                int intSegment = Convert.ToInt32(dr["nMarketSegmentId"]);
+                int intSegment = Convert.ToInt32(drProfile["nMarketSegmentId"]);
+                DataTable dtScrip = dbOM.ExecuteTable("Exec stp_GetMarketWatchScrip " + intSegment + "," + drProfile["nToken"], ref iRetVal, ref sMessage);
+                if (iRetVal != 0 || dtScrip == null || dtScrip.Rows.Count == 0)
+                {
+                    LogWriter.WriteLog("MarketWatch.aspx", "GetProfileScrips", sMessage);
+                    continue;
+                }
+                DataRow dr = dtScrip.Rows[0];
                 DataRow drScrip = dtScrips.NewRow();
                 drScrip["MktSegId"] = intSegment;
-                drScrip["7"] = dr["nToken"];
+                drScrip["7"] = drProfile["nToken"];
                 drScrip["1"] = Utility.GetExchangeName(intSegment);
                 drScrip["31"] = dr["sSymbol"];
                 drScrip["32"] = dr["sSeries"];
-                drScrip["33"] = "NA";
-                drScrip["34"] = "NA";
+                drScrip["33"] = dr["dtExpiryDate"] == DBNull.Value ? "NA" : Convert.ToDateTime(dr["dtExpiryDate"]).ToString("dd-MMM-yyyy");
+                drScrip["34"] = Convert.ToDouble(dr["nStrikePrice"]) == 0 ? "NA" : Convert.ToString(dr["nStrikePrice"]);
                 drScrip["35"] = "NA";
                 drScrip["43"] = dr["sInstrumentName"];
                 drScrip["47"] = "0";
-                drScrip["48"] = "NA";
+                drScrip["48"] = Convert.ToString(dr["sOptionType"]) == "" ? "NA" : dr["sOptionType"];
                 drScrip["399"] = "1";
                 drScrip["6"] = "0";
                 drScrip["3"] = "0";
-                drScrip["8"] = Utility.ConvertToRe(Convert.ToString(dr["nLTP"]), false, Utility.GetMappedMarketSegmentId(intSegment), "100");
-                drScrip["ISIN"] = "";
-                drScrip["AssetToken"] = dr["nToken"];
+                drScrip["8"] = Utility.ConvertToRe(Convert.ToString(dr["nLTP"]), false, Utility.GetMappedMarketSegmentId(intSegment), Convert.ToString(dr["nDecimalLocator"]));
+                drScrip["ISIN"] = dr["sISIN"];
+                drScrip["AssetToken"] = drProfile["nToken"];
                 drScrip["GlobalIndexFlag"] = "0";
                 drScrip["LTPIndicator"] = dr["sLTPIndicator"];
                 dtScrips.Rows.Add(drScrip);
