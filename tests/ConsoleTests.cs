@@ -138,7 +138,7 @@ namespace NetNet.Tests
         }
 
         [Fact]
-        public void MarketWatchRendersBuySellActionsOnDesktopAndLinksOnMobile()
+        public void MarketWatchRendersBuySellActionsOnDesktopLinksOnMobileAndAMenuOnTablet()
         {
             string strDesktop = Open("MarketWatch.aspx");
             Assert.Contains("SetBuySell(C_V_ORDER_BUY)", strDesktop);
@@ -152,6 +152,8 @@ namespace NetNet.Tests
             // the user may trade NSE cash only: the BSE scrip keeps its depth link but has no buy or sell link
             Assert.Contains("Mobile/BestFive.aspx?MktSegId=3&amp;Token=500325", strMobile);
             Assert.DoesNotContain("MktSegId=3&amp;Token=500325&amp;Qty", strMobile);
+            // a tablet opens the actions from a pop-up menu per scrip
+            Assert.Contains("OpenPopupMenu(&#39;1&#39;,&#39;2885&#39;)", Open("MarketWatch.aspx", C_S_HANDOFF, null, "Mozilla/5.0 (iPad; CPU OS 17_0 like Mac OS X)"));
         }
 
         [Fact]
