@@ -140,3 +140,5 @@ BEGIN
        AND (p_BranchNo = '' OR c.n_BranchNo = p_BranchNo);
 END //
 DELIMITER ;
+-- issue 14: the IPO session of the console's seed user CLIENT14 (logout deletes it).
+INSERT INTO tbl_SessionMaster VALUES ('CLIENT14', 'IPO-SESSION-14', NOW());

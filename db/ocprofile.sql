@@ -149,3 +149,10 @@ BEGIN
     SELECT sPreferences FROM tbl_UserSLPreferences WHERE sUserId = p_sUserId AND sPrefType = p_sPrefType;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 14: the OC session of the console's seed user CLIENT14 (logout clears it) and its market-watch profile (issue 9's).
+INSERT IGNORE INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, dtSessionTime) VALUES ('CLIENT14', 'GRP1', 'TOKEN-LIVE-14', NOW());
+INSERT INTO tbl_MWProfile (sUserId, sProfileName, nSequence, bDefault) VALUES ('CLIENT14', 'MYWATCH', 1, 1);
+INSERT INTO tbl_MWProfileScrip SELECT nProfileId, 1, 1, 2885 FROM tbl_MWProfile WHERE sUserId = 'CLIENT14';
+INSERT INTO tbl_MWProfileScrip SELECT nProfileId, 2, 3, 500325 FROM tbl_MWProfile WHERE sUserId = 'CLIENT14';

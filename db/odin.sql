@@ -245,3 +245,21 @@ BEGIN
      WHERE s.nMarketSegmentId = p_nSeg AND s.nToken = p_nToken GROUP BY s.nLowDPR, s.nHighDPR;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 14: a market-watch scrip as the console's market-watch page shows it (the profiles are issue 9's, in the OC
+-- profile database): issue 8's scrip master row; its last price in paise is its latest bar's close, its indicator compares
+-- that close with the bar before.
+DELIMITER //
+CREATE PROCEDURE stp_GetMarketWatchScrip(IN p_nMarketSegmentId INT, IN p_nToken INT)
+BEGIN
+    SELECT s.sSymbol, s.sSeries, s.sInstrumentName, s.sISIN, s.dtExpiryDate, s.nStrikePrice, s.sOptionType, s.nDecimalLocator,
+           IFNULL(ROUND(h.nClose * 100), 0) AS nLTP,
+           CASE WHEN h.nClose IS NULL OR h.nPrevClose IS NULL OR h.nClose = h.nPrevClose THEN '='
+                WHEN h.nClose > h.nPrevClose THEN '+' ELSE '-' END AS sLTPIndicator
+      FROM tbl_ScripMaster s
+      LEFT JOIN (SELECT nClose, LAG(nClose) OVER (ORDER BY dtTime) AS nPrevClose, ROW_NUMBER() OVER (ORDER BY dtTime DESC) AS nRowNo
+                   FROM tbl_PriceHistory WHERE nMarketSegmentId = p_nMarketSegmentId AND nToken = p_nToken) h ON h.nRowNo = 1
+     WHERE s.nMarketSegmentId = p_nMarketSegmentId AND s.nToken = p_nToken;
+END //
+DELIMITER ;
