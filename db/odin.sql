@@ -54,3 +54,386 @@ BEGIN
     SELECT NOW() AS dtCurrent;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 10 (books, positions, portfolio, funds, limits, margins): orders and their trades, holdings, limit entries,
+-- scrip margins and haircuts, periodicities. Positions, portfolio values and funds are views computed from these and
+-- the last close of tbl_PriceHistory; nothing computed is stored. nBuySell 1 buy, 2 sell; nProductType 1 margin,
+-- 2 delivery; nStatus the C_V_ORDERSTATUS_* codes of src/Constants.cs. Periodicity: the limit period of a group of
+-- market segments (1 equity, 2 derivatives, 4 commodity).
+INSERT IGNORE INTO tbl_PriceHistory VALUES (1, 1594, '2024-12-02 09:15:00', 1800, 1805, 1795, 1802, 500),
+    (3, 500209, '2024-12-02 09:15:00', 1800.5, 1805.5, 1795.5, 1802.5, 300);
+CREATE TABLE tbl_ScripMargin (nMarketSegmentId INT, nToken INT, nVarMarginPct DECIMAL(9,2), nElmPct DECIMAL(9,2),
+    nHaircutPct DECIMAL(9,2), nMPMarginPct DECIMAL(9,2), nMPSLRangePct DECIMAL(9,2), PRIMARY KEY (nMarketSegmentId, nToken));
+INSERT INTO tbl_ScripMargin VALUES (1, 2885, 12.5, 3.5, 20, 10, 2), (3, 500325, 12.5, 3.5, 20, 10, 2),
+    (1, 1594, 15, 3.5, 25, 12, 3), (3, 500209, 15, 3.5, 25, 12, 3);
+CREATE TABLE tbl_Periodicity (nPeriodicityId INT PRIMARY KEY, sPeriodicityName VARCHAR(30), cMarginReport CHAR(1));
+INSERT INTO tbl_Periodicity VALUES (1, 'EQUITY', 'Y'), (2, 'DERIVATIVES', 'Y'), (4, 'COMMODITY', 'N');
+CREATE TABLE tbl_PeriodicitySequence (sManagerVersion VARCHAR(20), nPeriodicityId INT, nSequence INT);
+INSERT INTO tbl_PeriodicitySequence VALUES ('10.0.0.2', 2, 2), ('10.0.0.2', 1, 1), ('10.0.0.2', 4, 3), ('9.1.0.5', 1, 1);
+CREATE TABLE tbl_SegmentPeriodicity (nMarketSegmentId INT PRIMARY KEY, nPeriodicityId INT);
+INSERT INTO tbl_SegmentPeriodicity VALUES (1, 1), (3, 1), (2, 2), (4, 2), (5, 4), (6, 4);
+CREATE TABLE tbl_OTSCutOff (nMarketSegmentId INT PRIMARY KEY, tStart TIME, tCutOff TIME);
+INSERT INTO tbl_OTSCutOff VALUES (1, '00:00:00', '23:59:59'), (3, '09:00:00', '09:00:01');
+-- limit entries set for a user in a periodicity: OPENING, PAYIN and ADHOC add, PAYOUT takes away
+CREATE TABLE tbl_LimitsSet (nLimitId INT AUTO_INCREMENT PRIMARY KEY, sUserId VARCHAR(30), nPeriodicityId INT,
+    sLimitType VARCHAR(10), nAmount DECIMAL(18,2), dtSetTime DATETIME, sSetBy VARCHAR(30));
+INSERT INTO tbl_LimitsSet (sUserId, nPeriodicityId, sLimitType, nAmount, dtSetTime, sSetBy) VALUES
+    ('CLIENT1', 1, 'OPENING', 100000, CURDATE(), 'BOD'), ('CLIENT1', 1, 'PAYIN', 20000, NOW(), 'PG'),
+    ('CLIENT1', 1, 'ADHOC', 5000, NOW(), 'ADMIN'), ('CLIENT1', 1, 'PAYOUT', 10000, NOW(), 'PG'),
+    ('CLIENT1', 2, 'OPENING', 50000, CURDATE(), 'BOD'), ('CLIENT4', 1, 'OPENING', 50000, CURDATE(), 'BOD');
+CREATE TABLE tbl_Holdings (sUserId VARCHAR(30), nMarketSegmentId INT, nToken INT, nQty INT, nAvgCost DECIMAL(18,2),
+    nCollateralQty INT NOT NULL DEFAULT 0, PRIMARY KEY (sUserId, nMarketSegmentId, nToken));
+INSERT INTO tbl_Holdings VALUES ('CLIENT1', 1, 2885, 50, 900, 20), ('CLIENT1', 1, 1594, 30, 1500, 0), ('CLIENT4', 1, 1594, 50, 1500, 0);
+CREATE TABLE tbl_Orders (nOrderNo INT PRIMARY KEY, sUserId VARCHAR(30) NOT NULL, nMarketSegmentId INT NOT NULL,
+    nToken INT NOT NULL, nBuySell TINYINT NOT NULL, nProductType TINYINT NOT NULL, nQty INT NOT NULL,
+    nPrice DECIMAL(18,2) NOT NULL, nStatus TINYINT NOT NULL, sExchOrderNo VARCHAR(30) NOT NULL DEFAULT '',
+    nMultiLegId INT NULL, nLegNo TINYINT NULL, nSORId INT NULL, dtOrderTime DATETIME NOT NULL, sReason VARCHAR(100) NOT NULL DEFAULT '');
+CREATE TABLE tbl_Trades (nTradeNo INT PRIMARY KEY, nOrderNo INT NOT NULL, nQty INT NOT NULL, nPrice DECIMAL(18,2) NOT NULL,
+    dtTradeTime DATETIME NOT NULL);
+-- a position moved between product types (ProcessCommRequest, message 250) counts as a fill out of one and into the other
+CREATE TABLE tbl_PositionConversion (nConversionId INT AUTO_INCREMENT PRIMARY KEY, sUserId VARCHAR(30), nMarketSegmentId INT,
+    nToken INT, nBuySell TINYINT, nFromProduct TINYINT, nToProduct TINYINT, nQty INT, nPrice DECIMAL(18,4), dtTime DATETIME);
+INSERT INTO tbl_Orders VALUES
+    (90, 'CLIENT1', 1, 1594, 1, 2, 10, 1700, 7, 'X90', NULL, NULL, NULL, CURDATE() - INTERVAL 3 DAY + INTERVAL 10 HOUR, ''),
+    (91, 'CLIENT1', 1, 2885, 1, 1, 10, 990, 6, 'X91', NULL, NULL, NULL, CURDATE() - INTERVAL 3 DAY + INTERVAL 11 HOUR, ''),
+    (101, 'CLIENT1', 1, 2885, 1, 1, 100, 1000, 7, 'X101', NULL, NULL, NULL, CURDATE() + INTERVAL 1 MINUTE, ''),
+    (102, 'CLIENT1', 1, 2885, 2, 1, 40, 1020, 7, 'X102', NULL, NULL, NULL, CURDATE() + INTERVAL 2 MINUTE, ''),
+    (103, 'CLIENT1', 1, 1594, 1, 2, 10, 1790, 7, 'X103', NULL, NULL, NULL, CURDATE() + INTERVAL 3 MINUTE, ''),
+    (104, 'CLIENT1', 1, 1594, 1, 2, 20, 1780, 5, 'X104', NULL, NULL, NULL, CURDATE() + INTERVAL 4 MINUTE, ''),
+    (105, 'CLIENT1', 3, 500325, 1, 1, 10, 990, 6, 'X105', NULL, NULL, NULL, CURDATE() + INTERVAL 5 MINUTE, ''),
+    (106, 'CLIENT1', 1, 2885, 2, 2, 500, 1015, 10, '', NULL, NULL, NULL, CURDATE() + INTERVAL 6 MINUTE, 'Insufficient holdings'),
+    (107, 'CLIENT1', 1, 1594, 1, 1, 5, 1796, 5, 'X107', 1, 1, NULL, CURDATE() + INTERVAL 7 MINUTE, ''),
+    (108, 'CLIENT1', 3, 500209, 2, 1, 5, 1804, 5, 'X108', 1, 2, NULL, CURDATE() + INTERVAL 7 MINUTE, ''),
+    (109, 'CLIENT1', 1, 2885, 1, 2, 3, 1005, 7, 'X109', NULL, NULL, 9001, CURDATE() + INTERVAL 8 MINUTE, ''),
+    (110, 'CLIENT1', 3, 500325, 1, 2, 2, 1005.5, 7, 'X110', NULL, NULL, 9001, CURDATE() + INTERVAL 8 MINUTE, ''),
+    (111, 'CLIENT1', 1, 2885, 2, 2, 10, 1012, 7, 'X111', NULL, NULL, NULL, CURDATE() + INTERVAL 9 MINUTE, ''),
+    (301, 'CLIENT4', 1, 1594, 2, 1, 20, 1810, 7, 'X301', NULL, NULL, NULL, CURDATE() + INTERVAL 1 MINUTE, ''),
+    (302, 'CLIENT4', 1, 2885, 1, 2, 5, 1000, 5, 'X302', NULL, NULL, NULL, CURDATE() + INTERVAL 2 MINUTE, '');
+INSERT INTO tbl_Trades VALUES (190, 90, 10, 1700, CURDATE() - INTERVAL 3 DAY + INTERVAL 10 HOUR),
+    (201, 101, 100, 1000, CURDATE() + INTERVAL 1 MINUTE), (202, 102, 40, 1020, CURDATE() + INTERVAL 2 MINUTE),
+    (203, 103, 10, 1790, CURDATE() + INTERVAL 3 MINUTE), (204, 104, 5, 1780, CURDATE() + INTERVAL 4 MINUTE),
+    (205, 109, 3, 1005, CURDATE() + INTERVAL 8 MINUTE), (206, 110, 2, 1005.5, CURDATE() + INTERVAL 8 MINUTE),
+    (207, 111, 10, 1012, CURDATE() + INTERVAL 9 MINUTE), (401, 301, 20, 1810, CURDATE() + INTERVAL 1 MINUTE);
+
+CREATE VIEW vw_LastPrice AS SELECT p.nMarketSegmentId, p.nToken, p.nClose AS nLTP FROM tbl_PriceHistory p
+    WHERE p.dtTime = (SELECT MAX(q.dtTime) FROM tbl_PriceHistory q WHERE q.nMarketSegmentId = p.nMarketSegmentId AND q.nToken = p.nToken);
+CREATE VIEW vw_Orders AS SELECT o.*, s.sSymbol, s.sSeries, COALESCE(t.nTradedQty, 0) AS nTradedQty,
+    COALESCE(t.nAvgTradePrice, 0) AS nAvgTradePrice, o.nQty - COALESCE(t.nTradedQty, 0) AS nPendingQty,
+    o.nStatus IN (1, 2, 3, 4, 5, 8, 13, 14, 16, 18) AS bOpen
+    FROM tbl_Orders o JOIN tbl_ScripMaster s ON s.nMarketSegmentId = o.nMarketSegmentId AND s.nToken = o.nToken
+    LEFT JOIN (SELECT nOrderNo, SUM(nQty) AS nTradedQty, ROUND(SUM(nQty * nPrice) / SUM(nQty), 2) AS nAvgTradePrice
+               FROM tbl_Trades GROUP BY nOrderNo) t ON t.nOrderNo = o.nOrderNo;
+CREATE VIEW vw_TodaysFills AS
+    SELECT o.sUserId, o.nMarketSegmentId, o.nToken, o.nProductType, o.nBuySell, t.nQty, t.nPrice
+      FROM tbl_Trades t JOIN tbl_Orders o ON o.nOrderNo = t.nOrderNo WHERE t.dtTradeTime >= CURDATE()
+    UNION ALL SELECT sUserId, nMarketSegmentId, nToken, nToProduct, nBuySell, nQty, nPrice FROM tbl_PositionConversion WHERE dtTime >= CURDATE()
+    UNION ALL SELECT sUserId, nMarketSegmentId, nToken, nFromProduct, nBuySell, -nQty, nPrice FROM tbl_PositionConversion WHERE dtTime >= CURDATE();
+-- MTM = sell value - buy value + net qty * LTP; margin used: delivery pays its net bought qty at cost, margin product
+-- holds (VAR + ELM)% of the open qty at LTP; a delivery net sale is credit for sale
+CREATE VIEW vw_NetPosition AS SELECT f.*, s.sSymbol, l.nLTP, f.nBuyQty - f.nSellQty AS nNetQty,
+    ROUND(IF(f.nBuyQty = 0, 0, f.nBuyValue / f.nBuyQty), 2) AS nAvgBuyPrice, ROUND(IF(f.nSellQty = 0, 0, f.nSellValue / f.nSellQty), 2) AS nAvgSellPrice,
+    ROUND(LEAST(f.nBuyQty, f.nSellQty) * (IF(f.nSellQty = 0, 0, f.nSellValue / f.nSellQty) - IF(f.nBuyQty = 0, 0, f.nBuyValue / f.nBuyQty)), 2) AS nRealised,
+    ROUND(f.nSellValue - f.nBuyValue + (f.nBuyQty - f.nSellQty) * l.nLTP, 2) AS nMTM,
+    ROUND(IF(f.nProductType = 2, IF(f.nBuyQty > f.nSellQty, (f.nBuyQty - f.nSellQty) * f.nBuyValue / f.nBuyQty, 0),
+             ABS(f.nBuyQty - f.nSellQty) * l.nLTP * (m.nVarMarginPct + m.nElmPct) / 100), 2) AS nMarginUsed,
+    ROUND(IF(f.nProductType = 2 AND f.nSellQty > f.nBuyQty, (f.nSellQty - f.nBuyQty) * f.nSellValue / f.nSellQty, 0), 2) AS nCreditForSale
+    FROM (SELECT sUserId, nMarketSegmentId, nToken, nProductType, SUM(IF(nBuySell = 1, nQty, 0)) AS nBuyQty,
+                 SUM(IF(nBuySell = 1, nQty * nPrice, 0)) AS nBuyValue, SUM(IF(nBuySell = 2, nQty, 0)) AS nSellQty,
+                 SUM(IF(nBuySell = 2, nQty * nPrice, 0)) AS nSellValue
+          FROM vw_TodaysFills GROUP BY sUserId, nMarketSegmentId, nToken, nProductType) f
+    JOIN tbl_ScripMaster s ON s.nMarketSegmentId = f.nMarketSegmentId AND s.nToken = f.nToken
+    JOIN vw_LastPrice l ON l.nMarketSegmentId = f.nMarketSegmentId AND l.nToken = f.nToken
+    JOIN tbl_ScripMargin m ON m.nMarketSegmentId = f.nMarketSegmentId AND m.nToken = f.nToken;
+-- open orders block their pending qty: delivery buys at full value, margin orders (VAR + ELM)%
+CREATE VIEW vw_OrderMargin AS SELECT o.sUserId, o.nMarketSegmentId, o.nToken, o.sSymbol, o.nProductType,
+    ROUND(SUM(o.nPendingQty * o.nPrice * IF(o.nProductType = 2, IF(o.nBuySell = 1, 100, 0), m.nVarMarginPct + m.nElmPct) / 100), 2) AS nOrderMargin
+    FROM vw_Orders o JOIN tbl_ScripMargin m ON m.nMarketSegmentId = o.nMarketSegmentId AND m.nToken = o.nToken
+    WHERE o.bOpen GROUP BY o.sUserId, o.nMarketSegmentId, o.nToken, o.sSymbol, o.nProductType;
+CREATE VIEW vw_FundsUse AS SELECT u.sUserId, sp.nPeriodicityId, u.nMarketSegmentId, SUM(u.nPositionMargin) AS nPositionMargin,
+    SUM(u.nOrderMargin) AS nOrderMargin, SUM(u.nRealised) AS nRealised, SUM(u.nUnrealised) AS nUnrealised, SUM(u.nCreditForSale) AS nCreditForSale
+    FROM (SELECT sUserId, nMarketSegmentId, nMarginUsed AS nPositionMargin, 0 AS nOrderMargin, nRealised,
+                 IF(nProductType = 2, 0, nMTM - nRealised) AS nUnrealised, nCreditForSale FROM vw_NetPosition
+          UNION ALL SELECT sUserId, nMarketSegmentId, 0, nOrderMargin, 0, 0, 0 FROM vw_OrderMargin) u
+    JOIN tbl_SegmentPeriodicity sp ON sp.nMarketSegmentId = u.nMarketSegmentId GROUP BY u.sUserId, sp.nPeriodicityId, u.nMarketSegmentId;
+-- holdings at LTP; what was net sold today in delivery can neither be sold again nor blocked as collateral
+CREATE VIEW vw_Holdings AS SELECT h.*, s.sSymbol, l.nLTP, m.nHaircutPct, ROUND(h.nQty * h.nAvgCost, 2) AS nCostValue,
+    ROUND(h.nQty * l.nLTP, 2) AS nMarketValue, ROUND(h.nQty * (l.nLTP - h.nAvgCost), 2) AS nPnL,
+    ROUND(h.nCollateralQty * l.nLTP, 2) AS nCollateralValue, ROUND(h.nCollateralQty * l.nLTP * (100 - m.nHaircutPct) / 100, 2) AS nCollateralBenefit,
+    GREATEST(-COALESCE(n.nNetQty, 0), 0) AS nSoldToday, h.nQty - GREATEST(-COALESCE(n.nNetQty, 0), 0) AS nMaxCollateralQty,
+    h.nQty - h.nCollateralQty - GREATEST(-COALESCE(n.nNetQty, 0), 0) AS nSellableQty
+    FROM tbl_Holdings h JOIN tbl_ScripMaster s ON s.nMarketSegmentId = h.nMarketSegmentId AND s.nToken = h.nToken
+    JOIN vw_LastPrice l ON l.nMarketSegmentId = h.nMarketSegmentId AND l.nToken = h.nToken
+    JOIN tbl_ScripMargin m ON m.nMarketSegmentId = h.nMarketSegmentId AND m.nToken = h.nToken
+    LEFT JOIN vw_NetPosition n ON n.sUserId = h.sUserId AND n.nMarketSegmentId = h.nMarketSegmentId AND n.nToken = h.nToken AND n.nProductType = 2;
+-- per periodicity: total limit = limit entries + collateral benefit + credit for sale; utilised = margins - realised - unrealised
+CREATE VIEW vw_Funds AS SELECT x.*, x.nTotalLimit - x.nUtilised AS nAvailable FROM (
+    SELECT l.sUserId, l.nPeriodicityId, p.sPeriodicityName, l.nOpening, l.nPayIn, l.nAdhoc, l.nPayOut,
+        COALESCE(c.nCollateral, 0) AS nCollateral, COALESCE(u.nCreditForSale, 0) AS nCreditForSale,
+        COALESCE(u.nRealised, 0) AS nRealised, COALESCE(u.nUnrealised, 0) AS nUnrealised,
+        COALESCE(u.nPositionMargin, 0) AS nPositionMargin, COALESCE(u.nOrderMargin, 0) AS nOrderMargin,
+        l.nOpening + l.nPayIn + l.nAdhoc - l.nPayOut + COALESCE(c.nCollateral, 0) + COALESCE(u.nCreditForSale, 0) AS nTotalLimit,
+        COALESCE(u.nPositionMargin + u.nOrderMargin - u.nRealised - u.nUnrealised, 0) AS nUtilised
+    FROM (SELECT sUserId, nPeriodicityId, SUM(IF(sLimitType = 'OPENING', nAmount, 0)) AS nOpening, SUM(IF(sLimitType = 'PAYIN', nAmount, 0)) AS nPayIn,
+                 SUM(IF(sLimitType = 'ADHOC', nAmount, 0)) AS nAdhoc, SUM(IF(sLimitType = 'PAYOUT', nAmount, 0)) AS nPayOut
+          FROM tbl_LimitsSet GROUP BY sUserId, nPeriodicityId) l
+    JOIN tbl_Periodicity p ON p.nPeriodicityId = l.nPeriodicityId
+    LEFT JOIN (SELECT sUserId, nPeriodicityId, SUM(nPositionMargin) AS nPositionMargin, SUM(nOrderMargin) AS nOrderMargin, SUM(nRealised) AS nRealised,
+                      SUM(nUnrealised) AS nUnrealised, SUM(nCreditForSale) AS nCreditForSale FROM vw_FundsUse GROUP BY sUserId, nPeriodicityId) u
+           ON u.sUserId = l.sUserId AND u.nPeriodicityId = l.nPeriodicityId
+    LEFT JOIN (SELECT h.sUserId, sp.nPeriodicityId, SUM(h.nCollateralBenefit) AS nCollateral FROM vw_Holdings h
+               JOIN tbl_SegmentPeriodicity sp ON sp.nMarketSegmentId = h.nMarketSegmentId GROUP BY h.sUserId, sp.nPeriodicityId) c
+           ON c.sUserId = l.sUserId AND c.nPeriodicityId = l.nPeriodicityId) x;
+CREATE VIEW vw_Trades AS SELECT t.*, o.sUserId, o.sExchOrderNo, o.nMarketSegmentId, o.nToken, o.sSymbol, o.nBuySell, o.nProductType
+    FROM tbl_Trades t JOIN vw_Orders o ON o.nOrderNo = t.nOrderNo;
+DELIMITER //
+-- books: p_sStatuses a comma list of status codes (null: all); today's orders and trades, or the earlier days' ones
+CREATE PROCEDURE stp_GetOrderBook(IN p_sUserId VARCHAR(30), IN p_sStatuses VARCHAR(100))
+BEGIN
+    SELECT * FROM vw_Orders WHERE sUserId = p_sUserId AND dtOrderTime >= CURDATE()
+       AND (p_sStatuses IS NULL OR FIND_IN_SET(nStatus, REPLACE(p_sStatuses, ' ', ''))) ORDER BY dtOrderTime DESC, nOrderNo DESC;
+END //
+CREATE PROCEDURE stp_GetOrderBookHistory(IN p_sUserId VARCHAR(30), IN p_sStatuses VARCHAR(100))
+BEGIN
+    SELECT * FROM vw_Orders WHERE sUserId = p_sUserId AND dtOrderTime < CURDATE()
+       AND (p_sStatuses IS NULL OR FIND_IN_SET(nStatus, REPLACE(p_sStatuses, ' ', ''))) ORDER BY dtOrderTime DESC, nOrderNo DESC;
+END //
+CREATE PROCEDURE stp_GetMultiLegOrderBook(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT * FROM vw_Orders WHERE sUserId = p_sUserId AND dtOrderTime >= CURDATE() AND nMultiLegId IS NOT NULL ORDER BY nMultiLegId, nLegNo;
+END //
+-- the child orders that smart order routing sent to each exchange
+CREATE PROCEDURE stp_GetSORLogs(IN p_sUserId VARCHAR(30), IN p_nSORId INT)
+BEGIN
+    SELECT nSORId, nOrderNo, nMarketSegmentId, nToken, sSymbol, nBuySell, nQty, nPrice, nTradedQty, nAvgTradePrice, nStatus, dtOrderTime
+      FROM vw_Orders WHERE sUserId = p_sUserId AND nSORId IS NOT NULL AND (p_nSORId IS NULL OR nSORId = p_nSORId) ORDER BY nSORId, nOrderNo;
+END //
+CREATE PROCEDURE stp_GetTradeBook(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT, IN p_nToken INT)
+BEGIN
+    SELECT * FROM vw_Trades WHERE sUserId = p_sUserId AND dtTradeTime >= CURDATE() AND (p_nSegmentId IS NULL OR nMarketSegmentId = p_nSegmentId)
+       AND (p_nToken IS NULL OR nToken = p_nToken) ORDER BY dtTradeTime DESC, nTradeNo DESC;
+END //
+CREATE PROCEDURE stp_GetTradeHistory(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT, IN p_nToken INT)
+BEGIN
+    SELECT * FROM vw_Trades WHERE sUserId = p_sUserId AND dtTradeTime < CURDATE() AND (p_nSegmentId IS NULL OR nMarketSegmentId = p_nSegmentId)
+       AND (p_nToken IS NULL OR nToken = p_nToken) ORDER BY dtTradeTime DESC, nTradeNo DESC;
+END //
+CREATE PROCEDURE stp_GetTradeBookTest()
+BEGIN
+    SELECT COUNT(*) AS nTrades, COALESCE(SUM(nQty), 0) AS nQty, MAX(dtTradeTime) AS dtLastTrade FROM tbl_Trades WHERE dtTradeTime >= CURDATE();
+END //
+-- positions
+CREATE PROCEDURE stp_GetNetPosition(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT, IN p_nProductType INT)
+BEGIN
+    SELECT * FROM vw_NetPosition WHERE sUserId = p_sUserId AND (p_nSegmentId IS NULL OR nMarketSegmentId = p_nSegmentId)
+       AND (p_nProductType IS NULL OR nProductType = p_nProductType) ORDER BY sSymbol, nMarketSegmentId, nProductType;
+END //
+CREATE PROCEDURE stp_GetConsolidatedNetPosition(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT nMarketSegmentId, nToken, sSymbol, SUM(nBuyQty) AS nBuyQty, ROUND(SUM(nBuyValue), 2) AS nBuyValue, SUM(nSellQty) AS nSellQty,
+           ROUND(SUM(nSellValue), 2) AS nSellValue, SUM(nNetQty) AS nNetQty, MAX(nLTP) AS nLTP, SUM(nRealised) AS nRealised, SUM(nMTM) AS nMTM
+      FROM vw_NetPosition WHERE sUserId = p_sUserId GROUP BY nMarketSegmentId, nToken, sSymbol ORDER BY sSymbol, nMarketSegmentId;
+END //
+-- a stock over every exchange and product: holdings and today's buys and sells
+CREATE PROCEDURE stp_GetStockView(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT sSymbol, SUM(nHoldingQty) AS nHoldingQty, SUM(nBoughtQty) AS nBoughtQty, SUM(nSoldQty) AS nSoldQty,
+           SUM(nHoldingQty + nBoughtQty - nSoldQty) AS nNetQty
+      FROM (SELECT sSymbol, nQty AS nHoldingQty, 0 AS nBoughtQty, 0 AS nSoldQty FROM vw_Holdings WHERE sUserId = p_sUserId
+            UNION ALL SELECT sSymbol, 0, nBuyQty, nSellQty FROM vw_NetPosition WHERE sUserId = p_sUserId) v GROUP BY sSymbol ORDER BY sSymbol;
+END //
+-- portfolio: holdings, today's delivery positions, and both together (cost: holdings' cost + today's buys - sells)
+CREATE PROCEDURE stp_GetHoldingPortfolio(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT nMarketSegmentId, nToken, sSymbol, nQty, nAvgCost, nLTP, nCostValue, nMarketValue, nPnL, nCollateralQty, nSellableQty
+      FROM vw_Holdings WHERE sUserId = p_sUserId ORDER BY sSymbol;
+END //
+CREATE PROCEDURE stp_GetTodaysPortfolio(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT nMarketSegmentId, nToken, sSymbol, nNetQty AS nQty, nLTP, ROUND(nBuyValue - nSellValue, 2) AS nCostValue,
+           ROUND(nNetQty * nLTP, 2) AS nMarketValue, nMTM AS nPnL
+      FROM vw_NetPosition WHERE sUserId = p_sUserId AND nProductType = 2 ORDER BY sSymbol, nMarketSegmentId;
+END //
+CREATE PROCEDURE stp_GetCombinedPortfolio(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT nMarketSegmentId, nToken, sSymbol, SUM(nQty) AS nQty, MAX(nLTP) AS nLTP, ROUND(SUM(nCost), 2) AS nCostValue,
+           ROUND(SUM(nQty) * MAX(nLTP), 2) AS nMarketValue, ROUND(SUM(nQty) * MAX(nLTP) - SUM(nCost), 2) AS nPnL
+      FROM (SELECT nMarketSegmentId, nToken, sSymbol, nQty, nLTP, nCostValue AS nCost FROM vw_Holdings WHERE sUserId = p_sUserId
+            UNION ALL SELECT nMarketSegmentId, nToken, sSymbol, nNetQty, nLTP, nBuyValue - nSellValue FROM vw_NetPosition
+            WHERE sUserId = p_sUserId AND nProductType = 2) c
+     GROUP BY nMarketSegmentId, nToken, sSymbol ORDER BY sSymbol, nMarketSegmentId;
+END //
+-- the holding of the stock that the scrip (on either exchange) stands for
+CREATE PROCEDURE stp_GetUserHoldingsByToken(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT, IN p_nToken INT)
+BEGIN
+    SELECT h.nMarketSegmentId, h.nToken, h.sSymbol, h.nQty, h.nAvgCost, h.nLTP, h.nCollateralQty, h.nSellableQty FROM vw_Holdings h
+      JOIN tbl_ScripMaster s ON s.sSymbol = h.sSymbol WHERE h.sUserId = p_sUserId AND s.nMarketSegmentId = p_nSegmentId AND s.nToken = p_nToken;
+END //
+CREATE PROCEDURE stp_GetSellOfStocksList(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT nMarketSegmentId, nToken, sSymbol, nQty, nSellableQty, nLTP, ROUND(nSellableQty * nLTP, 2) AS nSellableValue
+      FROM vw_Holdings WHERE sUserId = p_sUserId AND nSellableQty > 0 ORDER BY sSymbol;
+END //
+-- funds: every periodicity, or the one of p_nSegmentId
+CREATE PROCEDURE stp_GetFundsView(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT)
+BEGIN
+    SELECT * FROM vw_Funds WHERE sUserId = p_sUserId AND (p_nSegmentId IS NULL OR nPeriodicityId =
+        (SELECT nPeriodicityId FROM tbl_SegmentPeriodicity WHERE nMarketSegmentId = p_nSegmentId)) ORDER BY nPeriodicityId;
+END //
+CREATE PROCEDURE stp_GetFundsSummary(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT)
+BEGIN
+    SELECT nPeriodicityId, sPeriodicityName, nTotalLimit, nUtilised, nAvailable FROM vw_Funds WHERE sUserId = p_sUserId AND (p_nSegmentId IS NULL
+        OR nPeriodicityId = (SELECT nPeriodicityId FROM tbl_SegmentPeriodicity WHERE nMarketSegmentId = p_nSegmentId)) ORDER BY nPeriodicityId;
+END //
+CREATE PROCEDURE stp_GetFundsSummaryForAllPeriodicities(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT COUNT(*) AS nPeriodicities, SUM(nTotalLimit) AS nTotalLimit, SUM(nUtilised) AS nUtilised, SUM(nAvailable) AS nAvailable
+      FROM vw_Funds WHERE sUserId = p_sUserId HAVING COUNT(*) > 0;
+END //
+CREATE PROCEDURE stp_GetAdvanceFundsView(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT)
+BEGIN
+    SELECT u.nPeriodicityId, p.sPeriodicityName, u.nMarketSegmentId, u.nPositionMargin, u.nOrderMargin, u.nRealised, u.nUnrealised, u.nCreditForSale
+      FROM vw_FundsUse u JOIN tbl_Periodicity p ON p.nPeriodicityId = u.nPeriodicityId WHERE u.sUserId = p_sUserId AND (p_nSegmentId IS NULL
+        OR u.nPeriodicityId = (SELECT nPeriodicityId FROM tbl_SegmentPeriodicity WHERE nMarketSegmentId = p_nSegmentId))
+     ORDER BY u.nPeriodicityId, u.nMarketSegmentId;
+END //
+CREATE PROCEDURE stp_GetPurchasePowerForUser(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT)
+BEGIN
+    SELECT nPeriodicityId, sPeriodicityName, nAvailable AS nPurchasePower FROM vw_Funds WHERE sUserId = p_sUserId AND (p_nSegmentId IS NULL
+        OR nPeriodicityId = (SELECT nPeriodicityId FROM tbl_SegmentPeriodicity WHERE nMarketSegmentId = p_nSegmentId)) ORDER BY nPeriodicityId;
+END //
+-- the qty the funds of the scrip's periodicity buy (or sell) at the price (LTP when none); a delivery sale is bounded by the holding
+CREATE PROCEDURE stp_GetPurchasePowerForOE(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT, IN p_nToken INT, IN p_nProductType INT,
+    IN p_nBuySell INT, IN p_nPrice DECIMAL(18,2))
+BEGIN
+    SELECT x.*, IF(x.nMarginPerUnit = 0, (SELECT COALESCE(SUM(h.nSellableQty), 0) FROM vw_Holdings h WHERE h.sUserId = p_sUserId AND h.sSymbol = x.sSymbol),
+                   FLOOR(GREATEST(x.nPurchasePower, 0) / x.nMarginPerUnit)) AS nMaxQty
+      FROM (SELECT s.sSymbol, COALESCE(p_nPrice, l.nLTP) AS nPrice, f.nAvailable AS nPurchasePower,
+                   ROUND(COALESCE(p_nPrice, l.nLTP) * IF(COALESCE(p_nProductType, 1) = 2, IF(COALESCE(p_nBuySell, 1) = 1, 100, 0),
+                         m.nVarMarginPct + m.nElmPct) / 100, 4) AS nMarginPerUnit
+              FROM tbl_ScripMaster s JOIN tbl_ScripMargin m ON m.nMarketSegmentId = s.nMarketSegmentId AND m.nToken = s.nToken
+              JOIN vw_LastPrice l ON l.nMarketSegmentId = s.nMarketSegmentId AND l.nToken = s.nToken
+              JOIN tbl_SegmentPeriodicity sp ON sp.nMarketSegmentId = s.nMarketSegmentId
+              JOIN vw_Funds f ON f.sUserId = p_sUserId AND f.nPeriodicityId = sp.nPeriodicityId
+             WHERE s.nMarketSegmentId = p_nSegmentId AND s.nToken = p_nToken) x;
+END //
+-- limits
+CREATE PROCEDURE stp_GetLimitsSet(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT nPeriodicityId, sPeriodicityName, nOpening, nPayIn, nAdhoc, nPayOut, nOpening + nPayIn + nAdhoc - nPayOut AS nLimitSet
+      FROM vw_Funds WHERE sUserId = p_sUserId ORDER BY nPeriodicityId;
+END //
+CREATE PROCEDURE stp_GetLimitsSetDetails(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT)
+BEGIN
+    SELECT l.nLimitId, l.nPeriodicityId, p.sPeriodicityName, l.sLimitType, l.nAmount, l.dtSetTime, l.sSetBy
+      FROM tbl_LimitsSet l JOIN tbl_Periodicity p ON p.nPeriodicityId = l.nPeriodicityId WHERE l.sUserId = p_sUserId AND (p_nSegmentId IS NULL
+        OR l.nPeriodicityId = (SELECT nPeriodicityId FROM tbl_SegmentPeriodicity WHERE nMarketSegmentId = p_nSegmentId)) ORDER BY l.nPeriodicityId, l.nLimitId;
+END //
+CREATE PROCEDURE stp_GetPeriodicites(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT DISTINCT p.nPeriodicityId, p.sPeriodicityName FROM tbl_LimitsSet l JOIN tbl_Periodicity p ON p.nPeriodicityId = l.nPeriodicityId
+     WHERE l.sUserId = p_sUserId ORDER BY p.nPeriodicityId;
+END //
+CREATE PROCEDURE stp_GetPeriodicitesForMarginReport(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT DISTINCT p.nPeriodicityId, p.sPeriodicityName FROM tbl_LimitsSet l JOIN tbl_Periodicity p ON p.nPeriodicityId = l.nPeriodicityId
+     WHERE l.sUserId = p_sUserId AND p.cMarginReport = 'Y' ORDER BY p.nPeriodicityId;
+END //
+CREATE PROCEDURE stp_GetDefaultPeriodicitySequence(IN p_sManagerVersion VARCHAR(20))
+BEGIN
+    SELECT q.nPeriodicityId, p.sPeriodicityName, q.nSequence FROM tbl_PeriodicitySequence q JOIN tbl_Periodicity p ON p.nPeriodicityId = q.nPeriodicityId
+     WHERE q.sManagerVersion = p_sManagerVersion ORDER BY q.nSequence;
+END //
+-- margins of a scrip: for a qty at a price (LTP when none), its rates, and the margin-plus cover order's trigger range
+CREATE PROCEDURE stp_GetSpanMargin(IN p_nSegmentId INT, IN p_nToken INT, IN p_nQty INT, IN p_nPrice DECIMAL(18,2))
+BEGIN
+    SELECT x.sSymbol, x.nQty, x.nPrice, ROUND(x.nValue * x.nVarMarginPct / 100, 2) AS nSpanMargin, ROUND(x.nValue * x.nElmPct / 100, 2) AS nExposureMargin,
+           ROUND(x.nValue * (x.nVarMarginPct + x.nElmPct) / 100, 2) AS nTotalMargin
+      FROM (SELECT s.sSymbol, COALESCE(p_nQty, 1) AS nQty, COALESCE(p_nPrice, l.nLTP) AS nPrice, COALESCE(p_nQty, 1) * COALESCE(p_nPrice, l.nLTP) AS nValue,
+                   m.nVarMarginPct, m.nElmPct
+              FROM tbl_ScripMaster s JOIN tbl_ScripMargin m ON m.nMarketSegmentId = s.nMarketSegmentId AND m.nToken = s.nToken
+              JOIN vw_LastPrice l ON l.nMarketSegmentId = s.nMarketSegmentId AND l.nToken = s.nToken
+             WHERE s.nMarketSegmentId = p_nSegmentId AND s.nToken = p_nToken) x;
+END //
+CREATE PROCEDURE stp_GetCRPMarginsForScrip(IN p_nSegmentId INT, IN p_nToken INT)
+BEGIN
+    SELECT m.*, s.sSymbol, l.nLTP, m.nVarMarginPct + m.nElmPct AS nTotalMarginPct FROM tbl_ScripMargin m
+      JOIN tbl_ScripMaster s ON s.nMarketSegmentId = m.nMarketSegmentId AND s.nToken = m.nToken
+      JOIN vw_LastPrice l ON l.nMarketSegmentId = m.nMarketSegmentId AND l.nToken = m.nToken WHERE m.nMarketSegmentId = p_nSegmentId AND m.nToken = p_nToken;
+END //
+CREATE PROCEDURE stp_SubmitMarginPlus(IN p_nSegmentId INT, IN p_nToken INT, IN p_nBuySell INT, IN p_nQty INT, IN p_nPrice DECIMAL(18,2))
+BEGIN
+    SELECT x.sSymbol, x.nPrice, x.nMPMarginPct, x.nMPSLRangePct,
+           ROUND(IF(x.nBuySell = 1, x.nPrice * (100 - x.nMPSLRangePct) / 100, x.nPrice), 2) AS nMinTriggerPrice,
+           ROUND(IF(x.nBuySell = 1, x.nPrice, x.nPrice * (100 + x.nMPSLRangePct) / 100), 2) AS nMaxTriggerPrice,
+           ROUND(x.nQty * x.nPrice * x.nMPMarginPct / 100, 2) AS nMarginRequired
+      FROM (SELECT s.sSymbol, COALESCE(p_nBuySell, 1) AS nBuySell, COALESCE(p_nQty, 1) AS nQty, COALESCE(p_nPrice, l.nLTP) AS nPrice, m.nMPMarginPct, m.nMPSLRangePct
+              FROM tbl_ScripMaster s JOIN tbl_ScripMargin m ON m.nMarketSegmentId = s.nMarketSegmentId AND m.nToken = s.nToken
+              JOIN vw_LastPrice l ON l.nMarketSegmentId = s.nMarketSegmentId AND l.nToken = s.nToken
+             WHERE s.nMarketSegmentId = p_nSegmentId AND s.nToken = p_nToken) x;
+END //
+-- margin held per scrip and product by positions and by open orders, in the periodicity of p_nSegmentId (all when none)
+CREATE PROCEDURE stp_GetMarginReportData(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT)
+BEGIN
+    SELECT r.nMarketSegmentId, r.nToken, r.sSymbol, r.nProductType, SUM(r.nPositionMargin) AS nPositionMargin, SUM(r.nOrderMargin) AS nOrderMargin,
+           SUM(r.nPositionMargin + r.nOrderMargin) AS nTotalMargin
+      FROM (SELECT nMarketSegmentId, nToken, sSymbol, nProductType, nMarginUsed AS nPositionMargin, 0 AS nOrderMargin FROM vw_NetPosition WHERE sUserId = p_sUserId
+            UNION ALL SELECT nMarketSegmentId, nToken, sSymbol, nProductType, 0, nOrderMargin FROM vw_OrderMargin WHERE sUserId = p_sUserId) r
+      JOIN tbl_SegmentPeriodicity sp ON sp.nMarketSegmentId = r.nMarketSegmentId
+     WHERE p_nSegmentId IS NULL OR sp.nPeriodicityId = (SELECT nPeriodicityId FROM tbl_SegmentPeriodicity WHERE nMarketSegmentId = p_nSegmentId)
+     GROUP BY r.nMarketSegmentId, r.nToken, r.sSymbol, r.nProductType ORDER BY r.sSymbol, r.nMarketSegmentId, r.nProductType;
+END //
+CREATE PROCEDURE stp_GetOTSCutOffParams(IN p_nSegmentId INT)
+BEGIN
+    SELECT nMarketSegmentId, tStart, tCutOff, IF(CURTIME() BETWEEN tStart AND tCutOff, 'Y', 'N') AS cOpen FROM tbl_OTSCutOff
+     WHERE p_nSegmentId IS NULL OR nMarketSegmentId = p_nSegmentId ORDER BY nMarketSegmentId;
+END //
+-- collateral
+CREATE PROCEDURE stp_GetCollateralBenefitData(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT nMarketSegmentId, nToken, sSymbol, nQty, nCollateralQty, nLTP, nHaircutPct, nCollateralValue, nCollateralBenefit
+      FROM vw_Holdings WHERE sUserId = p_sUserId AND nCollateralQty > 0 ORDER BY sSymbol;
+END //
+CREATE PROCEDURE stp_GetCollateralBlockLogic(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT nMarketSegmentId, nToken, sSymbol, nQty, nSoldToday, nCollateralQty, nMaxCollateralQty, nLTP, nHaircutPct,
+           ROUND(nLTP * (100 - nHaircutPct) / 100, 2) AS nBenefitPerShare FROM vw_Holdings WHERE sUserId = p_sUserId ORDER BY sSymbol;
+END //
+-- nResult 0: done; 1: no such holding; 2: qty outside 0 .. what is held and not sold today
+CREATE PROCEDURE stp_ModifyCollateralQty(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT, IN p_nToken INT, IN p_nQty INT)
+BEGIN
+    DECLARE v_nMax INT;
+    SET v_nMax = (SELECT nMaxCollateralQty FROM vw_Holdings WHERE sUserId = p_sUserId AND nMarketSegmentId = p_nSegmentId AND nToken = p_nToken);
+    IF v_nMax IS NULL THEN
+        SELECT 1 AS nResult, 'No holding of the scrip' AS sMessage;
+    ELSEIF p_nQty IS NULL OR p_nQty < 0 OR p_nQty > v_nMax THEN
+        SELECT 2 AS nResult, CONCAT('Collateral quantity must be between 0 and ', v_nMax) AS sMessage;
+    ELSE
+        UPDATE tbl_Holdings SET nCollateralQty = p_nQty WHERE sUserId = p_sUserId AND nMarketSegmentId = p_nSegmentId AND nToken = p_nToken;
+        SELECT 0 AS nResult, 'Collateral quantity modified' AS sMessage;
+    END IF;
+END //
+CREATE PROCEDURE stp_GetCreditForSaleData(IN p_sUserId VARCHAR(30))
+BEGIN
+    SELECT nMarketSegmentId, nToken, sSymbol, nSellQty - nBuyQty AS nNetSoldQty, nAvgSellPrice, nCreditForSale
+      FROM vw_NetPosition WHERE sUserId = p_sUserId AND nCreditForSale > 0 ORDER BY sSymbol;
+END //
+-- moves p_nQty of today's bought (1) or sold (2) side from the other product type into p_nToProduct at that side's average price
+CREATE PROCEDURE stp_ConvertPosition(IN p_sUserId VARCHAR(30), IN p_nSegmentId INT, IN p_nToken INT, IN p_nBuySell INT, IN p_nToProduct INT, IN p_nQty INT)
+BEGIN
+    DECLARE v_nFrom INT DEFAULT IF(p_nToProduct = 1, 2, 1);
+    DECLARE v_nOpen INT;
+    DECLARE v_nPrice DECIMAL(18,4);
+    SET v_nOpen = (SELECT IF(p_nBuySell = 1, nNetQty, -nNetQty) FROM vw_NetPosition
+        WHERE sUserId = p_sUserId AND nMarketSegmentId = p_nSegmentId AND nToken = p_nToken AND nProductType = v_nFrom);
+    SET v_nPrice = (SELECT IF(p_nBuySell = 1, nBuyValue / nBuyQty, nSellValue / nSellQty) FROM vw_NetPosition
+        WHERE sUserId = p_sUserId AND nMarketSegmentId = p_nSegmentId AND nToken = p_nToken AND nProductType = v_nFrom);
+    IF p_nToProduct NOT IN (1, 2) OR p_nBuySell NOT IN (1, 2) OR p_nQty IS NULL OR p_nQty <= 0 OR COALESCE(v_nOpen, 0) < p_nQty THEN
+        SELECT 1 AS nResult, CONCAT('Open quantity to convert: ', GREATEST(COALESCE(v_nOpen, 0), 0)) AS sMessage;
+    ELSE
+        INSERT INTO tbl_PositionConversion (sUserId, nMarketSegmentId, nToken, nBuySell, nFromProduct, nToProduct, nQty, nPrice, dtTime)
+        VALUES (p_sUserId, p_nSegmentId, p_nToken, p_nBuySell, v_nFrom, p_nToProduct, p_nQty, v_nPrice, NOW());
+        SELECT 0 AS nResult, 'Position converted' AS sMessage;
+    END IF;
+END //
+DELIMITER ;

@@ -19,7 +19,7 @@ namespace NetNet.Tests
             TestSettings.LoadStartupParams();
             // the seed's live session was used just now, the expired one a day ago
             DatabaseFactory.CreateDatabase(GenericMethods.GetSITemplateObject("DEFAULT").OCProfileDBConString, true).ExecuteNonQuery(CommandType.Text,
-                "update tbl_RetailUserMaster set dtSessionTime = case UserId when 'CLIENT1' then NOW() else NOW() - INTERVAL 1 DAY end");
+                "update tbl_RetailUserMaster set dtSessionTime = case UserId when 'CLIENT2' then NOW() - INTERVAL 1 DAY else NOW() end");
         }
 
         [Fact]
