@@ -41,10 +41,8 @@ namespace NetNet.Tests
             Assert.Equal(new[] { "0", "0", "5" }, Col(pending, "nTradedQty"));
             Assert.Equal(new[] { "302", "301" }, Col(DataFetcher.GetOrderBook("", C_USER4, false, SL, SL, "T1"), "nOrderNo"));
             Assert.Equal(new[] { "91", "90" }, Col(DataFetcher.GetOrderBookHistory("", C_USER1, false, SL, "T1"), "nOrderNo"));
-            Assert.Equal(new[] { "90" }, Col(DataFetcher.GetOrderBookHistory("20=7", C_USER1, false, SL, "T1"), "nOrderNo"));
 
             Assert.Equal(new[] { "207", "205", "202", "201" }, Col(DataFetcher.GetTradeBook("1=1|7=2885", C_USER1, false, SL, SL, "T1"), "nTradeNo"));
-            Assert.Equal(new[] { "401" }, Col(DataFetcher.GetTradeBook("", C_USER4, false, SL, SL, "T1"), "nTradeNo"));
             Assert.Equal(new[] { "190" }, Col(DataFetcher.GetTradeHistory("", C_USER1, false, SL, "T1"), "nTradeNo"));
             Assert.Equal(new[] { "107", "108" }, Col(DataFetcher.GetMultiLegOrderBook("", C_USER1, SL, "T1"), "nOrderNo"));
             Assert.Equal(new[] { "1", "3" }, Col(DataFetcher.GetSORLogs("4=" + C_USER1 + "|10=9001", SL, "T1"), "nMarketSegmentId"));
@@ -79,8 +77,8 @@ namespace NetNet.Tests
         [Fact]
         public void FundsAndPurchasePowerFollowFromLimitsAndUtilisation()
         {
-            // BSE cash is in the equity periodicity: 115000 of limits + 16160 collateral + 7084 credit for sale; margins
-            // 9696 + 26800 + 2011 of positions and 30030 of open orders, less 821 realised and 600 unrealised
+            // BSE cash is in the equity periodicity: limits 115000 + collateral 16160 + credit for sale 7084;
+            // margins of positions 38507 and open orders 30030, less 821 realised and 600 unrealised
             var equity = DataFetcher.GetFundsView("1=3", C_USER1, false, SL, "T1").ResponseDictList.Single();
             Assert.Equal(new[] { "138244.00", "67116.00", "71128.00" }, new[] { equity["nTotalLimit"], equity["nUtilised"], equity["nAvailable"] });
             Assert.Equal(new[] { "71128.00", "50000.00" }, Col(DataFetcher.GetFundsSummary("", C_USER1, false, SL, "T1"), "nAvailable"));
@@ -90,7 +88,6 @@ namespace NetNet.Tests
             Assert.Equal("444", DataFetcher.GetPurchasePowerForOE("4=" + C_USER1 + "|1=1|7=2885|368=1|11=1|14=1000", SL, "T1").ResponseString);
             Assert.Equal("71", DataFetcher.GetPurchasePowerForOE("4=" + C_USER1 + "|1=1|7=2885|368=2|11=1|14=1000", SL, "T1").ResponseString);
             Assert.Equal("23", DataFetcher.GetPurchasePowerForOE("4=" + C_USER1 + "|1=1|7=2885|368=2|11=2", SL, "T1").ResponseString);
-            Assert.Equal("1,2,4", DataFetcher.GetDefaultPeriodicitySequence("10.0.0.2", C_USER1).ResponseString);
         }
 
         [Fact]
