@@ -156,3 +156,7 @@ INSERT IGNORE INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, dtSessionTi
 INSERT INTO tbl_MWProfile (sUserId, sProfileName, nSequence, bDefault) VALUES ('CLIENT14', 'MYWATCH', 1, 1);
 INSERT INTO tbl_MWProfileScrip SELECT nProfileId, 1, 1, 2885 FROM tbl_MWProfile WHERE sUserId = 'CLIENT14';
 INSERT INTO tbl_MWProfileScrip SELECT nProfileId, 2, 3, 500325 FROM tbl_MWProfile WHERE sUserId = 'CLIENT14';
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 10: a second live user in another group (books, positions and funds are per user)
+INSERT IGNORE INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, dtSessionTime) VALUES ('CLIENT4', 'GRP2', 'TOKEN-LIVE-4', NOW());
