@@ -2,8 +2,8 @@
 
 -- ---------------------------------------------------------------------------------------------------------------
 -- issue 4: users, their groups and managers (UserInfo: connection strings, queues, OC servers), WEBADMIN sessions,
--- the form session types of the base pages. sLoginAllowed: the segments a user may trade, as the sum of their mapped
--- segment ids (C_V_MAPPED_* of src/Constants.cs: 1 NSE cash, 2 NSE F&O, 8 BSE cash, ...). News: sNewsVendorId the vendor ids,
+-- the form session types of the base pages. sLoginAllowed: the market segments a user may trade, comma-separated
+-- (CommonMethods.IsLoginAllowed; 1 NSE cash, 2 NSE F&O, 3 BSE cash, ...). News: sNewsVendorId the vendor ids,
 -- sNewsVendorCategories each vendor's categories as vendor:cat,cat;vendor:cat.
 CREATE TABLE tbl_ManagerMaster (
     nManagerId INT PRIMARY KEY, sManagerVersion VARCHAR(20), sOMIP VARCHAR(50), sPGOMIP VARCHAR(50),
@@ -40,8 +40,8 @@ INSERT INTO tbl_ManagerMaster VALUES
   '127.0.0.1', 9011, '127.0.0.1', 9012, '127.0.0.1', 9013, '127.0.0.1', 9014);
 INSERT INTO tbl_GroupMaster VALUES ('GRP1', 'G1', 1), ('GRP2', 'G2', 2);
 INSERT INTO tbl_UserMaster VALUES
- ('CLIENT1', 'GRP1', 'C001', 4, 'NETNET', 1, 'Y', 'Y', 2, '11', 1, '737,738', '361,364,360', '737:361,364;738:360', '', 'N', '', 'Y', 'WA-SESSION-CLIENT1'),
- ('CLIENT2', 'GRP2', 'C002', 4, 'DIET', 1, 'Y', 'N', 1, '9', 0, '', '', '', 'TOTP', 'Y', 'ODINAPP', 'Y', 'WA-SESSION-CLIENT2'),
+ ('CLIENT1', 'GRP1', 'C001', 4, 'NETNET', 1, 'Y', 'Y', 2, '1,2,3', 1, '737,738', '361,364,360', '737:361,364;738:360', '', 'N', '', 'Y', 'WA-SESSION-CLIENT1'),
+ ('CLIENT2', 'GRP2', 'C002', 4, 'DIET', 1, 'Y', 'N', 1, '1,3', 0, '', '', '', 'TOTP', 'Y', 'ODINAPP', 'Y', 'WA-SESSION-CLIENT2'),
  ('CLIENT3', 'GRP1', 'C003', 4, 'NETNET', 0, 'Y', 'Y', 2, '1', 0, '', '', '', '', 'N', '', 'Y', ''),
  ('MANAGER1', 'GRP1', 'M001', 8, 'ADMIN', 1, 'N', 'N', 2, '', 0, '', '', '', '', 'N', '', 'N', 'WA-SESSION-MANAGER1'),
  ('GADMIN1', 'GRP2', 'G001', 16, 'ADMIN', 1, 'N', 'N', 2, '', 0, '', '', '', '', 'N', '', 'N', '');
