@@ -43,3 +43,51 @@ BEGIN
     SELECT UserId, GroupId FROM tbl_RetailUserMaster WHERE p_sSessionId <> '' AND SessionId = p_sSessionId;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 11: the user's index choices (nType 1: the indices bar as the terminal saves it, 2: the 'more and global'
+-- index names), broker notices and who accepted them, the links menu, the session's connection time.
+CREATE TABLE tbl_UserIndexPreference (sUserId VARCHAR(50), nType INT, sData VARCHAR(2000), PRIMARY KEY (sUserId, nType));
+CREATE TABLE tbl_NoticeMaster (nNoticeId INT PRIMARY KEY, sTitle VARCHAR(100), sNotice VARCHAR(1000), dtFrom DATETIME, dtTo DATETIME);
+INSERT INTO tbl_NoticeMaster VALUES (1, 'Risk disclosure', 'Trading in derivatives carries a high risk.', '2024-01-01', '2099-12-31'),
+    (2, 'Holiday', 'Markets are closed on 25 December.', '2024-12-01', '2099-12-31'), (3, 'Old notice', 'Withdrawn.', '2023-01-01', '2023-12-31');
+CREATE TABLE tbl_NoticeStatus (sUserId VARCHAR(50), nNoticeId INT, cAccepted CHAR(1), dtUpdated DATETIME, PRIMARY KEY (sUserId, nNoticeId));
+-- a link of no group (empty sGroupId) is for every group
+CREATE TABLE tbl_LinksMenu (nLinkId INT PRIMARY KEY, sGroupId VARCHAR(30), sLinkName VARCHAR(50), sURL VARCHAR(300), nSequence INT);
+INSERT INTO tbl_LinksMenu VALUES (1, '', 'Research', 'http://127.0.0.1:8080/research', 2), (2, '', 'Back office', 'http://127.0.0.1:8080/bo', 1),
+    (3, 'GRP2', 'Group 2 desk', 'http://127.0.0.1:8080/grp2', 3);
+DELIMITER //
+CREATE PROCEDURE stp_GetUserIndexPreference(IN p_UserId VARCHAR(50), IN p_nType INT)
+BEGIN
+    SELECT sData FROM tbl_UserIndexPreference WHERE sUserId = p_UserId AND nType = p_nType;
+END //
+CREATE PROCEDURE stp_SaveUserIndexPreference(IN p_UserId VARCHAR(50), IN p_nType INT, IN p_sData VARCHAR(2000))
+BEGIN
+    REPLACE INTO tbl_UserIndexPreference VALUES (p_UserId, p_nType, p_sData);
+END //
+-- the notices in force, with whether the user accepted them ('Y') or not ('N')
+CREATE PROCEDURE stp_GetNoticeStatus(IN p_UserId VARCHAR(50))
+BEGIN
+    SELECT n.nNoticeId, n.sTitle, n.sNotice, IFNULL(s.cAccepted, 'N') AS cAccepted, s.dtUpdated
+      FROM tbl_NoticeMaster n LEFT JOIN tbl_NoticeStatus s ON s.nNoticeId = n.nNoticeId AND s.sUserId = p_UserId
+     WHERE NOW() BETWEEN n.dtFrom AND n.dtTo ORDER BY n.nNoticeId;
+END //
+-- records the user's answer to a notice in force; answers 1, or 0 when there is no such notice
+CREATE PROCEDURE stp_SaveNoticeStatus(IN p_UserId VARCHAR(50), IN p_nNoticeId INT, IN p_cAccepted CHAR(1))
+BEGIN
+    IF EXISTS (SELECT 1 FROM tbl_NoticeMaster WHERE nNoticeId = p_nNoticeId AND NOW() BETWEEN dtFrom AND dtTo) AND p_cAccepted IN ('Y', 'N') THEN
+        REPLACE INTO tbl_NoticeStatus VALUES (p_UserId, p_nNoticeId, p_cAccepted, NOW());
+        SELECT 1 AS nSaved;
+    ELSE
+        SELECT 0 AS nSaved;
+    END IF;
+END //
+CREATE PROCEDURE stp_GetLinksMenu(IN p_GroupId VARCHAR(30))
+BEGIN
+    SELECT nLinkId, sLinkName, sURL FROM tbl_LinksMenu WHERE sGroupId = '' OR sGroupId = p_GroupId ORDER BY nSequence;
+END //
+CREATE PROCEDURE stp_GetSessionInfo(IN p_sSessionId VARCHAR(64))
+BEGIN
+    SELECT UserId, GroupId, dtSessionTime FROM tbl_RetailUserMaster WHERE p_sSessionId <> '' AND SessionId = p_sSessionId;
+END //
+DELIMITER ;

@@ -116,3 +116,12 @@ BEGIN
     SELECT nMsgId, sCulture, sMessage FROM tbl_MessageMaster ORDER BY nMsgId;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 11: a client code's groups as the two-step login reads them (ValidateUser, GetGroupId); nStatus 1 is active.
+DELIMITER //
+CREATE PROCEDURE stp_GetLoginUser(IN p_UserId VARCHAR(50))
+BEGIN
+    SELECT sUserId, sGroupId, nStatus, s2FAVendorId, cSSOEnabled FROM tbl_UserMaster WHERE sUserId = p_UserId ORDER BY nStatus DESC, sGroupId;
+END //
+DELIMITER ;
