@@ -35,25 +35,45 @@ namespace NetNet.Tests
 
         public void ClearCookies() { strCookie = null; }
 
-        public WebResponse Get(string strPage, string strQuery)
+        /// <summary>Runs a test's check inside the ASP.NET domain.</summary>
+        public T Call<T>(Func<T> fnCheck) { return fnCheck(); }
+
+        public WebResponse Get(string strPage, string strQuery) { return Send(strPage, strQuery, null, null); }
+
+        /// <summary>A request with a Referer and, when strForm is given, a form POST.</summary>
+        public WebResponse Send(string strPage, string strQuery, string strReferer, string strForm)
         {
-            StringWriter writer = new StringWriter();
-            Worker worker = new Worker(strPage, strQuery, writer, strCookie);
+            return Send(new Worker(strPage, strQuery, new StringWriter(), strCookie) { Referer = strReferer, ContentType = "application/x-www-form-urlencoded",
+                Body = strForm == null ? null : System.Text.Encoding.UTF8.GetBytes(strForm) });
+        }
+
+        /// <summary>A SOAP 1.1 call: the envelope POSTed as text/xml with its SOAPAction.</summary>
+        public WebResponse PostSoap(string strPage, string strSoapAction, string strEnvelope)
+        {
+            return Send(new Worker(strPage, string.Empty, new StringWriter(), strCookie) { SoapAction = strSoapAction, ContentType = "text/xml; charset=utf-8",
+                Body = System.Text.Encoding.UTF8.GetBytes(strEnvelope) });
+        }
+
+        private WebResponse Send(Worker worker)
+        {
             HttpRuntime.ProcessRequest(worker);
             worker.Done.WaitOne(120000);
             if (worker.SetCookie != null) strCookie = worker.SetCookie;
-            return new WebResponse { Status = worker.Status, Location = worker.Location, Body = writer.ToString() };
+            return new WebResponse { Status = worker.Status, Location = worker.Location, Body = worker.Writer.ToString() };
         }
 
         private class Worker : SimpleWorkerRequest
         {
             public readonly ManualResetEvent Done = new ManualResetEvent(false);
             public int Status = 200;
-            public string Location, SetCookie;
+            public string Location, SetCookie, Referer, SoapAction, ContentType;
+            public byte[] Body;
+            public readonly TextWriter Writer;
             private readonly string strCookie, strPage;
 
             public Worker(string strPage, string strQuery, TextWriter writer, string strCookie) : base(strPage, strQuery, writer)
             {
+                Writer = writer;
                 this.strCookie = strCookie;
                 this.strPage = strPage;
             }
@@ -66,8 +86,17 @@ namespace NetNet.Tests
 
             public override string GetKnownRequestHeader(int index)
             {
+                if (index == HeaderReferer) return Referer;
+                if (Body != null && index == HeaderContentType) return ContentType;
+                if (Body != null && index == HeaderContentLength) return Body.Length.ToString();
                 return index == HeaderCookie ? strCookie : base.GetKnownRequestHeader(index);
             }
+
+            public override string GetHttpVerbName() { return Body == null ? base.GetHttpVerbName() : "POST"; }
+            public override string GetUnknownRequestHeader(string name) { return name == "SOAPAction" ? SoapAction : base.GetUnknownRequestHeader(name); }
+            public override string[][] GetUnknownRequestHeaders() { return SoapAction == null ? base.GetUnknownRequestHeaders() : new[] { new[] { "SOAPAction", SoapAction } }; }
+            public override byte[] GetPreloadedEntityBody() { return Body; }
+            public override bool IsEntireEntityBodyIsPreloaded() { return Body != null; }
 
             public override void SendStatus(int statusCode, string statusDescription) { Status = statusCode; }
 
