@@ -114,13 +114,12 @@ INSERT INTO tbl_BrokerMessage (sGroupId, sUserId, sMessage, dtTime) VALUES ('', 
     ('GRP1', '', 'Margin call: top up by 3 pm.', '2024-12-02 10:00'), ('GRP2', '', 'Group 2 maintenance tonight.', '2024-12-02 11:00'),
     ('GRP1', 'CLIENT1', 'Your KYC is due for renewal.', '2024-12-02 12:00');
 CREATE TABLE tbl_ExchangeMessage (nMsgId INT AUTO_INCREMENT PRIMARY KEY, nMarketSegmentId INT, sMessage VARCHAR(500), dtTime DATETIME);
-INSERT INTO tbl_ExchangeMessage (nMarketSegmentId, sMessage, dtTime) VALUES (1, 'NSE: pre-open session ended.', '2024-12-02 09:08'),
-    (3, 'BSE: scrip 500209 ex-dividend.', '2024-12-02 09:10'), (1, 'NSE: normal market open.', '2024-12-02 09:15');
+INSERT INTO tbl_ExchangeMessage (nMarketSegmentId, sMessage, dtTime) VALUES (1, 'NSE: normal market open.', '2024-12-02 09:15'),
+    (3, 'BSE: scrip 500209 ex-dividend.', '2024-12-02 09:10');
 CREATE TABLE tbl_OrderMessage (nMsgId INT AUTO_INCREMENT PRIMARY KEY, sUserId VARCHAR(50), nMarketSegmentId INT, nToken INT,
     sMessage VARCHAR(500), dtTime DATETIME);
 INSERT INTO tbl_OrderMessage (sUserId, nMarketSegmentId, nToken, sMessage, dtTime) VALUES
     ('CLIENT1', 1, 2885, 'Order confirmed: BUY 10 RELIANCE @ 1005.00', '2024-12-02 09:20'),
-    ('CLIENT1', 1, 2885, 'Traded: BUY 10 RELIANCE @ 1005.00', '2024-12-02 09:21'),
     ('CLIENT2', 3, 500209, 'Order cancelled: SELL 5 INFY', '2024-12-02 09:30');
 -- nGroup: the properties of one group compare with each other (1 prices, 2 volume, 3 percent change, 4 net change)
 CREATE TABLE tbl_PropertyMaster (nPropertyId INT PRIMARY KEY, sPropertyName VARCHAR(30), nGroup INT, cAlert CHAR(1));
@@ -141,7 +140,7 @@ CREATE TABLE tbl_AlertLog (nLogId INT AUTO_INCREMENT PRIMARY KEY, nAlertId INT, 
     dtLogged DATETIME);
 CREATE VIEW vw_ScripPrices AS
 SELECT s.nMarketSegmentId, s.nToken, s.sSymbol, s.sSeries, d.nOpen, d.nHigh, d.nLow, d.nLTP, d.nVolume,
-       ROUND(d.nLTP * d.nVolume, 2) AS nValue, d.dtLastTrade, b.nClose AS nPrevClose, d.nLTP - b.nClose AS nNetChange,
+       ROUND(d.nLTP * d.nVolume, 2) AS nValue, d.dtLastTrade, b.nHigh AS nPrevHigh, b.nLow AS nPrevLow, b.nClose AS nPrevClose, d.nLTP - b.nClose AS nNetChange,
        ROUND((d.nLTP - b.nClose) * 100 / b.nClose, 2) AS nPercentChange
   FROM tbl_ScripMaster s
   JOIN (SELECT h.nMarketSegmentId, h.nToken, MAX(h.dtTime) AS dtLastTrade,
@@ -218,11 +217,9 @@ BEGIN
     SELECT nMarketSegmentId, nToken, sSymbol, nHigh, nLow, nClose, ROUND(nPivot, 2) AS nPivot,
            ROUND(2 * nPivot - nLow, 2) AS nR1, ROUND(2 * nPivot - nHigh, 2) AS nS1, ROUND(nPivot + nHigh - nLow, 2) AS nR2,
            ROUND(nPivot - nHigh + nLow, 2) AS nS2, ROUND(nHigh + 2 * (nPivot - nLow), 2) AS nR3, ROUND(nLow - 2 * (nHigh - nPivot), 2) AS nS3
-      FROM (SELECT p.nMarketSegmentId, p.nToken, p.sSymbol, b.nHigh, b.nLow, b.nClose, (b.nHigh + b.nLow + b.nClose) / 3 AS nPivot
-              FROM vw_ScripPrices p JOIN tbl_BhavCopy b ON b.nMarketSegmentId = p.nMarketSegmentId AND b.nToken = p.nToken
-               AND b.dtDate = (SELECT MAX(dtDate) FROM tbl_BhavCopy x WHERE x.nMarketSegmentId = p.nMarketSegmentId AND x.nToken = p.nToken
-                                  AND x.dtDate < DATE(p.dtLastTrade))
-             WHERE (p_nMarketSegmentId = 0 OR p.nMarketSegmentId = p_nMarketSegmentId) AND (p_nToken = 0 OR p.nToken = p_nToken)) t
+      FROM (SELECT nMarketSegmentId, nToken, sSymbol, nPrevHigh AS nHigh, nPrevLow AS nLow, nPrevClose AS nClose,
+                   (nPrevHigh + nPrevLow + nPrevClose) / 3 AS nPivot FROM vw_ScripPrices
+             WHERE nPrevClose IS NOT NULL AND (p_nMarketSegmentId = 0 OR nMarketSegmentId = p_nMarketSegmentId) AND (p_nToken = 0 OR nToken = p_nToken)) t
      ORDER BY nMarketSegmentId, sSymbol;
 END //
 CREATE PROCEDURE stp_GetTradeTicker()

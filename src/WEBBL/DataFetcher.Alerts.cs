@@ -34,7 +34,6 @@ namespace WEBBL
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetAlertSigns"));
         }
 
-        /// <summary>The properties an alert may watch.</summary>
         public static WebGenericResponse GetAlertConditions(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetAlertConditions", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
@@ -88,7 +87,6 @@ namespace WEBBL
             });
         }
 
-        /// <summary>The user's triggered alerts, latest first.</summary>
         public static WebGenericResponse GetAlertsLog(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetAlertsLog", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
@@ -117,7 +115,6 @@ namespace WEBBL
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetProperties", "N"));
         }
 
-        /// <summary>The properties that the request's property may be compared with.</summary>
         public static WebGenericResponse GetTargetPropertiesDetails(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetTargetPropertiesDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
@@ -162,14 +159,12 @@ namespace WEBBL
             });
         }
 
-        /// <summary>A row for each condition and scrip that meets it (see RunScanner).</summary>
         public static WebGenericResponse StartEventScanner(string strRequest, string strOCToken, string strConditions, string strTokens, Dictionary<string, string> queryStampIds,
             bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return RunScanner("StartEventScanner", false, strRequest, strOCToken, strConditions, strTokens, queryStampIds, bEncOCToken, eProduct, strOCTransactionId);
         }
 
-        /// <summary>The scrips that meet every condition (see RunScanner).</summary>
         public static WebGenericResponse StartFilterWatch(string strRequest, string strOCToken, string strConditions, string strTokens, Dictionary<string, string> queryStampIds,
             bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
@@ -212,7 +207,6 @@ namespace WEBBL
 
         #region Helpers of the alert, market data and message groups
 
-        /// <summary>Process, with the rows of the procedure that fnRun runs as the answer.</summary>
         private static WebGenericResponse Rows(string strMethod, string strRequest, string strOCToken, string strSITemplate, bool bEncOCToken,
             Constants.RequestProduct eProduct, string strOCTransactionId, Func<OCSession, Dictionary<string, string>, DataSet> fnRun)
         {

@@ -33,7 +33,6 @@ namespace WEBBL
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetReferenceRates", DateField(dicRequest, Tags.C_V_TAG_TIME)));
         }
 
-        /// <summary>The bhav copy of the request's segment on its date (none: the latest).</summary>
         public static WebGenericResponse GetBhavCopyData(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetBhavCopyData", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
@@ -41,7 +40,6 @@ namespace WEBBL
                     IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), DateField(dicRequest, Tags.C_V_TAG_TIME)));
         }
 
-        /// <summary>Advances, declines and unchanged scrips of each segment (or of the request's).</summary>
         public static WebGenericResponse GetMarketMovement(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetMarketMovement", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
@@ -62,7 +60,6 @@ namespace WEBBL
                 FillResponse(oResponse, RunProcedure(MarketConString(), "stp_GetTopGainersLosers", C_V_TOP_SCRIPS)));
         }
 
-        /// <summary>The depth of the scrip's symbol on all the exchanges it is listed on, by price (buys best first, then sells).</summary>
         public static WebGenericResponse GetCombinedDepth(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetCombinedDepth", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
@@ -87,14 +84,12 @@ namespace WEBBL
             });
         }
 
-        /// <summary>The last prices of the scrips, latest trade first, for the ticker of the SI template.</summary>
         public static WebGenericResponse GetTradeTickerDetails(string strTemplateId, string strOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetTradeTickerDetails", string.Empty, strOCToken, strTemplateId, false, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetTradeTicker"));
         }
 
-        /// <summary>The broker's open recommendations (of the request's segment, none: all) with the current price.</summary>
         public static WebGenericResponse GetRecommendations(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetRecommendations", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
@@ -105,14 +100,12 @@ namespace WEBBL
 
         #region Indices
 
-        /// <summary>The indices there are (exchange and global), for the SI template.</summary>
         public static WebGenericResponse GetIndexDetails(string strTemplateId, string strOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetIndexDetails", string.Empty, strOCToken, strTemplateId, false, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(OFConString(oSession), "stp_GetIndexList"));
         }
 
-        /// <summary>The values of the exchange indices (of the request's segment, none: all).</summary>
         public static WebGenericResponse GetIndexInfoDetails(string strRequest, string strOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetIndexInfoDetails", strRequest, strOCToken, null, false, eProduct, strOCTransactionId,
@@ -129,7 +122,6 @@ namespace WEBBL
             });
         }
 
-        /// <summary>The values of the 'more and global' indices the user chose (none chosen: the global indices).</summary>
         public static WebGenericResponse GetMoreAndGlobalIndexInfoDetails(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetMoreAndGlobalIndexInfoDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest) =>

@@ -17,7 +17,6 @@ namespace WEBBL
     {
         #region Messages and notices
 
-        /// <summary>The broker's messages to the user, the user's group or everybody, after the request's last message id.</summary>
         public static WebGenericResponse GetBrokerMessages(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetBrokerMessages", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
@@ -25,7 +24,6 @@ namespace WEBBL
                     IntField(dicRequest, C_V_TAG_ITEMID)));
         }
 
-        /// <summary>The exchanges' messages (of the request's segment, none: all) after the request's last message id.</summary>
         public static WebGenericResponse GetExchangeMessages(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetExchangeMessages", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
@@ -33,14 +31,12 @@ namespace WEBBL
                     IntField(dicRequest, C_V_TAG_ITEMID)));
         }
 
-        /// <summary>The messages on the user's orders after the request's last message id.</summary>
         public static WebGenericResponse GetOrderMessages(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetOrderMessages", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetOrderMessages", oSession.UserId, IntField(dicRequest, C_V_TAG_ITEMID)));
         }
 
-        /// <summary>The notices in force, each with cAccepted Y when the user accepted it, else N.</summary>
         public static WebGenericResponse GetAccepetdNoticeStatus(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetAccepetdNoticeStatus", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
@@ -61,7 +57,6 @@ namespace WEBBL
 
         #region Broker and connection information
 
-        /// <summary>The broker's name, address and registration (ResponseDictionary).</summary>
         public static WebGenericResponse GetBrokerInfo(string strOCToken, string strSITemplate, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Process("GetBrokerInfo", string.Empty, strOCToken, strSITemplate, false, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
@@ -82,7 +77,6 @@ namespace WEBBL
             });
         }
 
-        /// <summary>The links menu of the user's group, in its order.</summary>
         public static WebGenericResponse GetLinksMenuDetails(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return Rows("GetLinksMenuDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
