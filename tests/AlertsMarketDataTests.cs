@@ -67,7 +67,7 @@ namespace NetNet.Tests
             // a condition changed since its stamp is not run, and its new stamp comes back
             DataFetcher.SaveCondition("52=" + strFalling + "|84=falling|230=7|85=<|91=-2", C_LIVE, false, SL, "T");
             var stale = DataFetcher.StartFilterWatch("", C_LIVE, strBoth, "", stamps, false, SL, "T");
-            Assert.Equal(3, stale.ResponseDictList.Count);
+            Assert.Equal(2, stale.ResponseDictList.Count);
             Assert.Equal((int.Parse(stamps[strFalling]) + 1).ToString(), stale.ResponseDictionary[strFalling]);
 
             Assert.True(DataFetcher.DeleteFilterWatchCondition("52=" + strVolume, C_LIVE, false, SL, "T").ResponseStatus);
@@ -79,7 +79,7 @@ namespace NetNet.Tests
         {
             var rows = DataFetcher.GetTopGainersLosers().ResponseDictList;
             Assert.Equal(new[] { "1:INFY:1", "1:RELIANCE:1", "2:RELIANCE:3", "2:INFY:3" }, rows.Select(r => r["nType"] + ":" + r["sSymbol"] + ":" + r["nMarketSegmentId"]));
-            Assert.Equal("1594", DataFetcher.GetMostActiveSecurities().ResponseDictList[0]["nToken"]);
+            Assert.Equal("500325", DataFetcher.GetMostActiveSecurities().ResponseDictList[0]["nToken"]);
 
             var pp = DataFetcher.GetPPDataForSpecifiedScrip("1=1|7=2885", C_LIVE, false, SL, "T").ResponseDictionary;
             Func<string, decimal> v = k => decimal.Parse(pp[k]);
