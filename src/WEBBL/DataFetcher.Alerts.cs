@@ -30,13 +30,13 @@ namespace WEBBL
 
         public static WebGenericResponse GetAlertSign(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetAlertSign", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetAlertSign", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetAlertSigns"));
         }
 
         public static WebGenericResponse GetAlertConditions(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetAlertConditions", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetAlertConditions", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetProperties", "Y"));
         }
 
@@ -54,13 +54,13 @@ namespace WEBBL
 
         public static WebGenericResponse GetAlertData(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetAlertData", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetAlertData", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetAlertData", oSession.UserId, 0, 0));
         }
 
         public static WebGenericResponse GetAlertDataForSpecificScrip(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetAlertDataForSpecificScrip", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetAlertDataForSpecificScrip", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetAlertData", oSession.UserId,
                     IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), IntField(dicRequest, Tags.C_V_TAG_SCRIPTOKEN)));
         }
@@ -69,7 +69,7 @@ namespace WEBBL
         {
             return Process("DeleteAlert", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
-                Answer(oResponse, Scalar(RunProcedure(oSession.Template.OMConString, "stp_DeleteAlerts", oSession.UserId,
+                AnswerCount(oResponse, Scalar(RunProcedure(oSession.Template.OMConString, "stp_DeleteAlerts", oSession.UserId,
                     IntField(dicRequest, C_V_TAG_ITEMID).ToString(), 0, 0)), "Alert not found");
             });
         }
@@ -82,14 +82,14 @@ namespace WEBBL
                 List<string> lstIds = new List<string>();
                 foreach (string strId in (strParams ?? string.Empty).Split(new[] { Tags.C_S_ALERT_DELIMITER }, StringSplitOptions.RemoveEmptyEntries))
                     lstIds.Add(Convert.ToInt32(strId).ToString());
-                Answer(oResponse, Scalar(RunProcedure(oSession.Template.OMConString, "stp_DeleteAlerts", oSession.UserId, string.Join(",", lstIds),
+                AnswerCount(oResponse, Scalar(RunProcedure(oSession.Template.OMConString, "stp_DeleteAlerts", oSession.UserId, string.Join(",", lstIds),
                     IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), IntField(dicRequest, Tags.C_V_TAG_SCRIPTOKEN))), "No alerts deleted");
             });
         }
 
         public static WebGenericResponse GetAlertsLog(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetAlertsLog", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetAlertsLog", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetAlertsLog", oSession.UserId));
         }
 
@@ -99,7 +99,7 @@ namespace WEBBL
             {
                 int iAlertId = bNew ? 0 : IntField(dicRequest, C_V_TAG_ITEMID);
                 if (!bNew && iAlertId <= 0) throw new ArgumentException("No alert to update");
-                Answer(oResponse, Scalar(RunProcedure(oSession.Template.OMConString, "stp_SaveAlert", oSession.UserId, iAlertId,
+                AnswerCount(oResponse, Scalar(RunProcedure(oSession.Template.OMConString, "stp_SaveAlert", oSession.UserId, iAlertId,
                     IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), IntField(dicRequest, Tags.C_V_TAG_SCRIPTOKEN), IntField(dicRequest, C_V_TAG_PROPERTY),
                     Field(dicRequest, C_V_TAG_SIGN), DecimalField(dicRequest, Tags.C_V_TAG_VALUE), Field(dicRequest, Tags.C_V_TAG_USERMARKS))), "Invalid alert");
             });
@@ -111,13 +111,13 @@ namespace WEBBL
 
         public static WebGenericResponse GetAllPropertiesDetails(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetAllPropertiesDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetAllPropertiesDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetProperties", "N"));
         }
 
         public static WebGenericResponse GetTargetPropertiesDetails(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetTargetPropertiesDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetTargetPropertiesDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetTargetProperties", IntField(dicRequest, C_V_TAG_PROPERTY)));
         }
 
@@ -127,7 +127,7 @@ namespace WEBBL
             return Process("SaveCondition", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
                 int iTarget = IntField(dicRequest, C_V_TAG_TARGETPROPERTY);
-                Answer(oResponse, Scalar(RunProcedure(oSession.Template.OMConString, "stp_SaveCondition", oSession.UserId, IntField(dicRequest, C_V_TAG_ITEMID),
+                AnswerCount(oResponse, Scalar(RunProcedure(oSession.Template.OMConString, "stp_SaveCondition", oSession.UserId, IntField(dicRequest, C_V_TAG_ITEMID),
                     Field(dicRequest, Tags.C_V_TAG_PROFILENAME).Trim(), IntField(dicRequest, C_V_TAG_PROPERTY), Field(dicRequest, C_V_TAG_SIGN),
                     DecimalField(dicRequest, Tags.C_V_TAG_VALUE), iTarget > 0 ? (object)iTarget : DBNull.Value)), "Invalid condition");
             });
@@ -135,7 +135,7 @@ namespace WEBBL
 
         public static WebGenericResponse GetConditionsList(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetConditionsList", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetConditionsList", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetConditionsList", oSession.UserId));
         }
 
@@ -143,7 +143,7 @@ namespace WEBBL
         {
             return Process("DeleteFilterWatchCondition", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
-                Answer(oResponse, Scalar(RunProcedure(oSession.Template.OMConString, "stp_DeleteCondition", oSession.UserId,
+                AnswerCount(oResponse, Scalar(RunProcedure(oSession.Template.OMConString, "stp_DeleteCondition", oSession.UserId,
                     IntField(dicRequest, C_V_TAG_ITEMID))), "Condition not found");
             });
         }
@@ -207,7 +207,7 @@ namespace WEBBL
 
         #region Helpers of the alert, market data and message groups
 
-        private static WebGenericResponse Rows(string strMethod, string strRequest, string strOCToken, string strSITemplate, bool bEncOCToken,
+        private static WebGenericResponse ProcessRows(string strMethod, string strRequest, string strOCToken, string strSITemplate, bool bEncOCToken,
             Constants.RequestProduct eProduct, string strOCTransactionId, Func<OCSession, Dictionary<string, string>, DataSet> fnRun)
         {
             return Process(strMethod, strRequest, strOCToken, strSITemplate, bEncOCToken, eProduct, strOCTransactionId,
@@ -215,7 +215,7 @@ namespace WEBBL
         }
 
         /// <summary>A procedure's answer of one number (an id, a count): done when above 0, else refused with strRefusal.</summary>
-        private static void Answer(WebGenericResponse oResponse, int iResult, string strRefusal)
+        private static void AnswerCount(WebGenericResponse oResponse, int iResult, string strRefusal)
         {
             oResponse.ResponseStatus = iResult > 0;
             oResponse.ResponseString = iResult > 0 ? iResult.ToString() : strRefusal;
@@ -233,12 +233,6 @@ namespace WEBBL
             oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
             if (oResponse.ResponseStatus) oResponse.ResponseDictionary = oResponse.ResponseDictList[0];
             else oResponse.ResponseString = strRefusal;
-        }
-
-        private static int IntField(Dictionary<string, string> dicRequest, int iTag)
-        {
-            string strValue = Field(dicRequest, iTag).Trim();
-            return strValue.Length == 0 ? 0 : Convert.ToInt32(strValue, CultureInfo.InvariantCulture);
         }
 
         private static object DecimalField(Dictionary<string, string> dicRequest, int iTag)

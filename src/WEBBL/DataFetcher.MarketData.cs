@@ -29,20 +29,20 @@ namespace WEBBL
         /// <summary>The reference rates of the request's date (dd.MM.yyyy; none: the latest day).</summary>
         public static WebGenericResponse GetRefRates(string strRequest, string strOCToken, bool bEncOCToken, string strOCTransactionId)
         {
-            return Rows("GetRefRates", strRequest, strOCToken, null, bEncOCToken, Constants.RequestProduct.SL, strOCTransactionId,
+            return ProcessRows("GetRefRates", strRequest, strOCToken, null, bEncOCToken, Constants.RequestProduct.SL, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetReferenceRates", DateField(dicRequest, Tags.C_V_TAG_TIME)));
         }
 
         public static WebGenericResponse GetBhavCopyData(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetBhavCopyData", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetBhavCopyData", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetBhavCopyData",
                     IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), DateField(dicRequest, Tags.C_V_TAG_TIME)));
         }
 
         public static WebGenericResponse GetMarketMovement(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetMarketMovement", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetMarketMovement", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetMarketMovement", IntField(dicRequest, Tags.C_V_TAG_MKTSEGID)));
         }
 
@@ -50,19 +50,19 @@ namespace WEBBL
         public static WebGenericResponse GetMostActiveSecurities()
         {
             return ProcessWithoutSession("GetMostActiveSecurities", string.Empty, Constants.RequestProduct.SL, string.Empty, (oSession, dicRequest, oResponse) =>
-                FillResponse(oResponse, RunProcedure(MarketConString(), "stp_GetMostActiveSecurities", C_V_TOP_SCRIPS)));
+                FillResponse(oResponse, RunProcedure(OMConString(null), "stp_GetMostActiveSecurities", C_V_TOP_SCRIPS)));
         }
 
         /// <summary>Gainers (nType 1, largest rise first) then losers (nType 2, largest fall first) on the previous close.</summary>
         public static WebGenericResponse GetTopGainersLosers()
         {
             return ProcessWithoutSession("GetTopGainersLosers", string.Empty, Constants.RequestProduct.SL, string.Empty, (oSession, dicRequest, oResponse) =>
-                FillResponse(oResponse, RunProcedure(MarketConString(), "stp_GetTopGainersLosers", C_V_TOP_SCRIPS)));
+                FillResponse(oResponse, RunProcedure(OMConString(null), "stp_GetTopGainersLosers", C_V_TOP_SCRIPS)));
         }
 
         public static WebGenericResponse GetCombinedDepth(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetCombinedDepth", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetCombinedDepth", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetCombinedDepth",
                     IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), IntField(dicRequest, Tags.C_V_TAG_SCRIPTOKEN)));
         }
@@ -70,7 +70,7 @@ namespace WEBBL
         /// <summary>Pivot points (with three supports and resistances) of the scrips of the request's segment (none: all).</summary>
         public static WebGenericResponse GetPivotPointData(string strRequest, string strOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetPivotPointData", strRequest, strOCToken, null, false, eProduct, strOCTransactionId,
+            return ProcessRows("GetPivotPointData", strRequest, strOCToken, null, false, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetPivotPoints", IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), 0));
         }
 
@@ -86,13 +86,13 @@ namespace WEBBL
 
         public static WebGenericResponse GetTradeTickerDetails(string strTemplateId, string strOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetTradeTickerDetails", string.Empty, strOCToken, strTemplateId, false, eProduct, strOCTransactionId,
+            return ProcessRows("GetTradeTickerDetails", string.Empty, strOCToken, strTemplateId, false, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetTradeTicker"));
         }
 
         public static WebGenericResponse GetRecommendations(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetRecommendations", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetRecommendations", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetRecommendations", IntField(dicRequest, Tags.C_V_TAG_MKTSEGID)));
         }
 
@@ -102,20 +102,20 @@ namespace WEBBL
 
         public static WebGenericResponse GetIndexDetails(string strTemplateId, string strOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetIndexDetails", string.Empty, strOCToken, strTemplateId, false, eProduct, strOCTransactionId,
+            return ProcessRows("GetIndexDetails", string.Empty, strOCToken, strTemplateId, false, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(OFConString(oSession), "stp_GetIndexList"));
         }
 
         public static WebGenericResponse GetIndexInfoDetails(string strRequest, string strOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetIndexInfoDetails", strRequest, strOCToken, null, false, eProduct, strOCTransactionId,
+            return ProcessRows("GetIndexInfoDetails", strRequest, strOCToken, null, false, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(OFConString(oSession), "stp_GetIndexInfo", IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), string.Empty, "N"));
         }
 
         /// <summary>The ticks of the indices the request names (index names split by ','; none: the exchange indices).</summary>
         public static WebGenericResponse GetIndexTickInforForSL(string strRequest, string strOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetIndexTickInforForSL", strRequest, strOCToken, null, false, eProduct, strOCTransactionId, (oSession, dicRequest) =>
+            return ProcessRows("GetIndexTickInforForSL", strRequest, strOCToken, null, false, eProduct, strOCTransactionId, (oSession, dicRequest) =>
             {
                 string strNames = Field(dicRequest, Tags.C_V_TAG_INDEXNAME).Trim();
                 return RunProcedure(OFConString(oSession), "stp_GetIndexInfo", IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), strNames, strNames.Length == 0 ? "N" : string.Empty);
@@ -124,7 +124,7 @@ namespace WEBBL
 
         public static WebGenericResponse GetMoreAndGlobalIndexInfoDetails(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetMoreAndGlobalIndexInfoDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest) =>
+            return ProcessRows("GetMoreAndGlobalIndexInfoDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest) =>
             {
                 string strNames = IndexPreference(oSession.Template.OCProfileDBConString, oSession.UserId, C_V_INDEXPREF_MOREGLOBAL);
                 return RunProcedure(OFConString(oSession), "stp_GetIndexInfo", 0, strNames, strNames.Length == 0 ? "Y" : string.Empty);
@@ -164,12 +164,6 @@ namespace WEBBL
         #endregion
 
         #region Helpers
-
-        /// <summary>The OM/ODIN database of the market data asked without a session: that of the first SI template.</summary>
-        private static string MarketConString()
-        {
-            return GenericMethods.GetSITemplateObject(null).OMConString;
-        }
 
         /// <summary>The OF database of the manager of the session's user (WEBADMIN).</summary>
         private static string OFConString(OCSession oSession)

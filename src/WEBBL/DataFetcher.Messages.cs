@@ -19,27 +19,27 @@ namespace WEBBL
 
         public static WebGenericResponse GetBrokerMessages(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetBrokerMessages", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetBrokerMessages", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetBrokerMessages", oSession.UserId, oSession.GroupId,
                     IntField(dicRequest, C_V_TAG_ITEMID)));
         }
 
         public static WebGenericResponse GetExchangeMessages(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetExchangeMessages", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetExchangeMessages", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetExchangeMessages", IntField(dicRequest, Tags.C_V_TAG_MKTSEGID),
                     IntField(dicRequest, C_V_TAG_ITEMID)));
         }
 
         public static WebGenericResponse GetOrderMessages(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetOrderMessages", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetOrderMessages", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OMConString, "stp_GetOrderMessages", oSession.UserId, IntField(dicRequest, C_V_TAG_ITEMID)));
         }
 
         public static WebGenericResponse GetAccepetdNoticeStatus(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetAccepetdNoticeStatus", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetAccepetdNoticeStatus", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OCProfileDBConString, "stp_GetNoticeStatus", oSession.UserId));
         }
 
@@ -48,7 +48,7 @@ namespace WEBBL
         {
             return Process("SaveNoticeStatusDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
-                Answer(oResponse, Scalar(RunProcedure(oSession.Template.OCProfileDBConString, "stp_SaveNoticeStatus", oSession.UserId,
+                AnswerCount(oResponse, Scalar(RunProcedure(oSession.Template.OCProfileDBConString, "stp_SaveNoticeStatus", oSession.UserId,
                     IntField(dicRequest, C_V_TAG_ITEMID), Field(dicRequest, C_V_TAG_SIGN).Trim().ToUpperInvariant())), "Invalid notice");
             });
         }
@@ -79,7 +79,7 @@ namespace WEBBL
 
         public static WebGenericResponse GetLinksMenuDetails(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Rows("GetLinksMenuDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
+            return ProcessRows("GetLinksMenuDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId,
                 (oSession, dicRequest) => RunProcedure(oSession.Template.OCProfileDBConString, "stp_GetLinksMenu", oSession.GroupId));
         }
 
