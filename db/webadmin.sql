@@ -223,3 +223,12 @@ BEGIN
     UPDATE tbl_UserMaster SET sSessionId = '' WHERE sUserId = p_UserId AND (p_SessionId = '' OR sSessionId = p_SessionId);
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 11: a client code's groups as the two-step login reads them (ValidateUser, GetGroupId); nStatus 1 is active.
+DELIMITER //
+CREATE PROCEDURE stp_GetLoginUser(IN p_UserId VARCHAR(50))
+BEGIN
+    SELECT sUserId, sGroupId, nStatus, s2FAVendorId, cSSOEnabled FROM tbl_UserMaster WHERE sUserId = p_UserId ORDER BY nStatus DESC, sGroupId;
+END //
+DELIMITER ;
