@@ -2,8 +2,8 @@
 
 -- ---------------------------------------------------------------------------------------------------------------
 -- issue 4: users, their groups and managers (UserInfo: connection strings, queues, OC servers), WEBADMIN sessions,
--- the form session types of the base pages. sLoginAllowed: the segments a user may trade, as the sum of their mapped
--- segment ids (C_V_MAPPED_* of src/Constants.cs: 1 NSE cash, 2 NSE F&O, 8 BSE cash, ...). News: sNewsVendorId the vendor ids,
+-- the form session types of the base pages. sLoginAllowed: the market segments a user may trade, comma-separated
+-- (CommonMethods.IsLoginAllowed; 1 NSE cash, 2 NSE F&O, 3 BSE cash, ...). News: sNewsVendorId the vendor ids,
 -- sNewsVendorCategories each vendor's categories as vendor:cat,cat;vendor:cat.
 CREATE TABLE tbl_ManagerMaster (
     nManagerId INT PRIMARY KEY, sManagerVersion VARCHAR(20), sOMIP VARCHAR(50), sPGOMIP VARCHAR(50),
@@ -40,8 +40,8 @@ INSERT INTO tbl_ManagerMaster VALUES
   '127.0.0.1', 9011, '127.0.0.1', 9012, '127.0.0.1', 9013, '127.0.0.1', 9014);
 INSERT INTO tbl_GroupMaster VALUES ('GRP1', 'G1', 1), ('GRP2', 'G2', 2);
 INSERT INTO tbl_UserMaster VALUES
- ('CLIENT1', 'GRP1', 'C001', 4, 'NETNET', 1, 'Y', 'Y', 2, '11', 1, '737,738', '361,364,360', '737:361,364;738:360', '', 'N', '', 'Y', 'WA-SESSION-CLIENT1'),
- ('CLIENT2', 'GRP2', 'C002', 4, 'DIET', 1, 'Y', 'N', 1, '9', 0, '', '', '', 'TOTP', 'Y', 'ODINAPP', 'Y', 'WA-SESSION-CLIENT2'),
+ ('CLIENT1', 'GRP1', 'C001', 4, 'NETNET', 1, 'Y', 'Y', 2, '1,2,3', 1, '737,738', '361,364,360', '737:361,364;738:360', '', 'N', '', 'Y', 'WA-SESSION-CLIENT1'),
+ ('CLIENT2', 'GRP2', 'C002', 4, 'DIET', 1, 'Y', 'N', 1, '1,3', 0, '', '', '', 'TOTP', 'Y', 'ODINAPP', 'Y', 'WA-SESSION-CLIENT2'),
  ('CLIENT3', 'GRP1', 'C003', 4, 'NETNET', 0, 'Y', 'Y', 2, '1', 0, '', '', '', '', 'N', '', 'Y', ''),
  ('MANAGER1', 'GRP1', 'M001', 8, 'ADMIN', 1, 'N', 'N', 2, '', 0, '', '', '', '', 'N', '', 'N', 'WA-SESSION-MANAGER1'),
  ('GADMIN1', 'GRP2', 'G001', 16, 'ADMIN', 1, 'N', 'N', 2, '', 0, '', '', '', '', 'N', '', 'N', '');
@@ -225,6 +225,15 @@ END //
 DELIMITER ;
 
 -- ---------------------------------------------------------------------------------------------------------------
+-- issue 11: a client code's groups as the two-step login reads them (ValidateUser, GetGroupId); nStatus 1 is active.
+DELIMITER //
+CREATE PROCEDURE stp_GetLoginUser(IN p_UserId VARCHAR(50))
+BEGIN
+    SELECT sUserId, sGroupId, nStatus, s2FAVendorId, cSSOEnabled FROM tbl_UserMaster WHERE sUserId = p_UserId ORDER BY nStatus DESC, sGroupId;
+END //
+DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
 -- issue 12: what the terminal reads before and around login (NetNetWCF): its menus (nPlatform 1 Silverlight, 2 WinRT;
 -- sGroupId '' for every group), the links of its frames, the broker's exchange memberships and market timings, the
 -- secret questions, the groups' facility templates, the hotkeys and the cipher type of the second factor; the state
@@ -254,8 +263,8 @@ CREATE TABLE tbl_SecondLevelAuth (sUserId VARCHAR(50) PRIMARY KEY, sGroupId VARC
     sCipher VARCHAR(30), sExpected VARCHAR(10), dtCipher DATETIME, nStatus INT NOT NULL DEFAULT 0);
 INSERT INTO tbl_UserMaster (sUserId, sGroupId, sUserCode, nCategory, sProduct, nStatus, cOdinUser, cStreamingAllowed, nLoginMode,
     sLoginAllowed, nOnlineMsgMode, s2FAVendorId) VALUES
- ('CLIENT5', 'GRP1', 'C005', 4, 'NETNET', 1, 'Y', 'Y', 2, '11', 0, 'ECIPHER'), ('CLIENT6', 'GRP1', 'C006', 4, 'NETNET', 1, 'Y', 'Y', 2, '1', 0, ''),
- ('CLIENT7', 'GRP2', 'C007', 4, 'NETNET', 1, 'Y', 'Y', 2, '9', 0, '');
+ ('CLIENT5', 'GRP1', 'C005', 4, 'NETNET', 1, 'Y', 'Y', 2, '1,2,3', 0, 'ECIPHER'), ('CLIENT6', 'GRP1', 'C006', 4, 'NETNET', 1, 'Y', 'Y', 2, '1', 0, ''),
+ ('CLIENT7', 'GRP2', 'C007', 4, 'NETNET', 1, 'Y', 'Y', 2, '1,3', 0, '');
 DELIMITER //
 CREATE PROCEDURE stp_GetSLMenus(IN p_UserId VARCHAR(50))
 BEGIN
