@@ -1,5 +1,6 @@
 using System;
 using LORVETRO.GenericBL;
+using LORVETRO.TradingBL;
 using PGRMS;
 
 namespace LORVETRO.PaymentGateway
@@ -8,7 +9,7 @@ namespace LORVETRO.PaymentGateway
     /// FundWithdrawalRequests.aspx: the withdrawal requests (GetFundWithdrawalRequests; FromDate/ToDate yyyyMMdd, Status, and for an
     /// admin ClientId). A posted Action on TxnRefNo: a client C(ancels) his pending request; an admin (manager or group admin)
     /// A(pproves) or R(ejects) the ClientId's one, or D(eletes) a fund allocation on hold. A status goes to the PG database and, for an
-    /// ODIN user, to the OM database (UpdateFundWithdrawalStatus, UpdateFundWithdrawalStatusInManager, DeleteFundAllocationRequest).
+    /// ODIN client, to his OM database (UpdateFundWithdrawalStatus, UpdateFundWithdrawalStatusInManager, DeleteFundAllocationRequest).
     /// </summary>
     public class FundWithdrawalRequests : PGPage
     {
@@ -32,8 +33,11 @@ namespace LORVETRO.PaymentGateway
                     if (strAction == "D")
                         bDone = nAdmin == 1 && objFund.DeleteFundAllocationRequest(strPG, strTxnRefNo);
                     else
+                    {
+                        User objClient = nAdmin == 1 ? new User(strClientId ?? string.Empty, string.Empty) : PGUser;
                         bDone = objFund.UpdateFundWithdrawalStatus(strPG, strClientId, strTxnRefNo, strAction, nAdmin) &&
-                            (!PGUser.OdinUser || objFund.UpdateFundWithdrawalStatusInManager(PGUser.UserInfo.OMConString, strClientId, strTxnRefNo, strAction, nAdmin));
+                            (!objClient.OdinUser || objFund.UpdateFundWithdrawalStatusInManager(objClient.UserInfo.OMConString, strClientId, strTxnRefNo, strAction, nAdmin));
+                    }
                     strMessage = "<p>" + Html(strTxnRefNo) + (bDone ? ": done" : ": not allowed") + "</p>";
                 }
                 long lFrom, lTo;
