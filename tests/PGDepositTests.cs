@@ -102,7 +102,7 @@ namespace NetNet.Tests
 
             WebResponse res = runner.Send("PG/ResultHDFC.aspx", Query(reply.Item2), C_S_BANK + "/", null);
             Assert.Contains("Transaction Completed Successfully", res.Body);
-            Assert.Equal(0, Convert.ToInt32(Scalar("select nResponseCode from tblPGBankResponse where nTxnRefNo = '" + strTxn + "'")));
+            Assert.Equal("0", Convert.ToString(Scalar("select nResponseCode from tblPGBankResponse where nTxnRefNo = '" + strTxn + "'")));
 
             List<byte[]> lstMessages = ReadQueue();
             Assert.Equal(2, lstMessages.Count);
