@@ -90,12 +90,42 @@ namespace NetNet.Tests
         [Fact]
         public void SoapCallThroughTheHostIsAnsweredByTheService()
         {
-            var response = host.Runner.PostSoap("ChartWCF.svc", "\"urn:ChartWCF/GetScripContractCode\"",
+            var response = host.Runner.PostSoap("TradingWCF.svc", "\"urn:TradingWCF/GetScripContractCode\"",
                 "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><GetScripContractCode>" +
                 "<strRequest>1=1|7=2885</strRequest><strOCToken>TOKEN-LIVE-1</strOCToken><strOCTransactionId>T1</strOCTransactionId>" +
                 "</GetScripContractCode></s:Body></s:Envelope>");
             Assert.Equal(200, response.Status);
             Assert.Contains(">RELIANCE-EQ<", response.Body);
+        }
+
+        [Fact]
+        public void FeedItemsAreReadFromTheRssFeed()
+        {
+            var listener = new System.Net.HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:8097/");
+            listener.Start();
+            listener.BeginGetContext(ar =>
+            {
+                var context = listener.EndGetContext(ar);
+                byte[] arrFeed = System.Text.Encoding.UTF8.GetBytes("<rss version=\"2.0\"><channel><title>Market news</title><link>http://127.0.0.1/</link>" +
+                    "<description>News</description><item><title>Sensex closes higher</title><description> Gains in banks </description>" +
+                    "<link>http://127.0.0.1/n/1</link><category>Markets</category></item></channel></rss>");
+                context.Response.ContentType = "application/rss+xml";
+                context.Response.OutputStream.Write(arrFeed, 0, arrFeed.Length);
+                context.Response.Close();
+            }, null);
+            try
+            {
+                var items = new System.Collections.Generic.List<RSSItem>(new NetNetWCF().GetFeed("http://127.0.0.1:8097/feed.xml"));
+                Assert.Single(items);
+                Assert.Equal("Sensex closes higher", items[0].Title);
+                Assert.Equal("Gains in banks", items[0].Summary);
+                Assert.Equal("Markets", items[0].CategoryName);
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
     }
 }
