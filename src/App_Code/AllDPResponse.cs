@@ -16,8 +16,6 @@ using LORVETRO.GenericBL;
 using LORVETRO.Constant;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using LORVETRO.TradingBL;
-using FT.DataManager;
-using FT.InfraBL;
 using GenericDBManipulation;
 
 public class AllDPResponse
