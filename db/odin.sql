@@ -245,3 +245,31 @@ BEGIN
      WHERE s.nMarketSegmentId = p_nSeg AND s.nToken = p_nToken GROUP BY s.nLowDPR, s.nHighDPR;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 7: the demat accounts of the OM's clients (the DP gateway finds a client by the DP client id the bank
+-- reports), and scrip names of ISINs for an exchange (mapped segment id: 1 NSE cash, 8 BSE cash).
+CREATE TABLE tbl_ODINDPGatewayDetails (sClientId VARCHAR(50), sGroupId VARCHAR(20), sDPId VARCHAR(8), sDPClientId VARCHAR(8),
+    PRIMARY KEY (sDPId, sDPClientId));
+INSERT INTO tbl_ODINDPGatewayDetails VALUES ('CLIENT1', 'GRP1', 'IN300123', '10000001'), ('CLIENT1', 'GRP1', 'IN300456', '20000002'),
+    ('CLIENT1', 'GRP1', 'IN300789', '30000003');
+DELIMITER //
+-- by the DP client id (8 digits, or with the DP id before them), or when it is empty by the client and group
+CREATE PROCEDURE stp_GetODINDPGatewayDetails(IN p_sDPClientId VARCHAR(16), IN p_sClientId VARCHAR(50), IN p_sGroupId VARCHAR(20))
+BEGIN
+    SELECT sClientId, sGroupId, sDPId, sDPClientId FROM tbl_ODINDPGatewayDetails
+     WHERE (p_sDPClientId <> '' AND p_sDPClientId IN (sDPClientId, CONCAT(sDPId, sDPClientId)))
+        OR (p_sDPClientId = '' AND sClientId = p_sClientId AND sGroupId = p_sGroupId);
+END //
+-- p_sXml: <ISINs><ISIN><Value>INE...</Value></ISIN>...</ISINs>, p_sPath the ISIN elements' path
+CREATE PROCEDURE stp_GetScripNameFromISIN(IN p_nExchange INT, IN p_sPath VARCHAR(100), IN p_sXml TEXT)
+BEGIN
+    SET @sXml = p_sXml, @sQuery = CONCAT('SELECT ExtractValue(@sXml, ''', REPLACE(p_sPath, '''', ''), '/Value'') INTO @sISINs');
+    PREPARE stmt FROM @sQuery;
+    EXECUTE stmt;
+    DEALLOCATE PREPARE stmt;
+    SELECT s.sISIN AS ISIN, MIN(s.sSecurityDesc) AS ScripName FROM tbl_ScripMaster s
+      JOIN tbl_ExchangeMaster e ON e.nMarketSegmentId = s.nMarketSegmentId AND e.nMappedSegmentId = p_nExchange
+     WHERE s.sISIN <> '' AND FIND_IN_SET(s.sISIN, REPLACE(@sISINs, ' ', ',')) GROUP BY s.sISIN;
+END //
+DELIMITER ;

@@ -130,3 +130,14 @@ BEGIN
     SELECT sDisclaimerId, sDisclaimerText FROM tblWADisclaimer WHERE sDisclaimerId = p_sDisclaimerId;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 7: the manager's own dealer id in the OMS, by the manager's address (a DP allocation names it).
+CREATE TABLE tbl_ManagerDealerMaster (sManagerIP VARCHAR(50) PRIMARY KEY, sManagerDealerId VARCHAR(13));
+INSERT INTO tbl_ManagerDealerMaster VALUES ('127.0.0.1', 'MGRDEALER1');
+DELIMITER //
+CREATE PROCEDURE stp_GetManagerDealerID(IN p_sManagerIP VARCHAR(50))
+BEGIN
+    SELECT sManagerDealerId FROM tbl_ManagerDealerMaster WHERE sManagerIP = p_sManagerIP;
+END //
+DELIMITER ;

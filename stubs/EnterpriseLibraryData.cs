@@ -116,7 +116,7 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             MySqlCommand cmd = new MySqlCommand { Connection = con, CommandType = cmdType, CommandTimeout = 0 };
             if (cmdType != CommandType.StoredProcedure)
             {
-                cmd.CommandText = TranslateSql(strText);
+                cmd.CommandText = PadCall(con, TranslateSql(strText));
                 return cmd;
             }
             cmd.CommandText = ProcName(strText);
@@ -133,6 +133,40 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
             for (int intIndex = 0; intIndex < objValues.Length; intIndex++)
                 lstParams[intIndex].Value = objValues[intIndex] ?? DBNull.Value;
             return cmd;
+        }
+
+        /// <summary>
+        /// A T-SQL call may leave out the trailing parameters that have defaults (callers of one procedure pass 15 to 21
+        /// values): a translated "CALL p(...)" gets NULL for each parameter of p past the arguments given.
+        /// </summary>
+        private static string PadCall(MySqlConnection con, string strSql)
+        {
+            Match match = Regex.Match(strSql, @"^CALL (\w+)\((.*)\)$", RegexOptions.Singleline);
+            if (!match.Success)
+                return strSql;
+            int intArgs = 0, intDepth = 0;
+            bool bQuoted = false;
+            string strArgs = match.Groups[2].Value;
+            for (int intPos = 0; intPos < strArgs.Length; intPos++)
+            {
+                char ch = strArgs[intPos];
+                if (bQuoted && ch == '\\') intPos++;
+                else if (ch == '\'') bQuoted = !bQuoted;
+                else if (!bQuoted && ch == '(') intDepth++;
+                else if (!bQuoted && ch == ')' && --intDepth < 0) return strSql;     // a batch: the CALL ends before
+                else if (!bQuoted && intDepth == 0 && ch == ',') intArgs++;
+            }
+            if (strArgs.Trim().Length > 0) intArgs++;
+            MySqlCommand cmdCount = new MySqlCommand("SELECT COUNT(*) FROM information_schema.PARAMETERS WHERE SPECIFIC_SCHEMA = DATABASE() " +
+                "AND SPECIFIC_NAME = @p AND ROUTINE_TYPE = 'PROCEDURE'", con);
+            cmdCount.Parameters.AddWithValue("@p", match.Groups[1].Value);
+            int intParams = Convert.ToInt32(cmdCount.ExecuteScalar());
+            if (intParams <= intArgs)
+                return strSql;
+            StringBuilder sbSql = new StringBuilder(strSql, 0, strSql.Length - 1, strSql.Length + 6 * intParams);
+            for (int intIndex = intArgs; intIndex < intParams; intIndex++)
+                sbSql.Append(intIndex == 0 ? "NULL" : ", NULL");
+            return sbSql.Append(')').ToString();
         }
 
         private static string ProcName(string strName)

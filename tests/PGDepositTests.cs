@@ -40,7 +40,7 @@ namespace NetNet.Tests
         }
 
         /// <summary>What a browser does with the bank's page: the form's action and fields.</summary>
-        private static Tuple<string, NameValueCollection> BankPage(string strUrl, string strPost = null)
+        internal static Tuple<string, NameValueCollection> BankPage(string strUrl, string strPost = null)
         {
             using (WebClient client = new WebClient())
             {
@@ -54,14 +54,14 @@ namespace NetNet.Tests
             }
         }
 
-        private static string Query(NameValueCollection nvc)
+        internal static string Query(NameValueCollection nvc)
         {
             List<string> lst = new List<string>();
             foreach (string k in nvc.AllKeys) lst.Add(k + "=" + HttpUtility.UrlEncode(nvc[k]));
             return string.Join("&", lst);
         }
 
-        private static List<byte[]> ReadQueue()
+        internal static List<byte[]> ReadQueue()
         {
             List<byte[]> lst = new List<byte[]>();
             MessageQueue mq = MessageQueue.Exists(C_S_QUEUE) ? new MessageQueue(C_S_QUEUE) : MessageQueue.Create(C_S_QUEUE);

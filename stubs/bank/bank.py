@@ -11,12 +11,14 @@ BankResponse parses for that bank group:
   /sib      group 20 SIB block form POST, server to server
   /upihdfc  group 35 HDFC UPI collect JSON, server to server
   /ici      ICICI verification (MD=V) of a paid transaction
+  /dp/...   the DP banks' hold services (dp.py)
 """
 import base64, hashlib, hmac, html, itertools, json, os, re, sys, time, zlib
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qsl, urlsplit
 from cryptography.hazmat.primitives import padding
 from cryptography.hazmat.primitives.ciphers import Cipher, algorithms, modes
+import dp
 
 CONF = json.load(open(os.path.join(os.path.dirname(os.path.abspath(__file__)), "bank.json")))
 MERCHANTS, ACCOUNTS = CONF["merchants"], CONF["accounts"]
@@ -60,11 +62,11 @@ def num(text):
         return 0.0
 
 
-def send_back(url, fields):
+def send_back(url, fields, method="get"):
     """The page that sends the browser back to the merchant's return URL with the reply."""
     inputs = "".join('<input type="hidden" name="%s" value="%s"/>' % (html.escape(k), html.escape(str(v))) for k, v in fields.items())
-    return ('<html><body onload="document.forms[0].submit()"><form method="get" action="%s">%s'
-            '<noscript><input type="submit" value="Continue"/></noscript></form></body></html>') % (html.escape(url), inputs)
+    return ('<html><body onload="document.forms[0].submit()"><form method="%s" action="%s">%s'
+            '<noscript><input type="submit" value="Continue"/></noscript></form></body></html>') % (method, html.escape(url), inputs)
 
 
 def hdfc(q):
@@ -175,7 +177,10 @@ class Bank(BaseHTTPRequestHandler):
             q.update(parse_qsl(body, keep_blank_values=True))
         routes = {"/hdfc": lambda: hdfc(q), "/axis": lambda: axis(q), "/atom": lambda: atom(q), "/fcrtxn": lambda: fcrtxn(body),
                   "/sib": lambda: sib(q), "/upihdfc": lambda: upihdfc(body), "/ici": lambda: ici(q)}
-        code, ctype, text = routes[path.path]() if path.path in routes else (404, "text/plain", "Unknown service")
+        if path.path.startswith("/dp/"):       # the DP banks (dp.py)
+            code, ctype, text = dp.serve(path.path[4:], path.query, body, send_back)
+        else:
+            code, ctype, text = routes[path.path]() if path.path in routes else (404, "text/plain", "Unknown service")
         data = text.encode()
         self.send_response(code)
         self.send_header("Content-Type", ctype)

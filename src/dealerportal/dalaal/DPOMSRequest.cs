@@ -85,13 +85,7 @@ public class clsDPOMSRequest
             System.Data.SqlClient.SqlConnection saConnectionVal = new System.Data.SqlClient.SqlConnection();
             System.Data.SqlClient.SqlCommand saCommandVal = new System.Data.SqlClient.SqlCommand();
 
-            saConnectionVal.ConnectionString = strDPConnection;
-            saConnectionVal.Open();
-
-            System.Data.SqlClient.SqlTransaction stnTransaction = saConnectionVal.BeginTransaction();
-            saCommandVal.Connection = saConnectionVal;
-            saCommandVal.CommandTimeout = 0;
-            saCommandVal.Transaction = stnTransaction;
+            System.Data.SqlClient.SqlTransaction stnTransaction = null;
             try
             {
                 string strManagerDealerID = "";
@@ -133,6 +127,12 @@ public class clsDPOMSRequest
                 ManagerVersion = strManagerVersion;
                 SendDataToOMS();
 
+                saConnectionVal.ConnectionString = strDPConnection;
+                saConnectionVal.Open();
+                stnTransaction = saConnectionVal.BeginTransaction();
+                saCommandVal.Connection = saConnectionVal;
+                saCommandVal.CommandTimeout = 0;
+                saCommandVal.Transaction = stnTransaction;
                 strQuery = "Exec stp_InsertDPOMSRequest @TxnRefNo, @DealerId, @GroupId, @DealerCode, @MGRDealerId, "
                     + "@ManagerId, @Exchange, @DPBankId, @DPBenificiaryId, @ISIN, @IncrementalQuantity, "
                     + "@CollateralQuantity, @CollateralPrice, @HaircutPercentage, @DPMessageCode, @Desc";
@@ -160,7 +160,7 @@ public class clsDPOMSRequest
             }
             catch (Exception ex)
             {
-                stnTransaction.Rollback();
+                if (stnTransaction != null) stnTransaction.Rollback();
                 LogWriter.WriteLog(
                     "clsDPOMSRequest.cs",
                     "DPAllocDeallocRequest",

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using LORVETRO.GenericBL;
+using Xunit;
+
+namespace NetNet.Tests
+{
+    /// <summary>Depository requests through the DP bank stand-in (stubs/bank/dp.py) and back, behind the licence check.</summary>
+    [Collection("WebHost")]
+    public class DPTests
+    {
+        private const string C_S_HANDOFF = "UserID=CLIENT1&UserCode=C001&GroupId=GRP1&GroupCode=G1&Product=NETNETSL&Key=WA-SESSION-CLIENT1";
+        private readonly WebHostRunner runner;
+
+        public DPTests(WebHostFixture fixture)
+        {
+            Environment.SetEnvironmentVariable("MONO_MESSAGING_PROVIDER", "Mono.Messaging.RabbitMQ.RabbitMQMessagingProvider,Mono.Messaging.RabbitMQ");
+            TestSettings.LoadStartupParams();
+            runner = fixture.Runner;
+        }
+
+        /// <summary>The request posted on SendDataDP.aspx, the browser through the bank, the bank's reply on the return page.</summary>
+        private WebResponse RoundTrip(string strBank, string strForm)
+        {
+            runner.ClearCookies();
+            WebResponse res = runner.Send("DP/SendDataDP.aspx", C_S_HANDOFF, null, "BankId=" + strBank + "&" + strForm);
+            if (res.Status == 302)      // PNB: a query string on the bank's URL, answered the same way
+                return runner.Send("DP/Response" + strBank + ".aspx", PGDepositTests.Query(PGDepositTests.BankPage(res.Location).Item2), null, null);
+            string strXml = HttpUtility.HtmlDecode(Regex.Match(res.Body, "name=\"RequestParameter\" value=\"([^\"]*)\"").Groups[1].Value);
+            Assert.StartsWith("<DPIFTXN>", strXml);
+            var reply = PGDepositTests.BankPage(HttpUtility.HtmlDecode(Regex.Match(res.Body, "action=\"([^\"]*)\"").Groups[1].Value),
+                "RequestParameter=" + HttpUtility.UrlEncode(strXml));
+            return runner.Send("DP/Response" + strBank + ".aspx", null, null, PGDepositTests.Query(reply.Item2));
+        }
+
+        private static string Scalar(string strSql)
+        {
+            int iErr = 0; string strMsg = "";
+            return Convert.ToString(new GenericDBManipulation.DataFetcher(GenericConfigManager.DPGATEWAY_CONN_STRING).ExecuteScalar(strSql, ref iErr, ref strMsg));
+        }
+
+        private static string Holding(string strBank, string strISIN)
+        {
+            return Scalar("select concat(nFreeQty, '/', nBlockedQty, '/', nAvailableQty) from tblDPHoldingView where sUserId = 'CLIENT1' and sDPBankId = '" +
+                strBank + "' and sISIN = '" + strISIN + "'");
+        }
+
+        private static int Blocked(string strISIN) { return int.Parse(Holding("BOM", strISIN).Split('/')[1]); }
+
+        [Fact]
+        public void HoldingsViewReplyFillsTheHoldingsViewAndReturnsToTheCallingPage()
+        {
+            Scalar("replace into tblDPHoldingView (sUserId, sGroupId, sDPBankId, sISIN, nFreeQty) values ('CLIENT1', 'GRP1', 'PNB', 'INE000X00000', 9)");
+            WebResponse back = RoundTrip("PNB", "Action=VIEW");
+            Assert.Equal(302, back.Status);
+            string strEnc = HttpUtility.UrlDecode(back.Location.Substring(back.Location.IndexOf("SendDataDP.aspx?enc=") + 20));
+            Assert.Equal("msg=6&UserId=CLIENT1&GroupId=GRP1&BankId=PNB&ProductId=NETNETSL",
+                LORVETRO.TradingBL.CryptoQueryStringHandler.DecryptQueryStrings(strEnc, "<QUERY_STRING_KEY>"));
+            Assert.Equal("200/0/200", Holding("PNB", "INE002A01018"));
+            Assert.Equal("", Holding("PNB", "INE000X00000"));      // the view is the bank's, stale rows go
+        }
+
+        [Fact]
+        public void HoldOfTwoIsinsRaisesEachHoldingAndQueuesOneAllocationPerIsinAndRecordsTheFailedRow()
+        {
+            PGDepositTests.ReadQueue();
+            int iRel = Blocked("INE002A01018"), iInfy = Blocked("INE009A01021");
+            Assert.Equal(302, RoundTrip("BOM", "Action=HOLD&ISIN=INE002A01018,INE009A01021,INE467B01029&Quantity=2,3,4").Status);
+            Assert.Equal(iRel + 2, Blocked("INE002A01018"));
+            Assert.Equal(iInfy + 3, Blocked("INE009A01021"));
+            string strTxn = Scalar("select max(sTxnRefNo) from tblDPBankRequest");
+            Assert.Equal("1 HOLD RESPONSE FAILURE", Scalar("select concat(nResponseCode, ' ', sResponseMsg) from tblDPBankResponse where sTxnRefNo = '" +
+                strTxn + "' and sISIN = 'INE467B01029'"));      // not in the account: no hold, no message
+
+            List<byte[]> lstMessages = PGDepositTests.ReadQueue();
+            Assert.Equal(2, lstMessages.Count);
+            string[] arrISIN = { "INE002A01018", "INE009A01021" };
+            for (int i = 0; i < 2; i++)
+            {
+                byte[] b = lstMessages[i];
+                Func<int, int, string> text = (iAt, iLen) => Encoding.ASCII.GetString(b, iAt, iLen).TrimEnd('\0');
+                Assert.Equal("127.0.0.1", text(0, 42));                    // the manager
+                Assert.Equal(30007, BitConverter.ToInt16(b, 57));          // DP allocation
+                Assert.Equal(30007, BitConverter.ToInt32(b, 83));          // DP_ALLOCATION_MSGCODE
+                Assert.Equal(long.Parse(strTxn), BitConverter.ToInt64(b, 76) & 0xFFFFFFFFFFFFFF);
+                Assert.Equal("MGRDEALER1", text(87, 13));
+                Assert.Equal("C001", text(100, 6));
+                Assert.Equal("CLIENT1", text(106, 16));
+                Assert.Equal("GRP1", text(122, 16));
+                Assert.Equal(arrISIN[i], text(138, 14));
+                Assert.Equal("IN300123", text(152, 9));
+                Assert.Equal(i + 2, BitConverter.ToInt32(b, 161));         // quantity held
+            }
+        }
+
+        [Fact]
+        public void ReleaseLowersTheHoldingAndQueuesNothing()
+        {
+            PGDepositTests.ReadQueue();
+            int iInfy = Blocked("INE009A01021");
+            Assert.Equal(302, RoundTrip("BOM", "Action=RELEASE&ISIN=INE009A01021&Quantity=5").Status);
+            Assert.Equal(iInfy - 5, Blocked("INE009A01021"));
+            Assert.Equal("0 RELEASE RESPONSE SUCCESS Y", Scalar("select concat(r.nResponseCode, ' ', r.sResponseMsg, ' ', q.cResponseStatus) from tblDPBankResponse r " +
+                "join tblDPBankRequest q on q.sTxnRefNo = r.sTxnRefNo and q.sISIN = r.sISIN order by r.nId desc limit 1"));
+            Assert.Empty(PGDepositTests.ReadQueue());
+        }
+    }
+}

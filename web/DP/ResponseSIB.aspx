@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="LORVETRO.DP.DPBankReturnPage" ValidateRequest="false" BankId="SIB" %>
