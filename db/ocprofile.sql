@@ -32,11 +32,15 @@ CREATE OR REPLACE PROCEDURE stp_GetOCSessionId(IN p_UserId VARCHAR(30), IN p_Gro
 BEGIN
     SELECT SessionId FROM tbl_RetailUserMaster WHERE UserId = p_UserId AND (p_GroupId = '' OR GroupId = p_GroupId);
 END //
--- '1' when the session is the user's current one, '0' when not
+-- '1' when the session is the user's current one, '0' when not; given the user id alone (NewsWebService), the user's session id
 CREATE OR REPLACE PROCEDURE stp_GetSessionId(IN p_UserId VARCHAR(30), IN p_GroupId VARCHAR(30), IN p_SessionId VARCHAR(64))
 BEGIN
+    IF p_SessionId IS NULL THEN
+        SELECT SessionId FROM tbl_RetailUserMaster WHERE UserId = p_UserId;
+    ELSE
     SELECT IF(COUNT(*) > 0, '1', '0') AS SessionId FROM tbl_RetailUserMaster
      WHERE UserId = p_UserId AND (p_GroupId = '' OR GroupId = p_GroupId) AND SessionId = p_SessionId AND p_SessionId <> '';
+    END IF;
 END //
 CREATE OR REPLACE PROCEDURE stp_GetUserBySessionId(IN p_sSessionId VARCHAR(64))
 BEGIN
@@ -145,3 +149,14 @@ BEGIN
     SELECT sPreferences FROM tbl_UserSLPreferences WHERE sUserId = p_sUserId AND sPrefType = p_sPrefType;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 14: the OC session of the console's seed user CLIENT14 (logout clears it) and its market-watch profile (issue 9's).
+INSERT IGNORE INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, dtSessionTime) VALUES ('CLIENT14', 'GRP1', 'TOKEN-LIVE-14', NOW());
+INSERT INTO tbl_MWProfile (sUserId, sProfileName, nSequence, bDefault) VALUES ('CLIENT14', 'MYWATCH', 1, 1);
+INSERT INTO tbl_MWProfileScrip SELECT nProfileId, 1, 1, 2885 FROM tbl_MWProfile WHERE sUserId = 'CLIENT14';
+INSERT INTO tbl_MWProfileScrip SELECT nProfileId, 2, 3, 500325 FROM tbl_MWProfile WHERE sUserId = 'CLIENT14';
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 10: a second live user in another group (books, positions and funds are per user)
+INSERT IGNORE INTO tbl_RetailUserMaster (UserId, GroupId, SessionId, dtSessionTime) VALUES ('CLIENT4', 'GRP2', 'TOKEN-LIVE-4', NOW());
