@@ -38,8 +38,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
 
         public Database(string strConnectionString)
         {
-            // the batch form reads @variables back, so MySqlConnector must leave them to the server
-            ConnectionString = new MySqlConnectionStringBuilder(strConnectionString) { AllowUserVariables = true }.ConnectionString;
+            // the batch form reads @variables back, so MySqlConnector must leave them to the server; the code uses no ambient
+            // transactions, and one that Mono's WCF leaves open on a thread (after a SOAP call) must not take in these writes
+            ConnectionString = new MySqlConnectionStringBuilder(strConnectionString) { AllowUserVariables = true, AutoEnlist = false }.ConnectionString;
         }
 
         public string ConnectionString { get; private set; }

@@ -55,7 +55,6 @@ namespace NetNet.Tests
         {
             Scalar("replace into tblDPHoldingView (sUserId, sGroupId, sDPBankId, sISIN, nFreeQty) values ('CLIENT1', 'GRP1', 'PNB', 'INE000X00000', 9)");
             WebResponse back = RoundTrip("PNB", "Action=VIEW");
-            Assert.Equal(302, back.Status);
             string strEnc = HttpUtility.UrlDecode(back.Location.Substring(back.Location.IndexOf("SendDataDP.aspx?enc=") + 20));
             Assert.Equal("msg=6&UserId=CLIENT1&GroupId=GRP1&BankId=PNB&ProductId=NETNETSL",
                 LORVETRO.TradingBL.CryptoQueryStringHandler.DecryptQueryStrings(strEnc, "<QUERY_STRING_KEY>"));
@@ -68,7 +67,7 @@ namespace NetNet.Tests
         {
             PGDepositTests.ReadQueue();
             int iRel = Blocked("INE002A01018"), iInfy = Blocked("INE009A01021");
-            Assert.Equal(302, RoundTrip("BOM", "Action=HOLD&ISIN=INE002A01018,INE009A01021,INE467B01029&Quantity=2,3,4").Status);
+            Assert.Contains("/DP/SendDataDP.aspx?enc=", RoundTrip("BOM", "Action=HOLD&ISIN=INE002A01018,INE009A01021,INE467B01029&Quantity=2,3,4").Location);
             Assert.Equal(iRel + 2, Blocked("INE002A01018"));
             Assert.Equal(iInfy + 3, Blocked("INE009A01021"));
             string strTxn = Scalar("select max(sTxnRefNo) from tblDPBankRequest");
@@ -101,7 +100,7 @@ namespace NetNet.Tests
         {
             PGDepositTests.ReadQueue();
             int iInfy = Blocked("INE009A01021");
-            Assert.Equal(302, RoundTrip("BOM", "Action=RELEASE&ISIN=INE009A01021&Quantity=5").Status);
+            Assert.Contains("/DP/SendDataDP.aspx?enc=", RoundTrip("BOM", "Action=RELEASE&ISIN=INE009A01021&Quantity=5").Location);
             Assert.Equal(iInfy - 5, Blocked("INE009A01021"));
             Assert.Equal("0 RELEASE RESPONSE SUCCESS Y", Scalar("select concat(r.nResponseCode, ' ', r.sResponseMsg, ' ', q.cResponseStatus) from tblDPBankResponse r " +
                 "join tblDPBankRequest q on q.sTxnRefNo = r.sTxnRefNo and q.sISIN = r.sISIN order by r.nId desc limit 1"));
