@@ -110,7 +110,8 @@ namespace LORVETRO.DP
             {
                 string[] arrISIN = Convert.ToString(Request.Form["ISIN"]).Split(','), arrQuantity = Convert.ToString(Request.Form["Quantity"]).Split(',');
                 DataTable dtNames = ScripNames(objUser.UserInfo.OMConString, arrISIN);
-                for (int intRow = 0; intRow < arrISIN.Length && intRow < arrQuantity.Length; intRow++)
+                // group 4 (ING) carries one ISIN a request
+                for (int intRow = 0; intRow < arrISIN.Length && intRow < arrQuantity.Length && (intRow == 0 || strGroupCode != "4"); intRow++)
                 {
                     DataRow[] arrName = dtNames == null ? new DataRow[0] : dtNames.Select("ISIN = '" + SqlText(arrISIN[intRow].Trim()) + "'");
                     dtDetails.Rows.Add(arrISIN[intRow].Trim(), Convert.ToInt32(arrQuantity[intRow]), intRow + 1, "N", "N",
