@@ -57,7 +57,8 @@ namespace NetNet.Tests
             WebResponse back = RoundTrip("PNB", "Action=VIEW");
             string strEnc = HttpUtility.UrlDecode(back.Location.Substring(back.Location.IndexOf("SendDataDP.aspx?enc=") + 20));
             Assert.Equal("msg=6&UserId=CLIENT1&GroupId=GRP1&BankId=PNB&ProductId=NETNETSL",
-                LORVETRO.TradingBL.CryptoQueryStringHandler.DecryptQueryStrings(strEnc, "<QUERY_STRING_KEY>"));
+                LORVETRO.TradingBL.CryptoQueryStringHandler.DecryptQueryStrings(strEnc, "<QUERYSTRING_PASSWORD>"));
+            Assert.Equal(200, runner.Get("DP/SendDataDP.aspx", back.Location.Substring(back.Location.IndexOf('?') + 1)).Status);   // through the remapper
             Assert.Equal("200/0/200", Holding("PNB", "INE002A01018"));
             Assert.Equal("", Holding("PNB", "INE000X00000"));      // the view is the bank's, stale rows go
         }

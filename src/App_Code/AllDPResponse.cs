@@ -1402,7 +1402,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                 }
@@ -1522,7 +1522,7 @@ public class AllDPResponse
                     colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                     colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                     colValues.Add("ProductId", strProdId);
-                    string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                    string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                     HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
 
                 }
@@ -1660,7 +1660,7 @@ public class AllDPResponse
                             colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                             colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                             colValues.Add("ProductId", strProdId);
-                            string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                            string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                             HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                         }
                         
@@ -1673,7 +1673,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "SIB")
@@ -1684,7 +1684,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "CBI")
@@ -1695,7 +1695,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "HDFC")
@@ -1706,7 +1706,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "ANDHRA")
@@ -1717,7 +1717,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "UBI")
@@ -1728,7 +1728,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "BOB")
@@ -1739,7 +1739,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "AXISNSDL")
@@ -1750,7 +1750,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "AXISCDSL")
@@ -1761,7 +1761,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "FED")
@@ -1772,7 +1772,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "ING")
@@ -1784,7 +1784,7 @@ public class AllDPResponse
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("BatchId", objDPResponse.RespBatchId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                     else if (objDPResponse.DPBankId == "SHCIL")
@@ -1795,7 +1795,7 @@ public class AllDPResponse
                         colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                         colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                         colValues.Add("ProductId", strProdId);
-                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                        string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                         HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                     }
                 }
@@ -1946,7 +1946,7 @@ public class AllDPResponse
                     colValues.Add("GroupId", objDPResponse.GroupId.Trim());
                     colValues.Add("BankId", objDPResponse.DPBankId.Trim());
                     colValues.Add("ProductId", strProdId);
-                    string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERY_STRING_KEY>");
+                    string strEncQueryStrings = "?" + CryptoQueryStringHandler.EncryptQueryStrings(colValues, "<QUERYSTRING_PASSWORD>");
                     HttpContext.Current.Response.Redirect(string.Format("{0}{1}", strCallingPage, strEncQueryStrings), false);
                 }
             }
