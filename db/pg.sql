@@ -360,3 +360,13 @@ BEGIN
     ORDER BY dtCreated DESC, sTxnRefNo DESC LIMIT p_nRecords;
 END //
 DELIMITER ;
+
+-- ---------------------------------------------------------------------------------------------------------------
+-- issue 5 (UPI): the HDFC UPI return pages (ResultUPIHDFC.aspx, ResponseUPIHDFC.aspx) find the merchant whose response key
+-- decrypts the reply (the UPIHDFC bank and merchant rows are in the issue-5 block above).
+DELIMITER //
+CREATE PROCEDURE stp_GetBankMerchantKeys(IN p_sBankId VARCHAR(20))
+BEGIN
+    SELECT sMerchantId, sResponseHashKey FROM tblPGBankMerchant WHERE sBankId = p_sBankId;
+END //
+DELIMITER ;

@@ -29,12 +29,12 @@ namespace NetNet.Tests
         }
 
         /// <summary>The hand-off of CLIENT1 to the deposit page, then the deposit form posted: where the page sends the browser.</summary>
-        private string Deposit(string strAccountNo, int iAmount)
+        private string Deposit(string strAccountNo, int iAmount, string strBankId = "HDFCEPI")
         {
             runner.ClearCookies();
             string strHandOff = HttpUtility.UrlEncode(GenericMethods.EncryptData(
                 "UserID=CLIENT1&UserCode=C001&GroupId=GRP1&GroupCode=G1&Product=NETNETSL&Key=WA-SESSION-CLIENT1&ManagerId=MGR1", "<HANDOFF_AES_KEY>", false));
-            WebResponse res = runner.Send("PG/SendDataPG.aspx", strHandOff, null, "BankId=HDFCEPI&AccountNo=" + strAccountNo + "&Amount=" + iAmount);
+            WebResponse res = runner.Send("PG/SendDataPG.aspx", strHandOff, null, "BankId=" + strBankId + "&AccountNo=" + strAccountNo + "&Amount=" + iAmount + "&UPIID=client1@hdfcbank");
             Assert.Equal(302, res.Status);
             return res.Location;
         }
@@ -130,6 +130,19 @@ namespace NetNet.Tests
             Assert.Empty(ReadQueue());
         }
 
+        [Fact]
+        public void UpiDepositIsCollectedServerToServerAndItsReturnCreditsTheLimit()
+        {
+            ReadQueue();
+            string strResult = Deposit("1001001001", 500, "UPIHDFC");
+            Assert.Contains("ResultUPIHDFC.aspx?UPIRes=", strResult);      // DataSender called the stand-in and sends the browser to the result page
+            string strBody = runner.Send("PG/ResultUPIHDFC.aspx", strResult.Substring(strResult.IndexOf('?') + 1), null, null).Body;
+            Assert.Contains("Transaction Completed Successfully", strBody);
+            string strTxn = Regex.Match(strBody, @"Reference No : <b>(\d+)").Groups[1].Value;
+            Assert.Equal("0", Convert.ToString(Scalar("select nResponseCode from tblPGBankResponse where nTxnRefNo = '" + strTxn + "' and sBankRefNo <> '0'")));
+            Assert.Equal(2, ReadQueue().Count);
+        }
+
         /// <summary>BankResponse keeps the reference numbers in the session: a request context with a session.</summary>
         internal static void WithSession()
         {
@@ -186,7 +199,7 @@ namespace NetNet.Tests
         private static int BankStatus(string strUrl, string strPost)
         {
             try { new WebClient().UploadString(strUrl, strPost); return 200; }
-            catch (WebException ex) { return (int)((HttpWebResponse)ex.Response).StatusCode; }
+            catch (WebException ex) { using (ex.Response) return (int)((HttpWebResponse)ex.Response).StatusCode; }
         }
     }
 }

@@ -155,11 +155,11 @@ def upihdfc(body):
         f = aes(keys[0].encode(), None, bytes.fromhex(req["requestMsg"]), False).decode().split("|")
     except Exception:
         return 400, "text/plain", "Invalid request"
-    err = debit(f[14] if len(f) > 14 else "", num(f[3]))
+    err = debit(f[13] if len(f) > 13 else "", num(f[3]))      # payer's account after the request type
     if not err:
         PAID[f[1]] = num(f[3])
     reply = "|".join([f[1], "0" if err else str(next(REFNO)), f[3], time.strftime("%Y:%m:%d %H:%M:%S"), "FAILURE" if err else "SUCCESS",
-                      err or "Transaction success", f[14] if len(f) > 14 else "", f[2]])
+                      err or "Transaction success", f[13] if len(f) > 13 else "", f[2]])
     return 200, "text/plain", aes(keys[1].encode(), None, reply.encode(), True).hex().upper()
 
 

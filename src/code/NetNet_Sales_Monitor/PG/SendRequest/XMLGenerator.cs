@@ -43,6 +43,7 @@ namespace LORVETRO.PG.SendRequest
                     temp = temp + Encoding.ASCII.GetString(inStream);
                 }
                 strMessageToClient = temp.Trim();
+                response.Close();
             }
             catch (Exception e)
             {

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="LORVETRO.PaymentGateway.ResultUPIHDFC" BankId="UPIHDFC" %>
