@@ -221,26 +221,6 @@ namespace WEBBL
             oResponse.ResponseString = iResult > 0 ? iResult.ToString() : strRefusal;
         }
 
-        private static int Scalar(DataSet dsResult)
-        {
-            return Convert.ToInt32(dsResult.Tables[0].Rows[0][0]);
-        }
-
-        /// <summary>The first row as ResponseDictionary (and all rows in ResponseDictList); refused when there is none.</summary>
-        private static void FillRecord(WebGenericResponse oResponse, DataSet dsResult, string strRefusal)
-        {
-            FillResponse(oResponse, dsResult);
-            oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-            if (oResponse.ResponseStatus) oResponse.ResponseDictionary = oResponse.ResponseDictList[0];
-            else oResponse.ResponseString = strRefusal;
-        }
-
-        private static object DecimalField(Dictionary<string, string> dicRequest, int iTag)
-        {
-            string strValue = Field(dicRequest, iTag).Trim();
-            return strValue.Length == 0 ? (object)DBNull.Value : Convert.ToDecimal(strValue, CultureInfo.InvariantCulture);
-        }
-
         /// <summary>A date of the request as dd.MM.yyyy (the terminal's '@' made '.'), dd/MM/yyyy or yyyy-MM-dd; none: DBNull.</summary>
         private static object DateField(Dictionary<string, string> dicRequest, int iTag)
         {

@@ -55,7 +55,7 @@ namespace WEBBL
         {
             return ProcessWithoutSession("GetTradeBookTest", string.Empty, Constants.RequestProduct.SL, string.Empty, (oSession, dicRequest, oResponse) =>
             {
-                FillResponse(oResponse, RunProcedure(GenericMethods.GetSITemplateObject(null).OMConString, "stp_GetTradeBookTest"));
+                FillResponse(oResponse, RunProcedure(OMConString(null), "stp_GetTradeBookTest"));
                 oResponse.ResponseString = oResponse.ResponseDictList[0]["nTrades"];
             });
         }
@@ -173,8 +173,7 @@ namespace WEBBL
             return Process("GetDefaultPeriodicitySequence", string.Empty, strOCToken, null, false, Constants.RequestProduct.SL, string.Empty, (oSession, dicRequest, oResponse) =>
             {
                 FillResponse(oResponse, RunProcedure(oSession.Template.OMConString, "stp_GetDefaultPeriodicitySequence", strMgrVer ?? string.Empty));
-                oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-                oResponse.ResponseString = oResponse.ResponseStatus ? string.Join(",", oResponse.ResponseDictList.Select(dicRow => dicRow["nPeriodicityId"])) : C_S_NO_DATA;
+                if (AnyRows(oResponse, C_S_NO_DATA)) oResponse.ResponseString = string.Join(",", oResponse.ResponseDictList.Select(dicRow => dicRow["nPeriodicityId"]));
             });
         }
 
@@ -231,12 +230,6 @@ namespace WEBBL
 
         #region Helpers of the jobs
 
-        /// <summary>For the operations whose caller passes no token: the request carries it under the session id tag.</summary>
-        internal static WebGenericResponse ProcessRequestToken(string strMethod, string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId, Job job)
-        {
-            return Process(strMethod, strRequest, Field(ParseRequest(strRequest), Tags.C_V_TAG_SESSIONID), null, false, eProduct, strOCTransactionId, job);
-        }
-
         /// <summary>The procedure over the OM database with the user (bForUser) and the request's values of the tags (null when absent).</summary>
         internal static Job Rows(string strProcName, bool bForUser, params int[] arrTags)
         {
@@ -259,8 +252,7 @@ namespace WEBBL
             return (oSession, dicRequest, oResponse) =>
             {
                 job(oSession, dicRequest, oResponse);
-                oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-                oResponse.ResponseString = oResponse.ResponseStatus ? oResponse.ResponseDictList[0][strColumn] : C_S_NO_DATA;
+                FirstValue(oResponse, strColumn, C_S_NO_DATA);
             };
         }
 

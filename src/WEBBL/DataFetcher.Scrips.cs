@@ -171,8 +171,7 @@ namespace WEBBL
         {
             return Process("GetSecurityInfo", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
-                FillScrips(oResponse, ScripsByToken(OMConString(oSession), dicRequest));
-                if (oResponse.ResponseStatus) oResponse.ResponseDictionary = oResponse.ResponseDictList[0];
+                FillRecord(oResponse, ScripsByToken(OMConString(oSession), dicRequest), Tags.C_S_MSG_NO_SECURITIES_FOUND.Trim());
             });
         }
 
@@ -201,8 +200,8 @@ namespace WEBBL
         {
             return ProcessWithoutSession("GetDPRLifeTimeHighLow", strRequest, Constants.RequestProduct.SL, string.Empty, (oSession, dicRequest, oResponse) =>
             {
-                FillScrips(oResponse, RunProcedure(OMConString(oSession), "stp_GetDPRLifeTimeHighLow", IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), IntField(dicRequest, Tags.C_V_TAG_SCRIPTOKEN)));
-                if (oResponse.ResponseStatus) oResponse.ResponseDictionary = oResponse.ResponseDictList[0];
+                FillRecord(oResponse, RunProcedure(OMConString(oSession), "stp_GetDPRLifeTimeHighLow", IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), IntField(dicRequest, Tags.C_V_TAG_SCRIPTOKEN)),
+                    Tags.C_S_MSG_NO_SECURITIES_FOUND.Trim());
             });
         }
 
@@ -290,24 +289,6 @@ namespace WEBBL
 
         #region Private helpers
 
-        /// <summary>The OM database of the session's template; reference data asked without a session is read from the first template's.</summary>
-        private static string OMConString(OCSession oSession)
-        {
-            return oSession != null ? oSession.Template.OMConString : GenericMethods.GetSITemplateObject(null).OMConString;
-        }
-
-        /// <summary>The token that an operation without a token argument carries in its request.</summary>
-        private static string SessionOf(string strRequest)
-        {
-            return Field(ParseRequest(strRequest), Tags.C_V_TAG_SESSIONID);
-        }
-
-        private static int IntField(Dictionary<string, string> dicRequest, int iTag)
-        {
-            string strValue = Field(dicRequest, iTag);
-            return strValue.Trim().Length == 0 ? 0 : Convert.ToInt32(strValue, CultureInfo.InvariantCulture);
-        }
-
         /// <summary>The request's expiry in the scrip master's form (26DEC2024); other date forms are turned into it.</summary>
         private static string Expiry(Dictionary<string, string> dicRequest)
         {
@@ -321,10 +302,9 @@ namespace WEBBL
         /// <summary>The scrips of the segment meeting the request's instrument (or the one given), symbol, series, expiry, option type and strike.</summary>
         private static DataSet FindScrips(string strConString, Dictionary<string, string> dicRequest, string strInstrument)
         {
-            string strStrike = Field(dicRequest, Tags.C_V_TAG_STRIKEPRICE).Trim();
             return RunProcedure(strConString, "stp_GetScrips", IntField(dicRequest, Tags.C_V_TAG_MKTSEGID), strInstrument ?? Field(dicRequest, Tags.C_V_TAG_INSTRUMENTNAME),
                 Field(dicRequest, Tags.C_V_TAG_SYMBOL), Field(dicRequest, Tags.C_V_TAG_SERIES), Expiry(dicRequest), Field(dicRequest, Tags.C_V_TAG_OPTIONTYPE),
-                strStrike.Length == 0 ? (object)DBNull.Value : decimal.Parse(strStrike, CultureInfo.InvariantCulture));
+                DecimalField(dicRequest, Tags.C_V_TAG_STRIKEPRICE));
         }
 
         private static DataSet ScripsByToken(string strConString, Dictionary<string, string> dicRequest)
@@ -336,8 +316,7 @@ namespace WEBBL
         private static void FillScrips(WebGenericResponse oResponse, DataSet dsResult)
         {
             FillResponse(oResponse, dsResult);
-            oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-            if (!oResponse.ResponseStatus) oResponse.ResponseString = Tags.C_S_MSG_NO_SECURITIES_FOUND.Trim();
+            AnyRows(oResponse, Tags.C_S_MSG_NO_SECURITIES_FOUND.Trim());
         }
 
         #endregion

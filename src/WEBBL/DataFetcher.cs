@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using LORVETRO.Constant;
 using LORVETRO.GenericBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
@@ -140,6 +141,65 @@ namespace WEBBL
             }
         }
 
+        /// <summary>For the operations whose caller passes no token: the request carries it under the session id tag.</summary>
+        internal static WebGenericResponse ProcessRequestToken(string strMethod, string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId, Job job)
+        {
+            return Process(strMethod, strRequest, SessionOf(strRequest), null, false, eProduct, strOCTransactionId, job);
+        }
+
+        /// <summary>The token that an operation without a token argument carries in its request.</summary>
+        private static string SessionOf(string strRequest)
+        {
+            return Field(ParseRequest(strRequest), Tags.C_V_TAG_SESSIONID);
+        }
+
+        /// <summary>The OM database of the session's template; reference data asked without a session is read from the first template's.</summary>
+        private static string OMConString(OCSession oSession)
+        {
+            return oSession != null ? oSession.Template.OMConString : GenericMethods.GetSITemplateObject(null).OMConString;
+        }
+
+        /// <summary>An integer field of the request; 0 when it is absent.</summary>
+        private static int IntField(Dictionary<string, string> dicRequest, int iTag)
+        {
+            string strValue = Field(dicRequest, iTag);
+            return strValue.Trim().Length == 0 ? 0 : Convert.ToInt32(strValue, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A decimal field of the request; DBNull when it is absent.</summary>
+        private static object DecimalField(Dictionary<string, string> dicRequest, int iTag)
+        {
+            string strValue = Field(dicRequest, iTag).Trim();
+            return strValue.Length == 0 ? (object)DBNull.Value : Convert.ToDecimal(strValue, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A procedure's answer of one number (an id, a count): the first column of its first row.</summary>
+        private static int Scalar(DataSet dsResult)
+        {
+            return Convert.ToInt32(dsResult.Tables[0].Rows[0][0]);
+        }
+
+        /// <summary>After FillResponse: done when there is a row, else refused with strRefusal. True when there is a row.</summary>
+        private static bool AnyRows(WebGenericResponse oResponse, string strRefusal)
+        {
+            oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
+            if (!oResponse.ResponseStatus) oResponse.ResponseString = strRefusal;
+            return oResponse.ResponseStatus;
+        }
+
+        /// <summary>After FillResponse: the first row's column as ResponseString; no row is refused with strRefusal.</summary>
+        private static void FirstValue(WebGenericResponse oResponse, string strColumn, string strRefusal)
+        {
+            if (AnyRows(oResponse, strRefusal)) oResponse.ResponseString = oResponse.ResponseDictList[0][strColumn];
+        }
+
+        /// <summary>The first row as ResponseDictionary (and all rows in ResponseDictList); refused when there is none.</summary>
+        private static void FillRecord(WebGenericResponse oResponse, DataSet dsResult, string strRefusal)
+        {
+            FillResponse(oResponse, dsResult);
+            if (AnyRows(oResponse, strRefusal)) oResponse.ResponseDictionary = oResponse.ResponseDictList[0];
+        }
+
         #endregion
 
         #region Session, chart and server time
@@ -170,8 +230,7 @@ namespace WEBBL
             {
                 FillResponse(oResponse, RunProcedure(oSession.Template.OMConString, "stp_GetScripContractCode",
                     Convert.ToInt32(Field(dicRequest, Tags.C_V_TAG_MKTSEGID)), Convert.ToInt32(Field(dicRequest, Tags.C_V_TAG_SCRIPTOKEN))));
-                oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-                oResponse.ResponseString = oResponse.ResponseStatus ? oResponse.ResponseDictList[0]["sContractCode"] : "Scrip not found";
+                FirstValue(oResponse, "sContractCode", "Scrip not found");
             });
         }
 
