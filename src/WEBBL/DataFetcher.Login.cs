@@ -57,7 +57,7 @@ namespace WEBBL
         /// <summary>Ends the OC session the request names (C_V_TAG_SESSIONID) and tells the OC through the user's queue.</summary>
         public static WebGenericResponse GetLogOutResponse(string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Process("GetLogOutResponse", strRequest, SessionOf(strRequest), null, false, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
+            return ProcessRequestToken("GetLogOutResponse", strRequest, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
                 RunProcedure(oSession.Template.OCProfileDBConString, "stp_LogoutSession", oSession.Token);
                 LORVETRO.iNetNet.CommonMethods.WriteInQueue(LORVETRO.iNetNet.CommonMethods.GetLogoutRequest(oSession.Token),
@@ -120,10 +120,7 @@ namespace WEBBL
         {
             return Process("CheckPasswordSettings", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
-                FillResponse(oResponse, RunProcedure(oSession.Template.OCProfileDBConString, "stp_GetPasswordSettings", oSession.UserId));
-                oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-                if (oResponse.ResponseStatus) oResponse.ResponseDictionary = oResponse.ResponseDictList[0];
-                else oResponse.ResponseString = "Password settings not saved";
+                FillRecord(oResponse, RunProcedure(oSession.Template.OCProfileDBConString, "stp_GetPasswordSettings", oSession.UserId), "Password settings not saved");
             });
         }
 
@@ -134,8 +131,8 @@ namespace WEBBL
             {
                 User objUser = ActiveUser(Field(dicRequest, Tags.C_V_TAG_USERID), Field(dicRequest, Tags.C_V_TAG_GROUPID), oResponse);
                 if (objUser == null) return;
-                if (Convert.ToInt32(RunProcedure(objUser.UserInfo.OCProfileDBConString, "stp_CheckSecretAnswer", objUser.UserId,
-                    IntField(dicRequest, (int)Fields.C_SECRETQUESTION), Field(dicRequest, (int)Fields.C_SECRETANSWER)).Tables[0].Rows[0][0]) == 0)
+                if (Scalar(RunProcedure(objUser.UserInfo.OCProfileDBConString, "stp_CheckSecretAnswer", objUser.UserId,
+                    IntField(dicRequest, (int)Fields.C_SECRETQUESTION), Field(dicRequest, (int)Fields.C_SECRETANSWER))) == 0)
                 {
                     oResponse.ResponseStatus = false;
                     oResponse.ResponseString = "Wrong answer to the secret question";
@@ -208,7 +205,7 @@ namespace WEBBL
         private static bool SetPassword(string strConString, string strUserId, string strPassword, WebGenericResponse oResponse)
         {
             LogonStatus(oResponse, strPassword != null && !rxPassword.IsMatch(strPassword) ? Tags.C_V_PASSWORD_INVALID
-                : Convert.ToInt32(RunProcedure(strConString, "stp_SetPassword", strUserId, strPassword).Tables[0].Rows[0][0]));
+                : Scalar(RunProcedure(strConString, "stp_SetPassword", strUserId, strPassword)));
             return oResponse.ResponseStatus;
         }
 

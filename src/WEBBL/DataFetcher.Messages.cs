@@ -114,8 +114,7 @@ namespace WEBBL
                 foreach (DataRow drUser in dsUser.Tables[0].Select("nStatus <> 1")) drUser.Delete();
                 dsUser.AcceptChanges();
                 FillResponse(oResponse, dsUser);
-                oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-                oResponse.ResponseString = oResponse.ResponseStatus ? oResponse.ResponseDictList[0]["sGroupId"] : "Invalid user id";
+                FirstValue(oResponse, "sGroupId", "Invalid user id");
             });
         }
 

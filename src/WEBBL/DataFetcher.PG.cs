@@ -45,8 +45,7 @@ namespace WEBBL
             return ProcessWithoutSession("GetPGDiscalimer", string.Empty, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
             {
                 FillResponse(oResponse, RunProcedure(GenericConfigManager.WEBADMIN_CONN_STRING, "stp_WAGetDisclaimer", strDisclaimerId ?? string.Empty));
-                oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-                oResponse.ResponseString = oResponse.ResponseStatus ? oResponse.ResponseDictList[0]["sDisclaimerText"] : "Disclaimer not found";
+                FirstValue(oResponse, "sDisclaimerText", "Disclaimer not found");
             });
         }
 
@@ -80,7 +79,7 @@ namespace WEBBL
         /// <summary>The products funds can be allocated to from C_V_TAG_PG_FROMPRODUCT (equity when none), with their balances.</summary>
         public static WebGenericResponse GetAllocationProducts(string strRequest)
         {
-            return Process("GetAllocationProducts", strRequest, SessionOf(strRequest), null, false, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
+            return ProcessRequestToken("GetAllocationProducts", strRequest, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
             {
                 string strFrom = FromProduct(dicRequest);
                 FillResponse(oResponse, RunProcedure(GenericConfigManager.PG_CONN_STRING, "stp_PGGetProductBalances", oSession.UserId, oSession.GroupId));
@@ -91,7 +90,7 @@ namespace WEBBL
         /// <summary>The products other than equity that hold funds to withdraw, with their balances.</summary>
         public static WebGenericResponse GetWithdrawalProducts(string strRequest)
         {
-            return Process("GetWithdrawalProducts", strRequest, SessionOf(strRequest), null, false, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
+            return ProcessRequestToken("GetWithdrawalProducts", strRequest, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
             {
                 FillResponse(oResponse, RunProcedure(GenericConfigManager.PG_CONN_STRING, "stp_PGGetProductBalances", oSession.UserId, oSession.GroupId));
                 oResponse.ResponseDictList.RemoveAll(dicRow => dicRow["sProductId"] == C_S_PG_EQUITY || decimal.Parse(dicRow["nBalance"], CultureInfo.InvariantCulture) <= 0);
@@ -168,7 +167,7 @@ namespace WEBBL
         /// <summary>Moves C_V_TAG_VALUE rupees from C_V_TAG_PG_FROMPRODUCT (equity when none) to C_V_TAG_PG_TOPRODUCT; the reference in ResponseString.</summary>
         public static WebGenericResponse SubmitAllocationRequest(string strRequest)
         {
-            return Process("SubmitAllocationRequest", strRequest, SessionOf(strRequest), null, false, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
+            return ProcessRequestToken("SubmitAllocationRequest", strRequest, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
             {
                 string strTxnRefNo = new clsPGFundAllocation().UniqueRefrenceNo(GenericConfigManager.PG_CONN_STRING);
                 object[] arrValues = { Convert.ToInt32(FromProduct(dicRequest)),
@@ -187,7 +186,7 @@ namespace WEBBL
         /// </summary>
         public static WebGenericResponse SubmitWithdrawalRequest(string strRequest)
         {
-            return Process("SubmitWithdrawalRequest", strRequest, SessionOf(strRequest), null, false, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
+            return ProcessRequestToken("SubmitWithdrawalRequest", strRequest, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
             {
                 clsPGFundAllocation objFund = new clsPGFundAllocation();
                 int intFrom = IntField(dicRequest, C_V_TAG_PG_FROMPRODUCT), intTo = IntField(dicRequest, C_V_TAG_PG_TOPRODUCT) == 0 ? 1 : IntField(dicRequest, C_V_TAG_PG_TOPRODUCT);
@@ -208,7 +207,7 @@ namespace WEBBL
         /// <summary>The client cancels his pending withdrawal request C_V_TAG_PG_TXNREFNO (PG and OM copies).</summary>
         public static WebGenericResponse CancelWithdrawalRequest(string strRequest)
         {
-            return Process("CancelWithdrawalRequest", strRequest, SessionOf(strRequest), null, false, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
+            return ProcessRequestToken("CancelWithdrawalRequest", strRequest, C_E_PG_PRODUCT, string.Empty, (oSession, dicRequest, oResponse) =>
             {
                 clsPGFundAllocation objFund = new clsPGFundAllocation();
                 string strTxnRefNo = Field(dicRequest, C_V_TAG_PG_TXNREFNO);
@@ -225,7 +224,7 @@ namespace WEBBL
         public static WebGenericResponse ValidateHoldReleaseTran(string strRequest, string strBankId, string strProductId, double dPrice, bool blIsHold, bool blIsRelease,
             string strOCTransactionId)
         {
-            return Process("ValidateHoldReleaseTran", strRequest, SessionOf(strRequest), null, false, C_E_PG_PRODUCT, strOCTransactionId, (oSession, dicRequest, oResponse) =>
+            return ProcessRequestToken("ValidateHoldReleaseTran", strRequest, C_E_PG_PRODUCT, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
                 DataRow drHold = RunProcedure(GenericConfigManager.PG_CONN_STRING, "stp_PGGetHoldDetails", oSession.UserId, oSession.GroupId, strBankId ?? string.Empty,
                     strProductId ?? string.Empty).Tables[0].Rows[0];
@@ -281,8 +280,8 @@ namespace WEBBL
         /// <summary>The request's amount (rupees) in paise; 0 when none.</summary>
         private static decimal Paise(Dictionary<string, string> dicRequest)
         {
-            string strAmount = Field(dicRequest, Tags.C_V_TAG_VALUE).Trim();
-            return strAmount.Length == 0 ? 0 : decimal.Parse(strAmount, CultureInfo.InvariantCulture) * 100;
+            object objAmount = DecimalField(dicRequest, Tags.C_V_TAG_VALUE);
+            return objAmount is decimal ? (decimal)objAmount * 100 : 0;
         }
 
         #endregion

@@ -52,8 +52,8 @@ namespace WEBBL
             {
                 string strName = Field(dicRequest, Tags.C_V_TAG_PROFILENAME).Trim();
                 if (strName.Length == 0) throw new ArgumentException("Profile without a name");
-                int intProfileId = Convert.ToInt32(RunProcedure(oSession.Template.OCProfileDBConString, "stp_SaveMWProfile", oSession.UserId,
-                    IntField(dicRequest, Tags.C_V_TAG_PROFILEID), strName, Field(dicRequest, Tags.C_V_TAG_DEFAULTPROFILE) == "1" ? 1 : 0).Tables[0].Rows[0][0]);
+                int intProfileId = Scalar(RunProcedure(oSession.Template.OCProfileDBConString, "stp_SaveMWProfile", oSession.UserId,
+                    IntField(dicRequest, Tags.C_V_TAG_PROFILEID), strName, Field(dicRequest, Tags.C_V_TAG_DEFAULTPROFILE) == "1" ? 1 : 0));
                 oResponse.ResponseStatus = intProfileId > 0;
                 if (!oResponse.ResponseStatus)
                 {
@@ -128,8 +128,7 @@ namespace WEBBL
             return Process("GetColumnTemplateDetails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
                 FillResponse(oResponse, RunProcedure(oSession.Template.OCProfileDBConString, "stp_GetColumnTemplateDetails", oSession.UserId, IntField(dicRequest, Tags.C_V_TAG_PROFILEID)));
-                oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-                oResponse.ResponseString = oResponse.ResponseStatus ? oResponse.ResponseDictList[0]["sColumns"] : C_S_PROFILE_NOT_FOUND;
+                FirstValue(oResponse, "sColumns", C_S_PROFILE_NOT_FOUND);
             });
         }
 
@@ -233,7 +232,7 @@ namespace WEBBL
         /// <summary>Done when the procedure changed a row of the user's; else the row was not the user's (or the name was taken).</summary>
         private static void RowsChanged(WebGenericResponse oResponse, DataSet dsResult)
         {
-            oResponse.ResponseStatus = Convert.ToInt32(dsResult.Tables[0].Rows[0][0]) > 0;
+            oResponse.ResponseStatus = Scalar(dsResult) > 0;
             if (!oResponse.ResponseStatus) oResponse.ResponseString = C_S_PROFILE_NOT_FOUND;
         }
 

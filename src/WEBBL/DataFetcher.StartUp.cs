@@ -61,21 +61,21 @@ namespace WEBBL
         /// <summary>The facilities the template of the user's group allows or not (ResponseDictionary: facility, Y/N).</summary>
         public static WebGenericResponse GetClientFacilityTemplate(string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Process("GetClientFacilityTemplate", strRequest, SessionOf(strRequest), null, false, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
+            return ProcessRequestToken("GetClientFacilityTemplate", strRequest, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
                 FillPairs(oResponse, RunProcedure(GenericConfigManager.WEBADMIN_CONN_STRING, "stp_GetFacilityTemplate", oSession.GroupId)));
         }
 
         /// <summary>The terminal's hotkeys (ResponseDictionary: function, key).</summary>
         public static WebGenericResponse HotkeyTemplate(string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Process("HotkeyTemplate", strRequest, SessionOf(strRequest), null, false, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
+            return ProcessRequestToken("HotkeyTemplate", strRequest, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
                 FillPairs(oResponse, RunProcedure(GenericConfigManager.WEBADMIN_CONN_STRING, "stp_GetHotkeyTemplate")));
         }
 
         /// <summary>Every kind of preferences the user saved (MW, ORDER, GENERAL, ...), as saved (ResponseDictionary: kind, preferences).</summary>
         public static WebGenericResponse GetUserPreferences(string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
-            return Process("GetUserPreferences", strRequest, SessionOf(strRequest), null, false, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
+            return ProcessRequestToken("GetUserPreferences", strRequest, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
                 FillPairs(oResponse, RunProcedure(oSession.Template.OCProfileDBConString, "stp_GetUserSLPreferences", oSession.UserId)));
         }
 
@@ -112,10 +112,8 @@ namespace WEBBL
             return Process("InsertClientMails", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
                 string strSubject = Field(dicRequest, (int)Fields.C_MAILSUBJECT).Trim();
-                int intMailId = strSubject.Length == 0 ? 0 : Convert.ToInt32(RunProcedure(oSession.Template.OCProfileDBConString, "stp_InsertClientMail", oSession.UserId,
-                    IntField(dicRequest, (int)Fields.C_MAILCATEGORY), strSubject, Field(dicRequest, (int)Fields.C_MAILMESSAGE)).Tables[0].Rows[0][0]);
-                oResponse.ResponseStatus = intMailId > 0;
-                oResponse.ResponseString = intMailId > 0 ? intMailId.ToString() : "A mail needs a known category and a subject";
+                AnswerCount(oResponse, strSubject.Length == 0 ? 0 : Scalar(RunProcedure(oSession.Template.OCProfileDBConString, "stp_InsertClientMail", oSession.UserId,
+                    IntField(dicRequest, (int)Fields.C_MAILCATEGORY), strSubject, Field(dicRequest, (int)Fields.C_MAILMESSAGE))), "A mail needs a known category and a subject");
             });
         }
 

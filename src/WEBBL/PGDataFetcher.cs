@@ -22,8 +22,7 @@ namespace WEBBL
         public static WebGenericResponse UpdateUserLimit(object objRequest)
         {
             string strRequest = Convert.ToString(objRequest);
-            string strOCToken = DataFetcher.Field(DataFetcher.ParseRequest(strRequest), Tags.C_V_TAG_SESSIONID);
-            return DataFetcher.Process("UpdateUserLimit", strRequest, strOCToken, null, false, Constants.RequestProduct.WEBAPI, string.Empty,
+            return DataFetcher.ProcessRequestToken("UpdateUserLimit", strRequest, Constants.RequestProduct.WEBAPI, string.Empty,
                 (oSession, dicRequest, oResponse) =>
                 {
                     decimal dLimit;
