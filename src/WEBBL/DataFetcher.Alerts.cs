@@ -153,9 +153,7 @@ namespace WEBBL
         {
             return Process("GetQueryStampIds", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
-                oResponse.ResponseDictionary = new Dictionary<string, string>();
-                foreach (DataRow drRow in RunProcedure(oSession.Template.OMConString, "stp_GetConditionsList", oSession.UserId).Tables[0].Rows)
-                    oResponse.ResponseDictionary[Convert.ToString(drRow["nConditionId"])] = Convert.ToString(drRow["nStamp"]);
+                FillPairs(oResponse, RunProcedure(oSession.Template.OMConString, "stp_GetConditionsList", oSession.UserId).Tables[0], "nConditionId", "nStamp");
             });
         }
 
@@ -197,9 +195,7 @@ namespace WEBBL
                 DataSet dsResult = RunProcedure(oSession.Template.OMConString, "stp_RunScanner", oSession.UserId, string.Join(",", lstConditions),
                     string.Join(",", lstTokens), bAll ? 1 : 0);
                 FillResponse(oResponse, dsResult);
-                oResponse.ResponseDictionary = new Dictionary<string, string>();
-                foreach (DataRow drRow in dsResult.Tables[1].Rows)
-                    oResponse.ResponseDictionary[Convert.ToString(drRow["nConditionId"])] = Convert.ToString(drRow["nStamp"]);
+                FillPairs(oResponse, dsResult.Tables[1], "nConditionId", "nStamp");
             });
         }
 

@@ -82,8 +82,7 @@ namespace WEBBL
 
         public static WebGenericResponse GetSecretQuestions()
         {
-            return ProcessWithoutSession("GetSecretQuestions", string.Empty, Constants.RequestProduct.SingleLevel, string.Empty, (oSession, dicRequest, oResponse) =>
-                FillResponse(oResponse, RunProcedure(GenericConfigManager.WEBADMIN_CONN_STRING, "stp_GetSecretQuestions")));
+            return WebAdminRows("GetSecretQuestions", "stp_GetSecretQuestions", false);
         }
 
         /// <summary>

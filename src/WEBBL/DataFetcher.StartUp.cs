@@ -62,21 +62,21 @@ namespace WEBBL
         public static WebGenericResponse GetClientFacilityTemplate(string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return ProcessRequestToken("GetClientFacilityTemplate", strRequest, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
-                FillPairs(oResponse, RunProcedure(GenericConfigManager.WEBADMIN_CONN_STRING, "stp_GetFacilityTemplate", oSession.GroupId)));
+                FillPairs(oResponse, RunProcedure(GenericConfigManager.WEBADMIN_CONN_STRING, "stp_GetFacilityTemplate", oSession.GroupId).Tables[0]));
         }
 
         /// <summary>The terminal's hotkeys (ResponseDictionary: function, key).</summary>
         public static WebGenericResponse HotkeyTemplate(string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return ProcessRequestToken("HotkeyTemplate", strRequest, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
-                FillPairs(oResponse, RunProcedure(GenericConfigManager.WEBADMIN_CONN_STRING, "stp_GetHotkeyTemplate")));
+                FillPairs(oResponse, RunProcedure(GenericConfigManager.WEBADMIN_CONN_STRING, "stp_GetHotkeyTemplate").Tables[0]));
         }
 
         /// <summary>Every kind of preferences the user saved (MW, ORDER, GENERAL, ...), as saved (ResponseDictionary: kind, preferences).</summary>
         public static WebGenericResponse GetUserPreferences(string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId)
         {
             return ProcessRequestToken("GetUserPreferences", strRequest, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
-                FillPairs(oResponse, RunProcedure(oSession.Template.OCProfileDBConString, "stp_GetUserSLPreferences", oSession.UserId)));
+                FillPairs(oResponse, RunProcedure(oSession.Template.OCProfileDBConString, "stp_GetUserSLPreferences", oSession.UserId).Tables[0]));
         }
 
         public static WebGenericResponse SaveUserGeneralPreferences(string strRequest, string strOCToken, bool bEncOCToken, Constants.RequestProduct eProduct, string strOCTransactionId)
@@ -127,15 +127,8 @@ namespace WEBBL
             return ProcessWithoutSession(strMethod, string.Empty, Constants.RequestProduct.SingleLevel, string.Empty, (oSession, dicRequest, oResponse) =>
             {
                 DataSet dsResult = RunProcedure(GenericConfigManager.WEBADMIN_CONN_STRING, strProcName);
-                if (bPairs) FillPairs(oResponse, dsResult); else FillResponse(oResponse, dsResult);
+                if (bPairs) FillPairs(oResponse, dsResult.Tables[0]); else FillResponse(oResponse, dsResult);
             });
-        }
-
-        private static void FillPairs(WebGenericResponse oResponse, DataSet dsResult)
-        {
-            oResponse.ResponseDictionary = new System.Collections.Generic.Dictionary<string, string>();
-            foreach (DataRow drRow in dsResult.Tables[0].Rows)
-                oResponse.ResponseDictionary[Convert.ToString(drRow[0])] = Convert.ToString(drRow[1]);
         }
 
         #endregion

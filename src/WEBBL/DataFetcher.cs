@@ -141,6 +141,16 @@ namespace WEBBL
             }
         }
 
+        /// <summary>The rows as ResponseDictionary, each one's key column to its value column (the first two columns when none is named).</summary>
+        private static void FillPairs(WebGenericResponse oResponse, DataTable dtPairs, string strKeyColumn = null, string strValueColumn = null)
+        {
+            DataColumn dcKey = strKeyColumn == null ? dtPairs.Columns[0] : dtPairs.Columns[strKeyColumn];
+            DataColumn dcValue = strValueColumn == null ? dtPairs.Columns[1] : dtPairs.Columns[strValueColumn];
+            oResponse.ResponseDictionary = new Dictionary<string, string>();
+            foreach (DataRow drRow in dtPairs.Rows)
+                oResponse.ResponseDictionary[Convert.ToString(drRow[dcKey])] = Convert.ToString(drRow[dcValue]);
+        }
+
         /// <summary>For the operations whose caller passes no token: the request carries it under the session id tag.</summary>
         internal static WebGenericResponse ProcessRequestToken(string strMethod, string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId, Job job)
         {
