@@ -39,26 +39,17 @@ namespace WEBBL
         public static WebGenericResponse Process(string strMethod, string strRequest, string strOCToken, string strSITemplate, bool bEncOCToken,
             Constants.RequestProduct eProduct, string strOCTransactionId, Job job)
         {
-            WebGenericResponse oResponse = new WebGenericResponse();
-            try
+            return ProcessWithoutSession(strMethod, strRequest, eProduct, strOCTransactionId, (oNoSession, dicRequest, oResponse) =>
             {
                 OCSession oSession = GetSession(strOCToken, strSITemplate, bEncOCToken);
                 if (oSession == null)
                 {
                     oResponse.ResponseStatus = false;
                     oResponse.ResponseString = C_S_INVALID_SESSION;
-                    return oResponse;
+                    return;
                 }
-                oResponse.ResponseStatus = true;
-                job(oSession, ParseRequest(strRequest), oResponse);
-            }
-            catch (Exception ex)
-            {
-                oResponse.ResponseStatus = false;
-                oResponse.ResponseString = C_S_REQUEST_FAILED;
-                ErrorLogInfo.WriteWCFErrorLog("DataFetcher.cs", strMethod + " (" + eProduct + ", " + strOCTransactionId + ")", ex);
-            }
-            return oResponse;
+                job(oSession, dicRequest, oResponse);
+            });
         }
 
         /// <summary>For the operations that carry no token: reads the request and runs the job with no session.</summary>
