@@ -153,9 +153,7 @@ namespace WEBBL
         {
             return Process("GetQueryStampIds", strRequest, strOCToken, null, bEncOCToken, eProduct, strOCTransactionId, (oSession, dicRequest, oResponse) =>
             {
-                oResponse.ResponseDictionary = new Dictionary<string, string>();
-                foreach (DataRow drRow in RunProcedure(oSession.Template.OMConString, "stp_GetConditionsList", oSession.UserId).Tables[0].Rows)
-                    oResponse.ResponseDictionary[Convert.ToString(drRow["nConditionId"])] = Convert.ToString(drRow["nStamp"]);
+                FillPairs(oResponse, RunProcedure(oSession.Template.OMConString, "stp_GetConditionsList", oSession.UserId).Tables[0], "nConditionId", "nStamp");
             });
         }
 
@@ -197,9 +195,7 @@ namespace WEBBL
                 DataSet dsResult = RunProcedure(oSession.Template.OMConString, "stp_RunScanner", oSession.UserId, string.Join(",", lstConditions),
                     string.Join(",", lstTokens), bAll ? 1 : 0);
                 FillResponse(oResponse, dsResult);
-                oResponse.ResponseDictionary = new Dictionary<string, string>();
-                foreach (DataRow drRow in dsResult.Tables[1].Rows)
-                    oResponse.ResponseDictionary[Convert.ToString(drRow["nConditionId"])] = Convert.ToString(drRow["nStamp"]);
+                FillPairs(oResponse, dsResult.Tables[1], "nConditionId", "nStamp");
             });
         }
 
@@ -219,26 +215,6 @@ namespace WEBBL
         {
             oResponse.ResponseStatus = iResult > 0;
             oResponse.ResponseString = iResult > 0 ? iResult.ToString() : strRefusal;
-        }
-
-        private static int Scalar(DataSet dsResult)
-        {
-            return Convert.ToInt32(dsResult.Tables[0].Rows[0][0]);
-        }
-
-        /// <summary>The first row as ResponseDictionary (and all rows in ResponseDictList); refused when there is none.</summary>
-        private static void FillRecord(WebGenericResponse oResponse, DataSet dsResult, string strRefusal)
-        {
-            FillResponse(oResponse, dsResult);
-            oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-            if (oResponse.ResponseStatus) oResponse.ResponseDictionary = oResponse.ResponseDictList[0];
-            else oResponse.ResponseString = strRefusal;
-        }
-
-        private static object DecimalField(Dictionary<string, string> dicRequest, int iTag)
-        {
-            string strValue = Field(dicRequest, iTag).Trim();
-            return strValue.Length == 0 ? (object)DBNull.Value : Convert.ToDecimal(strValue, CultureInfo.InvariantCulture);
         }
 
         /// <summary>A date of the request as dd.MM.yyyy (the terminal's '@' made '.'), dd/MM/yyyy or yyyy-MM-dd; none: DBNull.</summary>

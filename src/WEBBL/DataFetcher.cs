@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using LORVETRO.Constant;
 using LORVETRO.GenericBL;
 using Microsoft.Practices.EnterpriseLibrary.Data;
@@ -38,26 +39,17 @@ namespace WEBBL
         public static WebGenericResponse Process(string strMethod, string strRequest, string strOCToken, string strSITemplate, bool bEncOCToken,
             Constants.RequestProduct eProduct, string strOCTransactionId, Job job)
         {
-            WebGenericResponse oResponse = new WebGenericResponse();
-            try
+            return ProcessWithoutSession(strMethod, strRequest, eProduct, strOCTransactionId, (oNoSession, dicRequest, oResponse) =>
             {
                 OCSession oSession = GetSession(strOCToken, strSITemplate, bEncOCToken);
                 if (oSession == null)
                 {
                     oResponse.ResponseStatus = false;
                     oResponse.ResponseString = C_S_INVALID_SESSION;
-                    return oResponse;
+                    return;
                 }
-                oResponse.ResponseStatus = true;
-                job(oSession, ParseRequest(strRequest), oResponse);
-            }
-            catch (Exception ex)
-            {
-                oResponse.ResponseStatus = false;
-                oResponse.ResponseString = C_S_REQUEST_FAILED;
-                ErrorLogInfo.WriteWCFErrorLog("DataFetcher.cs", strMethod + " (" + eProduct + ", " + strOCTransactionId + ")", ex);
-            }
-            return oResponse;
+                job(oSession, dicRequest, oResponse);
+            });
         }
 
         /// <summary>For the operations that carry no token: reads the request and runs the job with no session.</summary>
@@ -140,6 +132,75 @@ namespace WEBBL
             }
         }
 
+        /// <summary>The rows as ResponseDictionary, each one's key column to its value column (the first two columns when none is named).</summary>
+        private static void FillPairs(WebGenericResponse oResponse, DataTable dtPairs, string strKeyColumn = null, string strValueColumn = null)
+        {
+            DataColumn dcKey = strKeyColumn == null ? dtPairs.Columns[0] : dtPairs.Columns[strKeyColumn];
+            DataColumn dcValue = strValueColumn == null ? dtPairs.Columns[1] : dtPairs.Columns[strValueColumn];
+            oResponse.ResponseDictionary = new Dictionary<string, string>();
+            foreach (DataRow drRow in dtPairs.Rows)
+                oResponse.ResponseDictionary[Convert.ToString(drRow[dcKey])] = Convert.ToString(drRow[dcValue]);
+        }
+
+        /// <summary>For the operations whose caller passes no token: the request carries it under the session id tag.</summary>
+        internal static WebGenericResponse ProcessRequestToken(string strMethod, string strRequest, Constants.RequestProduct eProduct, string strOCTransactionId, Job job)
+        {
+            return Process(strMethod, strRequest, SessionOf(strRequest), null, false, eProduct, strOCTransactionId, job);
+        }
+
+        /// <summary>The token that an operation without a token argument carries in its request.</summary>
+        private static string SessionOf(string strRequest)
+        {
+            return Field(ParseRequest(strRequest), Tags.C_V_TAG_SESSIONID);
+        }
+
+        /// <summary>The OM database of the session's template; reference data asked without a session is read from the first template's.</summary>
+        private static string OMConString(OCSession oSession)
+        {
+            return oSession != null ? oSession.Template.OMConString : GenericMethods.GetSITemplateObject(null).OMConString;
+        }
+
+        /// <summary>An integer field of the request; 0 when it is absent.</summary>
+        private static int IntField(Dictionary<string, string> dicRequest, int iTag)
+        {
+            string strValue = Field(dicRequest, iTag);
+            return strValue.Trim().Length == 0 ? 0 : Convert.ToInt32(strValue, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A decimal field of the request; DBNull when it is absent.</summary>
+        private static object DecimalField(Dictionary<string, string> dicRequest, int iTag)
+        {
+            string strValue = Field(dicRequest, iTag).Trim();
+            return strValue.Length == 0 ? (object)DBNull.Value : Convert.ToDecimal(strValue, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A procedure's answer of one number (an id, a count): the first column of its first row.</summary>
+        private static int Scalar(DataSet dsResult)
+        {
+            return Convert.ToInt32(dsResult.Tables[0].Rows[0][0]);
+        }
+
+        /// <summary>After FillResponse: done when there is a row, else refused with strRefusal. True when there is a row.</summary>
+        private static bool AnyRows(WebGenericResponse oResponse, string strRefusal)
+        {
+            oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
+            if (!oResponse.ResponseStatus) oResponse.ResponseString = strRefusal;
+            return oResponse.ResponseStatus;
+        }
+
+        /// <summary>After FillResponse: the first row's column as ResponseString; no row is refused with strRefusal.</summary>
+        private static void FirstValue(WebGenericResponse oResponse, string strColumn, string strRefusal)
+        {
+            if (AnyRows(oResponse, strRefusal)) oResponse.ResponseString = oResponse.ResponseDictList[0][strColumn];
+        }
+
+        /// <summary>The first row as ResponseDictionary (and all rows in ResponseDictList); refused when there is none.</summary>
+        private static void FillRecord(WebGenericResponse oResponse, DataSet dsResult, string strRefusal)
+        {
+            FillResponse(oResponse, dsResult);
+            if (AnyRows(oResponse, strRefusal)) oResponse.ResponseDictionary = oResponse.ResponseDictList[0];
+        }
+
         #endregion
 
         #region Session, chart and server time
@@ -170,8 +231,7 @@ namespace WEBBL
             {
                 FillResponse(oResponse, RunProcedure(oSession.Template.OMConString, "stp_GetScripContractCode",
                     Convert.ToInt32(Field(dicRequest, Tags.C_V_TAG_MKTSEGID)), Convert.ToInt32(Field(dicRequest, Tags.C_V_TAG_SCRIPTOKEN))));
-                oResponse.ResponseStatus = oResponse.ResponseDictList.Count > 0;
-                oResponse.ResponseString = oResponse.ResponseStatus ? oResponse.ResponseDictList[0]["sContractCode"] : "Scrip not found";
+                FirstValue(oResponse, "sContractCode", "Scrip not found");
             });
         }
 
