@@ -154,6 +154,18 @@ namespace NetNet.Tests
             Assert.DoesNotContain("MktSegId=3&amp;Token=500325&amp;Qty", strMobile);
             // a tablet opens the actions from a pop-up menu per scrip
             Assert.Contains("OpenPopupMenu(&#39;1&#39;,&#39;2885&#39;)", Open("MarketWatch.aspx", C_S_HANDOFF, null, "Mozilla/5.0 (iPad; CPU OS 17_0 like Mac OS X)"));
+
+            // the option type follows the strike on a phone and a tablet
+            Sql(objUserInfo.OCProfileDBConString, "INSERT IGNORE INTO tbl_MWProfile (sUserId, sProfileName, nSequence) VALUES ('CLIENT14', 'OPTIONS', 2)");
+            Sql(objUserInfo.OCProfileDBConString, "INSERT IGNORE INTO tbl_MWProfileScrip SELECT nProfileId, nToken - 40000, 2, nToken FROM tbl_MWProfile, "
+                + "(SELECT 40001 AS nToken UNION SELECT 40002) t WHERE sUserId = 'CLIENT14' AND sProfileName = 'OPTIONS'");
+            string strOptions = C_S_HANDOFF + "&Profile=OPTIONS";
+            strMobile = Open("MarketWatch.aspx", strOptions, null, "Mozilla/5.0 (iPhone; CPU iPhone OS 17_0 like Mac OS X) Mobile/15E148");
+            Assert.Contains("NSE  NIFTY 26122024 24000.00  CE", strMobile);
+            Assert.Contains("NSE  NIFTY 26122024 24000.00  PE", strMobile);
+            string strTablet = Open("MarketWatch.aspx", strOptions, null, "Mozilla/5.0 (iPad; CPU OS 17_0 like Mac OS X)");
+            Assert.Contains("NIFTY 26DEC2024 24000.00  CE", strTablet);
+            Assert.Contains("NIFTY 26DEC2024 24000.00  PE", strTablet);
         }
 
         [Fact]

@@ -96,7 +96,7 @@ namespace LORVETRO.iNetNet
                 drScrip["32"] = dr["sSeries"];
                 drScrip["33"] = dr["dtExpiryDate"] == DBNull.Value ? "NA" : Convert.ToDateTime(dr["dtExpiryDate"]).ToString("dd-MMM-yyyy");
                 drScrip["34"] = Convert.ToDouble(dr["nStrikePrice"]) == 0 ? "NA" : Convert.ToString(dr["nStrikePrice"]);
-                drScrip["35"] = "NA";
+                drScrip["35"] = Convert.ToString(dr["sOptionType"]) == "" ? "NA" : dr["sOptionType"];
                 drScrip["43"] = dr["sInstrumentName"];
                 drScrip["47"] = "0";
                 drScrip["48"] = Convert.ToString(dr["sOptionType"]) == "" ? "NA" : dr["sOptionType"];
