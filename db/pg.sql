@@ -45,7 +45,8 @@ INSERT INTO tblPGBankMaster VALUES
  ('BOIHOLD', 'Bank of India', 3, 'S2S', '1', 'http://127.0.0.1:8090/fcrtxn', 'http://127.0.0.1:8080/PG/S2SRequestResponse.aspx', '', '', 1),
  ('SIBHOLD', 'South Indian Bank', 20, 'EPI', '1', 'http://127.0.0.1:8090/sib', 'http://127.0.0.1:8080/PG/ResultSIB.aspx', '', '', 1),
  ('UPIHDFC', 'HDFC UPI', 35, 'EPI', '1', 'http://127.0.0.1:8090/upihdfc', 'http://127.0.0.1:8080/PG/ResultUPIHDFC.aspx', '', '', 1),
- ('ICI', 'ICICI Bank', 1, 'EPI', '1', 'http://127.0.0.1:8090/ici', 'http://127.0.0.1:8080/PG/ResultICICI.aspx', 'http://127.0.0.1:8090', 'http://127.0.0.1:8090/ici', 1);
+ ('ICI', 'ICICI Bank', 1, 'EPI', '1', 'http://127.0.0.1:8090/ici', 'http://127.0.0.1:8080/PG/ResultICICI.aspx', 'http://127.0.0.1:8090', 'http://127.0.0.1:8090/ici', 1),
+ ('TechView1', 'TechProcess', 3, 'S2S', '1', 'http://127.0.0.1:8090/fcrtxn', 'http://127.0.0.1:8080/PG/S2SRequestResponse.aspx', 'http://127.0.0.1:8080', 'http://127.0.0.1:8090/recon', 1);
 -- keys shared with the bank stand-in (stubs/bank/bank.json); ATOM's request hash key is kept Base64-encoded, as BankRequest reads it
 INSERT INTO tblPGBankMerchant VALUES
  ('HDFCEPI', '1', '', 'HDFCNETNET', '', '', 'HDFCCHECKSUMKEY1', '', ''),
@@ -54,7 +55,8 @@ INSERT INTO tblPGBankMerchant VALUES
  ('BOIHOLD', '1', '', 'BOINETNET', '', '', '', '', ''),
  ('SIBHOLD', '1', '', 'SIBNETNET', '', '', '', '', ''),
  ('UPIHDFC', '1', '', 'UPIHDFCNETNET', '', '', '', 'UPIHDFCREQKEY001', 'UPIHDFCRESKEY001'),
- ('ICI', '1', '', 'ICINETNET', '', '', '', '', '');
+ ('ICI', '1', '', 'ICINETNET', '', '', '', '', ''),
+ ('TechView1', '1', '', 'TECHNETNET', 'TECHNETNET', '', '', '', '');
 INSERT INTO tblPGProduct VALUES ('1', '', 'Equity', 'EQ'), ('7', '', 'IPO', 'IPO'), ('8', '', 'Mutual Fund', 'MF');
 INSERT INTO tblPGPeriodicityMapping VALUES ('1', '', 1, 'NSE Cash'), ('1', '', 2, 'NSE Derivatives');
 
@@ -78,14 +80,19 @@ BEGIN
     SELECT sProductName, sProductType FROM tblPGProduct WHERE sProductId = p_sProductId AND (sManagerVersion = '' OR sManagerVersion = p_sManagerVersion)
     ORDER BY sManagerVersion DESC LIMIT 1;
 END //
--- the referrer and reconciliation URL of a bank, with its latest request (ReconcileBankResponse checks that request with the bank)
-CREATE PROCEDURE stp_GetUrlReferrer(IN p_sBankId VARCHAR(20))
+-- the referrer and reconciliation URL of a bank, with the request being returned (ReconcileBankResponse checks that request with the bank)
+CREATE PROCEDURE stp_GetUrlReferrer(IN p_sBankId VARCHAR(20), IN p_nTxnRefNo VARCHAR(30))
 BEGIN
     SELECT b.sUrlReferrer, b.sReconciliationURL, b.sReturnURL, b.nGroupId, r.sMerchantId, r.sFromCustId, r.sFromAccNo, r.nTxnRefNo,
         r.nAmount, r.sCurrency, r.sProductId, r.sGroupId, r.sDateTime, r.TransType
-    FROM tblPGBankMaster b LEFT JOIN tblPGBankRequest r ON r.nTxnRefNo =
-        (SELECT nTxnRefNo FROM tblPGBankRequest WHERE sBankId = b.sBankId ORDER BY sDateTime DESC LIMIT 1)
+    FROM tblPGBankMaster b LEFT JOIN tblPGBankRequest r ON r.nTxnRefNo = p_nTxnRefNo AND r.sBankId = b.sBankId
     WHERE b.sBankId = p_sBankId;
+END //
+-- the bank's URL and merchant, where BankResponse verifies an ICICI return
+CREATE PROCEDURE stp_GetBankURLDetails(IN p_sBankId VARCHAR(20))
+BEGIN
+    SELECT b.sBankURL, m.sMerchantId FROM tblPGBankMaster b LEFT JOIN tblPGBankMerchant m ON m.sBankId = b.sBankId
+    WHERE b.sBankId = p_sBankId ORDER BY m.sProductId LIMIT 1;
 END //
 -- the request the deposit page records before it sends the client to the bank
 CREATE PROCEDURE stp_InsertBankRequest(IN p_nTxnRefNo VARCHAR(30), IN p_sBankId VARCHAR(20), IN p_sInterfaceType VARCHAR(5), IN p_sFromCustId VARCHAR(30),

@@ -754,7 +754,7 @@ namespace LORVETRO.iNetNet
                 Int32 iRetVal = 0;
 
                 GenericDBManipulation.DataFetcher dbCommon = new GenericDBManipulation.DataFetcher(LORVETRO.GenericBL.GenericConfigManager.PG_CONN_STRING);
-                strSQL = "Exec stp_GetUrlReferrer '" + EscapeSqlValue(strBankId) + "'";
+                strSQL = "Exec stp_GetUrlReferrer '" + EscapeSqlValue(strBankId) + "','" + EscapeSqlValue(Convert.ToString(HttpContext.Current.Session["PGTxnRefNo"])) + "'";
                 dtGetUrlReferrer = dbCommon.ExecuteTable(strSQL, ref iRetVal, ref sMessage, 0);
                 dbCommon.CloseConnection();
             }

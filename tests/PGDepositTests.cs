@@ -18,6 +18,7 @@ namespace NetNet.Tests
     public class PGDepositTests
     {
         private const string C_S_BANK = "http://127.0.0.1:8090";
+        private const string C_S_SITE = "http://127.0.0.1:8080";
         private const string C_S_QUEUE = @".\private$\pgdeposit";
         private readonly WebHostRunner runner;
 
@@ -44,14 +45,44 @@ namespace NetNet.Tests
         {
             using (WebClient client = new WebClient())
             {
-                string strHtml;
-                if (strPost == null) strHtml = client.DownloadString(strUrl);
-                else { client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded"; strHtml = client.UploadString(strUrl, strPost); }
-                NameValueCollection nvc = new NameValueCollection();
-                foreach (Match m in Regex.Matches(strHtml, "<input type=\"hidden\" name=\"([^\"]*)\" value=\"([^\"]*)\"/>"))
-                    nvc[HttpUtility.HtmlDecode(m.Groups[1].Value)] = HttpUtility.HtmlDecode(m.Groups[2].Value);
-                return Tuple.Create(HttpUtility.HtmlDecode(Regex.Match(strHtml, "action=\"([^\"]*)\"").Groups[1].Value), nvc);
+                if (strPost == null) return Form(client.DownloadString(strUrl));
+                client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                return Form(client.UploadString(strUrl, strPost));
             }
+        }
+
+        private static Tuple<string, NameValueCollection> Form(string strHtml)
+        {
+            NameValueCollection nvc = new NameValueCollection();
+            foreach (Match m in Regex.Matches(strHtml, "<input type=\"hidden\" name=\"([^\"]*)\" value=\"([^\"]*)\"/>"))
+                nvc[HttpUtility.HtmlDecode(m.Groups[1].Value)] = HttpUtility.HtmlDecode(m.Groups[2].Value);
+            return Tuple.Create(HttpUtility.HtmlDecode(Regex.Match(strHtml, "action=\"([^\"]*)\"").Groups[1].Value), nvc);
+        }
+
+        /// <summary>
+        /// The browser from where the deposit page sent it to the return page: through our request page (posting to the
+        /// bank) or straight to the bank, whose page is posted back to the return page as coming from the bank. A server-to-
+        /// server bank is answered on our own page. The return page's answer.
+        /// </summary>
+        private WebResponse FollowDeposit(string strLocation)
+        {
+            Tuple<string, NameValueCollection> page;
+            if (strLocation.StartsWith(C_S_BANK)) page = BankPage(strLocation);
+            else
+            {
+                string[] arrPage = strLocation.Substring(strLocation.IndexOf("PG/")).Split(new[] { '?' }, 2);
+                WebResponse res = runner.Send(arrPage[0], arrPage[1], C_S_SITE, null);
+                if (!res.Body.Contains("<form")) return res;
+                page = Form(res.Body);
+                page = BankPage(page.Item1, Query(page.Item2));
+            }
+            string[] arrReturn = page.Item1.Substring(page.Item1.IndexOf("PG/")).Split(new[] { '?' }, 2);
+            return runner.Send(arrReturn[0], arrReturn.Length > 1 ? arrReturn[1] : "", C_S_BANK, Query(page.Item2));
+        }
+
+        private static string RefNo(string strBody)
+        {
+            return Regex.Match(strBody, @"Reference No : <b>(\d+)").Groups[1].Value;
         }
 
         internal static string Query(NameValueCollection nvc)
@@ -141,6 +172,46 @@ namespace NetNet.Tests
             string strTxn = Regex.Match(strBody, @"Reference No : <b>(\d+)").Groups[1].Value;
             Assert.Equal("0", Convert.ToString(Scalar("select nResponseCode from tblPGBankResponse where nTxnRefNo = '" + strTxn + "' and sBankRefNo <> '0'")));
             Assert.Equal(2, ReadQueue().Count);
+        }
+
+        [Theory]
+        [InlineData("AXIS")]
+        [InlineData("ATOMPG")]
+        [InlineData("SIBHOLD")]
+        [InlineData("ICI")]
+        [InlineData("TechView1")]
+        public void EachBanksDepositIsStoredAndCreditedAndItsFailureQueuesNothing(string strBankId)
+        {
+            ReadQueue();
+            string strBody = FollowDeposit(Deposit("1001001001", 1000, strBankId)).Body;
+            Assert.Contains("Transaction Completed Successfully", strBody);
+            Assert.Equal("0", Convert.ToString(Scalar("select nResponseCode from tblPGBankResponse where nTxnRefNo = '" + RefNo(strBody) + "' and sBankId = '" + strBankId + "'")));
+            List<byte[]> lstMessages = ReadQueue();
+            Assert.Equal(2, lstMessages.Count);
+            Assert.All(lstMessages, b => { Assert.Equal(150, b.Length); Assert.Equal(13000, BitConverter.ToInt16(b, 57)); });
+
+            strBody = FollowDeposit(Deposit("2002002002", 1000, strBankId)).Body;      // more than the account's balance
+            Assert.Contains("Transaction Failed", strBody);
+            Assert.NotEqual("", RefNo(strBody));
+            object objCode = Scalar("select nResponseCode from tblPGBankResponse where nTxnRefNo = '" + RefNo(strBody) + "'");
+            if (strBankId == "ATOMPG") Assert.Null(objCode);        // AllBankResponse keeps no failed ATOM reply
+            else Assert.Equal(1, Convert.ToInt32(objCode));
+            Assert.Empty(ReadQueue());
+        }
+
+        [Fact]
+        public void TwoDepositsInFlightAtOneBankAreEachReconciledAsThemselves()
+        {
+            ReadQueue();
+            string strFirst = Deposit("1001001001", 300, "ATOMPG");
+            string strFirstSession = runner.Cookie;
+            string strSecond = Deposit("1001001001", 400, "ATOMPG");       // sent later, in another browser
+            runner.Cookie = strFirstSession;
+            string strBody = FollowDeposit(strFirst).Body;
+            Assert.Contains("Transaction Completed Successfully", strBody);
+            Assert.Contains("300", strBody);
+            Assert.Contains("Transaction Completed Successfully", FollowDeposit(strSecond).Body);
+            Assert.Equal(4, ReadQueue().Count);
         }
 
         /// <summary>BankResponse keeps the reference numbers in the session: a request context with a session.</summary>

@@ -35,6 +35,9 @@ namespace NetNet.Tests
 
         public void ClearCookies() { strCookie = null; }
 
+        /// <summary>The session cookie, to go on with an earlier browser session.</summary>
+        public string Cookie { get { return strCookie; } set { strCookie = value; } }
+
         /// <summary>The browser's User-Agent header (null: none).</summary>
         public string UserAgent { get; set; }
 

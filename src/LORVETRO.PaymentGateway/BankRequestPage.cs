@@ -7,7 +7,7 @@ namespace LORVETRO.PaymentGateway
 {
     /// <summary>
     /// The Request*.aspx pages that DataSender redirects to: the (already decrypted) query string is posted as a form to the
-    /// bank URL it carries (the one parameter whose name ends in "url"), the other parameters as the form's fields.
+    /// bank URL it carries (the one parameter whose name ends in "url"), the other parameters as the form's fields, each decoded once.
     /// </summary>
     public class BankRequestPage : Page
     {
@@ -18,7 +18,7 @@ namespace LORVETRO.PaymentGateway
             foreach (string strKey in Request.QueryString.AllKeys)
             {
                 if (strKey == null) continue;
-                string strValue = Request.QueryString[strKey];
+                string strValue = HttpUtility.UrlDecode(Request.QueryString[strKey]);      // DataSender encodes each value once more
                 if (strBankUrl == null && strKey.EndsWith("url", StringComparison.OrdinalIgnoreCase) && strValue.StartsWith("http", StringComparison.OrdinalIgnoreCase))
                 {
                     strBankUrl = strValue;

@@ -1,15 +1,30 @@
+using System;
 using System.Collections.Specialized;
+using System.Data;
 using System.Web;
+using LORVETRO.GenericBL;
 using LORVETRO.PG.SendRequest;
 
 namespace LORVETRO.PaymentGateway
 {
     /// <summary>
     /// S2SRequestResponse.aspx: sends the XML request (param) to the bank server to server (S2SUrl) and processes the bank's
-    /// XML reply as that bank's response (S2SParam).
+    /// XML reply as that bank's response (S2SParam). The bank is the one the request's transaction (TXNREFNO) was recorded for.
     /// </summary>
     public class S2SRequestResponsePage : BankReturnPage
     {
+        protected override void OnLoad(EventArgs e)
+        {
+            int iError = 0;
+            string strError = "";
+            string strTxnRefNo = new StructGen().GetAtrribute(HttpUtility.UrlDecode(Request.QueryString["param"] ?? ""), "TXNREFNO");
+            GenericDBManipulation.DataFetcher df = new GenericDBManipulation.DataFetcher(GenericConfigManager.PG_CONN_STRING);
+            DataTable dtRequest = df.ExecuteTable("Exec stp_GetBankRequestDetails '', '" + strTxnRefNo.Replace("'", "''") + "', ''", ref iError, ref strError, 0);
+            df.CloseConnection();
+            BankId = dtRequest != null && dtRequest.Rows.Count > 0 ? Convert.ToString(dtRequest.Rows[0]["sBankId"]) : "";
+            base.OnLoad(e);
+        }
+
         protected override NameValueCollection BankReply()
         {
             string strReply = new XMLGenerator().CreateHTTPRequest(Request.QueryString["S2SUrl"], Request.QueryString["param"]);

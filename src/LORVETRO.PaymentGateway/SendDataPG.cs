@@ -61,7 +61,7 @@ namespace LORVETRO.PaymentGateway
                 objRequest.ATOMRequestHASHKey = Convert.ToString(drMerchant["sRequestHashKey"]);
                 objRequest.ATOMResponseHASHKey = Convert.ToString(drMerchant["sResponseHashKey"]);
                 objRequest.Amount = dblAmount;
-                objRequest.FromCustomerId = strUserId;
+                objRequest.FromCustomerId = iGroupId == 20 ? Convert.ToString(Request["AccountNo"]) : strUserId;     // SIB blocks the account chosen
                 objRequest.AccountCustId = strUserId;
                 objRequest.FromAccountNo = Convert.ToString(Request["AccountNo"]);
                 objRequest.UPIID = Convert.ToString(Request["UPIID"]);
@@ -73,6 +73,7 @@ namespace LORVETRO.PaymentGateway
                 objRequest.Description = "HOLD";
                 objRequest.TransactionType = (iGroupId == 10 || iGroupId == 29 || iGroupId == 34) ? "NBFundTransfer" : "HOLD";
                 objRequest.TransactionRefNo = objRequest.GenTranactionRefNo().ToString();
+                objRequest.BlockExpiryDate = objRequest.ExpiryDate = DateTime.Now.ToString("dd-MM-yyyy");           // a block lasts the day
                 objRequest.DateTime = objRequest.GetDateQueryString(iGroupId.ToString());
                 if (objRequest.DateTime == "")
                 {

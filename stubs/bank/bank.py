@@ -6,11 +6,12 @@ accounts of bank.json (a positive amount within the account's balance succeeds) 
 BankResponse parses for that bank group:
   /hdfc     group 0  HDFC redirect, CRC32 checksum        -> browser sent back to DynamicUrl
   /axis     group 2  Axis redirect, AES QS               -> browser sent back to RU with AES QR
-  /atom     group 10 ATOM redirect, HMAC-SHA512 signature -> browser sent back to ru
+  /atom     group 10 ATOM redirect, HMAC-SHA512 signature -> browser sent back to ru; its reconciliation (merchanttxnid)
   /fcrtxn   group 3  FCRTXN XML hold/release, server to server
   /sib      group 20 SIB block form POST, server to server
   /upihdfc  group 35 HDFC UPI collect JSON, server to server
-  /ici      ICICI verification (MD=V) of a paid transaction
+  /ici      group 1  ICICI redirect (MD=P), Base64 QS       -> browser sent back to RU; verification (MD=V) of a paid one
+  /recon    TechProcess's reconciliation (SOAP validateMerchantDetails) of an FCRTXN hold
   /dp/...   the DP banks' hold services (dp.py)
 """
 import base64, hashlib, hmac, html, itertools, json, os, re, sys, time, zlib
@@ -106,6 +107,10 @@ def axis(q):
 
 
 def atom(q):
+    if "merchanttxnid" in q:                                   # reconciliation of a return: was that amount paid for it?
+        ok = q.get("merchantid") in MERCHANTS and abs(PAID.get(q["merchanttxnid"], -1) - num(q.get("amt"))) < 0.005
+        return 200, "application/xml", '<VerifyOutput MerchantID="%s" MerchantTxnID="%s" AMT="%s" VERIFIED="%s"/>' % (
+            html.escape(q.get("merchantid", "")), html.escape(q["merchanttxnid"]), html.escape(q.get("amt", "")), "SUCCESS" if ok else "FAILED")
     key = MERCHANTS.get(q.get("login"))
     text = "".join(q.get(k, "") for k in ("login", "pass", "ttype", "prodid", "txnid", "amt", "txncurr"))
     if key is None or hmac.new(key.encode(), text.encode(), hashlib.sha512).hexdigest() != q.get("signature"):
@@ -131,6 +136,8 @@ def fcrtxn(body):
             ACCOUNTS[acct] += amount
     else:                                                      # 7017 hold
         err = debit(acct, amount, hold=True)
+        if not err:
+            PAID[tag("TXNREFNO")] = amount
     info = "<REFNO>%s</REFNO><RESPCODE>%s</RESPCODE><RESPMSG>%s</RESPMSG>" % ("0" if err else next(REFNO), "51" if err else "0", err or "SUCCESS")
     return 200, "application/xml", re.sub("<RESPONSEINFO>.*</RESPONSEINFO>", "<RESPONSEINFO>%s</RESPONSEINFO>" % info, body, flags=re.S)
 
@@ -164,19 +171,47 @@ def upihdfc(body):
 
 
 def ici(q):
+    if q.get("MD") == "P":                                     # payment: QS is PRN|ITC|AMT|CRN|RU|CG|ACNO, Base64
+        try:
+            data = dict(p.split("=", 1) for p in base64.b64decode(q.get("QS", "").replace(" ", "+")).decode().split("|"))
+        except Exception:
+            return 400, "text/plain", "Invalid QS"
+        if q.get("PID") not in MERCHANTS:
+            return 400, "text/plain", "Invalid merchant"
+        err = debit(data.get("ACNO", ""), num(data.get("AMT")))
+        if not err:
+            PAID[data["PRN"]] = num(data["AMT"])
+        reply = {"BID": "0" if err else str(next(REFNO)), "PAID": "N" if err else "Y"}
+        qs = "PRN=%s|ITC=%s|AMT=%s|CRN=%s|PAID=%s|BID=%s" % (data["PRN"], data.get("ITC", ""), data.get("AMT", ""), data.get("CRN", ""), reply["PAID"], reply["BID"])
+        reply["QS"] = base64.b64encode(qs.encode()).decode()
+        return 200, "text/html", send_back(data.get("RU", ""), reply, "post")
     ok = q.get("MD") == "V" and q.get("PRN") in PAID and abs(PAID[q["PRN"]] - num(q.get("AMT"))) < 0.005
     return 200, "application/xml", '<VerifyOutput PRN="%s" AMT="%s" STATUS="%s"/>' % (html.escape(q.get("PRN", "")), html.escape(q.get("AMT", "")),
                                                                                       "SUCCESS" if ok else "FAILURE")
 
 
+def recon(body):
+    arg = lambda t: (re.search(r"<(?:\w+:)?%s>([^<]*)<" % t, body) or re.search("()", "")).group(1)
+    txn = arg("strTxnRefNo")
+    err = None if arg("strMerchantId") in MERCHANTS and txn in PAID else "Transaction not found"
+    reply = ("<FCRTXN><KEYINFO><DATETIME>%s</DATETIME><TRANSACTIONID>7017</TRANSACTIONID><AGENCYID>%s</AGENCYID><TXNREFNO>%s</TXNREFNO></KEYINFO>"
+             "<HOLDACCTNO></HOLDACCTNO><AMOUNT>%s</AMOUNT><RESPONSEINFO><REFNO>%s</REFNO><RESPCODE>%s</RESPCODE><RESPMSG>%s</RESPMSG></RESPONSEINFO></FCRTXN>") % (
+        arg("strTxnDate"), arg("strMerchantId"), txn, PAID.get(txn, 0), "0" if err else next(REFNO), "51" if err else "0", err or "SUCCESS")
+    return 200, "text/xml; charset=utf-8", ('<s:Envelope xmlns:s="http://schemas.xmlsoap.org/soap/envelope/"><s:Body><validateMerchantDetailsResponse '
+                                            'xmlns="http://tempuri.org/"><validateMerchantDetailsResult>%s</validateMerchantDetailsResult>'
+                                            '</validateMerchantDetailsResponse></s:Body></s:Envelope>' % html.escape(reply))
+
+
 class Bank(BaseHTTPRequestHandler):
+    protocol_version = "HTTP/1.1"      # answers "Expect: 100-continue" (DataSender sets Expect100Continue for SIB); one request a connection
     def handle_one(self, body):
         path = urlsplit(self.path)
         q = dict(parse_qsl(path.query, keep_blank_values=True))
         if body and not body.lstrip().startswith(("<", "{")):
             q.update(parse_qsl(body, keep_blank_values=True))
         routes = {"/hdfc": lambda: hdfc(q), "/axis": lambda: axis(q), "/atom": lambda: atom(q), "/fcrtxn": lambda: fcrtxn(body),
-                  "/sib": lambda: sib(q), "/upihdfc": lambda: upihdfc(body), "/ici": lambda: ici(q)}
+                  "/sib": lambda: sib(q), "/upihdfc": lambda: upihdfc(body), "/ici": lambda: ici(q),
+                  "/recon": lambda: recon(body)}
         if path.path.startswith("/dp/"):       # the DP banks (dp.py)
             code, ctype, text = dp.serve(path.path[4:], path.query, body, send_back)
         else:
@@ -185,6 +220,7 @@ class Bank(BaseHTTPRequestHandler):
         self.send_response(code)
         self.send_header("Content-Type", ctype)
         self.send_header("Content-Length", str(len(data)))
+        self.send_header("Connection", "close")
         self.end_headers()
         self.wfile.write(data)
 

@@ -1,1 +1,1 @@
-<%@ Page Language="C#" Inherits="LORVETRO.PaymentGateway.S2SRequestResponsePage" BankId="BOIHOLD" %>
+<%@ Page Language="C#" Inherits="LORVETRO.PaymentGateway.S2SRequestResponsePage" %>

@@ -669,6 +669,7 @@ namespace LORVETRO.PG.SendRequest
                         if (YtByteArray1.Length == 0) break;
                         strverifyResponse += System.Text.ASCIIEncoding.ASCII.GetString(YtByteArray1);
                     }
+                    objHTTPRes1.Close();
 
                     LORVETRO.LogWriter.WriteLog("SendRequest/BankResponse.cs", "FromQueryString", "ICICI Verification Response - " + strverifyResponse);
                     #endregion
