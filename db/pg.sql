@@ -36,7 +36,7 @@ CREATE TABLE tblPGBankResponse (nId INT AUTO_INCREMENT PRIMARY KEY, sInterfaceTy
 CREATE TABLE tblPGFundPeriodicityMapping (sProductId VARCHAR(10), nPeriodicity BIGINT, sDealerId VARCHAR(30), sGroupId VARCHAR(20),
     nCashCollateral BIGINT, sTxnRefNo VARCHAR(30), cStatus VARCHAR(1), sCreatedBy VARCHAR(30), sManagerVersion VARCHAR(20), dtCreated DATETIME DEFAULT NOW());
 CREATE TABLE tblPGFundAllocationRequest (nId INT AUTO_INCREMENT PRIMARY KEY, nFundRef INT, sClientId VARCHAR(30), nAmount DECIMAL(18,2),
-    sTxnRefNo VARCHAR(30), sSource VARCHAR(10), sCreatedBy VARCHAR(30), sGroupId VARCHAR(20), dtCreated DATETIME DEFAULT NOW());
+    sTxnRefNo VARCHAR(30), sSource VARCHAR(10), sCreatedBy VARCHAR(30), sGroupId VARCHAR(20), nPeriodicity BIGINT, nSentToOMS INT, dtCreated DATETIME DEFAULT NOW());
 
 INSERT INTO tblPGBankMaster VALUES
  ('HDFCEPI', 'HDFC Bank', 0, 'EPI', '1', 'http://127.0.0.1:8090/hdfc', 'http://127.0.0.1:8080/PG/ResultHDFC.aspx', 'http://127.0.0.1:8090', '', 1),
@@ -146,10 +146,10 @@ BEGIN
     VALUES (p_sProductId, p_nPeriodicity, p_sDealerId, p_sGroupId, p_nCash, p_sTxnRefNo, p_cStatus, p_sCreatedBy, p_sManagerVersion);
 END //
 CREATE PROCEDURE stp_PGInsertFundAllocationRequest(IN p_nFundRef INT, IN p_sClientId VARCHAR(30), IN p_nAmount DECIMAL(18,2), IN p_sTxnRefNo VARCHAR(30),
-    IN p_sSource VARCHAR(10), IN p_sCreatedBy VARCHAR(30), IN p_sGroupId VARCHAR(20))
+    IN p_sSource VARCHAR(10), IN p_sCreatedBy VARCHAR(30), IN p_sGroupId VARCHAR(20), IN p_nPeriodicity BIGINT, IN p_nSentToOMS INT)
 BEGIN
-    INSERT INTO tblPGFundAllocationRequest (nFundRef, sClientId, nAmount, sTxnRefNo, sSource, sCreatedBy, sGroupId)
-    VALUES (p_nFundRef, p_sClientId, p_nAmount, p_sTxnRefNo, p_sSource, p_sCreatedBy, p_sGroupId);
+    INSERT INTO tblPGFundAllocationRequest (nFundRef, sClientId, nAmount, sTxnRefNo, sSource, sCreatedBy, sGroupId, nPeriodicity, nSentToOMS)
+    VALUES (p_nFundRef, p_sClientId, p_nAmount, p_sTxnRefNo, p_sSource, p_sCreatedBy, p_sGroupId, p_nPeriodicity, p_nSentToOMS);
 END //
 DELIMITER ;
 
@@ -188,9 +188,9 @@ CREATE TABLE tblPGUniqueId (sType VARCHAR(5) PRIMARY KEY, nLastId BIGINT);
 CREATE TABLE tblPGOMSError (sTxnRefNo VARCHAR(30), dtCreated DATETIME DEFAULT NOW());
 CREATE TABLE tblPGOTACDetails (sClientId VARCHAR(30), sGroupId VARCHAR(20), nFailureAttempts INT, sTxnRefNo VARCHAR(30), dtUpdated DATETIME,
     PRIMARY KEY (sClientId, sGroupId));
-CREATE TABLE tblPGBOBRequestResponse (sTxnRefNo VARCHAR(30) PRIMARY KEY, sBankId VARCHAR(20), sUserId VARCHAR(30), sGroupId VARCHAR(20),
+CREATE TABLE tblPGBOBRequestResponse (sTxnRefNo VARCHAR(30), sBankId VARCHAR(20), sUserId VARCHAR(30), sGroupId VARCHAR(20),
     nRequestType INT, nBlockedAmt DECIMAL(18,2), nAvailBalance DECIMAL(18,2), bRespReceived INT, sResponse VARCHAR(500), sEnteredBy VARCHAR(30),
-    dtUpdated DATETIME);
+    dtUpdated DATETIME, PRIMARY KEY (sTxnRefNo, nRequestType));
 CREATE TABLE tblPGPayoutRequest (sTxnRefNo VARCHAR(30) PRIMARY KEY, sClientId VARCHAR(30), sGroupId VARCHAR(20), sExchange VARCHAR(20),
     sNarration VARCHAR(200), nAmount DECIMAL(18,2), cStatus VARCHAR(1) DEFAULT 'P', dtCreated DATETIME DEFAULT NOW());
 
@@ -251,6 +251,12 @@ BEGIN
       AND DATE_FORMAT(dtCreated, '%Y%m%d') + 0 BETWEEN p_nFromDate AND p_nToDate AND (p_sStatus = '' OR cStatus = p_sStatus)
     ORDER BY nId DESC;
 END //
+-- the periodicities a fund allocation of the product is sent to the OMS for (clsPGFundAllocation.FundWithdrawal)
+CREATE PROCEDURE stp_GetMappedPeriodicity(IN p_nProductId INT, IN p_sManagerVersion VARCHAR(20))
+BEGIN
+    SELECT nPGPeriodicityId, sPGPeriodicityName FROM tblPGPeriodicityMapping
+    WHERE sProductId = p_nProductId AND (sManagerVersion = '' OR sManagerVersion = p_sManagerVersion) ORDER BY nPGPeriodicityId;
+END //
 CREATE PROCEDURE stp_PGDeleteFundAllocation(IN p_sTxnRefNo VARCHAR(30))
 BEGIN
     DELETE FROM tblPGFundAllocationRequest WHERE sTxnRefNo = p_sTxnRefNo;
@@ -293,7 +299,8 @@ CREATE PROCEDURE stp_PGDeleteOTACDetails(IN p_sClientId VARCHAR(30), IN p_sGroup
 BEGIN
     DELETE FROM tblPGOTACDetails WHERE sClientId = p_sClientId AND sGroupId = p_sGroupId;
 END //
--- BOB/Axis: the hold, release or balance enquiry sent to the bank's queue (1 balance, 2 hold, 3 release), updated on a resend
+-- BOB/Axis: the hold, release or balance enquiry sent to the bank's queue (1 balance, 2 hold, 3 release), updated on a resend of the same
+-- request type (a release carries its hold's reference and is kept beside it)
 CREATE PROCEDURE stp_PGUpdateBOBRequestResponse(IN p_sBankId VARCHAR(20), IN p_sTxnRefNo VARCHAR(30), IN p_sUserId VARCHAR(30), IN p_sGroupId VARCHAR(20),
     IN p_nRequestType INT, IN p_nBlockedAmt DECIMAL(18,2), IN p_nAvailBalance DECIMAL(18,2), IN p_bRespReceived INT, IN p_sResponse VARCHAR(500),
     IN p_sEnteredBy VARCHAR(30))

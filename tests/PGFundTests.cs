@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Messaging;
 using System.Text;
@@ -101,13 +102,19 @@ namespace NetNet.Tests
             WebResponse res = runner.Send("PG/SendDataPG.aspx", strHandOff, null, "BankId=BOB&AccountNo=3003003003&Amount=1500");
             Assert.Contains("ResultBOB.aspx?", res.Location);
             string strBody = runner.Get("PG/ResultBOB.aspx", res.Location.Substring(res.Location.IndexOf('?') + 1)).Body;
-            Assert.Contains("sent to the bank", strBody);
+            Assert.Contains("has been sent to the bank", strBody);
             string strTxn = Regex.Match(strBody, "<b>(\\d+)</b>").Groups[1].Value;
             byte[] b = Assert.Single(Read(@".\private$\pgbob"));
             Assert.Equal(120, b.Length);
             Assert.Equal(new[] { "BOBHOLD", "CLIENT1", "GRP1", "0000000000001500", strTxn, "3003003003", "H" },
                 new[] { Str(b, 0, 10), Str(b, 10, 20), Str(b, 30, 20), Str(b, 50, 20), Str(b, 70, 20), Str(b, 90, 20), Str(b, 110, 10) });
             Assert.Equal(2, Convert.ToInt32(Sql(GenericConfigManager.PG_CONN_STRING, "select nRequestType from tblPGBOBRequestResponse where sTxnRefNo = '" + strTxn + "'")));
+            // the release carries the hold's reference and is kept beside it: the amount on hold falls by the release alone
+            PGWCF pg = new PGWCF();
+            decimal decHeld = decimal.Parse(pg.ValidateHoldReleaseTran("4=TOKEN-LIVE-1", "BOB", "1", 1500, false, true).ResponseDictionary["nHeld"], CultureInfo.InvariantCulture);
+            Assert.Contains("has been sent to the bank", runner.Get("PG/ResultBOB.aspx", "TxnRefNo=" + strTxn + "&RequestType=3").Body);
+            Assert.Equal("R", Str(Assert.Single(Read(@".\private$\pgbob")), 110, 10));
+            Assert.Equal((decHeld - 1500).ToString("0.00", CultureInfo.InvariantCulture), pg.ValidateHoldReleaseTran("4=TOKEN-LIVE-1", "BOB", "1", 1, false, true).ResponseDictionary["nHeld"]);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace LORVETRO.PaymentGateway
                 strMessage = "The request could not be sent to the bank";
             }
             WritePage("Axis Bank hold and release", "<p>" + Html(strMessage) + "</p>" + Form("AxisHoldRelease.aspx",
-                "Request (1 balance, 2 hold, 3 release) <input name=\"RequestType\"/> Account No <input name=\"AccountNo\"/> Amount <input name=\"Amount\"/>"));
+                "Request (1 balance, 2 hold, 3 release) <input name=\"RequestType\"/> Account No <input name=\"AccountNo\"/> Amount <input name=\"Amount\"/> Product <input name=\"ProductId\" value=\"1\"/>"));
         }
     }
 }

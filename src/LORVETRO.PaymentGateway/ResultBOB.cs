@@ -7,7 +7,7 @@ namespace LORVETRO.PaymentGateway
     /// <summary>
     /// ResultBOB.aspx?TxnRefNo&amp;RequestType, where DataSender sends a BOB eDrishti deposit: the recorded request of TxnRefNo goes to
     /// BOBPGRequest.SendDataToBOBAndUpdatedinDB as a hold (RequestType 2, also when none is given), release (3) or balance enquiry (1),
-    /// which updates its row and puts the bank's 120-byte message on the BOB queue.
+    /// which updates its row and puts the bank's 120-byte message on the BOB queue (the page says when that failed).
     /// </summary>
     public class ResultBOB : PGPage
     {
@@ -28,10 +28,10 @@ namespace LORVETRO.PaymentGateway
                 {
                     DataRow drRequest = dtRequest.Rows[0];
                     string strUserId = Convert.ToString(drRequest["sFromCustId"]);
-                    new BOBPGRequest().SendDataToBOBAndUpdatedinDB(Convert.ToString(drRequest["sBankId"]), strTxnRefNo, strUserId, Convert.ToString(drRequest["sGroupId"]),
+                    bool bSent = new BOBPGRequest().SendDataToBOBAndUpdatedinDB(Convert.ToString(drRequest["sBankId"]), strTxnRefNo, strUserId, Convert.ToString(drRequest["sGroupId"]),
                         intRequestType, Convert.ToString(drRequest["sFromAccNo"]), Convert.ToDouble(drRequest["nAmount"]), 0, false,
                         intRequestType == 2 ? "H" : intRequestType == 3 ? "R" : string.Empty, strUserId);
-                    strMessage = "Your request has been sent to the bank";
+                    strMessage = bSent ? "Your request has been sent to the bank" : "The request could not be sent to the bank";
                 }
             }
             catch (Exception ex)

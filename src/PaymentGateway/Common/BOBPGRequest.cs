@@ -62,7 +62,7 @@ namespace LORVETRO.PaymentGateway
         /// <summary>
         /// Updates the request in DB and sends it to the BOB queue.
         /// </summary>
-        public void SendDataToBOBAndUpdatedinDB(string strBankId, string strTxnRefNo, string strUserId, string strGroupId, int intRequestType, string strAccountNo, double dblBlockedAmt, double dblAvailBalance, bool bRespReceived, string strHoldReleaseFlag, string strEnteredBy)
+        public bool SendDataToBOBAndUpdatedinDB(string strBankId, string strTxnRefNo, string strUserId, string strGroupId, int intRequestType, string strAccountNo, double dblBlockedAmt, double dblAvailBalance, bool bRespReceived, string strHoldReleaseFlag, string strEnteredBy)
         {
             try
             {
@@ -91,10 +91,12 @@ namespace LORVETRO.PaymentGateway
                 typBOBStruct.AccountNo = strAccountNo;
                 typBOBStruct.HoldReleaseFlag = strHoldReleaseFlag;
                 qwSendData.WriteMessage(GenerateBytes(typBOBStruct));
+                return true;
             }
             catch (Exception ex)
             {
                 LogWriter.WriteLog("BOBPGRequest.cs", "SendDataToBOBAndUpdatedinDB", ex.ToString(), "PG");               
+                return false;
             }
         }
         #endregion
