@@ -20,7 +20,7 @@ namespace NetNet.Tests
         {
             TestSettings.LoadStartupParams();
             DatabaseFactory.CreateDatabase(GenericMethods.GetSITemplateObject("DEFAULT").OCProfileDBConString, true).ExecuteNonQuery(CommandType.Text,
-                "update tbl_RetailUserMaster set dtSessionTime = case UserId when 'CLIENT1' then NOW() else NOW() - INTERVAL 1 DAY end");
+                "update tbl_RetailUserMaster set dtSessionTime = case UserId when 'CLIENT1' then NOW() else NOW() - INTERVAL 1 DAY end where UserId in ('CLIENT1', 'CLIENT2')");    // not CLIENT4, whose session BooksFundsTests uses meanwhile
         }
 
         private static Dictionary<string, string> Alert(string strId) =>
