@@ -99,7 +99,7 @@ namespace LORVETRO.iNetNet
                 drScrip["35"] = Convert.ToString(dr["sOptionType"]) == "" ? "NA" : dr["sOptionType"];
                 drScrip["43"] = dr["sInstrumentName"];
                 drScrip["47"] = "0";
-                drScrip["48"] = Convert.ToString(dr["sOptionType"]) == "" ? "NA" : dr["sOptionType"];
+                drScrip["48"] = drScrip["35"];
                 drScrip["399"] = "1";
                 drScrip["6"] = "0";
                 drScrip["3"] = "0";

@@ -63,6 +63,16 @@ def num(text):
         return 0.0
 
 
+def element(body, name):
+    """The text of an XML element (with or without a namespace prefix), empty when there is none."""
+    return (re.search(r"<(?:\w+:)?%s>([^<]*)<" % name, body) or re.search("()", "")).group(1)
+
+
+def paid(txn, amount):
+    """Whether that amount was paid for that transaction."""
+    return txn in PAID and abs(PAID[txn] - num(amount)) < 0.005
+
+
 def send_back(url, fields, method="get"):
     """The page that sends the browser back to the merchant's return URL with the reply."""
     inputs = "".join('<input type="hidden" name="%s" value="%s"/>' % (html.escape(k), html.escape(str(v))) for k, v in fields.items())
@@ -108,7 +118,7 @@ def axis(q):
 
 def atom(q):
     if "merchanttxnid" in q:                                   # reconciliation of a return: was that amount paid for it?
-        ok = q.get("merchantid") in MERCHANTS and abs(PAID.get(q["merchanttxnid"], -1) - num(q.get("amt"))) < 0.005
+        ok = q.get("merchantid") in MERCHANTS and paid(q["merchanttxnid"], q.get("amt"))
         return 200, "application/xml", '<VerifyOutput MerchantID="%s" MerchantTxnID="%s" AMT="%s" VERIFIED="%s"/>' % (
             html.escape(q.get("merchantid", "")), html.escape(q["merchanttxnid"]), html.escape(q.get("amt", "")), "SUCCESS" if ok else "FAILED")
     key = MERCHANTS.get(q.get("login"))
@@ -125,7 +135,7 @@ def atom(q):
 
 
 def fcrtxn(body):
-    tag = lambda t: (re.search("<%s>(.*?)</%s>" % (t, t), body) or re.search("()", "")).group(1)
+    tag = lambda t: element(body, t)
     acct, amount = tag("HOLDACCTNO"), num((re.search(r'AMOUNT="([^"]*)"', body) or re.search("()", "")).group(1))
     if tag("AGENCYID") not in MERCHANTS:
         err = "Invalid agency"
@@ -185,13 +195,13 @@ def ici(q):
         qs = "PRN=%s|ITC=%s|AMT=%s|CRN=%s|PAID=%s|BID=%s" % (data["PRN"], data.get("ITC", ""), data.get("AMT", ""), data.get("CRN", ""), reply["PAID"], reply["BID"])
         reply["QS"] = base64.b64encode(qs.encode()).decode()
         return 200, "text/html", send_back(data.get("RU", ""), reply, "post")
-    ok = q.get("MD") == "V" and q.get("PRN") in PAID and abs(PAID[q["PRN"]] - num(q.get("AMT"))) < 0.005
+    ok = q.get("MD") == "V" and paid(q.get("PRN"), q.get("AMT"))
     return 200, "application/xml", '<VerifyOutput PRN="%s" AMT="%s" STATUS="%s"/>' % (html.escape(q.get("PRN", "")), html.escape(q.get("AMT", "")),
                                                                                       "SUCCESS" if ok else "FAILURE")
 
 
 def recon(body):
-    arg = lambda t: (re.search(r"<(?:\w+:)?%s>([^<]*)<" % t, body) or re.search("()", "")).group(1)
+    arg = lambda t: element(body, t)
     txn = arg("strTxnRefNo")
     err = None if arg("strMerchantId") in MERCHANTS and txn in PAID else "Transaction not found"
     reply = ("<FCRTXN><KEYINFO><DATETIME>%s</DATETIME><TRANSACTIONID>7017</TRANSACTIONID><AGENCYID>%s</AGENCYID><TXNREFNO>%s</TXNREFNO></KEYINFO>"
