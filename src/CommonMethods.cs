@@ -655,7 +655,7 @@ namespace LORVETRO.iNetNet
             try
             {
                 string strDay = strInputDate.Substring(0, strInputDate.IndexOf("-"));
-                string strMonth = strInputDate.Substring(strInputDate.IndexOf("-") + 1, 2);
+                string strMonth = strInputDate.Substring(strInputDate.IndexOf("-") + 1, strInputDate.LastIndexOf("-") - strInputDate.IndexOf("-") - 1);
                 string strYear = strInputDate.Substring(strInputDate.LastIndexOf("-") + 1);
                 strConvertedDate = strMonth.PadLeft(2, '0').Trim() + "-" + strDay.PadLeft(2, '0').Trim() + "-" + strYear.Trim();
 
@@ -814,6 +814,7 @@ namespace LORVETRO.iNetNet
             }
             catch (Exception ex)
             {
+                LogWriter.WriteLog("CommonMethods.cs", "ProcessBankResponse", ex.ToString());
                 if (isReturningFromBank)
                     strRetMessage = objBankResponse.ProcessAllBankResponse(strPageSource, strBankId, fr);
             }
@@ -977,6 +978,7 @@ namespace LORVETRO.iNetNet
                     }
                     else
                     {
+                        nvc["param"] = BouncyCastleAESEncryptDecrypt.Encrypt(BouncyCastleAESEncryptDecrypt.Decrypt(nvc["param"], LORVETRO.GenericBL.PGConfigManager.PG_CBI_ENCRYPTION_KEY) + "|status=N", LORVETRO.GenericBL.PGConfigManager.PG_CBI_ENCRYPTION_KEY);
                         return bRetVal;
                     }
 
@@ -1049,6 +1051,7 @@ namespace LORVETRO.iNetNet
                         bRetVal = true;
                         return bRetVal;
                     }
+                    nvc["QS"] = Convert.ToBase64String(Encoding.ASCII.GetBytes(DecodeFromBase64(Convert.ToString(nvc["QS"])) + "|PAID=N"));
                     return bRetVal;
                 }
                 return bRetVal;
