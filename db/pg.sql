@@ -109,6 +109,11 @@ CREATE PROCEDURE stp_PGInsertFundTransferRequest(IN p_nTxnRefNo VARCHAR(30), IN 
 BEGIN
     INSERT INTO tblPGFundTransferRequest VALUES (p_nTxnRefNo, p_sRequestQuery, p_sMerchantId, p_sBankId, p_sProductId);
 END //
+-- the recorded request (its checksum key) that BankResponse checks an HDFC return's checksum with
+CREATE PROCEDURE stp_PGGetFundTransferRequest(IN p_nTxnRefNo VARCHAR(30))
+BEGIN
+    SELECT * FROM tblPGFundTransferRequest WHERE nTxnRefNo = p_nTxnRefNo;
+END //
 CREATE PROCEDURE stp_GetBankRequestDetails(IN p_sBankId VARCHAR(20), IN p_nTxnRefNo VARCHAR(30), IN p_sInterfaceType VARCHAR(5))
 BEGIN
     SELECT * FROM tblPGBankRequest WHERE nTxnRefNo = p_nTxnRefNo AND (p_sBankId = '' OR sBankId = p_sBankId);

@@ -267,6 +267,30 @@ namespace NetNet.Tests
             return string.Join("|", lst);
         }
 
+        [Fact]
+        public void UnpaidRepliesOfOtherBankGroupsParseAsFailures()
+        {
+            // PNB intent PAID=N, a pending status of group 14, a short CititoMall error reply; a YES dual-verified reply without its amounts
+            Assert.Equal("1|1|1|thrown", runner.Call(UnpaidReplies));
+            Assert.Equal("03-05-2024", LORVETRO.iNetNet.CommonMethods.ConvertToNormalDate("5-3-2024"));
+        }
+
+        private static string UnpaidReplies()
+        {
+            WithSession();
+            List<string> lst = new List<string>();
+            foreach (string[] arrReply in new[] { new[] { "28", "PRN=1001&ITC=1001&ClientCode=CLIENT1&AMT=100&PAID=N" },
+                new[] { "14", "STATUS=P&DATE=11/12/2026&BROKER_REFNO=1002&TXNAMT=100&BANK_REFNO=0" }, new[] { "12", "CititoMall=0101|1002|1" } })
+            {
+                BankResponse br = new BankResponse();
+                br.FromQueryString(HttpUtility.ParseQueryString(arrReply[1]), arrReply[0], "X", "1");
+                lst.Add(br.ResponseCode.ToString());
+            }
+            try { lst.Add(new LORVETRO.PG.DataSender.DataReceiver().formBankRespForDualVerfication(HttpUtility.ParseQueryString("fldMerchRefNbr=1003&Message=Failed"), "EPI", "YES", "13", "1").ResponseCode.ToString()); }
+            catch (Exception) { lst.Add("thrown"); }
+            return string.Join("|", lst);
+        }
+
         private static int BankStatus(string strUrl, string strPost)
         {
             try { new WebClient().UploadString(strUrl, strPost); return 200; }

@@ -479,7 +479,7 @@ namespace LORVETRO.PG.SendRequest
                     {
                         LORVETRO.LogWriter.WriteLog("SendRequest/BankResponse.cs", "FromQueryString", " HDFC EPI payment transaction response processing ", "PG");
 
-                        if (strResponse.ToString().Length > 0)
+                        if (colpResponse.Count > 0)
                         {
                             strCheckSum = objStructGen.GetValue(colpResponse, "CheckSum");
 
@@ -672,6 +672,14 @@ namespace LORVETRO.PG.SendRequest
                     objHTTPRes1.Close();
 
                     LORVETRO.LogWriter.WriteLog("SendRequest/BankResponse.cs", "FromQueryString", "ICICI Verification Response - " + strverifyResponse);
+                    System.Xml.XmlDocument xmlVerify = new System.Xml.XmlDocument();
+                    xmlVerify.XmlResolver = null;
+                    xmlVerify.LoadXml(strverifyResponse.Trim());
+                    System.Xml.XmlNode xnVerifyStatus = xmlVerify.SelectSingleNode("/VerifyOutput/@STATUS");
+                    if (xnVerifyStatus == null || xnVerifyStatus.Value != "SUCCESS")
+                    {
+                        iResponseCode = 1;
+                    }
                     #endregion
                     break;
                 case (int)EnumBankGroupCode.citiBank: //3 For Axis
@@ -980,7 +988,12 @@ namespace LORVETRO.PG.SendRequest
                             }
                         }
                     }
-                    catch { }
+                    catch (Exception ex)
+                    {
+                        iResponseCode = 1;
+                        ResponseMessage = "Transaction Failed";
+                        LORVETRO.LogWriter.WriteLog("SendRequest/BankResponse.cs", "FromQueryString", ex.ToString(), "PG");
+                    }
 
                     break;
 
@@ -1029,7 +1042,7 @@ namespace LORVETRO.PG.SendRequest
                         iResponseCode = 0;
                         ResponseMessage = "Transaction Completed Successfully";
                     }
-                    else if (cSuccessFlag == 'N' || cSuccessFlag == 'n')
+                    else
                     {
                         iResponseCode = 1;
                         ResponseMessage = "Transaction Failed";
@@ -1353,6 +1366,8 @@ namespace LORVETRO.PG.SendRequest
 
                     dblAmount = Double.Parse(objStructGen.GetValue(colpResponse, "AMT"));
 
+                    ResponseMessage = objStructGen.GetValue(colpResponse, "PAID");
+                    iResponseCode = ResponseMessage != null && ResponseMessage.Trim().ToUpper() == "Y" ? 0 : 1;
                     break;
 
                 case (int)EnumBankGroupCode.yesBankRBlock://yesbankrblock 30

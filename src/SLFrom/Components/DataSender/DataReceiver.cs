@@ -99,6 +99,7 @@ namespace LORVETRO.PG.DataSender
                     lwlog.WriteLog(strMessage);
                 }
 
+                throw;
             }
             return objBankResponse;
         }
