@@ -328,6 +328,8 @@ public class AllBankResponse
                 if (intError != 0)
                 {
                     LORVETRO.PG.LogWriter.WriteLog(strPageName, "ProcessAllBankResponse", strErrorDesc);
+
+                    return strErrorDesc;
                 }
 
                 strCustomerId = Convert.ToString(dsBankPending.Tables[0].Rows[0]["sFromCustId"]);
@@ -665,7 +667,7 @@ public class AllBankResponse
                                 int intMaxLoops = ConfigManager.PG_FUNDTRANSFER_LOOPS;
                                 int iLoop = 1;
 
-                                intTranStatus = 0;
+                                intTranStatus = -1;
                                 string strTranStatus = "";
                                 string strErrorDesc2 = "";
 
@@ -687,7 +689,7 @@ public class AllBankResponse
                                         }
                                         else
                                         {
-                                            intTranStatus = 0;
+                                            intTranStatus = strTranStatus == "-1" ? -1 : 0;
                                         }
 
                                         strErrorDesc2 = Convert.ToString(dsMappingTxn.Tables[0].Rows[0]["sErrorDesc"]);
@@ -804,7 +806,7 @@ public class AllBankResponse
 
                                 if (ds_RMS != null && ds_RMS.Tables[0].Rows.Count > 0)
                                 {
-                                    DataRow[] drrms = ds_RMS.Tables[0].Select("Periodicity in (" + sPeriodicity + ")");
+                                    DataRow[] drrms = sPeriodicity.Length > 0 ? ds_RMS.Tables[0].Select("Periodicity in (" + sPeriodicity.TrimEnd(',') + ")") : new DataRow[0];
 
                                     if (drrms.Length > 0)
                                     {
