@@ -33,6 +33,10 @@ namespace LORVETRO.PG.PaymentGatewayLog
             catch
             {
             }
+            finally
+            {
+                if (swLog != null) swLog.Close();
+            }
         }
     }
 }

@@ -27,7 +27,7 @@ namespace LORVETRO.PG.SendRequest
                 strStartNode = strStartNode + ">";
 
             if (!strEndNode.StartsWith("</"))
-                strEndNode = "</" + strEndNode;
+                strEndNode = "</" + strEndNode.TrimStart('<');
             if (!strEndNode.EndsWith(">"))
                 strEndNode = strEndNode + ">";
 
