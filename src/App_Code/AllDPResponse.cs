@@ -550,7 +550,7 @@ public class AllDPResponse
                                 StringBuilder strBuilder = new StringBuilder("<ISINs>");
                                 for (int intMulScrips = 0; intMulScrips < TotalRecords; intMulScrips++)
                                 {
-                                    strRecord = strMulScripsBal.Substring(intMulScrips * 80, 80);
+                                    strRecord = objAllDPResponse.MulScripsBal.Substring(intMulScrips * 80, 80);
                                     strAryMultipleScripsBal = strRecord.Split('|');
                                     strBuilder.Append("<ISIN><Value>" + strAryMultipleScripsBal[0].Trim() + "</Value></ISIN>");
                                     strMulScripsBal = strAryMultipleScripsBal[1];
@@ -624,7 +624,7 @@ public class AllDPResponse
                                                     for (intRecCount = 0; intRecCount < dtHoldings.Rows.Count; intRecCount++)
                                                     {
                                                         drHoldings = dtHoldings.Rows[intRecCount];
-                                                        dtHoldings.Rows[intRecCount]["ScripName"] = ((string)htISINScripsName[drHoldings["ISIN"].ToString()]).ToString();
+                                                        dtHoldings.Rows[intRecCount]["ScripName"] = Convert.ToString(htISINScripsName[drHoldings["ISIN"].ToString()]);
 
                                                     }
                                                 }

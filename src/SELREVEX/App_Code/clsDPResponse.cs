@@ -245,7 +245,7 @@ public class clsDPResponse
                     DateTime = Result.Substring(26, 14).Trim();
                     DPBenificiaryId = Result.Substring(40,8).Trim();
                     ClientId = Result.Substring(48, 8).Trim();
-                    ClientId = ClientId+DPBenificiaryId;
+                    ClientId = DPBenificiaryId + ClientId;
                     strHostMsgId = Result.Substring(56, 12).Trim();
                     string strTmpResult = Result.Substring(68);
                     int iBalCount = strTmpResult.Length / 80;
