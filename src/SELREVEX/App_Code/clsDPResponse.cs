@@ -524,7 +524,8 @@ public class clsDPResponse
                 UserId = GetValue(colpResponse, "ClientCode");
                 ClientId = GetValue(colpResponse, "DMT");
                 SetDPUserDetails(ClientId, DPBankId,UserId);
-                DPBenificiaryId = DematAccNo.Substring(0,8);
+                if (DematAccNo != null)
+                    DPBenificiaryId = DematAccNo.Substring(0,8);
                 MessageType="HDRP";
                 TXNXmlDoc = new XmlDocument();
                 TXNXmlDoc.XmlResolver = null;
