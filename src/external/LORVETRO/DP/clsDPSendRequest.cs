@@ -305,8 +305,9 @@ public class clsDPSendRequest
                             
                             foreach (DataRow drow in HoldReleaseValue.Rows)
                             {
-                                this.Quantity = intQty + Convert.ToInt32(Convert.ToString(drow["Quantity"]).Trim());
+                                intQty += Convert.ToInt32(Convert.ToString(drow["Quantity"]).Trim());
                             }
+                            this.Quantity = intQty;
                         }
 
                         strFinalQueryString = SMID.PadRight(8) +
@@ -330,8 +331,9 @@ public class clsDPSendRequest
                             
                             foreach (DataRow drow in HoldReleaseValue.Rows)
                             {
-                                this.Quantity = intQty + Convert.ToInt32(Convert.ToString(drow["Quantity"]).Trim());
+                                intQty += Convert.ToInt32(Convert.ToString(drow["Quantity"]).Trim());
                             }
+                            this.Quantity = intQty;
                         }
 
                         strFinalQueryString = SMID.PadRight(8) +
@@ -353,8 +355,9 @@ public class clsDPSendRequest
                             
                             foreach (DataRow drow in HoldReleaseValue.Rows)
                             {
-                                this.Quantity = intQty + Convert.ToInt32(Convert.ToString(drow["Quantity"]).Trim());
+                                intQty += Convert.ToInt32(Convert.ToString(drow["Quantity"]).Trim());
                             }
+                            this.Quantity = intQty;
                         }
 
                         strFinalQueryString = SMID.PadRight(8) +
@@ -1041,6 +1044,7 @@ public class clsDPSendRequest
         {
             LogWriter.WriteLog("clsDPSendRequest.cs", "GetDPSMID", strErrorDesc, "DP");
             strDPSMID = string.Empty;
+            return strDPSMID;
         }
 
         string strCurrentDPSMID = objValue.ToString();
