@@ -125,7 +125,10 @@ public class clsDPOMSRequest
                 TxnRefNo = strTxnRefNo;
                 RequestStatusFlag = "Y";
                 ManagerVersion = strManagerVersion;
-                SendDataToOMS();
+                if (!SendDataToOMS())
+                {
+                    return "N";
+                }
 
                 saConnectionVal.ConnectionString = strDPConnection;
                 saConnectionVal.Open();
@@ -167,6 +170,7 @@ public class clsDPOMSRequest
                     ex.ToString(),
                     "DP"
                 );
+                return "N";
             }
             finally
             {
