@@ -13,7 +13,8 @@ namespace LORVETRO
 
             if (request.QueryString.Count > 0)
             {
-                nvcCollection = request.QueryString;
+                nvcCollection = new NameValueCollection(request.QueryString);
+                nvcCollection.Add(request.Form);
             }
             else if (request.Form.Count > 0) //default POST
             {
