@@ -198,7 +198,7 @@ public class Validation
         try
         {
 
-            if (strSource.Trim() == "")
+            if (strSource == null || strSource.Trim() == "")
             {
                 return true;
             }
@@ -549,7 +549,7 @@ public class Validation
     /// This function makes sure if the date entered by the user is lesser than our today's date
     /// </summary>
     /// <param name="strSource"></param>
-    /// <returns>False if entered date is greater than today's date
+    /// <returns>False if entered date is greater than today's date or cannot be read
     /// else True</returns>
     public static bool IsLessThanCurrentDate(string strSource)
     {
@@ -579,6 +579,7 @@ public class Validation
         }
         catch
         {
+            return false;
         }
 
         return bIsLessThanCurrentDate;
@@ -710,7 +711,7 @@ public class Validation
         {
             //first seperate with same char that is -,/
             string strFirst = strInputDate.Substring(0, strInputDate.IndexOf(strChar));
-            string strMiddle = strInputDate.Substring(strInputDate.IndexOf(strChar) + 1, 2);
+            string strMiddle = strInputDate.Substring(strInputDate.IndexOf(strChar) + 1, strInputDate.LastIndexOf(strChar) - strInputDate.IndexOf(strChar) - 1);
             string strLast = strInputDate.Substring(strInputDate.LastIndexOf(strChar) + 1);
 
             strFormattedDate = strMiddle.PadLeft(2, '0').Trim() + strChar +
