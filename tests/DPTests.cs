@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
@@ -106,6 +107,63 @@ namespace NetNet.Tests
             Assert.Equal("0 RELEASE RESPONSE SUCCESS Y", Scalar("select concat(r.nResponseCode, ' ', r.sResponseMsg, ' ', q.cResponseStatus) from tblDPBankResponse r " +
                 "join tblDPBankRequest q on q.sTxnRefNo = r.sTxnRefNo and q.sISIN = r.sISIN order by r.nId desc limit 1"));
             Assert.Empty(PGDepositTests.ReadQueue());
+        }
+
+        [Fact]
+        public void UcoHoldSyncReplyForAnAccountWithoutAUserRowIsRead()
+        {
+            clsDPResponse objResponse = new clsDPResponse();
+            objResponse.FormResponse(new System.Collections.Specialized.NameValueCollection { { "ITC", "7000001" }, { "ClientCode", "CLIENT1" }, { "DMT", "30000003" },
+                { "XML", "<DPIFTXN><TXNDTL><RECCNT>1</RECCNT></TXNDTL></DPIFTXN>" } }, "11", "UCOHOLDSYNC");
+            Assert.Equal("7000001 HDRP 1", objResponse.TransactionReferenceNo + " " + objResponse.MessageType + " " + objResponse.Result);
+        }
+
+        [Fact]
+        public void FedHoldingsViewKeepsAnIsinThatHasNoScripName()
+        {
+            Scalar("replace into tblDPUserDetails values ('CLIENT1', 'GRP1', 'FED', 'IN30099940000004')");
+            int iErr = 0; string strMsg = "";
+            new GenericDBManipulation.DataFetcher(new LORVETRO.TradingBL.User("CLIENT1", "GRP1").UserInfo.OMConString).ExecuteScalar(
+                "replace into tbl_ODINDPGatewayDetails values ('CLIENT1', 'GRP1', 'IN300999', '40000004')", ref iErr, ref strMsg);
+            Scalar("delete from tblDPHoldingView where sDPBankId = 'FED'");
+            string strReply = "FED00001BRK001    BITB206A20261211100000IN30099940000004HOST00000001" +
+                "INE002A01018|1100000000000100|BO00000000000020".PadRight(80) + "INE999X01011|1100000000000007|BO00000000000000".PadRight(80) + "000";
+            runner.ClearCookies();
+            runner.Get("DP/ResponseFED.aspx", "RequestType=BITB106A&ResponseParameter=" + HttpUtility.UrlEncode(strReply));
+            Assert.Equal("100/20/80", Holding("FED", "INE002A01018"));
+            Assert.Equal("7/0/7", Holding("FED", "INE999X01011"));
+        }
+
+        [Fact]
+        public void BlockMessagesOfGroupThreeCarryTheSumOfTheQuantities()
+        {
+            DataTable dtValue = new DataTable();
+            dtValue.Columns.Add("ISIN");
+            dtValue.Columns.Add("Quantity");
+            dtValue.Rows.Add("INE002A01018", "2");
+            dtValue.Rows.Add("INE002A01018", "3");
+            foreach (string strType in new[] { "BITB103A", "BITB104A", "BITB203A" })
+            {
+                clsDPSendRequest objRequest = new clsDPSendRequest { SMID = "FED00001", BrokerId = "BRK001", MessageType = strType, DateTime = "20261211100000",
+                    DPBenificiaryId = "IN300999", ClientId = "40000004", UserId = "CLIENT1", ClientName = "CLIENT ONE", ISIN = "INE002A01018",
+                    Description = "HOLD", strProcessCode = "", HoldReleaseValue = dtValue };
+                Assert.Equal("5", objRequest.FormQueryString("3", "").Substring(145, 17).Trim());
+            }
+        }
+
+        [Fact]
+        public void AllocationRequestThatCannotBeRecordedAnswersN()
+        {
+            Assert.Equal("N", runner.Call(AllocateWithoutTheRecord));
+            PGDepositTests.ReadQueue();
+        }
+
+        /// <summary>Runs in the ASP.NET domain: the request is sent on the signed-in user's queue; its record goes through SqlClient, which cannot open the DP database here.</summary>
+        private static string AllocateWithoutTheRecord()
+        {
+            PGDepositTests.WithSession();
+            return new clsDPOMSRequest().DPAllocDeallocRequest("127.0.0.1", "", GenericConfigManager.DPGATEWAY_CONN_STRING, "CLIENT1", "GRP1", "NSE", "BOM",
+                "INE002A01018", "IN300123", 2, 0, "C001", 0, 0, 30007, "HOLD", "7000001", "10.0.0.2");
         }
     }
 }
