@@ -245,7 +245,7 @@ public class clsDPResponse
                     DateTime = Result.Substring(26, 14).Trim();
                     DPBenificiaryId = Result.Substring(40,8).Trim();
                     ClientId = Result.Substring(48, 8).Trim();
-                    ClientId = ClientId+DPBenificiaryId;
+                    ClientId = DPBenificiaryId + ClientId;
                     strHostMsgId = Result.Substring(56, 12).Trim();
                     string strTmpResult = Result.Substring(68);
                     int iBalCount = strTmpResult.Length / 80;
@@ -524,7 +524,8 @@ public class clsDPResponse
                 UserId = GetValue(colpResponse, "ClientCode");
                 ClientId = GetValue(colpResponse, "DMT");
                 SetDPUserDetails(ClientId, DPBankId,UserId);
-                DPBenificiaryId = DematAccNo.Substring(0,8);
+                if (DematAccNo != null)
+                    DPBenificiaryId = DematAccNo.Substring(0,8);
                 MessageType="HDRP";
                 TXNXmlDoc = new XmlDocument();
                 TXNXmlDoc.XmlResolver = null;
