@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Messaging;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
+using System.Web.UI.WebControls;
 using LORVETRO.GenericBL;
 using LORVETRO.iNetNet;
 using Xunit;
@@ -32,6 +34,17 @@ namespace NetNet.Tests
             HttpContext.Current = new HttpContext(new SimpleWorkerRequest("MarketStatus.aspx", "", TextWriter.Null));
             if (bPledge) CacheManager.ReadPledgeErrorCode(); else CacheManager.ReadEDISErrorCode();
             return ((Dictionary<string, string>)HttpRuntime.Cache[bPledge ? "PledgeErrorCodes" : "EDISErrorCodes"])[strCode];
+        }
+
+        /// <summary>The codes (first column) of a master that CacheManager filters by a parent code.</summary>
+        public string MasterCodes(string strMaster, string strCode)
+        {
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("MarketStatus.aspx", "", TextWriter.Null));
+            DataTable dt = strMaster == "City" ? CacheManager.GetCityMasterFromCache(strCode) : strMaster == "StateForCity" ? CacheManager.GetStateForCityFromCache(strCode)
+                : strMaster == "VTSState" ? CacheManager.GetStateMasterForVTSFromCache(strCode) : CacheManager.GetCityMasterForVTSFromCache(strCode);
+            List<string> lstCodes = new List<string>();
+            foreach (DataRow dr in dt.Rows) lstCodes.Add(Convert.ToString(dr[0]));
+            return string.Join(",", lstCodes);
         }
     }
 
@@ -190,6 +203,14 @@ namespace NetNet.Tests
             }
             Assert.Equal("Quantity exceeds the free balance", fixture.Runner.ErrorText(false, "EDIS003"));
             Assert.Equal("ISIN is not approved for pledge", fixture.Runner.ErrorText(true, "PLG003"));
+            Assert.Equal("Request expired, please authorise again", fixture.Runner.ErrorText(false, "EDIS006"));
+            Assert.Equal("Pledge request rejected by the depository, please try again", fixture.Runner.ErrorText(true, "PLG005"));
+
+            // the filtered masters load what is not cached yet; a code with no rows gives an empty table
+            Assert.Equal("BLR,OTH", fixture.Runner.MasterCodes("City", "KA"));
+            Assert.Equal("", fixture.Runner.MasterCodes("StateForCity", "NOSUCH"));
+            Assert.Equal("MH,OT", fixture.Runner.MasterCodes("VTSState", "IN"));
+            Assert.Equal("DXB,OTH", fixture.Runner.MasterCodes("VTSCity", "DU"));
         }
     }
 

@@ -14,6 +14,7 @@ using LORVETRO.MutualFundBL;
 using LORVETRO.UserBL;
 using System.Web.Caching;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 public class CacheManager
 {
@@ -86,9 +87,12 @@ public class CacheManager
     public static DataTable GetCityMasterFromCache(string strStateCode)
     {
         DataTable dtCity;
-        dtCity = (DataTable)HttpRuntime.Cache["CityMaster"];
+        dtCity = (DataTable)HttpRuntime.Cache["CityMaster"] ?? GetCityMasterFromCache();
         if(strStateCode!="-1")
-            dtCity = dtCity.AsEnumerable().Where(x => x.Field<string>("sStateMappingCode") == strStateCode || x.Field<string>("sStateMappingCode") == "OT").CopyToDataTable();
+        {
+            DataRow[] arrCity = dtCity.AsEnumerable().Where(x => x.Field<string>("sStateMappingCode") == strStateCode || x.Field<string>("sStateMappingCode") == "OT").ToArray();
+            dtCity = arrCity.Length > 0 ? arrCity.CopyToDataTable() : dtCity.Clone();
+        }
         return dtCity;
     }
     public static DataTable GetStateForCityFromCache(string strCityCode)
@@ -101,7 +105,8 @@ public class CacheManager
         }
 
         DataTable dtCity = (DataTable)HttpRuntime.Cache["CityMaster"];
-        dtCity = dtCity.AsEnumerable().Where(x => x.Field<string>("sCityCode") == strCityCode).CopyToDataTable();
+        DataRow[] arrCity = dtCity.AsEnumerable().Where(x => x.Field<string>("sCityCode") == strCityCode).ToArray();
+        dtCity = arrCity.Length > 0 ? arrCity.CopyToDataTable() : dtCity.Clone();
         return dtCity;
     }
 
@@ -230,7 +235,7 @@ public class CacheManager
         DataTable dtVendor = (DataTable)HttpContext.Current.Cache["MasterVendor"];
         if (LORVETRO.GenericBL.ConfigManager.SEONDLEVELAUTH_VENDOR_LIST.Trim().Length > 0)
         {
-            DataView dtVendorView = dtVendor.DefaultView;
+            DataView dtVendorView = new DataView(dtVendor);
             dtVendorView.RowFilter = "nVendorId in (" + LORVETRO.GenericBL.ConfigManager.SEONDLEVELAUTH_VENDOR_LIST + ")";
             dtVendor = dtVendorView.ToTable();
             if (LORVETRO.GenericBL.AdminConfigManager.WebAdmin_ECIPHER_Status == "ON")
@@ -311,17 +316,23 @@ public class CacheManager
 
     public static DataTable GetStateMasterForVTSFromCache(string strCountryCode)
     {
-        DataTable dtState = (DataTable)HttpRuntime.Cache["VTSStateMaster"];
+        DataTable dtState = (DataTable)HttpRuntime.Cache["VTSStateMaster"] ?? GetStateMasterForVTSFromCache();
         if (strCountryCode != "-1")
-            dtState = dtState.AsEnumerable().Where(x => x.Field<string>("sCountryMappingCode") == strCountryCode || x.Field<string>("sCountryMappingCode") == "OT").CopyToDataTable();
+        {
+            DataRow[] arrState = dtState.AsEnumerable().Where(x => x.Field<string>("sCountryMappingCode") == strCountryCode || x.Field<string>("sCountryMappingCode") == "OT").ToArray();
+            dtState = arrState.Length > 0 ? arrState.CopyToDataTable() : dtState.Clone();
+        }
         return dtState;
     }
 
     public static DataTable GetCityMasterForVTSFromCache(string strStateCode)
     {
-        DataTable dtCity = (DataTable)HttpRuntime.Cache["VTSCityMaster"];
+        DataTable dtCity = (DataTable)HttpRuntime.Cache["VTSCityMaster"] ?? GetCityMasterForVTSFromCache();
         if (strStateCode != "-1")
-            dtCity = dtCity.AsEnumerable().Where(x => x.Field<string>("sStateMappingCode") == strStateCode || x.Field<string>("sStateMappingCode") == "OT").CopyToDataTable();
+        {
+            DataRow[] arrCity = dtCity.AsEnumerable().Where(x => x.Field<string>("sStateMappingCode") == strStateCode || x.Field<string>("sStateMappingCode") == "OT").ToArray();
+            dtCity = arrCity.Length > 0 ? arrCity.CopyToDataTable() : dtCity.Clone();
+        }
         return dtCity;
     }
 
@@ -336,7 +347,7 @@ public class CacheManager
                 {
                     string strFile = HttpContext.Current.Server.MapPath("~/Files/eDISErrorCodes.json");
                     string strData = File.ReadAllText(strFile);
-                    string[] strArryTmp = strData.Split(',');
+                    string[] strArryTmp = Regex.Split(strData, @",(?=\s*\w+\s*:)");
                     Dictionary<string, string> dict = new Dictionary<string, string>();
                     for (int q = 0; q < strArryTmp.Length; q++)
                     {
@@ -375,7 +386,7 @@ public class CacheManager
                 {
                     string strFile = HttpContext.Current.Server.MapPath("~/Files/PledgeErrorCodes.json");
                     string strData = File.ReadAllText(strFile);
-                    string[] strArryTmp = strData.Split(',');
+                    string[] strArryTmp = Regex.Split(strData, @",(?=\s*\w+\s*:)");
                     Dictionary<string, string> dict = new Dictionary<string, string>();
 
                     for (int q = 0; q < strArryTmp.Length; q++)
