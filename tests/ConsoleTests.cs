@@ -179,6 +179,16 @@ namespace NetNet.Tests
             string strTablet = Open("MarketWatch.aspx", strOptions, null, "Mozilla/5.0 (iPad; CPU OS 17_0 like Mac OS X)");
             Assert.Contains("NIFTY 26DEC2024 24000.00  CE", strTablet);
             Assert.Contains("NIFTY 26DEC2024 24000.00  PE", strTablet);
+
+            // a grid configured with column 199 binds its rows (the column's cell stays empty)
+            DataTable dtScrips = new DataTable();
+            foreach (string strColumn in new[] { "MktSegId", "7", "ISIN", "AssetToken" }) dtScrips.Columns.Add(strColumn);
+            dtScrips.Rows.Add("1", "2885", "INE002A01018", "2885");
+            GridView gvGrid = new GridView { AutoGenerateColumns = false, DataSource = dtScrips };
+            gvGrid.Columns.Add(new TemplateField { ItemTemplate = new LORVETRO.DynamicGridViewURLTemplate(
+                new LORVETRO.ColumnAttributes { strColId = "199" }, DataControlRowType.DataRow, false, dtScrips, false) });
+            gvGrid.DataBind();
+            Assert.Equal("|1|2885|", gvGrid.Rows[0].ID);
         }
 
         [Fact]

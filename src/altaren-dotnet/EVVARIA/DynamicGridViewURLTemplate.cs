@@ -417,6 +417,7 @@ namespace LORVETRO
             }
             else if (objColAttr.strColId == Convert.ToString(199))
             {
+                row = (GridViewRow)((Control)sender).NamingContainer;
             }
             else
             {
