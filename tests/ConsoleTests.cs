@@ -240,6 +240,18 @@ namespace NetNet.Tests
             Assert.Equal("10.25", Utility.ConvertToRe("1025", true, 1, "100"));
             Assert.Equal("10150", Utility.ConvertToPs("101.50"));
             Assert.Equal("1015000", Utility.ConvertToPs("101.50", "0"));
+            Assert.Equal("1.2345", Utility.ConvertToRe("12345", 12, "10000"));     // currency segment 12 keeps its locator
+            Assert.Equal("46800", Utility.ConvertToSecondswithTime("01/01/1980 13:00:00"));
+        }
+
+        [Fact]
+        public void ConcurrentLogEntriesAreAllWritten()
+        {
+            string strTag = "T" + Guid.NewGuid().ToString("N");
+            System.Threading.Tasks.Parallel.For(0, 200, i => LORVETRO.LogWriter.WriteServiceLog("UtilityTests", "Log", strTag, "U" + i));
+            string strPath = ConfigManager.CONST_STR_LOG.Trim() + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
+            using (StreamReader sr = new StreamReader(new FileStream(strPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                Assert.Equal(200, Regex.Matches(sr.ReadToEnd(), strTag).Count);
         }
     }
 }

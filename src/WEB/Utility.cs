@@ -228,6 +228,9 @@ namespace LORVETRO.iNetNet
                         case 1024:
                         case 2048:
                         case 11:
+                        case 12:
+                        case 13:
+                        case 14:
                         case 7003:
                         case 7004:
                         case 7001:
@@ -558,7 +561,7 @@ namespace LORVETRO.iNetNet
         {
             string baselineDate = sBaselineDate;
 
-            string getDate = Convert.ToDateTime(date).ToString("MM/dd/yyyy hh:mm:ss");
+            string getDate = Convert.ToDateTime(date).ToString("MM/dd/yyyy HH:mm:ss");
 
             DateTime fromdate = DateTime.Parse(baselineDate);
             DateTime todate = DateTime.Parse(getDate);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Web;
 using LORVETRO.GenericBL;
 using iNetNetAUTH;
@@ -32,6 +33,7 @@ namespace LORVETRO
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void WriteLog(string pageName, string MethodName, string message)
         {
             try
@@ -51,6 +53,7 @@ namespace LORVETRO
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void WriteServiceLog(string pageName, string MethodName, string message,string UserID)
         {
             try
@@ -65,6 +68,7 @@ namespace LORVETRO
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void WriteLog(string pageName, string MethodName, string message, string strProduct)
         {
             try
