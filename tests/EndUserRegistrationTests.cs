@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Messaging;
+using System.Runtime.InteropServices;
 using System.Text;
 using Xunit;
 
@@ -44,6 +45,7 @@ namespace NetNet.Tests
             Assert.Equal(2080, BitConverter.ToInt16(arrMsg, 20));   // message length
             Assert.Equal(1, BitConverter.ToInt16(arrMsg, 26));      // upload type
             Assert.Equal(1, BitConverter.ToInt32(arrMsg, 28));      // message identifier
+            Assert.Equal(26, Marshal.SizeOf(typeof(LORVETRO.EndUserDetails.UserMSMQUpload).Assembly.GetType("LORVETRO.EndUserDetails.tagMessageHeader")));
             Assert.Equal("2|NEWUSER1|HO|Asha Kulkarni|Welcome1|4|4 Shivaji Park|Dadar|Mumbai|400028|9876543210|022-24440001|asha@example.com|A||",
                 Encoding.ASCII.GetString(arrMsg, 32, 2048).TrimEnd('\0'));
             // a suspended registration (status 2) goes as operation 1, status S

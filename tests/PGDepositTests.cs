@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Messaging;
 using System.Net;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.SessionState;
@@ -148,6 +149,8 @@ namespace NetNet.Tests
                 Assert.Equal(i + 1, BitConverter.ToInt32(b, 112));      // periodicities 1 and 2 of product 1
                 Assert.Equal(strTxn, System.Text.Encoding.ASCII.GetString(b, 120, 20).TrimEnd('\0'));
             }
+            // the message header fills the bytes between the client id and the dealer id
+            Assert.Equal(76 - 50, Marshal.SizeOf(typeof(LORVETRO.PG.OMSDepositStruct.PGDeposit).Assembly.GetType("LORVETRO.PG.OMSDepositStruct.tagMessageHeader")));
         }
 
         [Fact]

@@ -11,6 +11,7 @@ namespace LORVETRO.EndUserDetails
         [MarshalAs(UnmanagedType.U4)]
         public int TimeStamp;
 
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
         public char[] Filler1;
 
         [MarshalAs(UnmanagedType.I2)]
@@ -19,12 +20,13 @@ namespace LORVETRO.EndUserDetails
         [MarshalAs(UnmanagedType.I2)]
         public Int16 Filler2;
 
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 9)]
         public char[] Filler3;
 
         [MarshalAs(UnmanagedType.I2)]
         public Int16 MsgLength;
 
-        [MarshalAs(UnmanagedType.I8)]
-        public long Filler4;
+        [MarshalAs(UnmanagedType.I4)]
+        public int Filler4;
     }
 }

@@ -20,7 +20,7 @@ namespace LORVETRO.PG.OMSDepositStruct
         [MarshalAs(UnmanagedType.I2)]
         public Int16 shortErrorCode;
 
-        [MarshalAs(UnmanagedType.ByValArray)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
         public char[] cTimeStamp1;
 
         [MarshalAs(UnmanagedType.I2)]
@@ -30,7 +30,7 @@ namespace LORVETRO.PG.OMSDepositStruct
         public Int16 shortMarketSegmentId;
     }
 
-    internal enum PGMessageCode
+    internal enum PGMessageCode : short
     {
         PAYMENT_UPDATE=13000
     }    
