@@ -686,7 +686,7 @@ namespace LORVETRO.iNetNet
         public const string C_S_NSE_EQ_SHORT_DESC = "NSE EQ";
         public const string C_S_NSE_DERV_SHORT_DESC = "NSE DERV";
         public const string C_S_BSE_EQ_SHORT_DESC = "BSE EQ";
-        public const string C_S_BSE_DERV_SHORT_DESC = "NSE DERV";
+        public const string C_S_BSE_DERV_SHORT_DESC = "BSE DERV";
         public const string C_S_MCX_FUTURES_SHORT_DESC = "MCX FUT";
         public const string C_S_MCX_COMDTY_SHORT_DESC = "MCX COM";
         public const string C_S_NCDEX_FUTURES_SHORT_DESC = "NCDEX FUT";

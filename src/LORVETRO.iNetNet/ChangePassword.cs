@@ -51,6 +51,7 @@ namespace LORVETRO.iNetNet
             }
             catch (Exception ex)
             {
+                litMessage.Text = "Your password could not be changed.";
                 LogWriter.WriteLog("ChangePassword.aspx", "Page_Load", ex.ToString());
             }
         }

@@ -77,6 +77,11 @@ namespace LORVETRO.iNetNet
                 return dtScrips;
             }
             DataTable dtProfile = dbProfile.ExecuteTable("Exec stp_GetProfileScrips '" + strUserId + "'," + arrProfile[0]["nProfileId"], ref iRetVal, ref sMessage);
+            if (dtProfile == null)
+            {
+                LogWriter.WriteLog("MarketWatch.aspx", "GetProfileScrips", sMessage);
+                return dtScrips;
+            }
             GenericDBManipulation.DataFetcher dbOM = new GenericDBManipulation.DataFetcher(objUser.UserInfo.OMConString);
             foreach (DataRow drProfile in dtProfile.Rows)
             {

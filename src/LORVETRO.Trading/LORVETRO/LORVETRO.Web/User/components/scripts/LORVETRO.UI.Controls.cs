@@ -95,7 +95,7 @@ namespace LORVETRO
             }
             catch (Exception ex)
             {
-                return null;
+                throw new Exception("CreateTableCell", ex);
             }
         }
         # endregion
@@ -120,7 +120,7 @@ namespace LORVETRO
             }
             catch (Exception ex)
             {
-                return null;
+                throw new Exception("CreateTableRow", ex);
             }
         }
         # endregion
