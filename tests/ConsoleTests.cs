@@ -46,6 +46,15 @@ namespace NetNet.Tests
             foreach (DataRow dr in dt.Rows) lstCodes.Add(Convert.ToString(dr[0]));
             return string.Join(",", lstCodes);
         }
+
+        /// <summary>Logs the tag through LogWriter from many threads at once; the number of the log's entries with it.</summary>
+        public int LogEntries(string strTag, int intCount)
+        {
+            System.Threading.Tasks.Parallel.For(0, intCount, i => LORVETRO.LogWriter.WriteServiceLog("ConsoleTests", "Log", strTag, "U" + i));
+            string strPath = ConfigManager.CONST_STR_LOG.Trim() + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
+            using (StreamReader sr = new StreamReader(new FileStream(strPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return Regex.Matches(sr.ReadToEnd(), strTag).Count;
+        }
     }
 
     public class ConsoleHostFixture
@@ -151,6 +160,12 @@ namespace NetNet.Tests
         }
 
         [Fact]
+        public void LogEntriesOfConcurrentRequestsAreAllWritten()
+        {
+            Assert.Equal(200, fixture.Runner.LogEntries("T" + Guid.NewGuid().ToString("N"), 200));
+        }
+
+        [Fact]
         public void MarketWatchRendersBuySellActionsOnDesktopLinksOnMobileAndAMenuOnTablet()
         {
             string strDesktop = Open("MarketWatch.aspx");
@@ -242,16 +257,6 @@ namespace NetNet.Tests
             Assert.Equal("1015000", Utility.ConvertToPs("101.50", "0"));
             Assert.Equal("1.2345", Utility.ConvertToRe("12345", 12, "10000"));     // currency segment 12 keeps its locator
             Assert.Equal("46800", Utility.ConvertToSecondswithTime("01/01/1980 13:00:00"));
-        }
-
-        [Fact]
-        public void ConcurrentLogEntriesAreAllWritten()
-        {
-            string strTag = "T" + Guid.NewGuid().ToString("N");
-            System.Threading.Tasks.Parallel.For(0, 200, i => LORVETRO.LogWriter.WriteServiceLog("UtilityTests", "Log", strTag, "U" + i));
-            string strPath = ConfigManager.CONST_STR_LOG.Trim() + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
-            using (StreamReader sr = new StreamReader(new FileStream(strPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                Assert.Equal(200, Regex.Matches(sr.ReadToEnd(), strTag).Count);
         }
     }
 }
