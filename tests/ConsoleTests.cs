@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Messaging;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
+using System.Web.UI.WebControls;
 using LORVETRO.GenericBL;
 using LORVETRO.iNetNet;
 using Xunit;
@@ -32,6 +34,26 @@ namespace NetNet.Tests
             HttpContext.Current = new HttpContext(new SimpleWorkerRequest("MarketStatus.aspx", "", TextWriter.Null));
             if (bPledge) CacheManager.ReadPledgeErrorCode(); else CacheManager.ReadEDISErrorCode();
             return ((Dictionary<string, string>)HttpRuntime.Cache[bPledge ? "PledgeErrorCodes" : "EDISErrorCodes"])[strCode];
+        }
+
+        /// <summary>The codes (first column) of a master that CacheManager filters by a parent code.</summary>
+        public string MasterCodes(string strMaster, string strCode)
+        {
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("MarketStatus.aspx", "", TextWriter.Null));
+            DataTable dt = strMaster == "City" ? CacheManager.GetCityMasterFromCache(strCode) : strMaster == "StateForCity" ? CacheManager.GetStateForCityFromCache(strCode)
+                : strMaster == "VTSState" ? CacheManager.GetStateMasterForVTSFromCache(strCode) : CacheManager.GetCityMasterForVTSFromCache(strCode);
+            List<string> lstCodes = new List<string>();
+            foreach (DataRow dr in dt.Rows) lstCodes.Add(Convert.ToString(dr[0]));
+            return string.Join(",", lstCodes);
+        }
+
+        /// <summary>Logs the tag through LogWriter from many threads at once; the number of the log's entries with it.</summary>
+        public int LogEntries(string strTag, int intCount)
+        {
+            System.Threading.Tasks.Parallel.For(0, intCount, i => LORVETRO.LogWriter.WriteServiceLog("ConsoleTests", "Log", strTag, "U" + i));
+            string strPath = ConfigManager.CONST_STR_LOG.Trim() + "\\" + DateTime.Now.ToString("yyyyMMdd") + ".txt";
+            using (StreamReader sr = new StreamReader(new FileStream(strPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                return Regex.Matches(sr.ReadToEnd(), strTag).Count;
         }
     }
 
@@ -138,6 +160,12 @@ namespace NetNet.Tests
         }
 
         [Fact]
+        public void LogEntriesOfConcurrentRequestsAreAllWritten()
+        {
+            Assert.Equal(200, fixture.Runner.LogEntries("T" + Guid.NewGuid().ToString("N"), 200));
+        }
+
+        [Fact]
         public void MarketWatchRendersBuySellActionsOnDesktopLinksOnMobileAndAMenuOnTablet()
         {
             string strDesktop = Open("MarketWatch.aspx");
@@ -166,6 +194,16 @@ namespace NetNet.Tests
             string strTablet = Open("MarketWatch.aspx", strOptions, null, "Mozilla/5.0 (iPad; CPU OS 17_0 like Mac OS X)");
             Assert.Contains("NIFTY 26DEC2024 24000.00  CE", strTablet);
             Assert.Contains("NIFTY 26DEC2024 24000.00  PE", strTablet);
+
+            // a grid configured with column 199 binds its rows (the column's cell stays empty)
+            DataTable dtScrips = new DataTable();
+            foreach (string strColumn in new[] { "MktSegId", "7", "ISIN", "AssetToken" }) dtScrips.Columns.Add(strColumn);
+            dtScrips.Rows.Add("1", "2885", "INE002A01018", "2885");
+            GridView gvGrid = new GridView { AutoGenerateColumns = false, DataSource = dtScrips };
+            gvGrid.Columns.Add(new TemplateField { ItemTemplate = new LORVETRO.DynamicGridViewURLTemplate(
+                new LORVETRO.ColumnAttributes { strColId = "199" }, DataControlRowType.DataRow, false, dtScrips, false) });
+            gvGrid.DataBind();
+            Assert.Equal("|1|2885|", gvGrid.Rows[0].ID);
         }
 
         [Fact]
@@ -190,6 +228,14 @@ namespace NetNet.Tests
             }
             Assert.Equal("Quantity exceeds the free balance", fixture.Runner.ErrorText(false, "EDIS003"));
             Assert.Equal("ISIN is not approved for pledge", fixture.Runner.ErrorText(true, "PLG003"));
+            Assert.Equal("Request expired, please authorise again", fixture.Runner.ErrorText(false, "EDIS006"));
+            Assert.Equal("Pledge request rejected by the depository, please try again", fixture.Runner.ErrorText(true, "PLG005"));
+
+            // the filtered masters load what is not cached yet; a code with no rows gives an empty table
+            Assert.Equal("BLR,OTH", fixture.Runner.MasterCodes("City", "KA"));
+            Assert.Equal("", fixture.Runner.MasterCodes("StateForCity", "NOSUCH"));
+            Assert.Equal("MH,OT", fixture.Runner.MasterCodes("VTSState", "IN"));
+            Assert.Equal("DXB,OTH", fixture.Runner.MasterCodes("VTSCity", "DU"));
         }
     }
 
@@ -209,6 +255,8 @@ namespace NetNet.Tests
             Assert.Equal("10.25", Utility.ConvertToRe("1025", true, 1, "100"));
             Assert.Equal("10150", Utility.ConvertToPs("101.50"));
             Assert.Equal("1015000", Utility.ConvertToPs("101.50", "0"));
+            Assert.Equal("1.2345", Utility.ConvertToRe("12345", 12, "10000"));     // currency segment 12 keeps its locator
+            Assert.Equal("46800", Utility.ConvertToSecondswithTime("01/01/1980 13:00:00"));
         }
     }
 }
