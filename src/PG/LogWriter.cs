@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 namespace LORVETRO.PG
 {
     using System.IO;
@@ -28,6 +29,7 @@ namespace LORVETRO.PG
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void WriteLog(string pageName, string MethodName, string message)
         {
             try
@@ -43,6 +45,7 @@ namespace LORVETRO.PG
             }
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void WriteLog(string pageName, string MethodName, string message, string strProduct)
         {
             try
@@ -73,11 +76,14 @@ namespace LORVETRO.PG
         {
             try
             {
+                lock (typeof(LogWriter))
+                {
                 sw = new StreamWriter(strLogPath + DateTime.Now.Year.ToString("0000") + DateTime.Now.Month.ToString("00") + DateTime.Now.Day.ToString("00") + ".txt", true);
                 sw.WriteLine(DateTime.Now.Hour.ToString("00") + ":" + DateTime.Now.Minute.ToString("00") + ":" +
                     DateTime.Now.Second.ToString("00") + " : " + strpMessage);
                 sw.WriteLine(new string('*', 20));
                 sw.Close();
+                }
             }
             catch
             {
