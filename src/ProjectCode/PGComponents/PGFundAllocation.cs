@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Threading;
@@ -511,7 +512,8 @@ namespace PGRMS
                         objSQLTransOdin.Commit();
                         objSQLTransPG.Commit();
                         LORVETRO.PG.LogWriter.WriteLog("ProcessSendData.aspx", "Page_Load", "Step 12: Before sending data to OMS", "PG");
-                        SendDataToOMS(strManagerVersion);
+                        if (!SendDataToOMS(strManagerVersion))
+                            return strResult = "N";
                         LORVETRO.PG.LogWriter.WriteLog("ProcessSendData.aspx", "Page_Load", "Step 13: After sending data to OMS", "PG");
                     }
                     else
@@ -568,6 +570,7 @@ namespace PGRMS
                     LORVETRO.PG.LogWriter.WriteLog("clsPGFundAllocation.cs", "FundWithdrawal", ex.ToString());
                     objSQLTransOdin.Rollback();
                     objSQLTransPG.Rollback();
+                    return strResult = "N";
                 }
                 finally
                 {
@@ -649,6 +652,7 @@ namespace PGRMS
                 try
                 {
                     GenericDBManipulation.DataFetcher objDataFetcher = new GenericDBManipulation.DataFetcher(LORVETRO.GenericBL.GenericConfigManager.PG_CONN_STRING);
+                    List<clsPGFundAllocation> lstToOMS = new List<clsPGFundAllocation>();
 
                     strQuery = "Exec stp_GetMappedPeriodicity " + intProductId + " , '" + SqlText(strManagerVersion) + "'";
                     DataSet dsPeriodicity = objDataFetcher.ExecuteDataSet(strQuery, ref intRetVal, ref strErrMsg);
@@ -716,9 +720,10 @@ namespace PGRMS
                                 }
 
                                 //if FA OnHold Config is ON store the fund allocation request instead of sending it to OMS
+                                //(else it is sent once the request is committed)
                                 if (LORVETRO.GenericBL.ConfigManager.DISALLOW_WITHDRAWAL_FROM_ODIN == null || LORVETRO.GenericBL.ConfigManager.DISALLOW_WITHDRAWAL_FROM_ODIN == "OFF")
                                 {
-                                    SendDataToOMS(strManagerVersion);
+                                    lstToOMS.Add((clsPGFundAllocation)MemberwiseClone());
                                 }
                                 else
                                 {
@@ -741,6 +746,10 @@ namespace PGRMS
                             objSQLTransOdin.Commit();
 
                         objSQLTransPG.Commit();
+
+                        foreach (clsPGFundAllocation objAllocation in lstToOMS)
+                            if (!objAllocation.SendDataToOMS(strManagerVersion))
+                                return strResult = "N";
                     }
                     else
                     {
@@ -796,6 +805,7 @@ namespace PGRMS
                     LORVETRO.PG.LogWriter.WriteLog("clsPGFundAllocation.cs", "FundWithdrawal", ex.ToString());                
                     objSQLTransOdin.Rollback();
                     objSQLTransPG.Rollback();         
+                    return strResult = "N";
                 }
                 finally
                 {
