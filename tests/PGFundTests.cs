@@ -115,6 +115,8 @@ namespace NetNet.Tests
             Assert.Contains("has been sent to the bank", runner.Get("PG/ResultBOB.aspx", "TxnRefNo=" + strTxn + "&RequestType=3").Body);
             Assert.Equal("R", Str(Assert.Single(Read(@".\private$\pgbob")), 110, 10));
             Assert.Equal((decHeld - 1500).ToString("0.00", CultureInfo.InvariantCulture), pg.ValidateHoldReleaseTran("4=TOKEN-LIVE-1", "BOB", "1", 1, false, true).ResponseDictionary["nHeld"]);
+            runner.ClearCookies();          // without the client's session nothing is sent
+            Assert.DoesNotContain("has been sent to the bank", runner.Get("PG/ResultBOB.aspx", "TxnRefNo=" + strTxn + "&RequestType=3").Body);
         }
 
         [Fact]
@@ -127,6 +129,24 @@ namespace NetNet.Tests
             string strDeleted = runner.Send("PG/OTACDetails.aspx", strHandOff, null, "Action=Delete").Body;
             Assert.Contains("Deleted", strDeleted);
             Assert.DoesNotContain("OT77", strDeleted);
+        }
+
+        [Fact]
+        public void AllocationThatTheOMDatabaseRefusesLeavesNoMoveInPG()
+        {
+            // PG holds 100 rupees more in IPO (7) than OM: moving them to MF is refused by OM, and PG keeps its IPO balance
+            string strOM = new User("CLIENT1", "GRP1").UserInfo.OMConString, strPG = GenericConfigManager.PG_CONN_STRING;
+            Func<string, decimal> ipo = s => Convert.ToDecimal(Sql(s, "select coalesce(sum(nAmount), 0) from tblPGProductBalance where sClientId = 'CLIENT1' and sGroupId = 'GRP1' and nProductId = 7"));
+            decimal decPaise = ipo(strOM) + 10000;
+            Sql(strPG, "Exec stp_PGMoveFunds 1, 7, 'CLIENT1', " + decPaise.ToString(CultureInfo.InvariantCulture) + ", 'T65', 'FA', 'CLIENT1', 'GRP1'");
+            decimal decPG = ipo(strPG);
+            try
+            {
+                Assert.True(decPG >= decPaise);
+                Assert.False(new PGWCF().SubmitAllocationRequest("4=TOKEN-LIVE-1|7003=7|7004=8|91=" + (decPaise / 100).ToString(CultureInfo.InvariantCulture)).ResponseStatus);
+                Assert.Equal(decPG, ipo(strPG));
+            }
+            finally { Sql(strPG, "Exec stp_PGMoveFunds 7, 1, 'CLIENT1', " + decPaise.ToString(CultureInfo.InvariantCulture) + ", 'T65', 'FA', 'CLIENT1', 'GRP1'"); }
         }
 
         [Fact]

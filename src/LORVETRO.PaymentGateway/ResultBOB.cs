@@ -7,7 +7,8 @@ namespace LORVETRO.PaymentGateway
     /// <summary>
     /// ResultBOB.aspx?TxnRefNo&amp;RequestType, where DataSender sends a BOB eDrishti deposit: the recorded request of TxnRefNo goes to
     /// BOBPGRequest.SendDataToBOBAndUpdatedinDB as a hold (RequestType 2, also when none is given), release (3) or balance enquiry (1),
-    /// which updates its row and puts the bank's 120-byte message on the BOB queue (the page says when that failed).
+    /// which updates its row and puts the bank's 120-byte message on the BOB queue (the page says when that failed). Only the signed-in
+    /// client's own transaction is sent.
     /// </summary>
     public class ResultBOB : PGPage
     {
@@ -22,7 +23,9 @@ namespace LORVETRO.PaymentGateway
                 string strError = string.Empty;
                 DataTable dtRequest = new GenericDBManipulation.DataFetcher(GenericConfigManager.PG_CONN_STRING).ExecuteTable("Exec stp_GetBankRequestDetails '', '" +
                     strTxnRefNo.Replace("'", "''") + "', ''", ref iError, ref strError);
-                if (dtRequest == null || dtRequest.Rows.Count == 0)
+                if (PGUser == null)
+                    strMessage = "Session expired";
+                else if (dtRequest == null || dtRequest.Rows.Count == 0 || Convert.ToString(dtRequest.Rows[0]["sFromCustId"]) != PGUser.UserId)
                     strMessage = "Unknown transaction";
                 else
                 {

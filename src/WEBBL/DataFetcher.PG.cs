@@ -175,7 +175,17 @@ namespace WEBBL
                 PGRule(oResponse, strTxnRefNo, () =>
                 {
                     RunProcedure(GenericConfigManager.PG_CONN_STRING, "stp_PGMoveFunds", arrValues);
-                    RunProcedure(oSession.Template.OMConString, "stp_PGMoveFunds", arrValues);
+                    try
+                    {
+                        RunProcedure(oSession.Template.OMConString, "stp_PGMoveFunds", arrValues);
+                    }
+                    catch
+                    {
+                        // the OM database refused the move: the PG move is moved back, so that the two copies stay alike
+                        RunProcedure(GenericConfigManager.PG_CONN_STRING, "stp_PGMoveFunds", arrValues[1], arrValues[0], arrValues[2], arrValues[3], arrValues[4],
+                            arrValues[5], arrValues[6], arrValues[7]);
+                        throw;
+                    }
                 });
             });
         }
