@@ -144,6 +144,7 @@ namespace LORVETRO.PG.OMSDepositStruct
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }

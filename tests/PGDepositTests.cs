@@ -162,6 +162,16 @@ namespace NetNet.Tests
         }
 
         [Fact]
+        public void DepositMessageThatCannotBeWrittenIsReported()
+        {
+            // 13001 is no deposit message: nothing can go on the queue, and the caller hears of it
+            var deposit = new LORVETRO.PG.OMSDepositStruct.PGDeposit(C_S_QUEUE, 13001);
+            deposit.Add(new LORVETRO.PG.OMSDepositStruct.tagDepositStruct { DealerId = "CLIENT1", GroupId = "GRP1", ManagerId = "MGR1", Periodicity = 1,
+                TransactionId = "T1", RequestStatusFlag = "Y", ManagerVersion = "11.0.0.1", Reserved = "" });
+            Assert.ThrowsAny<Exception>(() => deposit.SendDataToOMS());
+        }
+
+        [Fact]
         public void UpiDepositIsCollectedServerToServerAndItsReturnCreditsTheLimit()
         {
             ReadQueue();
