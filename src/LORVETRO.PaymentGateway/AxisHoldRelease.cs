@@ -29,10 +29,10 @@ namespace LORVETRO.PaymentGateway
                     else
                     {
                         string strTxnRefNo = new BankRequest().GenTranactionRefNo().ToString();
-                        new AXISPGRequest().SendDataToAXISAndUpdatedinDB(C_S_BANK_ID, strTxnRefNo, PGUser.UserId, PGUser.GroupId, intRequestType, strAccountNo,
+                        bool bSent = new AXISPGRequest().SendDataToAXISAndUpdatedinDB(C_S_BANK_ID, strTxnRefNo, PGUser.UserId, PGUser.GroupId, intRequestType, strAccountNo,
                             Math.Max(dblAmount, 0), 0, false, intRequestType == 2 ? "H" : intRequestType == 3 ? "R" : string.Empty, PGUser.UserId,
                             string.IsNullOrEmpty(Request.Form["ProductId"]) ? "1" : Request.Form["ProductId"]);
-                        strMessage = "Request " + strTxnRefNo + " sent to the bank";
+                        strMessage = bSent ? "Request " + strTxnRefNo + " sent to the bank" : "The request could not be sent to the bank";
                     }
                 }
             }

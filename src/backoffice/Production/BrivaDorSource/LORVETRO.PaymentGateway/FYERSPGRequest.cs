@@ -63,7 +63,7 @@ namespace LORVETRO.PaymentGateway
             return result;
         }
 
-        public void SendDataToAXISAndUpdatedinDB(string strBankId, string strTxnRefNo, string strUserId, string strGroupId, int intRequestType, string strAccountNo, double dblBlockedAmt,
+        public bool SendDataToAXISAndUpdatedinDB(string strBankId, string strTxnRefNo, string strUserId, string strGroupId, int intRequestType, string strAccountNo, double dblBlockedAmt,
              double dblAvailBalance, bool bRespReceived, string strHoldReleaseFlag, string strEnteredBy, string strProductCode = "")
         {
             try
@@ -97,10 +97,12 @@ namespace LORVETRO.PaymentGateway
                 pAXISPGStruct.ProductCode = strProductCode;
 
                 qwSendData.WriteMessage(GenerateBytes(pAXISPGStruct));
+                return true;
             }
             catch (Exception Ex)
             {
                 LogWriter.WriteLog("AXISPGRequest.cs", "SendDataToAXISAndUpdatedinDB", Ex.ToString(), "PG");
+                return false;
             }
         }
     }
