@@ -591,7 +591,7 @@ namespace LORVETRO.PG.DataSender
                         string str = keyVal[1];
                         if (keyVal.Length > 2)
                         {
-                            str = keyVal[1] + "=" + keyVal[2];
+                            str = strArr[i].Substring(keyVal[0].Length + 1);
                         }
                         objNV.Add(keyVal[0], HttpUtility.UrlEncode(str, Encoding.Default));
                     }
