@@ -486,14 +486,15 @@ namespace LORVETRO.PG.SendRequest
         public long GenTranactionRefNo()
         {
 
+            System.DateTime dtNow = System.DateTime.Now;
             string[] strArr = new string[7];
-            strArr[0] = System.DateTime.Now.Year.ToString();
-            strArr[1] = System.DateTime.Now.Month.ToString();
-            strArr[2] = System.DateTime.Now.Day.ToString();
-            strArr[3] = System.DateTime.Now.Hour.ToString();
-            strArr[4] = System.DateTime.Now.Minute.ToString();
-            strArr[5] = System.DateTime.Now.Second.ToString();
-            strArr[6] = (++strTranactionRefKey).ToString();
+            strArr[0] = dtNow.Year.ToString();
+            strArr[1] = dtNow.Month.ToString("00");
+            strArr[2] = dtNow.Day.ToString("00");
+            strArr[3] = dtNow.Hour.ToString("00");
+            strArr[4] = dtNow.Minute.ToString("00");
+            strArr[5] = dtNow.Second.ToString("00");
+            strArr[6] = (System.Threading.Interlocked.Increment(ref strTranactionRefKey) % 100000).ToString();   // 19 digits at most
             return long.Parse(String.Concat(strArr));
         }
 
