@@ -742,6 +742,8 @@ namespace PGRMS
                                 }
                             }
                         }
+                        else
+                            return strResult = "N";     //the periodicities could not be read
                         if (bOdinUser)
                             objSQLTransOdin.Commit();
 
