@@ -621,12 +621,12 @@ namespace NetNetSL.Web
                 IEnumerable<RSSItem> query = from p in feed.Items
                                              select new RSSItem
                                              {
-                                                 Title = p.Title.Text,
-                                                 Summary = p.Summary.Text.Trim(),
+                                                 Title = p.Title != null ? p.Title.Text : null,
+                                                 Summary = p.Summary != null ? p.Summary.Text.Trim() : null,
                                                  Permalink = p.Links.FirstOrDefault() != null ? p.Links.FirstOrDefault().GetAbsoluteUri() : null,
                                                  PublishDate = p.PublishDate,
-                                                 Author = p.Authors.Count > 0 ? p.Authors[0].Name.ToString() : null,
-                                                 AuthorEmail = p.Authors.Count > 0 ? p.Authors[0].Email.ToString() : null,
+                                                 Author = p.Authors.Count > 0 ? p.Authors[0].Name : null,
+                                                 AuthorEmail = p.Authors.Count > 0 ? p.Authors[0].Email : null,
                                                  CategoryName = p.Categories.Count > 0 ? p.Categories[0].Name.ToString() : null,
                                                  Id = p.Id != null ? p.Id : null,
                                                  LastUpdatedTime = p.LastUpdatedTime,

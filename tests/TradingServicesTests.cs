@@ -98,33 +98,53 @@ namespace NetNet.Tests
             Assert.Contains(">RELIANCE-EQ<", response.Body);
         }
 
-        [Fact]
-        public void FeedItemsAreReadFromTheRssFeed()
+        /// <summary>A listener on the prefix that answers its first request with the feed.</summary>
+        private static System.Net.HttpListener ServeFeed(string strPrefix, string strFeed)
         {
             var listener = new System.Net.HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:8097/");
+            listener.Prefixes.Add(strPrefix);
             listener.Start();
             listener.BeginGetContext(ar =>
             {
                 var context = listener.EndGetContext(ar);
-                byte[] arrFeed = System.Text.Encoding.UTF8.GetBytes("<rss version=\"2.0\"><channel><title>Market news</title><link>http://127.0.0.1/</link>" +
-                    "<description>News</description><item><title>Sensex closes higher</title><description> Gains in banks </description>" +
-                    "<link>http://127.0.0.1/n/1</link><category>Markets</category></item></channel></rss>");
+                byte[] arrFeed = System.Text.Encoding.UTF8.GetBytes(strFeed);
                 context.Response.ContentType = "application/rss+xml";
                 context.Response.OutputStream.Write(arrFeed, 0, arrFeed.Length);
                 context.Response.Close();
             }, null);
+            return listener;
+        }
+
+        [Fact]
+        public void FeedItemsAreReadFromTheRssFeed()
+        {
+            var listener = ServeFeed("http://127.0.0.1:8097/", "<rss version=\"2.0\"><channel><title>Market news</title><link>http://127.0.0.1/</link>" +
+                "<description>News</description><item><title>Sensex closes higher</title><description> Gains in banks </description>" +
+                "<link>http://127.0.0.1/n/1</link><category>Markets</category><author>desk@lorvetro.example</author></item>" +
+                "<item><title>Rupee steady</title></item></channel></rss>");
+            // an Atom entry with no summary, by an author with no email
+            var atom = ServeFeed("http://127.0.0.1:8098/", "<feed xmlns=\"http://www.w3.org/2005/Atom\"><title>Desk</title><id>urn:desk</id>" +
+                "<updated>2024-12-02T09:15:00Z</updated><entry><title>Nifty flat</title><id>urn:desk:1</id><updated>2024-12-02T09:15:00Z</updated>" +
+                "<author><name>Desk</name></author></entry></feed>");
             try
             {
                 var items = new System.Collections.Generic.List<RSSItem>(new NetNetWCF().GetFeed("http://127.0.0.1:8097/feed.xml"));
-                Assert.Single(items);
+                Assert.Equal(2, items.Count);
                 Assert.Equal("Sensex closes higher", items[0].Title);
                 Assert.Equal("Gains in banks", items[0].Summary);
                 Assert.Equal("Markets", items[0].CategoryName);
+                Assert.Equal("desk@lorvetro.example", items[0].AuthorEmail);
+                Assert.Equal("Rupee steady", items[1].Title);
+                Assert.Null(items[1].Summary);
+
+                var entries = new System.Collections.Generic.List<RSSItem>(new NetNetWCF().GetFeed("http://127.0.0.1:8098/atom.xml"));
+                Assert.Equal("Desk", Assert.Single(entries).Author);
+                Assert.Null(entries[0].AuthorEmail);
             }
             finally
             {
                 listener.Close();
+                atom.Close();
             }
         }
     }
