@@ -141,5 +141,22 @@ namespace NetNet.Tests
             Assert.True(pg.CancelWithdrawalRequest("4=TOKEN-LIVE-1|7005=" + request.ResponseString).ResponseStatus);
             Assert.False(pg.CancelWithdrawalRequest("4=TOKEN-LIVE-1|7005=" + request.ResponseString).ResponseStatus);   // no longer pending
         }
+
+        [Fact]
+        public void EncryptedFileOfTheSiteIsReadThroughPGWCF()
+        {
+            string strFile = Path.Combine(TestSettings.WebFolder, "Files", "PGTerms.txt");
+            File.WriteAllText(strFile, GenericMethods.AESEncodeDecode("Deposits are credited the same day", 'E', LORVETRO.iNetNet.Constants.C_S_KEY_FV));
+            try
+            {
+                var response = runner.PostSoap("PGWCF.svc", "\"urn:PGWCF/ReadEncryptedFile\"", "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body>" +
+                    "<ReadEncryptedFile><strFilePath>Files/PGTerms.txt</strFilePath></ReadEncryptedFile></s:Body></s:Envelope>");
+                Assert.Contains(">Deposits are credited the same day<", response.Body);
+            }
+            finally
+            {
+                File.Delete(strFile);
+            }
+        }
     }
 }

@@ -30,9 +30,11 @@ namespace NetNetSL.Web
         {
             WebGenericResponse oResponse = new WebGenericResponse();
 
-            if (File.Exists(HttpContext.Current.Server.MapPath(strFilePath)))
+            // a file of the site: its path kept inside the application's folder
+            string strRoot = Path.GetFullPath(HttpRuntime.AppDomainAppPath).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            string strPath = Path.GetFullPath(Path.Combine(strRoot, strFilePath.TrimStart('~', '/', '\\')));
+            if (strPath.StartsWith(strRoot, System.StringComparison.Ordinal) && File.Exists(strPath))
             {
-                string strPath = HttpContext.Current.Server.MapPath(strFilePath);
                 oResponse = DataFetcher.ReadEncryptedFile(strPath);
             }
             return CommonMethods.ProcessResponseForSL(oResponse, false);
