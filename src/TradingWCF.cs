@@ -609,14 +609,23 @@ namespace NetNetSL.Web
             try
             {
                 Uri feedUri;
-                if (!IsPublicWebUri(uri, out feedUri))
+                IPAddress feedAddress;
+                if (!IsPublicWebUri(uri, out feedUri, out feedAddress))
                 {
                     return null;
                 }
+                //ask the address that was checked, for the feed's host, and follow no redirect elsewhere
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new UriBuilder(feedUri) { Host = feedAddress.ToString() }.Uri);
+                request.Host = feedUri.Authority;
+                request.AllowAutoRedirect = false;
+                SyndicationFeed feed;
                 //create the readeer object
-                XmlReader reader = XmlReader.Create(feedUri.AbsoluteUri);
-                //read rss feed
-                SyndicationFeed feed = SyndicationFeed.Load(reader);
+                using (WebResponse response = request.GetResponse())
+                using (XmlReader reader = XmlReader.Create(response.GetResponseStream()))
+                {
+                    //read rss feed
+                    feed = SyndicationFeed.Load(reader);
+                }
                 //put feed items to a generic collection
                 IEnumerable<RSSItem> query = from p in feed.Items
                                              select new RSSItem
@@ -979,8 +988,9 @@ namespace NetNetSL.Web
             return WEBBL.CommonMethods.ProcessResponseForHTML5(oWebGenericResponse);
         }
 
-        private static bool IsPublicWebUri(string uri, out Uri feedUri)
+        private static bool IsPublicWebUri(string uri, out Uri feedUri, out IPAddress feedAddress)
         {
+            feedAddress = null;
             if (!Uri.TryCreate(uri, UriKind.Absolute, out feedUri) ||
                 (feedUri.Scheme != Uri.UriSchemeHttp && feedUri.Scheme != Uri.UriSchemeHttps))
             {
@@ -991,6 +1001,7 @@ namespace NetNetSL.Web
             {
                 return false;
             }
+            feedAddress = addresses[0];
             foreach (IPAddress entry in addresses)
             {
                 IPAddress address = entry.IsIPv4MappedToIPv6 ? entry.MapToIPv4() : entry;
