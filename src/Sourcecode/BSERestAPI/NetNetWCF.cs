@@ -244,9 +244,17 @@ namespace NetNetSL.Web
         {
             try
             {
-                XmlReader reader = XmlReader.Create(uri);
-
-                SyndicationFeed feed = SyndicationFeed.Load(reader);
+                Uri feedUri;
+                if (!Uri.TryCreate(uri, UriKind.Absolute, out feedUri) ||
+                    (feedUri.Scheme != Uri.UriSchemeHttp && feedUri.Scheme != Uri.UriSchemeHttps))
+                {
+                    return null;
+                }
+                SyndicationFeed feed;
+                using (XmlReader reader = XmlReader.Create(feedUri.AbsoluteUri))
+                {
+                    feed = SyndicationFeed.Load(reader);
+                }
 
                 IEnumerable<RSSItem> items = feed.Items.Select(p => new RSSItem
                 {
@@ -265,6 +273,7 @@ namespace NetNetSL.Web
             }
             catch (Exception ex)
             {
+                LORVETRO.GenericBL.ErrorLog.WriteLog("NetNetWCF.cs", "GetFeed", true, ex);
                 return null;
             }
         }
