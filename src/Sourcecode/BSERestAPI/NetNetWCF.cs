@@ -244,18 +244,26 @@ namespace NetNetSL.Web
         {
             try
             {
-                XmlReader reader = XmlReader.Create(uri);
-
-                SyndicationFeed feed = SyndicationFeed.Load(reader);
+                Uri feedUri;
+                if (!Uri.TryCreate(uri, UriKind.Absolute, out feedUri) ||
+                    (feedUri.Scheme != Uri.UriSchemeHttp && feedUri.Scheme != Uri.UriSchemeHttps))
+                {
+                    return null;
+                }
+                SyndicationFeed feed;
+                using (XmlReader reader = XmlReader.Create(feedUri.AbsoluteUri))
+                {
+                    feed = SyndicationFeed.Load(reader);
+                }
 
                 IEnumerable<RSSItem> items = feed.Items.Select(p => new RSSItem
                 {
-                    Title = p.Title.Text,
-                    Summary = p.Summary.Text.Trim(),
+                    Title = p.Title != null ? p.Title.Text : null,
+                    Summary = p.Summary != null ? p.Summary.Text.Trim() : null,
                     Permalink = p.Links.FirstOrDefault() != null ? p.Links.FirstOrDefault().GetAbsoluteUri() : null,
                     PublishDate = p.PublishDate,
-                    Author = p.Authors.Count > 0 ? p.Authors[0].Name.ToString() : null,
-                    AuthorEmail = p.Authors.Count > 0 ? p.Authors[0].Email.ToString() : null,
+                    Author = p.Authors.Count > 0 ? p.Authors[0].Name : null,
+                    AuthorEmail = p.Authors.Count > 0 ? p.Authors[0].Email : null,
                     CategoryName = p.Categories.Count > 0 ? p.Categories[0].Name.ToString() : null,
                     Id = p.Id != null ? p.Id : null,
                     LastUpdatedTime = p.LastUpdatedTime,
@@ -265,6 +273,7 @@ namespace NetNetSL.Web
             }
             catch (Exception ex)
             {
+                LORVETRO.GenericBL.ErrorLog.WriteLog("NetNetWCF.cs", "GetFeed", true, ex);
                 return null;
             }
         }
