@@ -40,6 +40,21 @@ namespace NetNet.Tests
         }
 
         [Fact]
+        public void HandOffWhoseSignInSessionHasEndedSignsNoOneOn()
+        {
+            string strEnded = C_S_HANDOFF.Replace("WA-SESSION-CLIENT1", "WA-SESSION-ENDED");
+            foreach (string strPage in new[] { "PG/Home.aspx", "IPO/Home.aspx", "MF/Home.aspx", "DP/Home.aspx" })
+                Assert.Contains("Your session has expired", NewSession(strPage, strEnded).Body);
+            // a DP session of CLIENT1 stays his when a link names another user with an ended session
+            int iErr = 0; string strErr = "";
+            TestSettings.LoadStartupParams();
+            new GenericDBManipulation.DataFetcher(LORVETRO.GenericBL.GenericConfigManager.DPGATEWAY_CONN_STRING).ExecuteQuery("replace into tblDPHoldingView " +
+                "(sUserId, sGroupId, sDPBankId, sISIN, nFreeQty) values ('CLIENT1', 'GRP1', 'PNB', 'INE000Y00000', 1)", ref iErr, ref strErr);
+            Assert.Contains("INE000Y00000", NewSession("DP/SendDataDP.aspx", C_S_HANDOFF).Body);
+            Assert.Contains("INE000Y00000", runner.Get("DP/SendDataDP.aspx", strEnded.Replace("CLIENT1", "CLIENT2").Replace("GRP1", "GRP2")).Body);
+        }
+
+        [Fact]
         public void EncryptedHandOffReachesThePageDecrypted()
         {
             var col = new NameValueCollection();
@@ -86,7 +101,7 @@ namespace NetNet.Tests
         }
 
         /// <summary>A zlib stream (header, deflate data, no checksum read) in Base64, as the DIET terminal sends it.</summary>
-        private static string Zlib(string strText)
+        internal static string Zlib(string strText)
         {
             MemoryStream ms = new MemoryStream();
             ms.WriteByte(0x78); ms.WriteByte(0x9C);

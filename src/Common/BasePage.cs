@@ -155,6 +155,12 @@ namespace LORVETRO.PaymentGateway
                     string strDealerCode = GetQueryStringValues(arrEncryptedKeysAndValues, "DealerCode");
                     strGroupCode = GetQueryStringValues(arrEncryptedKeysAndValues, "GroupCode");
                     strManagerId = GetQueryStringValues(arrEncryptedKeysAndValues, "ManagerId");
+                    // a plain query string names its user with that user's WEBADMIN session (Key), as the site's hand-off does
+                    if (arrEncryptedKeysAndValues == null && strUserId != string.Empty
+                        && !new iNetNetAUTH.ClsNetNetUtility(GenericConfigManager.WEBADMIN_CONN_STRING).IsValidWebAdminSession(strUserId, strSessionId))
+                    {
+                        return;
+                    }
                 }
                 else
                 {

@@ -26,7 +26,7 @@ namespace LORVETRO.PMS
                         bool bSession = CommonMethods.CheckSession();
                         if (!bSession)
                         {
-                            Response.Redirect("~/SessionExpiryWebAdmin.aspx", false);
+                            Response.Redirect("~/SessionExpiryWebAdmin.aspx");
                         }
                     }
                 }
@@ -41,6 +41,9 @@ namespace LORVETRO.PMS
 
                     this.MasterPageFile = "PMSMaster.master";
                 }
+            }
+            catch (System.Threading.ThreadAbortException)
+            {
             }
             catch (Exception ex)
             {

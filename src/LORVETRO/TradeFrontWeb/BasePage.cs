@@ -64,7 +64,7 @@ namespace LORVETRO.MutualFund
 
                     if (!LORVETRO.iNetNet.CommonMethods.CheckSession())
                     {
-                        Response.Redirect("~/SessionExpiryWebAdmin.aspx", false);
+                        Response.Redirect("~/SessionExpiryWebAdmin.aspx");
                         return;
                     }
                 }
@@ -82,6 +82,12 @@ namespace LORVETRO.MutualFund
                         Session["MODE"] = "Streaming";
                     }
 
+                    // a new session takes its user from a hand-off that names him with his WEBADMIN session (Key)
+                    if (Session["UserID"] == null && !new iNetNetAUTH.ClsNetNetUtility(GenericConfigManager.WEBADMIN_CONN_STRING)
+                        .IsValidWebAdminSession(Convert.ToString(Request.QueryString["UserID"]), Convert.ToString(Request.QueryString["Key"])))
+                    {
+                        return;
+                    }
                     string struserId = ""; string strgroupId = ""; string strDealerCode = ""; string strGroupCode = ""; string struserCode = "";
                     string strpgprdctId = "";
                     if (Session["UserID"] == null)
@@ -142,6 +148,9 @@ namespace LORVETRO.MutualFund
 
                     }
                 }
+            }
+            catch (ThreadAbortException)
+            {
             }
             catch (Exception ex)
             {               
@@ -285,7 +294,7 @@ namespace LORVETRO.MutualFund
         {
             try
             {
-                ScriptManager.RegisterClientScriptBlock(statusPage, statusType, "Error", "showCustomizedModalPopup('NetNetAdmin', '" + strErrorMessage + "', window, false)", true);
+                ScriptManager.RegisterClientScriptBlock(statusPage, statusType, "Error", "showCustomizedModalPopup('NetNetAdmin', '" + HttpUtility.JavaScriptStringEncode(strErrorMessage) + "', window, false)", true);
             }
             catch (Exception ex)
             {

@@ -32,6 +32,12 @@ namespace LORVETRO.IPO
                 string product = "";
                 if (Request.QueryString["Param"] == null)
                 {
+                    // a new session takes its user from a hand-off that names him with his WEBADMIN session (Key)
+                    if (Session["UserID"] == null && !new iNetNetAUTH.ClsNetNetUtility(GenericConfigManager.WEBADMIN_CONN_STRING)
+                        .IsValidWebAdminSession(Convert.ToString(Request.QueryString["UserID"]), Convert.ToString(Request.QueryString["Key"])))
+                    {
+                        return;
+                    }
                     if (Session["UserID"] == null)
                     {
                         Session["UserID"] = Convert.ToString(Request.QueryString["UserID"]);
@@ -98,7 +104,7 @@ namespace LORVETRO.IPO
 
                     Session["UserID"] = dealerId;
                     Session["GroupId"] = groupId;
-                    Session["UserCode"] = dealerCode;
+                    Session["UserCode"] = objUser.UserCode;
                     Session["Product"] = objUser.UserProduct;
                     product = objUser.UserProduct;
                     Session["SessionID"] = sessionID;
@@ -249,7 +255,7 @@ namespace LORVETRO.IPO
         {
             try
             {
-                System.Web.UI.ScriptManager.RegisterClientScriptBlock(statusPage, statusType, "Error", "showCustomizedModalPopup('NetNetAdmin', '" + strErrorMessage + "', window, false)", true);
+                System.Web.UI.ScriptManager.RegisterClientScriptBlock(statusPage, statusType, "Error", "showCustomizedModalPopup('NetNetAdmin', '" + System.Web.HttpUtility.JavaScriptStringEncode(strErrorMessage) + "', window, false)", true);
             }
             catch (Exception exc)
             {

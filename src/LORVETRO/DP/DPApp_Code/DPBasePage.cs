@@ -88,6 +88,12 @@ namespace LORVETRO.DP
                 if (Request.QueryString["param"] == null)
                 {
                     strUserId = Convert.ToString(Request.QueryString["UserID"]);
+                    // a hand-off that changes the session's user names him with his WEBADMIN session (Key)
+                    if ((Session["UserID"] == null || Request.QueryString["UserID"] != null && Convert.ToString(Session["UserID"]) != strUserId)
+                        && !new iNetNetAUTH.ClsNetNetUtility(LORVETRO.GenericBL.GenericConfigManager.WEBADMIN_CONN_STRING).IsValidWebAdminSession(strUserId, Convert.ToString(Request.QueryString["Key"])))
+                    {
+                        return;
+                    }
                 }
                 else
                 {
@@ -147,7 +153,7 @@ namespace LORVETRO.DP
                         Session["UserCode"] = strUserCode;
                         strProduct = objLoginInfo.UserProduct;
                         Session["Product"] = strProduct;
-                        Session["SessionID"] = strQueryString;
+                        Session["SessionID"] = strEncryptedQueryString;
                         strUserCode = objLoginInfo.UserCode;
                         Session["DealerCode"] = strUserCode;
                         strGroupCode = objLoginInfo.GroupCode;
@@ -218,7 +224,7 @@ namespace LORVETRO.DP
                         Session["UserCode"] = strUserCode;
                         strProduct = objLoginInfo.UserProduct;
                         Session["Product"] = strProduct;
-                        Session["SessionID"] = strQueryString;
+                        Session["SessionID"] = strEncryptedQueryString;
                         strUserCode = objLoginInfo.UserCode;
                         Session["DealerCode"] = strUserCode;
                         strGroupCode = objLoginInfo.GroupCode;
