@@ -61,7 +61,12 @@ namespace NetNet.Tests
         private readonly ConsoleHostFixture fixture;
         private readonly iNetNetAUTH.UserInfo objUserInfo = new iNetNetAUTH.UserInfo().GetUserDetails("CLIENT14", "GRP1");
 
-        public ConsolePageTests(ConsoleHostFixture fixture) { this.fixture = fixture; }
+        public ConsolePageTests(ConsoleHostFixture fixture)
+        {
+            this.fixture = fixture;
+            // the hand-off's Key is CLIENT14's sign-in session, which the logout test ends
+            Sql(GenericConfigManager.WEBADMIN_CONN_STRING, "UPDATE tbl_UserMaster SET sSessionId = 'WA-SESSION-CLIENT14' WHERE sUserId = 'CLIENT14'");
+        }
 
         /// <summary>A new browser session opening the page (a POST when strForm is given).</summary>
         private string Open(string strPage, string strQuery = C_S_HANDOFF, string strForm = null, string strUserAgent = null)
@@ -92,6 +97,13 @@ namespace NetNet.Tests
             Assert.Equal("Open", fnStatus(16));     // MCX is always shown open
             Assert.Equal("-", fnStatus(256));       // no rows
             Assert.Contains("NIFTY 50|22450.35|150.25|0.67~NIFTY BANK|48120.00|0.00|0.00~SENSEX|73890.60|-119.65|-0.16", strBody);
+        }
+
+        [Fact]
+        public void HandOffOrDietParamOfAnEndedSessionSignsNoOneOn()
+        {
+            Assert.Contains("Your session has expired", Open("MarketStatus.aspx", C_S_HANDOFF.Replace("WA-SESSION-CLIENT14", "WA-SESSION-ENDED")));
+            Assert.Contains("Your session has expired", Open("MarketStatus.aspx", "param=" + Uri.EscapeDataString(UserSessionTests.Zlib("WA-SESSION-ENDED\0\0"))));
         }
 
         [Fact]
@@ -171,10 +183,11 @@ namespace NetNet.Tests
         [Fact]
         public void ManagersSeeTheirMappedUsersOthersTheUserListCachedOnce()
         {
-            string strManager = Open("MappedUsers.aspx", "UserID=MANAGER1&GroupId=GRP1&Product=NETNETSL");
+            string strManager = Open("MappedUsers.aspx", "UserID=MANAGER1&GroupId=GRP1&Product=NETNETSL&Key=WA-SESSION-MANAGER1");
             Assert.Contains("CLIENT14|GRP1|C014|1", strManager);
             Assert.DoesNotContain("CLIENT2|", strManager);
-            string strGroupAdmin = Open("MappedUsers.aspx", "UserID=GADMIN1&GroupId=GRP2&Product=NETNETSL");
+            Sql(GenericConfigManager.WEBADMIN_CONN_STRING, "UPDATE tbl_UserMaster SET sSessionId = 'WA-SESSION-GADMIN1' WHERE sUserId = 'GADMIN1'");
+            string strGroupAdmin = Open("MappedUsers.aspx", "UserID=GADMIN1&GroupId=GRP2&Product=NETNETSL&Key=WA-SESSION-GADMIN1");
             Assert.Contains("CLIENT2|GRP2|C002|1", strGroupAdmin);
             Assert.DoesNotContain("CLIENT14|", strGroupAdmin);
 

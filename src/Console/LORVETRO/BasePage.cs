@@ -550,17 +550,19 @@ namespace LORVETRO
                     }
                 }
                 ErrorLog.WriteLog("BasePage", " ValidateSession ", " Session id available: " + !string.IsNullOrEmpty(Session.SessionID));
+                bool bHandOffTaken = true;
                 if (GenericConfigManager.SSO_PRODUCT_LIST.ContainsKey(Convert.ToString(Session["Product"]).ToUpper()))
                 {
-                    CreateDietSessions(objPage);
-                    iSessionType = (Int32)SessionType.VALIDATE_SESSION_DIET_YES;
+                    bHandOffTaken = CreateDietSessions(objPage);
+                    if (bHandOffTaken)
+                        iSessionType = (Int32)SessionType.VALIDATE_SESSION_DIET_YES;
                 }
                 if (Convert.ToString(Session["Product"]).ToUpper() == "SSO")
                 {
                     CreateSSOSessions(objPage);
                     iSessionType = (Int32)SessionType.VALIDATE_SESSION_DIET_YES;
                 }
-                if (Convert.ToString(Session["Product"]).ToUpper() == "DIET")
+                if (Convert.ToString(Session["Product"]).ToUpper() == "DIET" && bHandOffTaken)
                 {
                     iSessionType = (Int32)SessionType.VALIDATE_SESSION_DIET_YES;
                 }
@@ -684,7 +686,8 @@ namespace LORVETRO
             }
         }
 
-        private void CreateDietSessions(Page objPage)
+        /// <summary>Fills the session from a DIET or single sign-on hand-off; false when the hand-off signs no one on.</summary>
+        private bool CreateDietSessions(Page objPage)
         {
             try
             {
@@ -701,6 +704,12 @@ namespace LORVETRO
                 if (Request.QueryString["param"] == null)
                 {
                     strUserId = Convert.ToString(Request.QueryString["UserID"]);
+                    // a hand-off that changes the session's user names him with his WEBADMIN session (Key)
+                    if ((Session["UserID"] == null || Request.QueryString["UserID"] != null && Convert.ToString(Session["UserID"]) != strUserId)
+                        && !new iNetNetAUTH.ClsNetNetUtility(GenericConfigManager.WEBADMIN_CONN_STRING).IsValidWebAdminSession(strUserId, Convert.ToString(Request.QueryString["Key"])))
+                    {
+                        return false;
+                    }
                 }
                 else
                 {
@@ -730,11 +739,11 @@ namespace LORVETRO
                             Session["GroupId"] = Convert.ToString(Request.QueryString["GroupId"]);
                         }
                         strGroupId = Convert.ToString(Session["GroupId"]);
-                        if (Request.QueryString["SessionID"] != null)
+                        if (Request.QueryString["Key"] != null)
                         {
                             Session["SessionID"] = Convert.ToString(Request.QueryString["Key"]);
                         }
-                        if (Request.QueryString["OCSessionId"] != null)
+                        if (Request.QueryString["OCTokenID"] != null)
                         {
                             Session["OCSessionId"] = Convert.ToString(Request.QueryString["OCTokenID"]);
                         }
@@ -876,11 +885,12 @@ namespace LORVETRO
                     }
                 }
                 WriteSessionLogs(objPage, "1");
-
+                return true;
             }
             catch (Exception ex)
             {
                 ErrorLog.WriteLog("BasePage.cs", "FormDietSessions", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+                return false;
             }
         }
 
@@ -1038,7 +1048,7 @@ namespace LORVETRO
         {
             try
             {
-                ScriptManager.RegisterClientScriptBlock(statusPage, statusType, "Error", "showCustomizedModalPopup('NetNetAdmin', '" + strErrorMessage + "', window, false)", true);
+                ScriptManager.RegisterClientScriptBlock(statusPage, statusType, "Error", "showCustomizedModalPopup('NetNetAdmin', '" + HttpUtility.JavaScriptStringEncode(strErrorMessage) + "', window, false)", true);
             }
             catch (Exception ex)
             {
