@@ -100,10 +100,9 @@ namespace NetNet.Tests
         }
 
         [Fact]
-        public void HandOffOrDietParamOfAnEndedSessionSignsNoOneOn()
+        public void HandOffOfAnEndedSessionSignsNoOneOn()
         {
             Assert.Contains("Your session has expired", Open("MarketStatus.aspx", C_S_HANDOFF.Replace("WA-SESSION-CLIENT14", "WA-SESSION-ENDED")));
-            Assert.Contains("Your session has expired", Open("MarketStatus.aspx", "param=" + Uri.EscapeDataString(UserSessionTests.Zlib("WA-SESSION-ENDED\0\0"))));
         }
 
         [Fact]

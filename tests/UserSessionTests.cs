@@ -101,7 +101,7 @@ namespace NetNet.Tests
         }
 
         /// <summary>A zlib stream (header, deflate data, no checksum read) in Base64, as the DIET terminal sends it.</summary>
-        internal static string Zlib(string strText)
+        private static string Zlib(string strText)
         {
             MemoryStream ms = new MemoryStream();
             ms.WriteByte(0x78); ms.WriteByte(0x9C);
