@@ -624,11 +624,13 @@ namespace LORVETRO.iNetNet
                 if (iRetVal != 0)
                 {
                     LogWriter.WriteLog("CommonMethods.cs", "UpdatePasswordinWebAdmin", sMessage);
+                    throw new Exception(sMessage);
                 }
             }
             catch (Exception ex)
             {
                 LogWriter.WriteLog("CommonMethods.cs", "UpdatePasswordinWebAdmin", ex.ToString().Trim());
+                throw;
             }
         }
 
