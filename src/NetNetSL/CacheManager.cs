@@ -84,15 +84,20 @@ public class CacheManager
         DataTable dtCustomerSearchResult = (DataTable)HttpContext.Current.Cache["CityMaster"];
         return dtCustomerSearchResult;
     }
+
+    /// <summary>The rows as a table of the source's columns; an empty one when no row matched.</summary>
+    private static DataTable CopyRows(DataTable dtSource, IEnumerable<DataRow> rows)
+    {
+        DataRow[] arrRows = rows.ToArray();
+        return arrRows.Length > 0 ? arrRows.CopyToDataTable() : dtSource.Clone();
+    }
+
     public static DataTable GetCityMasterFromCache(string strStateCode)
     {
         DataTable dtCity;
         dtCity = (DataTable)HttpRuntime.Cache["CityMaster"] ?? GetCityMasterFromCache();
         if(strStateCode!="-1")
-        {
-            DataRow[] arrCity = dtCity.AsEnumerable().Where(x => x.Field<string>("sStateMappingCode") == strStateCode || x.Field<string>("sStateMappingCode") == "OT").ToArray();
-            dtCity = arrCity.Length > 0 ? arrCity.CopyToDataTable() : dtCity.Clone();
-        }
+            dtCity = CopyRows(dtCity, dtCity.AsEnumerable().Where(x => x.Field<string>("sStateMappingCode") == strStateCode || x.Field<string>("sStateMappingCode") == "OT"));
         return dtCity;
     }
     public static DataTable GetStateForCityFromCache(string strCityCode)
@@ -105,8 +110,7 @@ public class CacheManager
         }
 
         DataTable dtCity = (DataTable)HttpRuntime.Cache["CityMaster"];
-        DataRow[] arrCity = dtCity.AsEnumerable().Where(x => x.Field<string>("sCityCode") == strCityCode).ToArray();
-        dtCity = arrCity.Length > 0 ? arrCity.CopyToDataTable() : dtCity.Clone();
+        dtCity = CopyRows(dtCity, dtCity.AsEnumerable().Where(x => x.Field<string>("sCityCode") == strCityCode));
         return dtCity;
     }
 
@@ -318,10 +322,7 @@ public class CacheManager
     {
         DataTable dtState = (DataTable)HttpRuntime.Cache["VTSStateMaster"] ?? GetStateMasterForVTSFromCache();
         if (strCountryCode != "-1")
-        {
-            DataRow[] arrState = dtState.AsEnumerable().Where(x => x.Field<string>("sCountryMappingCode") == strCountryCode || x.Field<string>("sCountryMappingCode") == "OT").ToArray();
-            dtState = arrState.Length > 0 ? arrState.CopyToDataTable() : dtState.Clone();
-        }
+            dtState = CopyRows(dtState, dtState.AsEnumerable().Where(x => x.Field<string>("sCountryMappingCode") == strCountryCode || x.Field<string>("sCountryMappingCode") == "OT"));
         return dtState;
     }
 
@@ -329,10 +330,7 @@ public class CacheManager
     {
         DataTable dtCity = (DataTable)HttpRuntime.Cache["VTSCityMaster"] ?? GetCityMasterForVTSFromCache();
         if (strStateCode != "-1")
-        {
-            DataRow[] arrCity = dtCity.AsEnumerable().Where(x => x.Field<string>("sStateMappingCode") == strStateCode || x.Field<string>("sStateMappingCode") == "OT").ToArray();
-            dtCity = arrCity.Length > 0 ? arrCity.CopyToDataTable() : dtCity.Clone();
-        }
+            dtCity = CopyRows(dtCity, dtCity.AsEnumerable().Where(x => x.Field<string>("sStateMappingCode") == strStateCode || x.Field<string>("sStateMappingCode") == "OT"));
         return dtCity;
     }
 
