@@ -204,13 +204,13 @@ namespace LORVETRO.MutualFund
             User objUser = null;
             try
             {
-                int isOCUser = 0;
-                isOCUser = NetNetFormManager.GetSessionTypeFromCache(objPage.Form.ID);
+                int intSessionType = 0;
+                intSessionType = NetNetFormManager.GetSessionTypeFromCache(objPage.Form.ID);
                 if (LORVETRO.GenericBL.GenericConfigManager.SSO_PRODUCT_LIST.ContainsKey(Convert.ToString(Session["Product"]).ToUpper()))
                 {
-                    isOCUser = 1;
+                    intSessionType = 1;
                 }
-                switch (isOCUser)
+                switch (intSessionType)
                 {
                     case 0:
                         objUser = SessionManager.GetLoggedinUser;
