@@ -208,11 +208,11 @@ namespace LORVETRO.MutualFund
                 intSessionType = NetNetFormManager.GetSessionTypeFromCache(objPage.Form.ID);
                 if (LORVETRO.GenericBL.GenericConfigManager.SSO_PRODUCT_LIST.ContainsKey(Convert.ToString(Session["Product"]).ToUpper()))
                 {
-                    intSessionType = 1;
+                    intSessionType = (int)SessionType.WITHOUTODIN;
                 }
                 switch (intSessionType)
                 {
-                    case 0:
+                    case (int)SessionType.ODINANDSTANDARD:
                         objUser = SessionManager.GetLoggedinUser;
                         if (objUser == null)
                         {
@@ -231,7 +231,7 @@ namespace LORVETRO.MutualFund
                         }                        
                         break;
 
-                    case 2:
+                    case (int)SessionType.STANDARD:
                         if (!Utility.IsMobileDevice())
                         {
                             objUser = SessionManager.GetLoggedinUser;

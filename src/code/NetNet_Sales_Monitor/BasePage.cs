@@ -173,12 +173,12 @@ namespace LORVETRO.IPO
 
                 if (GenericConfigManager.SSO_PRODUCT_LIST.ContainsKey(Convert.ToString(Session["Product"]).ToUpper()))
                 {
-                    sessionType = 1;
+                    sessionType = (int)SessionType.WITHOUTODIN;
                 }
 
                 switch (sessionType)
                 {
-                    case 0:
+                    case (int)SessionType.ODINANDSTANDARD:
                         objUser = SessionManager.GetLoggedinUser;
                         if (objUser == null)
                         {
@@ -200,7 +200,7 @@ namespace LORVETRO.IPO
                             }
                         }
                         break;
-                    case 2:
+                    case (int)SessionType.STANDARD:
                         if (!Utility.IsMobileDevice())
                         {
                             objUser = SessionManager.GetLoggedinUser;
