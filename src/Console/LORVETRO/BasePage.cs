@@ -697,7 +697,7 @@ namespace LORVETRO
                 string strGroupCode = string.Empty;
                 string strProduct = string.Empty;
                 DataTable dtUserDetails = null;
-                string strManagerId = "";
+                string strParam = "";
                 string strChkSessionId = "";
                 WriteDIETLogs(objPage, "1");
                 dtUserDetails = new DataTable();
@@ -713,10 +713,10 @@ namespace LORVETRO
                 }
                 else
                 {
-                    string strEncEncryptedQuery = "";
-                    strManagerId = Convert.ToString(Request.QueryString["param"]);
-                    strEncEncryptedQuery = jZlib.UnCompressDataJZLib(strManagerId);
-                    strChkSessionId = strEncEncryptedQuery.TrimEnd('\x00');
+                    string strUncompressedParam = "";
+                    strParam = Convert.ToString(Request.QueryString["param"]);
+                    strUncompressedParam = jZlib.UnCompressDataJZLib(strParam);
+                    strChkSessionId = strUncompressedParam.TrimEnd('\x00');
                     dtUserDetails = LORVETRO.TradingBL.User.GetUserDetailsDiet(strChkSessionId);
                     strUserId = dtUserDetails.Rows[0]["sUserId"].ToString();
                 }
@@ -785,7 +785,7 @@ namespace LORVETRO
                         Session["GroupId"] = strGroupId;
                         strDealerCode = objDietUser.UserCode;
                         Session["UserCode"] = strDealerCode;
-                        Session["SessionID"] = strManagerId;
+                        Session["SessionID"] = strParam;
                         Session["OCSessionId"] = objDietUser.OCToken;
                         Session["DealerCode"] = objDietUser.UserCode;
                         strDealerCode = objDietUser.UserCode;
@@ -868,7 +868,7 @@ namespace LORVETRO
                         Session["GroupId"] = strGroupId;
                         strDealerCode = objDietUser.UserCode;
                         Session["UserCode"] = strDealerCode;
-                        Session["SessionID"] = strManagerId;
+                        Session["SessionID"] = strParam;
                         Session["OCSessionId"] = objDietUser.OCToken;
                         Session["DealerCode"] = objDietUser.UserCode;
                         strDealerCode = objDietUser.UserCode;
