@@ -100,16 +100,16 @@ namespace LORVETRO.EndUserDetails
         /// <summary>
         /// This function will generate the byte array from the data structure.
         /// </summary>
-        /// <param name="pdepositstruct"></param>
+        /// <param name="pUploadStruct"></param>
         /// <returns></returns>
-        private static byte[] GenerateBytes(tagMSMQUpload pdepositstruct)
+        private static byte[] GenerateBytes(tagMSMQUpload pUploadStruct)
         {
-            byte[] bsTimeStamp = BitConverter.GetBytes(pdepositstruct.MsgHeader.TimeStamp);
-            byte[] bsMsgCode = BitConverter.GetBytes(pdepositstruct.MsgHeader.MsgCode);
-            byte[] bsUploadType = BitConverter.GetBytes(pdepositstruct.UploadType);
-            byte[] bsMessageIdentifier = BitConverter.GetBytes(pdepositstruct.MessageIdentifier);
-            byte[] ssUploadData = System.Text.Encoding.ASCII.GetBytes(pdepositstruct.UploadData);
-            byte[] bsMsgLength = BitConverter.GetBytes(pdepositstruct.MsgHeader.MsgLength);
+            byte[] bsTimeStamp = BitConverter.GetBytes(pUploadStruct.MsgHeader.TimeStamp);
+            byte[] bsMsgCode = BitConverter.GetBytes(pUploadStruct.MsgHeader.MsgCode);
+            byte[] bsUploadType = BitConverter.GetBytes(pUploadStruct.UploadType);
+            byte[] bsMessageIdentifier = BitConverter.GetBytes(pUploadStruct.MessageIdentifier);
+            byte[] ssUploadData = System.Text.Encoding.ASCII.GetBytes(pUploadStruct.UploadData);
+            byte[] bsMsgLength = BitConverter.GetBytes(pUploadStruct.MsgHeader.MsgLength);
 
             byte[] arrResult = new byte[2080];
 
