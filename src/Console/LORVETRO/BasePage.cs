@@ -989,9 +989,9 @@ namespace LORVETRO
 
             if ((Session["CULTURE"] != null || language != null))
             {
-                dvDictionary.RowFilter = "sCulture = '" + Convert.ToString(strLanguage).Replace("'", "''") + "'";
+                dvDictionary.RowFilter = "sCulture = '" + strLanguage.Replace("'", "''") + "'";
                 DataTable dtDictionary = dvDictionary.ToTable();
-                ResourceManager.UpdateDictionary(dtDictionary, Convert.ToString(strLanguage));
+                ResourceManager.UpdateDictionary(dtDictionary, strLanguage);
             }
 
             if ((Session["CULTURE"] != null || language != null))

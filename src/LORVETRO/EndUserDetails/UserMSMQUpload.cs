@@ -74,14 +74,14 @@ namespace LORVETRO.EndUserDetails
                 if (userObj.Status == 2)
                 {
                     user.SetElementValue("OPCODE", Convert.ToString(1));
-                    user.SetElementValue("STATUS", Convert.ToString("S"));
-                    user.SetElementValue("MAXBCASTSCRIPS", Convert.ToString("-1"));
+                    user.SetElementValue("STATUS", "S");
+                    user.SetElementValue("MAXBCASTSCRIPS", "-1");
                 }
                 else
                 {
                     user.SetElementValue("OPCODE", Convert.ToString(2));
-                    user.SetElementValue("STATUS", Convert.ToString("A"));
-                    user.SetElementValue("MAXBCASTSCRIPS", Convert.ToString(""));
+                    user.SetElementValue("STATUS", "A");
+                    user.SetElementValue("MAXBCASTSCRIPS", "");
                 }
             }
 
