@@ -89,7 +89,7 @@ namespace LORVETRO.MutualFund
                         return;
                     }
                     string struserId = ""; string strgroupId = ""; string strDealerCode = ""; string strGroupCode = ""; string struserCode = "";
-                    string strpgprdctId = "";
+                    string strProduct = "";
                     if (Session["UserID"] == null)
                     {
                         Session["UserID"] = Convert.ToString(Request.QueryString["UserID"]);
@@ -107,7 +107,7 @@ namespace LORVETRO.MutualFund
                     if (Session["Product"] == null)
                     {
                         Session["Product"] = Convert.ToString(Request.QueryString["Product"]);
-                        strpgprdctId = Convert.ToString(Session["Product"]);
+                        strProduct = Convert.ToString(Session["Product"]);
                     }
                     if (Session["SessionID"] == null)
                     {
@@ -141,7 +141,7 @@ namespace LORVETRO.MutualFund
                     {
                         Session["ChkSessionId"] = Session.SessionID; ;
                     }
-                    if (LORVETRO.GenericBL.GenericConfigManager.SSO_PRODUCT_LIST.ContainsKey(strpgprdctId.ToUpper()))
+                    if (LORVETRO.GenericBL.GenericConfigManager.SSO_PRODUCT_LIST.ContainsKey(strProduct.ToUpper()))
                     {
                         User objUser = new User(struserId, strgroupId, strDealerCode, strGroupCode, "", "", false);
                         SessionManager.AddSession("NetNetUser", objUser);
