@@ -89,7 +89,7 @@ namespace LORVETRO.MutualFund
                         return;
                     }
                     string struserId = ""; string strgroupId = ""; string strDealerCode = ""; string strGroupCode = ""; string struserCode = "";
-                    string strpgprdctId = "";
+                    string strProduct = "";
                     if (Session["UserID"] == null)
                     {
                         Session["UserID"] = Convert.ToString(Request.QueryString["UserID"]);
@@ -107,7 +107,7 @@ namespace LORVETRO.MutualFund
                     if (Session["Product"] == null)
                     {
                         Session["Product"] = Convert.ToString(Request.QueryString["Product"]);
-                        strpgprdctId = Convert.ToString(Session["Product"]);
+                        strProduct = Convert.ToString(Session["Product"]);
                     }
                     if (Session["SessionID"] == null)
                     {
@@ -141,7 +141,7 @@ namespace LORVETRO.MutualFund
                     {
                         Session["ChkSessionId"] = Session.SessionID; ;
                     }
-                    if (LORVETRO.GenericBL.GenericConfigManager.SSO_PRODUCT_LIST.ContainsKey(strpgprdctId.ToUpper()))
+                    if (LORVETRO.GenericBL.GenericConfigManager.SSO_PRODUCT_LIST.ContainsKey(strProduct.ToUpper()))
                     {
                         User objUser = new User(struserId, strgroupId, strDealerCode, strGroupCode, "", "", false);
                         SessionManager.AddSession("NetNetUser", objUser);
@@ -204,15 +204,15 @@ namespace LORVETRO.MutualFund
             User objUser = null;
             try
             {
-                int isOCUser = 0;
-                isOCUser = NetNetFormManager.GetSessionTypeFromCache(objPage.Form.ID);
+                int intSessionType = 0;
+                intSessionType = NetNetFormManager.GetSessionTypeFromCache(objPage.Form.ID);
                 if (LORVETRO.GenericBL.GenericConfigManager.SSO_PRODUCT_LIST.ContainsKey(Convert.ToString(Session["Product"]).ToUpper()))
                 {
-                    isOCUser = 1;
+                    intSessionType = (int)SessionType.WITHOUTODIN;
                 }
-                switch (isOCUser)
+                switch (intSessionType)
                 {
-                    case 0:
+                    case (int)SessionType.ODINANDSTANDARD:
                         objUser = SessionManager.GetLoggedinUser;
                         if (objUser == null)
                         {
@@ -231,7 +231,7 @@ namespace LORVETRO.MutualFund
                         }                        
                         break;
 
-                    case 2:
+                    case (int)SessionType.STANDARD:
                         if (!Utility.IsMobileDevice())
                         {
                             objUser = SessionManager.GetLoggedinUser;
