@@ -65,10 +65,10 @@ namespace LORVETRO
 
             if (ConfigManager.CONST_NEWS_ALLOWED == "ON")
             {
-                strHotNewsFile = this.setIndicatorColor(ConfigManager.CONST_NEWS_HOT_INDICATOR_COLOUR);
-                strReadNewsFile = this.setIndicatorColor(ConfigManager.CONST_NEWS_READ_INDICATOR_COLOUR);
-                strUnReadNewsFile = this.setIndicatorColor(ConfigManager.CONST_NEWS_UNREAD_INDICATOR_COLOUR);
-                strDefaultNewsFile = this.setIndicatorColor(ConfigManager.CONST_NEWS_DEFAULT_INDICATOR_COLOUR);
+                strHotNewsFile = this.GetNewsIndicatorFile(ConfigManager.CONST_NEWS_HOT_INDICATOR_COLOUR);
+                strReadNewsFile = this.GetNewsIndicatorFile(ConfigManager.CONST_NEWS_READ_INDICATOR_COLOUR);
+                strUnReadNewsFile = this.GetNewsIndicatorFile(ConfigManager.CONST_NEWS_UNREAD_INDICATOR_COLOUR);
+                strDefaultNewsFile = this.GetNewsIndicatorFile(ConfigManager.CONST_NEWS_DEFAULT_INDICATOR_COLOUR);
             }
         }
 
@@ -467,7 +467,7 @@ namespace LORVETRO
                 String strInstType = DataBinder.Eval(row.DataItem, "43".ToString()).ToString().Trim();
                 String strHolidayFlag = DataBinder.Eval(row.DataItem, "47".ToString()).ToString().Trim();
                 String strOptType = DataBinder.Eval(row.DataItem, "48".ToString()).ToString().Trim();
-                String intMultiplier = DataBinder.Eval(row.DataItem, "399".ToString()).ToString().Trim();
+                String strMultiplier = DataBinder.Eval(row.DataItem, "399".ToString()).ToString().Trim();
                 String strPreviousQty = "";
 
                 if (strPageName == "Buy")
@@ -720,7 +720,7 @@ namespace LORVETRO
             return lstControls;
         }
 
-        private string setIndicatorColor
+        private string GetNewsIndicatorFile
         (string strIndicator)
         {
             string strNewsIndicator = "iconNewsW.gif";

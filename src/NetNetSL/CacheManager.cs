@@ -49,18 +49,18 @@ public class CacheManager
             DataSet dsOccupation = LORVETRO.UserBL.AdminMaster.CreateMasterCache(3);
             AddCacheObject("OccupationMaster", dsOccupation.Tables[0]);
         }
-        DataTable dtCustomerSearchResult = (DataTable)HttpContext.Current.Cache["OccupationMaster"];
-        return dtCustomerSearchResult;
+        DataTable dtOccupation = (DataTable)HttpContext.Current.Cache["OccupationMaster"];
+        return dtOccupation;
     }
     public static DataTable GetTaxStatusMasterFromCache()
     {
         if (HttpContext.Current.Cache["TaxStatusMaster"] == null)
         {
-            DataSet dsOccupation = LORVETRO.UserBL.AdminMaster.CreateMasterCache(4);
-            AddCacheObject("TaxStatusMaster", dsOccupation.Tables[0]);
+            DataSet dsTaxStatus = LORVETRO.UserBL.AdminMaster.CreateMasterCache(4);
+            AddCacheObject("TaxStatusMaster", dsTaxStatus.Tables[0]);
         }
-        DataTable dtCustomerSearchResult = (DataTable)HttpContext.Current.Cache["TaxStatusMaster"];
-        return dtCustomerSearchResult;
+        DataTable dtTaxStatus = (DataTable)HttpContext.Current.Cache["TaxStatusMaster"];
+        return dtTaxStatus;
 
     }
     public static DataTable GetStateMasterFromCache()
@@ -70,8 +70,8 @@ public class CacheManager
             DataSet dsState = LORVETRO.UserBL.AdminMaster.CreateMasterCache(7);
             AddCacheObject("StateMaster", dsState.Tables[0]);
         }
-        DataTable dtCustomerSearchResult = (DataTable)HttpContext.Current.Cache["StateMaster"];
-        return dtCustomerSearchResult;
+        DataTable dtState = (DataTable)HttpContext.Current.Cache["StateMaster"];
+        return dtState;
     }
 
     public static DataTable GetCityMasterFromCache()
@@ -81,8 +81,8 @@ public class CacheManager
             DataSet dsCity = LORVETRO.UserBL.AdminMaster.CreateMasterCache(8);
             AddCacheObject("CityMaster", dsCity.Tables[0]);
         }
-        DataTable dtCustomerSearchResult = (DataTable)HttpContext.Current.Cache["CityMaster"];
-        return dtCustomerSearchResult;
+        DataTable dtCity = (DataTable)HttpContext.Current.Cache["CityMaster"];
+        return dtCity;
     }
 
     /// <summary>The rows as a table of the source's columns; an empty one when no row matched.</summary>

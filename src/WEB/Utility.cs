@@ -694,65 +694,65 @@ namespace LORVETRO.iNetNet
         {
             try
             {
-                string iExchangeName = "";
+                string strExchangeName = "";
                 if (iMarketSegmentId == 1 || iMarketSegmentId == 2)
                 {
-                    iExchangeName = ("NSE").ToString();
+                    strExchangeName = ("NSE").ToString();
                 }
                 else if (iMarketSegmentId == 3 || iMarketSegmentId == 4)
                 {
-                    iExchangeName = ("BSE").ToString();
+                    strExchangeName = ("BSE").ToString();
                 }
                 else if (iMarketSegmentId == 6 || iMarketSegmentId == 5)
                 {
-                    iExchangeName = ("MCX").ToString();
+                    strExchangeName = ("MCX").ToString();
                 }
                 else if (iMarketSegmentId == 8 || iMarketSegmentId == 7)
                 {
-                    iExchangeName = ("NCDEX").ToString();
+                    strExchangeName = ("NCDEX").ToString();
                 }
                 else if (iMarketSegmentId == 9 || iMarketSegmentId == 10)
                 {
-                    iExchangeName = ("NSEL").ToString();
+                    strExchangeName = ("NSEL").ToString();
                 }
                 else if (iMarketSegmentId == 11 || iMarketSegmentId == 12 || iMarketSegmentId == 15 || iMarketSegmentId == 16)
                 {
-                    iExchangeName = ("MCXSX").ToString();
+                    strExchangeName = ("MCXSX").ToString();
                 }
                 else if (iMarketSegmentId == 13 || iMarketSegmentId == 14)
                 {
-                    iExchangeName = ("NSECDS").ToString();
+                    strExchangeName = ("NSECDS").ToString();
                 }
                 else if (iMarketSegmentId == 503 || iMarketSegmentId == 504)
                 {
-                    iExchangeName = ("BSECDX").ToString();
+                    strExchangeName = ("BSECDX").ToString();
                 }
                 else if (iMarketSegmentId == 17)
                 {
-                    iExchangeName = ("DSE").ToString();
+                    strExchangeName = ("DSE").ToString();
                 }
                 else if (iMarketSegmentId == 18)
                 {
-                    iExchangeName = ("BSECOMM").ToString();
+                    strExchangeName = ("BSECOMM").ToString();
                 }
                 else if (iMarketSegmentId == 22 || iMarketSegmentId == 21)
                 {
-                    iExchangeName = ("DGCX").ToString();
+                    strExchangeName = ("DGCX").ToString();
                 }
                 else if (iMarketSegmentId == 26 || iMarketSegmentId == 25)
                 {
-                    iExchangeName = ("BFX").ToString();
+                    strExchangeName = ("BFX").ToString();
                 }
                 else if (iMarketSegmentId == 20 || iMarketSegmentId == 19)
                 {
-                    iExchangeName = ("NSECOMM").ToString();
+                    strExchangeName = ("NSECOMM").ToString();
                 }
                 else if (iMarketSegmentId == 33)
                 {
-                    iExchangeName = ("NSE-OTS").ToString();
+                    strExchangeName = ("NSE-OTS").ToString();
                 }
 
-                return iExchangeName;
+                return strExchangeName;
             }
             catch (Exception exp)
             {
@@ -927,15 +927,15 @@ namespace LORVETRO.iNetNet
             return fromdate.AddSeconds(dSecs).TimeOfDay.ToString().Trim();
 
         }
-        public static string GetClientIpAddress(System.Web.UI.Page ObjRequest)
+        public static string GetClientIpAddress(System.Web.UI.Page objPage)
         {
             string IPAddress = string.Empty;
             try
             {
-                IPAddress = ObjRequest.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
+                IPAddress = objPage.Request.ServerVariables["HTTP_X_FORWARDED_FOR"];
                 if (IPAddress == null)
                 {
-                    IPAddress = ObjRequest.Request.ServerVariables["REMOTE_ADDR"];
+                    IPAddress = objPage.Request.ServerVariables["REMOTE_ADDR"];
 
                 }
                 return IPAddress;
