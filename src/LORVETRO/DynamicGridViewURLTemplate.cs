@@ -193,24 +193,24 @@ namespace LORVETRO
                     LinkButton linkButton = (LinkButton)sender;
                     row = (GridViewRow)linkButton.NamingContainer;
                     linkButton.Text = DataBinder.Eval(row.DataItem, objColAttr.strColId).ToString();
-                    linkButton.OnClientClick = "javascript:return SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "');";
+                    linkButton.OnClientClick = "javascript:return SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "');";
                     linkButton.Attributes.Add("ondblclick", "javascript:SelectRow('"
-                                                             + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','"
-                                                             + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "'); SetBuySell(C_V_ORDER_BUY); return PopulateOrderEntry();");
+                                                             + DataBinder.Eval(row.DataItem, "MktSegId") + "','"
+                                                             + DataBinder.Eval(row.DataItem, "7") + "'); SetBuySell(C_V_ORDER_BUY); return PopulateOrderEntry();");
                    
                     linkButton.CssClass = objColAttr.strSymbolCss;
                     linkButton.ToolTip = "Double click to populate into Order Entry";
                 }
             }
-            else if (objColAttr.strColId == Convert.ToString("Action"))
+            else if (objColAttr.strColId == "Action")
             {
                 if (bMobileDevice)
                 {
                     HyperLink hyperLink = (HyperLink)sender;
                     row = (GridViewRow)hyperLink.NamingContainer;
 
-                    if ((DataBinder.Eval(row.DataItem, Convert.ToString("1")).ToString().Trim() == "NSE" && ConfigManager.LBS_NSE_ON == "OFF")
-                    || (DataBinder.Eval(row.DataItem, Convert.ToString("1")).ToString().Trim() == "BSE" && ConfigManager.LBS_BSE_ON == "OFF"))
+                    if ((DataBinder.Eval(row.DataItem, "1").ToString().Trim() == "NSE" && ConfigManager.LBS_NSE_ON == "OFF")
+                    || (DataBinder.Eval(row.DataItem, "1").ToString().Trim() == "BSE" && ConfigManager.LBS_BSE_ON == "OFF"))
                     {
 
                         if (hyperLink.ID == "hlkBuy")
@@ -222,9 +222,9 @@ namespace LORVETRO
                     }
                     else
                     {
-                        bLoginAllow = TradingBL.CommonMethods.IsLoginAllowed(SessionManager.GetLoggedinUser.LoginAllowed, DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId")).ToString().Trim());
+                        bLoginAllow = TradingBL.CommonMethods.IsLoginAllowed(SessionManager.GetLoggedinUser.LoginAllowed, DataBinder.Eval(row.DataItem, "MktSegId").ToString().Trim());
 
-                        if (DataBinder.Eval(row.DataItem, Convert.ToString("GlobalIndexFlag")).ToString() == "1")
+                        if (DataBinder.Eval(row.DataItem, "GlobalIndexFlag").ToString() == "1")
                         {
                             bLoginAllow = false;
                         }
@@ -266,7 +266,7 @@ namespace LORVETRO
 
                     if (image.ID == "imgpopMenu")
                     {
-                        image.Attributes.Add("onclick", "javascript:return OpenPopupMenu('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "')");
+                        image.Attributes.Add("onclick", "javascript:return OpenPopupMenu('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "')");
                     }
                 }
                 else
@@ -277,7 +277,7 @@ namespace LORVETRO
 
                     if (imageButton.ID == "imgBuy")
                     {
-                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "');SetBuySell(C_V_ORDER_BUY);return PopulateOrderEntry();";
+                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "');SetBuySell(C_V_ORDER_BUY);return PopulateOrderEntry();";
 
                         imageButton.Attributes.Add("onmouseover", "javascript:return ChangeImage(this, 'BUY'); return false;");
                         imageButton.Attributes.Add("onmouseout", "javascript:ChangeImage(this, 'BUY'); return false;");
@@ -285,7 +285,7 @@ namespace LORVETRO
                     }
                     else if (imageButton.ID == "imgSell")
                     {
-                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "'); SetBuySell(C_V_ORDER_SELL); return PopulateOrderEntry();";
+                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "'); SetBuySell(C_V_ORDER_SELL); return PopulateOrderEntry();";
 
                         imageButton.Attributes.Add("onmouseover", "javascript:return ChangeImage(this, 'SELL'); return false;");
                         imageButton.Attributes.Add("onmouseout", "javascript:ChangeImage(this, 'SELL'); return false;");
@@ -293,7 +293,7 @@ namespace LORVETRO
                     }
                     else if (imageButton.ID == "imgB5")
                     {
-                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "'); return OpenBestFive();";
+                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "'); return OpenBestFive();";
 
                         imageButton.Attributes.Add("onmouseover", "javascript:return ChangeImage(this, 'B5'); return false;");
                         imageButton.Attributes.Add("onmouseout", "javascript:ChangeImage(this, 'B5'); return false;");
@@ -301,7 +301,7 @@ namespace LORVETRO
                     }
                     else if (imageButton.ID == "imgB5CD")
                     {
-                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "'); return OpenCombinedDepth();";
+                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "'); return OpenCombinedDepth();";
 
                         imageButton.Attributes.Add("onmouseover", "javascript:return ChangeImage(this, 'CD'); return false;");
                         imageButton.Attributes.Add("onmouseout", "javascript:ChangeImage(this, 'CD'); return false;");
@@ -309,7 +309,7 @@ namespace LORVETRO
                     }
                     else if (imageButton.ID == "imgSOR")
                     {
-                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "'); return OpenSOR();";
+                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "'); return OpenSOR();";
 
                         imageButton.Attributes.Add("onmouseover", "javascript:return ChangeImage(this, 'SOR'); return false;");
                         imageButton.Attributes.Add("onmouseout", "javascript:ChangeImage(this, 'SOR'); return false;");
@@ -317,7 +317,7 @@ namespace LORVETRO
                     }
                     else if (imageButton.ID == "imgAlert")
                     {
-                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "'); return OpenSetAlerts();";
+                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "'); return OpenSetAlerts();";
 
                         imageButton.Attributes.Add("onmouseover", "javascript:return ChangeImage(this, 'SetAlert'); return false;");
                         imageButton.Attributes.Add("onmouseout", "javascript:ChangeImage(this, 'SetAlert'); return false;");
@@ -325,7 +325,7 @@ namespace LORVETRO
                     }
                     else if (imageButton.ID == "imgMktMov")
                     {
-                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "');" +
+                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "');" +
                                                     "return OpenMarketMov();";
 
                         imageButton.Attributes.Add("onmouseover", "javascript:return ChangeImage(this, 'MKTMOV'); return false;");
@@ -334,7 +334,7 @@ namespace LORVETRO
                     }
                     else if (imageButton.ID == "imgSecInfo")
                     {
-                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "');return OpenScripInfo();";
+                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "');return OpenScripInfo();";
 
                         imageButton.Attributes.Add("onmouseover", "javascript:return ChangeImage(this, 'SCRIPINFO'); return false;");
                         imageButton.Attributes.Add("onmouseout", "javascript:ChangeImage(this, 'SCRIPINFO'); return false;");
@@ -342,7 +342,7 @@ namespace LORVETRO
                     }
                     else if (imageButton.ID == "imgCharts")
                     {
-                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "');return OpenHTMLCharts();";
+                        imageButton.OnClientClick = "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "');return OpenHTMLCharts();";
 
                         imageButton.Attributes.Add("onmouseover", "javascript:return ChangeImage(this, 'CHART'); return false;");
                         imageButton.Attributes.Add("onmouseout", "javascript:ChangeImage(this, 'CHART'); return false;");
@@ -351,12 +351,12 @@ namespace LORVETRO
                     imageButton.CssClass = "pL2 pR2";
                 }
             }
-            else if (objColAttr.strColId == Convert.ToString("Remove"))
+            else if (objColAttr.strColId == "Remove")
             {
                 ImageButton imageButton = (ImageButton)sender;
                 row = (GridViewRow)imageButton.NamingContainer;
 
-                imageButton.OnClientClick = "javascript:return RemoveScrip('" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "')";
+                imageButton.OnClientClick = "javascript:return RemoveScrip('" + DataBinder.Eval(row.DataItem, "7") + "','" + DataBinder.Eval(row.DataItem, "MktSegId") + "')";
 
                 imageButton.Attributes.Add("onmouseover", "javascript:ChangeImage(this, 'REMOVE'); return false;");
                 imageButton.Attributes.Add("onmouseout", "javascript:ChangeImage(this, 'REMOVE'); return false;");
@@ -375,10 +375,10 @@ namespace LORVETRO
                     LinkButton linkButton = (LinkButton)sender;
                     row = (GridViewRow)linkButton.NamingContainer;
                     linkButton.Text = DataBinder.Eval(row.DataItem, objColAttr.strColId).ToString();
-                    linkButton.OnClientClick = "javascript:return SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "');";
+                    linkButton.OnClientClick = "javascript:return SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "');";
                     linkButton.Attributes.Add("ondblclick", "javascript:SelectRow('"
-                                                             + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','"
-                                                             + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "'); SetBuySell(C_V_ORDER_BUY); return PopulateOrderEntry();");
+                                                             + DataBinder.Eval(row.DataItem, "MktSegId") + "','"
+                                                             + DataBinder.Eval(row.DataItem, "7") + "'); SetBuySell(C_V_ORDER_BUY); return PopulateOrderEntry();");
                    
                     linkButton.CssClass = objColAttr.strSymbolCss;
                     linkButton.ToolTip = "Double click to populate into Order Entry";
@@ -391,13 +391,13 @@ namespace LORVETRO
                     Label label = (Label)sender;
                     row = (GridViewRow)label.NamingContainer;
 
-                    label.Text = DataBinder.Eval(row.DataItem, Convert.ToString(objColAttr.strColId)).ToString();
+                    label.Text = DataBinder.Eval(row.DataItem, objColAttr.strColId).ToString();
 
-                    if (DataBinder.Eval(row.DataItem, Convert.ToString("LTPIndicator")).ToString() == "+")
+                    if (DataBinder.Eval(row.DataItem, "LTPIndicator").ToString() == "+")
                         label.CssClass = "oeBuy mwbdr";
-                    else if (DataBinder.Eval(row.DataItem, Convert.ToString("LTPIndicator")).ToString() == "-")
+                    else if (DataBinder.Eval(row.DataItem, "LTPIndicator").ToString() == "-")
                         label.CssClass = "oeSell mwbdr";
-                    else if (DataBinder.Eval(row.DataItem, Convert.ToString("LTPIndicator")).ToString() == "=")
+                    else if (DataBinder.Eval(row.DataItem, "LTPIndicator").ToString() == "=")
                         label.CssClass = "mw";
                 }
                 else
@@ -405,14 +405,14 @@ namespace LORVETRO
                     Label label = (Label)sender;
                     row = (GridViewRow)label.NamingContainer;
 
-                    label.Text = DataBinder.Eval(row.DataItem, Convert.ToString(objColAttr.strColId)).ToString();
+                    label.Text = DataBinder.Eval(row.DataItem, objColAttr.strColId).ToString();
                 }
             }
             else if (objColAttr.strColId == Convert.ToString(40))
             {
                 ImageButton imageButton = (ImageButton)sender;
                 row = (GridViewRow)imageButton.NamingContainer;
-                imageButton.OnClientClick = "javascript:return OpenNewsInfo(this,'" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId")).ToString() + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7")).ToString() + "');";
+                imageButton.OnClientClick = "javascript:return OpenNewsInfo(this,'" + DataBinder.Eval(row.DataItem, "MktSegId").ToString() + "','" + DataBinder.Eval(row.DataItem, "7").ToString() + "');";
 
             }
             else if (objColAttr.strColId == Convert.ToString(199))
@@ -428,17 +428,17 @@ namespace LORVETRO
 
             if (!bMobileDevice && !bTabletDevice)
             {
-                row.ID = "|" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId")).ToString() + "|" + DataBinder.Eval(row.DataItem, Convert.ToString("7")).ToString() + "|";
-                row.Attributes.Add("name", DataBinder.Eval(row.DataItem, Convert.ToString("ISIN")).ToString() + "|" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId")).ToString() + "|" + DataBinder.Eval(row.DataItem, Convert.ToString("7")).ToString() + "|" + DataBinder.Eval(row.DataItem, Convert.ToString("AssetToken")).ToString());
+                row.ID = "|" + DataBinder.Eval(row.DataItem, "MktSegId").ToString() + "|" + DataBinder.Eval(row.DataItem, "7").ToString() + "|";
+                row.Attributes.Add("name", DataBinder.Eval(row.DataItem, "ISIN").ToString() + "|" + DataBinder.Eval(row.DataItem, "MktSegId").ToString() + "|" + DataBinder.Eval(row.DataItem, "7").ToString() + "|" + DataBinder.Eval(row.DataItem, "AssetToken").ToString());
 
-                row.Attributes.Add("onclick", "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "');");
+                row.Attributes.Add("onclick", "javascript:SelectRow('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "');");
                 row.CssClass = objColAttr.strRowCss;
 
             }
             else if (bTabletDevice)
             {
-                row.ID = "|" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId")).ToString() + "|" + DataBinder.Eval(row.DataItem, Convert.ToString("7")).ToString() + "|" + DataBinder.Eval(row.DataItem, Convert.ToString("31")).ToString() + "|";
-                row.Attributes.Add("oncontextmenu", "javascript:return OpenPopupMenu('" + DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("7").ToString()) + "','" + DataBinder.Eval(row.DataItem, Convert.ToString("31").ToString()) + "')");
+                row.ID = "|" + DataBinder.Eval(row.DataItem, "MktSegId").ToString() + "|" + DataBinder.Eval(row.DataItem, "7").ToString() + "|" + DataBinder.Eval(row.DataItem, "31").ToString() + "|";
+                row.Attributes.Add("oncontextmenu", "javascript:return OpenPopupMenu('" + DataBinder.Eval(row.DataItem, "MktSegId") + "','" + DataBinder.Eval(row.DataItem, "7") + "','" + DataBinder.Eval(row.DataItem, "31") + "')");
             }
             row.TableSection = TableRowSection.TableBody;
         }
@@ -456,28 +456,28 @@ namespace LORVETRO
            
             try
             {
-                String strScripId = DataBinder.Eval(row.DataItem, "7".ToString()).ToString().Trim();
-                String strMktId = DataBinder.Eval(row.DataItem, Convert.ToString("MktSegId")).ToString().Trim();
-                String strBorse = DataBinder.Eval(row.DataItem, "1".ToString()).ToString().Trim();
-                String strCompanyName = DataBinder.Eval(row.DataItem, "31".ToString()).ToString().Trim();
-                String strSector = DataBinder.Eval(row.DataItem, "35".ToString()).ToString().Trim();
-                String strStrike = DataBinder.Eval(row.DataItem, "34".ToString()).ToString().Trim();
-                String strExpiry = DataBinder.Eval(row.DataItem, "33".ToString()).ToString().Trim();
-                String strProduct = DataBinder.Eval(row.DataItem, "32".ToString()).ToString().Trim();
-                String strInstType = DataBinder.Eval(row.DataItem, "43".ToString()).ToString().Trim();
-                String strHolidayFlag = DataBinder.Eval(row.DataItem, "47".ToString()).ToString().Trim();
-                String strOptType = DataBinder.Eval(row.DataItem, "48".ToString()).ToString().Trim();
-                String strMultiplier = DataBinder.Eval(row.DataItem, "399".ToString()).ToString().Trim();
+                String strScripId = DataBinder.Eval(row.DataItem, "7").ToString().Trim();
+                String strMktId = DataBinder.Eval(row.DataItem, "MktSegId").ToString().Trim();
+                String strBorse = DataBinder.Eval(row.DataItem, "1").ToString().Trim();
+                String strCompanyName = DataBinder.Eval(row.DataItem, "31").ToString().Trim();
+                String strSector = DataBinder.Eval(row.DataItem, "35").ToString().Trim();
+                String strStrike = DataBinder.Eval(row.DataItem, "34").ToString().Trim();
+                String strExpiry = DataBinder.Eval(row.DataItem, "33").ToString().Trim();
+                String strProduct = DataBinder.Eval(row.DataItem, "32").ToString().Trim();
+                String strInstType = DataBinder.Eval(row.DataItem, "43").ToString().Trim();
+                String strHolidayFlag = DataBinder.Eval(row.DataItem, "47").ToString().Trim();
+                String strOptType = DataBinder.Eval(row.DataItem, "48").ToString().Trim();
+                String strMultiplier = DataBinder.Eval(row.DataItem, "399").ToString().Trim();
                 String strPreviousQty = "";
 
                 if (strPageName == "Buy")
                 {
-                    strPreviousQty = DataBinder.Eval(row.DataItem, "6".ToString()).ToString().Trim();
+                    strPreviousQty = DataBinder.Eval(row.DataItem, "6").ToString().Trim();
                 }
 
                 if (strPageName == "Sell")
                 {
-                    strPreviousQty = DataBinder.Eval(row.DataItem, "3".ToString()).ToString().Trim();
+                    strPreviousQty = DataBinder.Eval(row.DataItem, "3").ToString().Trim();
                 }
 
                 if (strPageName == "SCRIPDESC")
@@ -553,7 +553,7 @@ namespace LORVETRO
                     lstControls.Add(linkButton);
                 }
             }
-            else if (strColId == Convert.ToString("Action"))
+            else if (strColId == "Action")
             {
                 if (bMobileDevice && !bTabletDevice)
                 {
@@ -667,7 +667,7 @@ namespace LORVETRO
                     lstControls.Add(linkButton);
                 }
             }
-            else if (strColId == Convert.ToString("Remove"))
+            else if (strColId == "Remove")
             {
                 ImageButton imgBtn = new ImageButton();
                 imgBtn.ImageUrl = IMAGESFolder + "btn_delete.gif";

@@ -89,7 +89,7 @@ namespace LORVETRO.iNetNet
                         return "";
                 }
 
-                double dPrice = Convert.ToDouble(Convert.ToDouble(strPrice) / 100);
+                double dPrice = Convert.ToDouble(strPrice) / 100;
 
                 if (bLessThanZeroCheck)
                 {
@@ -166,7 +166,7 @@ namespace LORVETRO.iNetNet
                 }
 
 
-                double dPrice = Convert.ToDouble(Convert.ToDouble(strPrice) / Convert.ToDouble(strDecimalLoc));
+                double dPrice = Convert.ToDouble(strPrice) / Convert.ToDouble(strDecimalLoc);
 
                 if (bLessThanZeroCheck)
                 {
@@ -200,7 +200,7 @@ namespace LORVETRO.iNetNet
                 {
 
                     string sPrice = sZero;
-                    sPrice = Convert.ToDouble(Convert.ToDouble(strPrice) / 100).ToString("#0.00");
+                    sPrice = (Convert.ToDouble(strPrice) / 100).ToString("#0.00");
                     return sPrice;
                 }
             }
@@ -262,12 +262,12 @@ namespace LORVETRO.iNetNet
                     //
                     if (intMktSegId == 11 || intMktSegId == 12 || intMktSegId == 13 || intMktSegId == 14 || intMktSegId == 1024 || intMktSegId == 2048 || intMktSegId == 7003 || intMktSegId == 7004 || intMktSegId == 7001 || intMktSegId == 7002 || intMktSegId == 262144 || intMktSegId == 262145 || intMktSegId == 25 || intMktSegId == 26)
                     {
-                        double dPrice = Convert.ToDouble(Convert.ToDouble(strPrice) / Convert.ToDouble(strDecimalLoc));
+                        double dPrice = Convert.ToDouble(strPrice) / Convert.ToDouble(strDecimalLoc);
                         sPrice = dPrice.ToString(sPriceDigits);
                     }
                     else
                     {
-                        sPrice = Convert.ToDouble(Convert.ToDouble(strPrice) / 100).ToString(sPriceDigits);
+                        sPrice = (Convert.ToDouble(strPrice) / 100).ToString(sPriceDigits);
                     }
 
 
@@ -520,8 +520,7 @@ namespace LORVETRO.iNetNet
         public static string FormatDate(double dblDateTime, string sFormatString)
         {
             DateTime dt1 = DateTime.Parse(sBaselineDate);
-            double dblTemp1 = Convert.ToDouble(dblDateTime);
-            string sDate = dt1.AddSeconds(dblTemp1).ToString(format: sFormatString);
+            string sDate = dt1.AddSeconds(dblDateTime).ToString(format: sFormatString);
             return sDate.ToUpper();
         }
         /// <summary>
@@ -697,59 +696,59 @@ namespace LORVETRO.iNetNet
                 string strExchangeName = "";
                 if (iMarketSegmentId == 1 || iMarketSegmentId == 2)
                 {
-                    strExchangeName = ("NSE").ToString();
+                    strExchangeName = "NSE";
                 }
                 else if (iMarketSegmentId == 3 || iMarketSegmentId == 4)
                 {
-                    strExchangeName = ("BSE").ToString();
+                    strExchangeName = "BSE";
                 }
                 else if (iMarketSegmentId == 6 || iMarketSegmentId == 5)
                 {
-                    strExchangeName = ("MCX").ToString();
+                    strExchangeName = "MCX";
                 }
                 else if (iMarketSegmentId == 8 || iMarketSegmentId == 7)
                 {
-                    strExchangeName = ("NCDEX").ToString();
+                    strExchangeName = "NCDEX";
                 }
                 else if (iMarketSegmentId == 9 || iMarketSegmentId == 10)
                 {
-                    strExchangeName = ("NSEL").ToString();
+                    strExchangeName = "NSEL";
                 }
                 else if (iMarketSegmentId == 11 || iMarketSegmentId == 12 || iMarketSegmentId == 15 || iMarketSegmentId == 16)
                 {
-                    strExchangeName = ("MCXSX").ToString();
+                    strExchangeName = "MCXSX";
                 }
                 else if (iMarketSegmentId == 13 || iMarketSegmentId == 14)
                 {
-                    strExchangeName = ("NSECDS").ToString();
+                    strExchangeName = "NSECDS";
                 }
                 else if (iMarketSegmentId == 503 || iMarketSegmentId == 504)
                 {
-                    strExchangeName = ("BSECDX").ToString();
+                    strExchangeName = "BSECDX";
                 }
                 else if (iMarketSegmentId == 17)
                 {
-                    strExchangeName = ("DSE").ToString();
+                    strExchangeName = "DSE";
                 }
                 else if (iMarketSegmentId == 18)
                 {
-                    strExchangeName = ("BSECOMM").ToString();
+                    strExchangeName = "BSECOMM";
                 }
                 else if (iMarketSegmentId == 22 || iMarketSegmentId == 21)
                 {
-                    strExchangeName = ("DGCX").ToString();
+                    strExchangeName = "DGCX";
                 }
                 else if (iMarketSegmentId == 26 || iMarketSegmentId == 25)
                 {
-                    strExchangeName = ("BFX").ToString();
+                    strExchangeName = "BFX";
                 }
                 else if (iMarketSegmentId == 20 || iMarketSegmentId == 19)
                 {
-                    strExchangeName = ("NSECOMM").ToString();
+                    strExchangeName = "NSECOMM";
                 }
                 else if (iMarketSegmentId == 33)
                 {
-                    strExchangeName = ("NSE-OTS").ToString();
+                    strExchangeName = "NSE-OTS";
                 }
 
                 return strExchangeName;
