@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.SqlClient;
 using System.Web;
+using LORVETRO.Constant;
 
 namespace LORVETRO
 {
@@ -20,7 +21,7 @@ namespace LORVETRO
             try
             {
                 #region New code for User List 
-                if (SessionManager.GetLoggedinUser.Category == 8 || SessionManager.GetLoggedinUser.Category == 16)
+                if (SessionManager.GetLoggedinUser.Category == (int)LoginType.MANAGER || SessionManager.GetLoggedinUser.Category == (int)LoginType.GROUPADMIN)
                 {
                     dt_MappedRetailUsers = (DataTable)SessionManager.GetSessionObject("MappedRetailUsers");
                 }
