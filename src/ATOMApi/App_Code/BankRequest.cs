@@ -15,7 +15,7 @@ namespace LORVETRO.PG.SendRequest
         #region private variables
         private double dblAmount;
         private double dblServiceChargeAmount;
-        private TransactionID strTranactionId;
+        private TransactionID enumTransactionId;
         private byte[] bAESEncDecKey;
         private byte[] bAESInitVector;
         private string strSendString = string.Empty;
@@ -279,22 +279,22 @@ namespace LORVETRO.PG.SendRequest
                 switch (value)
                 {
                     case 1:
-                        strTranactionId = TransactionID.Hold;
+                        enumTransactionId = TransactionID.Hold;
                         break;
                     case 2:
-                        strTranactionId = TransactionID.Release;
+                        enumTransactionId = TransactionID.Release;
                         break;
                     case 3:
-                        strTranactionId = TransactionID.FundTransferDirect;
+                        enumTransactionId = TransactionID.FundTransferDirect;
                         break;
                     case 4:
-                        strTranactionId = TransactionID.FundTransfterWithReleaseHold;
+                        enumTransactionId = TransactionID.FundTransfterWithReleaseHold;
                         break;
                 }
             }
             get
             {
-                return (int)strTranactionId;
+                return (int)enumTransactionId;
             }
         }
         public string TransactionRefNo
@@ -312,7 +312,7 @@ namespace LORVETRO.PG.SendRequest
             set;
             get;
         }
-        private static int strTranactionRefKey = 1;
+        private static int iTransactionRefKey = 1;
 
 
         string strClientCodeEncryptionFlag = "1";
@@ -462,7 +462,7 @@ namespace LORVETRO.PG.SendRequest
             return strEncodedData;
         }
 
-        public string DecodeToBase64(string strEncodedData)
+        public string DecodeFromBase64(string strEncodedData)
         {
             string strDecodedData = string.Empty;
             try
@@ -494,7 +494,7 @@ namespace LORVETRO.PG.SendRequest
             strArr[3] = dtNow.Hour.ToString("00");
             strArr[4] = dtNow.Minute.ToString("00");
             strArr[5] = dtNow.Second.ToString("00");
-            strArr[6] = (System.Threading.Interlocked.Increment(ref strTranactionRefKey) % 100000).ToString();   // 19 digits at most
+            strArr[6] = (System.Threading.Interlocked.Increment(ref iTransactionRefKey) % 100000).ToString();   // 19 digits at most
             return long.Parse(String.Concat(strArr));
         }
 
@@ -516,13 +516,13 @@ namespace LORVETRO.PG.SendRequest
         public string AESEncodeDecode(string strOriginal, char cIdentifier, string strKey)
         {
             string strValue = string.Empty;
-            RijndaelManaged SadRijndaelManaged = new RijndaelManaged();
+            RijndaelManaged objRijndaelManaged = new RijndaelManaged();
             try
             {
-                SadRijndaelManaged.Mode = CipherMode.CBC;
-                SadRijndaelManaged.Padding = PaddingMode.PKCS7;
-                SadRijndaelManaged.KeySize = 128;
-                SadRijndaelManaged.BlockSize = 128;
+                objRijndaelManaged.Mode = CipherMode.CBC;
+                objRijndaelManaged.Padding = PaddingMode.PKCS7;
+                objRijndaelManaged.KeySize = 128;
+                objRijndaelManaged.BlockSize = 128;
                 // Convert the key to bytes, padded or truncated to 16 bytes
                 byte[] keyBytes = System.Text.Encoding.UTF8.GetBytes(strKey);
                 byte[] key = new byte[16];
@@ -532,17 +532,17 @@ namespace LORVETRO.PG.SendRequest
                     keyLength = key.Length;
                 }
                 Array.Copy(keyBytes, key, keyLength);
-                SadRijndaelManaged.Key = key;
-                SadRijndaelManaged.IV = key;
+                objRijndaelManaged.Key = key;
+                objRijndaelManaged.IV = key;
                 if (cIdentifier == 'E')
                 {
-                    ICryptoTransform sICrypt = SadRijndaelManaged.CreateEncryptor();
+                    ICryptoTransform sICrypt = objRijndaelManaged.CreateEncryptor();
                     byte[] strOriginalBytes = System.Text.Encoding.UTF8.GetBytes(strOriginal);
                     strValue = Convert.ToBase64String(sICrypt.TransformFinalBlock(strOriginalBytes, 0, strOriginalBytes.Length));
                 }
                 else if (cIdentifier == 'D')
                 {
-                    ICryptoTransform sICrypt = SadRijndaelManaged.CreateDecryptor();
+                    ICryptoTransform sICrypt = objRijndaelManaged.CreateDecryptor();
                     byte[] strEncryptedTextBytes = Convert.FromBase64String(strOriginal);
                     byte[] strDecryptedBytes = (sICrypt.TransformFinalBlock(strEncryptedTextBytes, 0, strEncryptedTextBytes.Length));
                     strValue = System.Text.Encoding.UTF8.GetString(strDecryptedBytes);
@@ -554,10 +554,10 @@ namespace LORVETRO.PG.SendRequest
             }
             finally
             {
-                if (SadRijndaelManaged != null)
+                if (objRijndaelManaged != null)
                 {
-                    SadRijndaelManaged.Clear();
-                    SadRijndaelManaged = null;
+                    objRijndaelManaged.Clear();
+                    objRijndaelManaged = null;
                 }
             }
 
@@ -1086,12 +1086,12 @@ namespace LORVETRO.PG.SendRequest
                         }
                         string HashRequestKey = Base64EncodeDecode(ATOMRequestHASHKey, 'D');
                         string strHashValueText = MemberLoginId + MemberPassword + TransactionType + Product + TransactionRefNo + Amount + strCurrency;
-                        Byte[] TransactionRefNoBytes = System.Text.UTF8Encoding.UTF8.GetBytes(HashRequestKey);
-                        Byte[] TransactionRefNoHash = new HMACSHA512(TransactionRefNoBytes).ComputeHash(System.Text.UTF8Encoding.UTF8.GetBytes(strHashValueText));
-                        string TransactionRefNoHashKey = byteToHexString(TransactionRefNoHash).ToLower();
+                        Byte[] HashRequestKeyBytes = System.Text.UTF8Encoding.UTF8.GetBytes(HashRequestKey);
+                        Byte[] SignatureBytes = new HMACSHA512(HashRequestKeyBytes).ComputeHash(System.Text.UTF8Encoding.UTF8.GetBytes(strHashValueText));
+                        string strSignature = byteToHexString(SignatureBytes).ToLower();
 
                         strSendString = strSendString + "&ru=" + ReturnURL;
-                        strSendString = strSendString + "&signature=" + TransactionRefNoHashKey;
+                        strSendString = strSendString + "&signature=" + strSignature;
                     }
                     break;
                 #endregion
@@ -1131,12 +1131,12 @@ namespace LORVETRO.PG.SendRequest
                         }
                         string HashRequestKey = Base64EncodeDecode(ATOMRequestHASHKey, 'D');
                         string strHashValueText = MemberLoginId + MemberPassword + TransactionType + Product + TransactionRefNo + Amount + strCurrency;
-                        Byte[] TransactionRefNoBytes = System.Text.UTF8Encoding.UTF8.GetBytes(HashRequestKey);
-                        Byte[] TransactionRefNoHash = new HMACSHA512(TransactionRefNoBytes).ComputeHash(System.Text.UTF8Encoding.UTF8.GetBytes(strHashValueText));
-                        string TransactionRefNoHashKey = byteToHexString(TransactionRefNoHash).ToLower();
+                        Byte[] HashRequestKeyBytes = System.Text.UTF8Encoding.UTF8.GetBytes(HashRequestKey);
+                        Byte[] SignatureBytes = new HMACSHA512(HashRequestKeyBytes).ComputeHash(System.Text.UTF8Encoding.UTF8.GetBytes(strHashValueText));
+                        string strSignature = byteToHexString(SignatureBytes).ToLower();
 
                         strSendString = strSendString + "&ru=" + ReturnURL;
-                        strSendString = strSendString + "&signature=" + TransactionRefNoHashKey;
+                        strSendString = strSendString + "&signature=" + strSignature;
                     }
                     break;
                 #endregion
@@ -1611,7 +1611,7 @@ namespace LORVETRO.PG.SendRequest
             switch (strpGroupCode)
             {
                 case "3":
-                    switch (strTranactionId)
+                    switch (enumTransactionId)
                     {
                         //release
                         case TransactionID.Release:
