@@ -221,9 +221,9 @@ namespace LORVETRO.PG.SendRequest
             try
             {
                 char[] base64 = strData.ToCharArray();
-                Base64Decoder ble = new Base64Decoder();
+                Base64Decoder objBase64Decoder = new Base64Decoder();
                 StringBuilder sb = new StringBuilder();
-                sb.Append(ble.GetDecodedString(strData));
+                sb.Append(objBase64Decoder.GetDecodedString(strData));
                 strOutput = sb.ToString();
             }
             catch
@@ -413,7 +413,7 @@ namespace LORVETRO.PG.SendRequest
             String strDecryptedContent = "";
             String strEncrOnlyClientCode = "";
 
-            byte[] YtByteArray;
+            byte[] btRequestBytes;
             String strQuery;
 
             StructGen objStructGen = new StructGen();
@@ -622,7 +622,7 @@ namespace LORVETRO.PG.SendRequest
                     Uri objUri1;
                     HttpWebResponse objHTTPRes1;
                     BinaryReader objStreamReader1;
-                    byte[] YtByteArray1;
+                    byte[] btResponseBytes;
                     string strverifyResponse = "";
 
                     strQuery = "IWQRYTASKOBJNAME=bay_mc_login" + "&BAY_BANKID=" + BankID.Trim() + "&MD=V";
@@ -639,11 +639,11 @@ namespace LORVETRO.PG.SendRequest
 
                         LORVETRO.LogWriter.WriteLog("SendRequest/BankResponse.cs", "FromQueryString", "ICICI URL[POST] - " + sBankURL + "?" + strQuery);
 
-                        YtByteArray = System.Text.Encoding.UTF8.GetBytes(strQuery.ToString());
-                        objHTTPReq1.ContentLength = YtByteArray.Length;
+                        btRequestBytes = System.Text.Encoding.UTF8.GetBytes(strQuery.ToString());
+                        objHTTPReq1.ContentLength = btRequestBytes.Length;
                         objHTTPReq1.AllowAutoRedirect = true;
                         objstream1 = objHTTPReq1.GetRequestStream();
-                        objstream1.Write(YtByteArray, 0, YtByteArray.Length);
+                        objstream1.Write(btRequestBytes, 0, btRequestBytes.Length);
                         objstream1.Close();
                     }
                     else
@@ -665,9 +665,9 @@ namespace LORVETRO.PG.SendRequest
                     strverifyResponse = "";
                     while (true)
                     {
-                        YtByteArray1 = objStreamReader1.ReadBytes(4096);
-                        if (YtByteArray1.Length == 0) break;
-                        strverifyResponse += System.Text.ASCIIEncoding.ASCII.GetString(YtByteArray1);
+                        btResponseBytes = objStreamReader1.ReadBytes(4096);
+                        if (btResponseBytes.Length == 0) break;
+                        strverifyResponse += System.Text.ASCIIEncoding.ASCII.GetString(btResponseBytes);
                     }
                     objHTTPRes1.Close();
 
@@ -1386,18 +1386,18 @@ namespace LORVETRO.PG.SendRequest
                     LORVETRO.LogWriter.WriteLog("SendRequest/BankResponse.cs", "Kotak PG ResponseMessage", ResponseMessage, "PG");
                     ResponseMessage = System.Web.HttpUtility.UrlDecode(ResponseMessage);
                     String strKeyValueKotakPG = PGConfigManager.PG_KOTAK_ENCRYPTION_KEY;
-                    String strResponseDecrptdOTKPG = GenericMethods.DecryptData(ResponseMessage, strKeyValueKotakPG, false);
-                    String[] strResponseSplitKotakPG = strResponseDecrptdOTKPG.Split('=');
-                    String[] strResponseFor12KotakPG = strResponseSplitKotakPG[1].Split('|');
+                    String strKotakDecryptedResponse = GenericMethods.DecryptData(ResponseMessage, strKeyValueKotakPG, false);
+                    String[] strResponseSplitKotakPG = strKotakDecryptedResponse.Split('=');
+                    String[] strKotakResponseFields = strResponseSplitKotakPG[1].Split('|');
 
-                    if (strResponseFor12KotakPG.Length > 0)
+                    if (strKotakResponseFields.Length > 0)
                     {
-                        if (strResponseFor12KotakPG[0] == "0502" || strResponseFor12KotakPG[0] == "502")
+                        if (strKotakResponseFields[0] == "0502" || strKotakResponseFields[0] == "502")
                         {
-                            AgencyID = strResponseFor12KotakPG[3];
-                            TransactionReferenceNo = strResponseFor12KotakPG[4];
-                            dblAmount = Double.Parse(strResponseFor12KotakPG[5]);
-                            if (strResponseFor12KotakPG[6] == "Y")
+                            AgencyID = strKotakResponseFields[3];
+                            TransactionReferenceNo = strKotakResponseFields[4];
+                            dblAmount = Double.Parse(strKotakResponseFields[5]);
+                            if (strKotakResponseFields[6] == "Y")
                             {
                                 iResponseCode = 0;
                                 ResponseMessage = "Success";
@@ -1408,7 +1408,7 @@ namespace LORVETRO.PG.SendRequest
                                 ResponseMessage = "Transaction Failed";
 
                             }
-                            BankRefNo = strResponseFor12KotakPG[7];
+                            BankRefNo = strKotakResponseFields[7];
                         }
                         else
                         {
