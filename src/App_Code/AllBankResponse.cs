@@ -72,10 +72,10 @@ public class AllBankResponse
         {
             int intError = 0;
             string strErrorDesc = "";
-            string strODINEncryptionFlag = "";
+            string strInterfaceType = "";
             string strGroupId = "";
             string strRequestGroupId = "";
-            string strClientCodeFlag = "";
+            string strBlockThirdParty = "";
             string strLoginId = "";
             string strFromAccNo = "";
             string strTxnRefNoPG = "";
@@ -105,8 +105,8 @@ public class AllBankResponse
 
             if (drBank.Read())
             {
-                strODINEncryptionFlag = Convert.ToString(drBank["sInterfaceType"]);
-                strClientCodeFlag = Convert.ToString(drBank["BlockThirdParty"]);
+                strInterfaceType = Convert.ToString(drBank["sInterfaceType"]);
+                strBlockThirdParty = Convert.ToString(drBank["BlockThirdParty"]);
                 strGroupId = Convert.ToString(drBank["nGroupId"]);
 
                 if (LORVETRO.GenericBL.PGConfigManager.PG_LOGFLAG_STATUS == "ON")
@@ -147,7 +147,7 @@ public class AllBankResponse
             }
 
 
-            bankresponse = drecv.FormResponseStruct(colpResponse, strODINEncryptionFlag, strBankId, strGroupId, strClientCodeFlag);
+            bankresponse = drecv.FormResponseStruct(colpResponse, strInterfaceType, strBankId, strGroupId, strBlockThirdParty);
 
             #region Get Transaction Details to check whether the transaction is valid
 
@@ -194,7 +194,7 @@ public class AllBankResponse
 
             LORVETRO.PG.PaymentGatewayLog.RequestResponseLog RespLog = new LORVETRO.PG.PaymentGatewayLog.RequestResponseLog(LORVETRO.GenericBL.PGConfigManager.PG_LOGFILE_PATH);
 
-            RespLog.WriteResponse(bankresponse, strODINEncryptionFlag);
+            RespLog.WriteResponse(bankresponse, strInterfaceType);
 
             #region Get Transaction Details
 
@@ -206,7 +206,7 @@ public class AllBankResponse
             {
                 DataSet dsBankPending = new DataSet();
 
-                string strBankRequest = "Exec stp_GetBankRequestDetails '" + SqlText(strBankId) + "','" + SqlText(bankresponse.TransactionReferenceNo) + "','" + SqlText(strODINEncryptionFlag) + "'";
+                string strBankRequest = "Exec stp_GetBankRequestDetails '" + SqlText(strBankId) + "','" + SqlText(bankresponse.TransactionReferenceNo) + "','" + SqlText(strInterfaceType) + "'";
 
                 dsBankPending = df.ExecuteDataSet(strBankRequest, ref intError, ref strErrorDesc);
 
@@ -319,7 +319,7 @@ public class AllBankResponse
                 LORVETRO.PG.LogWriter.WriteLog(strPageName, "ProcessAllBankResponse", "Bank details fetching for HDFCEPI" );
                 DataSet dsBankPending = new DataSet();
 
-                string strBankRequest = "Exec stp_GetBankRequestDetails '" + SqlText(strBankId) + "', '" + SqlText(bankresponse.TransactionReferenceNo) + "', '" + SqlText(strODINEncryptionFlag) + "'";
+                string strBankRequest = "Exec stp_GetBankRequestDetails '" + SqlText(strBankId) + "', '" + SqlText(bankresponse.TransactionReferenceNo) + "', '" + SqlText(strInterfaceType) + "'";
 
                 dsBankPending = df.ExecuteDataSet(strBankRequest, ref intError, ref strErrorDesc);
 
@@ -366,7 +366,7 @@ public class AllBankResponse
 
                 StringBuilder strSqlQry = new StringBuilder();
 
-                strSqlQry.Append("Exec stp_InsertBankResponse '" + SqlText(strODINEncryptionFlag) + "' , ");
+                strSqlQry.Append("Exec stp_InsertBankResponse '" + SqlText(strInterfaceType) + "' , ");
                 strSqlQry.Append("'" + SqlText(bankresponse.TransactionReferenceNo) + "' , " + bankresponse.ResponseCode + " ,");
                 strSqlQry.Append("'" + SqlText(strCustomerId) + "','" + strTaxDetails + "','" + SqlText(strCurrency) + "'," + dblAmount + " , ");
                 strSqlQry.Append(bankresponse.ServiceChargeAmount + ",'" + Convert.ToString(bankresponse.SuccessFlag) + "' ,");
@@ -515,24 +515,24 @@ public class AllBankResponse
                     {
                         UpdateBankRequestFlag(strTxnRefNoPG, 'Y');
 
-                        return HandleIPO(bankresponse, strODINEncryptionFlag, strToCustomerId, strBankId, strCustomerId,
+                        return HandleIPO(bankresponse, strInterfaceType, strToCustomerId, strBankId, strCustomerId,
                                     strGroupId, dblAmount, objUser.OdinUser);
                     }
 
                     DataSet ds = new DataSet();
 
-                    LORVETRO.PG.OMSDepositStruct.PGDeposit winteract = null;
+                    LORVETRO.PG.OMSDepositStruct.PGDeposit objPGDeposit = null;
 
                     #region Form XML Message to Odin
 
                     if (strTxnRefNoPG.Length > 20)
                     {
-                        winteract = new LORVETRO.PG.OMSDepositStruct.PGDeposit(objUser.UserInfo.PGMsmqpath,
+                        objPGDeposit = new LORVETRO.PG.OMSDepositStruct.PGDeposit(objUser.UserInfo.PGMsmqpath,
                                                                          short.Parse("13015"));
                     }
                     else
                     {
-                        winteract = new LORVETRO.PG.OMSDepositStruct.PGDeposit(objUser.UserInfo.PGMsmqpath,
+                        objPGDeposit = new LORVETRO.PG.OMSDepositStruct.PGDeposit(objUser.UserInfo.PGMsmqpath,
                                                                          short.Parse(LORVETRO.GenericBL.PGConfigManager.PG_MSG_CODE));
                     }
                     
@@ -606,7 +606,7 @@ public class AllBankResponse
 
                             if (ConfigManager.LIMITUPDATE_AFTER_FUND_INTIMATION_RESPONSE == "OFF")
                             {
-                                winteract.Add(tagestruct);
+                                objPGDeposit.Add(tagestruct);
                             }
 
                             if (strProductIdToCheck.Trim() == "")
@@ -651,7 +651,7 @@ public class AllBankResponse
 
                         if (ConfigManager.LIMITUPDATE_AFTER_FUND_INTIMATION_RESPONSE == "OFF")
                         {
-                            winteract.SendDataToOMS();
+                            objPGDeposit.SendDataToOMS();
                         }
 
                         if (GenericConfigManager.MANAGER_VERSION_10XPLUS_SSO_LIST.ContainsKey(objUser.ManagerVersion))
@@ -1455,7 +1455,7 @@ public class AllBankResponse
     #region Get Disclaimer Details
     public DataTable GetDisclaimerDetails(string strDisclaimerId)
     {
-        DataTable ds = null;
+        DataTable dtDisclaimer = null;
 
         try
         {
@@ -1464,7 +1464,7 @@ public class AllBankResponse
 
             if (dsDisclaimer != null)
             {
-                ds = dsDisclaimer.Tables[0];
+                dtDisclaimer = dsDisclaimer.Tables[0];
             }
         }
         catch (Exception ex)
@@ -1472,7 +1472,7 @@ public class AllBankResponse
             LORVETRO.PG.LogWriter.WriteLog("AllBankResponse.cs", "GetDisclaimerDetails", ex.ToString());
         }
 
-        return ds;
+        return dtDisclaimer;
     }
     #endregion
 
@@ -1480,18 +1480,18 @@ public class AllBankResponse
 
     public string GetTransactionResponse(string strTransactionRefNo, string strAmount, string strDisclaimerId, string strHoldOrRelease, int Responsecode = -1, string strBankRefNo = "")
     {
-        DataTable dsDisclaimer = null;
+        DataTable dtDisclaimer = null;
         string strResponse = string.Empty;
         double dblAmount = Convert.ToDouble(strAmount);
         string sbankrefno = Convert.ToString(HttpContext.Current.Session["PGBankRefNo"]);
 
         LORVETRO.PG.LogWriter.WriteLog("AllBankResponse.cs", "strBankReferenceNo", sbankrefno + "TransactionRefNo" + strTransactionRefNo + " Amount " + strAmount + " Responsecode " + Responsecode + " BankRefNo" + strBankRefNo);
 
-        dsDisclaimer = GetDisclaimerDetails(strDisclaimerId);
+        dtDisclaimer = GetDisclaimerDetails(strDisclaimerId);
 
-        if (dsDisclaimer.Rows.Count >= 1)
+        if (dtDisclaimer.Rows.Count >= 1)
         {
-            strResponse = Convert.ToString(dsDisclaimer.Rows[0][1]);
+            strResponse = Convert.ToString(dtDisclaimer.Rows[0][1]);
 
             if (strResponse != string.Empty)
             {
