@@ -970,10 +970,10 @@ namespace LORVETRO.iNetNet
                             nvc1.Add(strBankSubData[0], strBankSubData[1]);
                         }
                     }
-                    LORVETRO.PG.SendRequest.StructGen strGenData = new LORVETRO.PG.SendRequest.StructGen();
+                    LORVETRO.PG.SendRequest.StructGen objStructGen = new LORVETRO.PG.SendRequest.StructGen();
 
-                    string strBSEReply = strGenData.GetValue(nvc1, "status");
-                    if (strBSEReply == "Y")
+                    string strCBIStatus = objStructGen.GetValue(nvc1, "status");
+                    if (strCBIStatus == "Y")
                     {
                         bRetVal = true;
                         return bRetVal;
@@ -1291,9 +1291,9 @@ namespace LORVETRO.iNetNet
                 byte[] RequestBodybyte = Encoding.UTF8.GetBytes(strCITIResponse);
                 request.ContentLength = RequestBodybyte.Length;
                 request.AllowAutoRedirect = true;
-                Stream RequestStreamcbi = request.GetRequestStream();
-                RequestStreamcbi.Write(RequestBodybyte, 0, RequestBodybyte.Length);
-                RequestStreamcbi.Close();
+                Stream RequestStreamciti = request.GetRequestStream();
+                RequestStreamciti.Write(RequestBodybyte, 0, RequestBodybyte.Length);
+                RequestStreamciti.Close();
 
                 System.Net.HttpWebResponse  response = (System.Net.HttpWebResponse)request.GetResponse();
                 System.IO.BinaryReader readStream = new System.IO.BinaryReader(response.GetResponseStream());
@@ -1354,9 +1354,9 @@ namespace LORVETRO.iNetNet
                 byte[] byteRequestBody = Encoding.UTF8.GetBytes(yesrequest.ToString());
                 request.ContentLength = byteRequestBody.Length;
                 request.AllowAutoRedirect = true;
-                Stream RequestStreamcbi = request.GetRequestStream();
-                RequestStreamcbi.Write(byteRequestBody, 0, byteRequestBody.Length);
-                RequestStreamcbi.Close();
+                Stream RequestStreamyes = request.GetRequestStream();
+                RequestStreamyes.Write(byteRequestBody, 0, byteRequestBody.Length);
+                RequestStreamyes.Close();
 
                 System.Net.HttpWebResponse  response = (System.Net.HttpWebResponse)request.GetResponse();
                 System.IO.BinaryReader readStream = new System.IO.BinaryReader(response.GetResponseStream());

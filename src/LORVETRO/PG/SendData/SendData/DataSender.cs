@@ -176,7 +176,7 @@ namespace LORVETRO.PG.DataSender
                             {
                                 Ingservice.Proxy = wbproxy; //Setting the Proxy IP, Port, UserName,Password
                             }
-                            System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                            System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customCertificateValidation);
                         }
 
                         if (bankrequest.Description.ToUpper() == "HOLD")
@@ -265,7 +265,7 @@ namespace LORVETRO.PG.DataSender
                     else if (Convert.ToString(ipBankGroupID) == "20")
                     {
                         HttpWebRequest webRequest = null;
-                        System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                        System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customCertificateValidation);
                         System.Net.ServicePointManager.Expect100Continue = true;
                         System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                         System.Net.ServicePointManager.DefaultConnectionLimit = 9999;
@@ -446,7 +446,7 @@ namespace LORVETRO.PG.DataSender
                     {
                         #region Request Hdfc UPI Bank
 
-                        System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                        System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customCertificateValidation);
                         System.Net.ServicePointManager.Expect100Continue = true;
                         System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                         System.Net.ServicePointManager.DefaultConnectionLimit = 9999;
@@ -606,7 +606,7 @@ namespace LORVETRO.PG.DataSender
         }
 
         // customize the certification validation
-        private bool customXertificateValidation(object sender, X509Certificate cert, X509Chain chain, System.Net.Security.SslPolicyErrors error)
+        private bool customCertificateValidation(object sender, X509Certificate cert, X509Chain chain, System.Net.Security.SslPolicyErrors error)
         {
             return error == System.Net.Security.SslPolicyErrors.None;
         }
