@@ -16,18 +16,18 @@ namespace LORVETRO.PG.PaymentGatewayLog
             try
             {
                 lwlog = new PaymentGatewayLogWriter(PGConfigManager.PG_LOGFILE_PATH.ToString().Trim());
-                string strReaLtimeFolder = strpFolderPath + "\\RequestResponse";
-                if (!Directory.Exists(strReaLtimeFolder))
+                string strRequestResponseFolder = strpFolderPath + "\\RequestResponse";
+                if (!Directory.Exists(strRequestResponseFolder))
                 {
-                    Directory.CreateDirectory(strReaLtimeFolder);
+                    Directory.CreateDirectory(strRequestResponseFolder);
                 }
-                if (!(strReaLtimeFolder.EndsWith(@"\")))
+                if (!(strRequestResponseFolder.EndsWith(@"\")))
                 {
-                    strReaLtimeFolder += @"\";
+                    strRequestResponseFolder += @"\";
                 }
 
-                strRequestPath = strReaLtimeFolder + @"\logRequest" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + ".csv";
-                strResponsePath = strReaLtimeFolder + @"\logResponse" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + ".csv";
+                strRequestPath = strRequestResponseFolder + @"\logRequest" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + ".csv";
+                strResponsePath = strRequestResponseFolder + @"\logResponse" + DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString() + ".csv";
                 
                 if (File.Exists(strRequestPath) == false)
                 {

@@ -58,9 +58,9 @@ namespace LORVETRO.PG.SendRequest
             try
             {
                 string strMessageToClient = string.Empty;
-                string dblpAmountxml = "\"" + dblpAmount + "\"";
-                string strpCurrencyCodexml = "\"" + strpCurrencyCode + "\"";
-                strMessageToClient = "<FCRTXN><KEYINFO><APPID>" + strpAppID + "</APPID><STAN></STAN><DATETIME>" + strpDateTime + "</DATETIME><TRANSACTIONID>" + strpTransactionID + "</TRANSACTIONID><AGENCYID>" + strpAgencyID + "</AGENCYID><TXNREFNO>" + strpTransactionRefNo + "</TXNREFNO><SOURCE>A</SOURCE></KEYINFO><TXNINFO><FLGREPEAT>" + chrpFlagRepeat + "</FLGREPEAT><HOLDTXN><HOLDDESC>Adhoc Hold</HOLDDESC><HOLDCUSTID>" + strpHoldCustomerID + "</HOLDCUSTID><HOLDACCTNO>" + strpHoldAccountNo + "</HOLDACCTNO><HOLD AMOUNT=" + dblpAmountxml + " CURRENCY=" + strpCurrencyCodexml + "/></HOLDTXN></TXNINFO><RESPONSEINFO><REFNO></REFNO><RESPCODE></RESPCODE><RESPMSG></RESPMSG></RESPONSEINFO></FCRTXN>";
+                string strAmountXml = "\"" + dblpAmount + "\"";
+                string strCurrencyCodeXml = "\"" + strpCurrencyCode + "\"";
+                strMessageToClient = "<FCRTXN><KEYINFO><APPID>" + strpAppID + "</APPID><STAN></STAN><DATETIME>" + strpDateTime + "</DATETIME><TRANSACTIONID>" + strpTransactionID + "</TRANSACTIONID><AGENCYID>" + strpAgencyID + "</AGENCYID><TXNREFNO>" + strpTransactionRefNo + "</TXNREFNO><SOURCE>A</SOURCE></KEYINFO><TXNINFO><FLGREPEAT>" + chrpFlagRepeat + "</FLGREPEAT><HOLDTXN><HOLDDESC>Adhoc Hold</HOLDDESC><HOLDCUSTID>" + strpHoldCustomerID + "</HOLDCUSTID><HOLDACCTNO>" + strpHoldAccountNo + "</HOLDACCTNO><HOLD AMOUNT=" + strAmountXml + " CURRENCY=" + strCurrencyCodeXml + "/></HOLDTXN></TXNINFO><RESPONSEINFO><REFNO></REFNO><RESPCODE></RESPCODE><RESPMSG></RESPMSG></RESPONSEINFO></FCRTXN>";
                 return strMessageToClient;
             }
             catch
@@ -74,9 +74,9 @@ namespace LORVETRO.PG.SendRequest
             try
             {
                 string strMessageToClient = string.Empty;
-                string dblpAmountxml = "\"" + dblpAmount + "\"";
-                string strpCurrencyCodexml = "\"" + strpCurrencyCode + "\"";
-                strMessageToClient = "<FCRTXN><KEYINFO><DATETIME>" + strpDateTime + "</DATETIME><STAN></STAN><APPID>" + strpAppID + "</APPID><TRANSACTIONID>" + strpTransactionID + "</TRANSACTIONID><AGENCYID>" + strpAgencyID + "</AGENCYID><TXNREFNO>" + strpTransactionRefNo + "</TXNREFNO></KEYINFO><TXNINFO><FLGREPEAT>" + chrpFlagRepeat + "</FLGREPEAT><HOLDTXN><HOLDDESC>Adhoc Hold</HOLDDESC><HOLDCUSTID>" + strpHoldCustomerID + "</HOLDCUSTID><HOLDACCTNO>" + strpHoldAccountNo + "</HOLDACCTNO><HOLD AMOUNT=" + dblpAmountxml + " CURRENCY=" + strpCurrencyCodexml + "/></HOLDTXN></TXNINFO><RESPONSEINFO><REFNO></REFNO><RESPCODE></RESPCODE><RESPMSG></RESPMSG></RESPONSEINFO></FCRTXN>";
+                string strAmountXml = "\"" + dblpAmount + "\"";
+                string strCurrencyCodeXml = "\"" + strpCurrencyCode + "\"";
+                strMessageToClient = "<FCRTXN><KEYINFO><DATETIME>" + strpDateTime + "</DATETIME><STAN></STAN><APPID>" + strpAppID + "</APPID><TRANSACTIONID>" + strpTransactionID + "</TRANSACTIONID><AGENCYID>" + strpAgencyID + "</AGENCYID><TXNREFNO>" + strpTransactionRefNo + "</TXNREFNO></KEYINFO><TXNINFO><FLGREPEAT>" + chrpFlagRepeat + "</FLGREPEAT><HOLDTXN><HOLDDESC>Adhoc Hold</HOLDDESC><HOLDCUSTID>" + strpHoldCustomerID + "</HOLDCUSTID><HOLDACCTNO>" + strpHoldAccountNo + "</HOLDACCTNO><HOLD AMOUNT=" + strAmountXml + " CURRENCY=" + strCurrencyCodeXml + "/></HOLDTXN></TXNINFO><RESPONSEINFO><REFNO></REFNO><RESPCODE></RESPCODE><RESPMSG></RESPMSG></RESPONSEINFO></FCRTXN>";
                 return strMessageToClient;
             }
             catch
