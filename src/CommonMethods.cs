@@ -919,11 +919,11 @@ namespace LORVETRO.iNetNet
 
                 if (strTxnType == "H")
                 {
-                    strRequestBody = "acct_no=" + FormFiller(iTrimCBIAccNo) + strClientAcctNo + "|id=" + strMerchantId + "|inbrefno=" + sFetchInterbankrefNo + "|cust_id=" + FormFiller(iTrimCBIClntID) + strClientCode + "|lien_dt=" + strTxnDate.ToString().Replace("-", "") + "|req_id=" + strTxnRefNo + "|Retry=1";
+                    strRequestBody = "acct_no=" + FormFiller(iTrimCBIAccNo) + strClientAcctNo + "|id=" + strMerchantId + "|inbrefno=" + sFetchInterbankrefNo + "|cust_id=" + FormFiller(iTrimCBIClntID) + strClientCode + "|lien_dt=" + strTxnDate.Replace("-", "") + "|req_id=" + strTxnRefNo + "|Retry=1";
                 }
                 else if (strTxnType == "R")
                 {
-                    strRequestBody = "acct_no=" + FormFiller(iTrimCBIAccNo) + strClientAcctNo + "|unlien_amt=" + dAmount + "|id=" + strMerchantId + "|inbrefno=" + sFetchInterbankrefNo + "|cust_id=" + FormFiller(iTrimCBIClntID) + strClientCode + "|lien_dt=" + strTxnDate.ToString().Replace("-", "") + "|req_id=" + strTxnRefNo + "|cat=unmark" + "|Retry=1";
+                    strRequestBody = "acct_no=" + FormFiller(iTrimCBIAccNo) + strClientAcctNo + "|unlien_amt=" + dAmount + "|id=" + strMerchantId + "|inbrefno=" + sFetchInterbankrefNo + "|cust_id=" + FormFiller(iTrimCBIClntID) + strClientCode + "|lien_dt=" + strTxnDate.Replace("-", "") + "|req_id=" + strTxnRefNo + "|cat=unmark" + "|Retry=1";
                 }
 
                 strRequestBody = "param=" + System.Web.HttpUtility.UrlEncode(BouncyCastleAESEncryptDecrypt.Encrypt(strRequestBody, LORVETRO.GenericBL.PGConfigManager.PG_CBI_ENCRYPTION_KEY));
@@ -1003,7 +1003,7 @@ namespace LORVETRO.iNetNet
                     strRequestBody = strRequestBody + "&PID=" + strMerchantId + "&PRN=" + strTxnRefNo;
                     strRequestBody = strRequestBody + "&ITC=" + strTxnRefNo + "&AMT=" + dAmount;
                     strRequestBody = strRequestBody + "&CRN=" + strCurrency + "&Pmt_Date=" + strTxnDate;
-                    byte[] RequestBodybyte = Encoding.UTF8.GetBytes(strRequestBody.ToString());
+                    byte[] RequestBodybyte = Encoding.UTF8.GetBytes(strRequestBody);
                     request.ContentLength = RequestBodybyte.Length;
                     request.AllowAutoRedirect = true;
                     Stream RequestStreamici = request.GetRequestStream();
@@ -1350,8 +1350,8 @@ namespace LORVETRO.iNetNet
                  + "&fldTxnScAmt=0&fldMerchRefNbr=" + strTxnRefNo + "&fldDatTimeTxn=" + dttmTxnDateTime
                  + "&MD=P&RU=" + strReturnURL;
 
-                LogWriter.WriteLog("frmPGUpdateTransaction.cs", "btnCompletetrans_Click", "YES URL[POST] - " + strURL + "?" + yesrequest.ToString(), "PG");
-                byte[] byteRequestBody = Encoding.UTF8.GetBytes(yesrequest.ToString());
+                LogWriter.WriteLog("frmPGUpdateTransaction.cs", "btnCompletetrans_Click", "YES URL[POST] - " + strURL + "?" + yesrequest, "PG");
+                byte[] byteRequestBody = Encoding.UTF8.GetBytes(yesrequest);
                 request.ContentLength = byteRequestBody.Length;
                 request.AllowAutoRedirect = true;
                 Stream RequestStreamyes = request.GetRequestStream();
@@ -1613,7 +1613,7 @@ namespace LORVETRO.iNetNet
                     CRC32 crc32 = new CRC32();
                     CRC32HASH hash = new CRC32HASH();
                     byte[] bArray = System.Text.Encoding.ASCII.GetBytes(strInputVal);
-                    System.IO.MemoryStream ms = new System.IO.MemoryStream((byte[])bArray);
+                    System.IO.MemoryStream ms = new System.IO.MemoryStream(bArray);
                     strCheckSumValue = crc32.GetCrc32(ms).ToString();
                 }
             }

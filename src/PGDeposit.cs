@@ -69,7 +69,7 @@ namespace LORVETRO.PG.OMSDepositStruct
 
             //Below code is added for Input Variable with diff length for diff manager version
             byte[] btClientId = Encoding.ASCII.GetBytes(pdepositstruct.ManagerId);
-            byte[] btTimeStamp = BitConverter.GetBytes(Convert.ToInt64(lngCurrTime.ToString()));
+            byte[] btTimeStamp = BitConverter.GetBytes(lngCurrTime);
             byte[] btMessageType = BitConverter.GetBytes(shortMessageCode);
             byte[] btDealerID = Encoding.ASCII.GetBytes(pdepositstruct.DealerId);
             byte[] btGroupID = Encoding.ASCII.GetBytes(pdepositstruct.GroupId.Trim());

@@ -528,7 +528,7 @@ public class AllBankResponse
                     if (strTxnRefNoPG.Length > 20)
                     {
                         objPGDeposit = new LORVETRO.PG.OMSDepositStruct.PGDeposit(objUser.UserInfo.PGMsmqpath,
-                                                                         short.Parse("13015"));
+                                                                         13015);
                     }
                     else
                     {
@@ -1081,7 +1081,7 @@ public class AllBankResponse
         try
         {
             int intError = 0;
-            int iFundRef = Convert.ToInt32("8");
+            int iFundRef = 8;
             string strErrorDesc = String.Empty;
 
             string strCustomerId = String.Empty;
@@ -1200,7 +1200,7 @@ public class AllBankResponse
         try
         {
             int intError = 0;
-            int iFundRef = Convert.ToInt32("7");
+            int iFundRef = 7;
             string strErrorDesc = String.Empty;
 
             string strCustomerId = String.Empty;
@@ -1460,7 +1460,7 @@ public class AllBankResponse
         try
         {
             Database dbManager = DatabaseFactory.CreateDatabase(GenericConfigManager.WEBADMIN_CONN_STRING, true);
-            DataSet dsDisclaimer = (DataSet)dbManager.ExecuteDataSet("stp_WAGetDisclaimer", strDisclaimerId);
+            DataSet dsDisclaimer = dbManager.ExecuteDataSet("stp_WAGetDisclaimer", strDisclaimerId);
 
             if (dsDisclaimer != null)
             {

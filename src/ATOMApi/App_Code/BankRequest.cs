@@ -1169,7 +1169,7 @@ namespace LORVETRO.PG.SendRequest
                     IOBPG.JSonHelper jsonHelper = new IOBPG.JSonHelper();
                     string json = jsonHelper.ConvertObjectToJSon(reqTokenObj);
                     IOBPG.EncryptHelper encryptHelper = new IOBPG.EncryptHelper();
-                    string encryptedData = encryptHelper.Encrypt(json.ToString(), LORVETRO.GenericBL.PGConfigManager.PG_IOB_ENCRYPTION_KEY, LORVETRO.GenericBL.PGConfigManager.PG_IOB_ENCRYPTION_IV);
+                    string encryptedData = encryptHelper.Encrypt(json, LORVETRO.GenericBL.PGConfigManager.PG_IOB_ENCRYPTION_KEY, LORVETRO.GenericBL.PGConfigManager.PG_IOB_ENCRYPTION_IV);
 
                     byte[] encryptData = Encoding.ASCII.GetBytes(encryptedData);
                     byte[] key = Encoding.ASCII.GetBytes(LORVETRO.GenericBL.PGConfigManager.PG_IOB_SIGNING_KEY);
@@ -1721,7 +1721,7 @@ namespace LORVETRO.PG.SendRequest
                 string strRequestJson = jsonHelper.ConvertObjectToJSon(reqToken);
 
                 IOBPG.EncryptHelper EncHelper = new IOBPG.EncryptHelper();
-                string encryptedData = EncHelper.Encrypt(strRequestJson.ToString(), EncryptionKey, EncryptionIV);
+                string encryptedData = EncHelper.Encrypt(strRequestJson, EncryptionKey, EncryptionIV);
 
                 byte[] dtSigningKey = Encoding.ASCII.GetBytes(SigningKey);
                 byte[] dataField = Encoding.ASCII.GetBytes(encryptedData);
@@ -1737,7 +1737,7 @@ namespace LORVETRO.PG.SendRequest
                 req.merchantsubid = merchantSubId;
                 req.action = actionCode;
                 req.data = encryptedData;
-                req.hmac = sbHashValue.ToString();
+                req.hmac = sbHashValue;
 
                 string strReqJson = jsonHelper.ConvertObjectToJSon(req);
 

@@ -72,7 +72,7 @@ public class CRC32
                 {
                     if ((temp & 1) == 1)
                     {
-                        temp = (uint)((temp >> 1) ^ polynomial);
+                        temp = (temp >> 1) ^ polynomial;
                     }
                     else
                     {

@@ -639,7 +639,7 @@ namespace LORVETRO.PG.SendRequest
 
                         LORVETRO.LogWriter.WriteLog("SendRequest/BankResponse.cs", "FromQueryString", "ICICI URL[POST] - " + sBankURL + "?" + strQuery);
 
-                        btRequestBytes = System.Text.Encoding.UTF8.GetBytes(strQuery.ToString());
+                        btRequestBytes = System.Text.Encoding.UTF8.GetBytes(strQuery);
                         objHTTPReq1.ContentLength = btRequestBytes.Length;
                         objHTTPReq1.AllowAutoRedirect = true;
                         objstream1 = objHTTPReq1.GetRequestStream();
@@ -1589,7 +1589,7 @@ namespace LORVETRO.PG.SendRequest
                     strTransStatus = objStructGen.GetValue(colpResponse, "STATUS");
                     ResponseMessage = objStructGen.GetValue(colpResponse, "RESPMSG");
                     INBRefNo = objStructGen.GetValue(colpResponse, "BANKTXNID");
-                    if (strTransStatus.ToString().ToUpper()== "SUCCESS")
+                    if (strTransStatus.ToUpper()== "SUCCESS")
                     {
                         iResponseCode = 0;
                         ResponseMessage = "Transaction Updated Successfully";

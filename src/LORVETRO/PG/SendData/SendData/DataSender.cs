@@ -208,7 +208,7 @@ namespace LORVETRO.PG.DataSender
                             //convert the date to dd/MM/yyyy format
                             var expirydate = LORVETRO.iNetNet.Utility.ConvertToDate(bankrequest.ExpiryDate);
                             var dateString = expirydate.ToString("dd/MM/yyyy");
-                            objHoldreq.expiryDate = DateTime.ParseExact(dateString, "dd/MM/yyyy", (IFormatProvider)culture, System.Globalization.DateTimeStyles.None);
+                            objHoldreq.expiryDate = DateTime.ParseExact(dateString, "dd/MM/yyyy", culture, System.Globalization.DateTimeStyles.None);
                             objHoldreq.startDate = DateTime.Now;
                             LORVETRO.LogWriter.WriteLog("DataSender", "Hold", "ApplicantId-" + objHoldreq.applicationId + " - TradingCustomerId-" + objHoldreq.tradingCustomerId + " - HoldCode-" + objHoldreq.holdCode + " - Comment-" + objHoldreq.txnComment + " - Amount-" + objHoldreq.amount + " - ExpiryDate-" + objHoldreq.expiryDate + " - StartDate-" + objHoldreq.startDate, "PG");
                             INGService.CreateOrAddHoldResponse objHoldResponse = Ingservice.CreateOrAddHold(objHoldreq);
