@@ -178,8 +178,7 @@ namespace LORVETRO.iNetNet
             {
                 int iLen = strRequest.Length;
 
-                byte[] strbyte = new byte[iLen];
-                strbyte = System.Text.Encoding.ASCII.GetBytes(strRequest);
+                byte[] strbyte = System.Text.Encoding.ASCII.GetBytes(strRequest);
                 byte[] sbyte1 = new byte[iLen];
 
                 System.Buffer.BlockCopy(strbyte, 0, sbyte1, 0, iLen);
@@ -830,7 +829,6 @@ namespace LORVETRO.iNetNet
             try
             {
 
-                Char[] EncryptedESignCharAryReq = strData.ToCharArray();
                 LORVETRO.iNetNet.Base64Decoder objReqBase64Decoder = new Base64Decoder();
                 StringBuilder sbReqBase64Decoded = new StringBuilder();
                 sbReqBase64Decoded.Append(objReqBase64Decoder.GetDecodedString(strData));
@@ -955,7 +953,6 @@ namespace LORVETRO.iNetNet
                 if (strBankResponse.Trim().Length > 0)
                 {
                     strBankResponse = System.Web.HttpUtility.UrlDecode(BouncyCastleAESEncryption.BouncyCastleAESEncryptDecrypt.Decrypt(strBankResponse, LORVETRO.GenericBL.PGConfigManager.PG_CBI_ENCRYPTION_KEY));
-                    LORVETRO.PG.SendRequest.StructGen sg1 = new LORVETRO.PG.SendRequest.StructGen();
 
                     strBankResponse = strBankResponse.Substring(strBankResponse.IndexOf("acct_no"), strBankResponse.Length - strBankResponse.IndexOf("acct_no"));
                     string[] strBankData = strBankResponse.Split('|');
@@ -1120,8 +1117,7 @@ namespace LORVETRO.iNetNet
                         xmlBankResponse.XmlResolver = null;
                         xmlBankResponse.LoadXml(strBankResponse.Trim());
                         XmlNode xnVerified = xmlBankResponse.SelectSingleNode("/VerifyOutput/@VERIFIED");
-                        string strVerified = string.Empty;
-                        strVerified = xnVerified.Value.ToUpper().Trim();
+                        string strVerified = xnVerified.Value.ToUpper().Trim();
                         if (strVerified == "SUCCESS")
                         {
                             bRetVal = true;
@@ -1180,28 +1176,17 @@ namespace LORVETRO.iNetNet
             }
             else if (strBankId == "HDFCS2S")
             {
-                string _MerchantID = strMerchantId;
-                string _TxnRefNo = strTxnRefNo;
-                string _AccountCustID = strClientCode;
-                string _FromAccountNo = strClientAcctNo;
-                double _Amount = dAmount;
-                string _Currency = strCurrency;
-
-                char _FlagRepeat = 'Y';
-                short _TransactionId = (short)((strTxnType == "H") ? 1 : 2);
-
-
                 BankRequest brHDFCRequest = new BankRequest();
 
-                brHDFCRequest.AgencyId = _MerchantID;
-                brHDFCRequest.TransactionRefNo = _TxnRefNo;
-                brHDFCRequest.AccountCustId = _AccountCustID;
-                brHDFCRequest.FromAccountNo = _FromAccountNo;
-                brHDFCRequest.Amount = _Amount;
-                brHDFCRequest.Currency = _Currency;
+                brHDFCRequest.AgencyId = strMerchantId;
+                brHDFCRequest.TransactionRefNo = strTxnRefNo;
+                brHDFCRequest.AccountCustId = strClientCode;
+                brHDFCRequest.FromAccountNo = strClientAcctNo;
+                brHDFCRequest.Amount = dAmount;
+                brHDFCRequest.Currency = strCurrency;
                 brHDFCRequest.DateTime = dttmTxnDateTime;
-                brHDFCRequest.FlagRepeat = _FlagRepeat;
-                brHDFCRequest.TransactionId = _TransactionId;
+                brHDFCRequest.FlagRepeat = 'Y';
+                brHDFCRequest.TransactionId = (strTxnType == "H") ? 1 : 2;
 
 
                 string strXML = brHDFCRequest.FormXMLString(sGroupID);

@@ -819,9 +819,7 @@ public class AllBankResponse
                                     }
                                 }
 
-                                dynamic objData = new Newtonsoft.Json.Linq.JObject();
-
-                                objData = Newtonsoft.Json.Linq.JObject.FromObject(new { ProductName = strProductName, ProductCode = strProductId, GrossAvailableBalance = dblGrossAvailableBalance / 100, ClientCode = strLoginId, GroupCode = strGroupId, TransactionType = "C", TransactionAmount = dblCashCollateral / 100, TransactionStatus = "A", ApiURL = "", BackOfficeURL = "", CallbackURL = "", DistributorName = "", TemplateId = objUser.UserInfo.TemplateId, TransactionId = bankresponse.TransactionReferenceNo });
+                                dynamic objData = Newtonsoft.Json.Linq.JObject.FromObject(new { ProductName = strProductName, ProductCode = strProductId, GrossAvailableBalance = dblGrossAvailableBalance / 100, ClientCode = strLoginId, GroupCode = strGroupId, TransactionType = "C", TransactionAmount = dblCashCollateral / 100, TransactionStatus = "A", ApiURL = "", BackOfficeURL = "", CallbackURL = "", DistributorName = "", TemplateId = objUser.UserInfo.TemplateId, TransactionId = bankresponse.TransactionReferenceNo });
 
                                 LORVETRO.GenericBL.GenericMethods.FundAllocationIntimationAPICall(tradeIntimationUrl, objData);
 
@@ -848,7 +846,6 @@ public class AllBankResponse
                         {
                             try
                             {
-                                strDate = string.Empty;
                                 strDate = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
 
                                 Dictionary<string, string> dcResultData = new Dictionary<string, string>();

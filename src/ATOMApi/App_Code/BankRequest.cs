@@ -652,8 +652,7 @@ namespace LORVETRO.PG.SendRequest
                 dctCheckSumKey.Add("8", "W");
                 dctCheckSumKey.Add("9", "X");
 
-                char[] arrChar = new char[strOriginalText.Length];
-                arrChar = strOriginalText.ToCharArray();
+                char[] arrChar = strOriginalText.ToCharArray();
                 for (int i = 0; i < arrChar.Length; i++)
                 {
                     if (dctCheckSumKey.ContainsKey(arrChar[i].ToString()))
@@ -1767,13 +1766,11 @@ namespace LORVETRO.PG.SendRequest
                     }
                 }
 
-                IOBPG.TokenHmacRes tokenHmacRes = new IOBPG.TokenHmacRes();
-                tokenHmacRes = jsonHelper.ConvertJSonToObject<IOBPG.TokenHmacRes>(objbuilder.ToString());
+                IOBPG.TokenHmacRes tokenHmacRes = jsonHelper.ConvertJSonToObject<IOBPG.TokenHmacRes>(objbuilder.ToString());
 
                 encryptedData = EncHelper.Decrypt(tokenHmacRes.data, EncryptionKey, EncryptionIV);
 
-                IOBPG.TokenRes tokenResObj = new IOBPG.TokenRes();
-                tokenResObj = jsonHelper.ConvertJSonToObject<IOBPG.TokenRes>(encryptedData);
+                IOBPG.TokenRes tokenResObj = jsonHelper.ConvertJSonToObject<IOBPG.TokenRes>(encryptedData);
 
                 TokenId = tokenResObj.tokenid;
             }

@@ -220,7 +220,6 @@ namespace LORVETRO.PG.SendRequest
             String strOutput = "";
             try
             {
-                char[] base64 = strData.ToCharArray();
                 Base64Decoder objBase64Decoder = new Base64Decoder();
                 StringBuilder sb = new StringBuilder();
                 sb.Append(objBase64Decoder.GetDecodedString(strData));
@@ -339,8 +338,7 @@ namespace LORVETRO.PG.SendRequest
                 dictTGEncryptKey.Add("W", "8");
                 dictTGEncryptKey.Add("X", "9");
 
-                char[] ch = new char[strOriginalText.Length];
-                ch = strOriginalText.ToCharArray();
+                char[] ch = strOriginalText.ToCharArray();
                 for (int i = 0; i < ch.Length; i++)
                 {
                     if (dictTGEncryptKey.ContainsKey(ch[i].ToString()))
@@ -484,8 +482,7 @@ namespace LORVETRO.PG.SendRequest
                             strCheckSum = objStructGen.GetValue(colpResponse, "CheckSum");
 
                             Database objDatabase = DatabaseFactory.CreateDatabase(GenericConfigManager.PG_CONN_STRING, true);
-                            DataSet objDataSet = new DataSet();
-                            objDataSet = objDatabase.ExecuteDataSet("stp_PGGetFundTransferRequest", TransactionReferenceNo);
+                            DataSet objDataSet = objDatabase.ExecuteDataSet("stp_PGGetFundTransferRequest", TransactionReferenceNo);
                             if (objDataSet.Tables[0].Rows.Count > 0)
                             {
                                 NameValueCollection nColl = System.Web.HttpUtility.ParseQueryString(Convert.ToString(objDataSet.Tables[0].Rows[0]["sRequestQuery"]));
@@ -1243,8 +1240,7 @@ namespace LORVETRO.PG.SendRequest
                                         dblAmount = Double.Parse(pair1[1].Trim());
                                         break;
                                     case "cat":
-                                        string strType = string.Empty;
-                                        strType = pair1[1].Trim();
+                                        string strType = pair1[1].Trim();
                                         if(strType =="unmark")
                                         {
                                             MessageId = "17N";
@@ -1435,13 +1431,10 @@ namespace LORVETRO.PG.SendRequest
                     string strKey = PGConfigManager.PG_IOB_ENCRYPTION_KEY;
                     string strInitVector = PGConfigManager.PG_IOB_ENCRYPTION_IV;
                     JSonHelper objJsonHelper = new JSonHelper();
-                    TxnInitRes objTxnInitRes = new TxnInitRes();
-                    objTxnInitRes = objJsonHelper.ConvertJSonToObject<TxnInitRes>(strResJson);
+                    TxnInitRes objTxnInitRes = objJsonHelper.ConvertJSonToObject<TxnInitRes>(strResJson);
                     EncryptHelper objEncrHelper = new EncryptHelper();
                     string strData = objEncrHelper.Decrypt(objTxnInitRes.data, strKey, strInitVector);
-                    TxnInitFinalRes objTxnInitFinalRes = new TxnInitFinalRes();
-
-                    objTxnInitFinalRes = objJsonHelper.ConvertJSonToObject<TxnInitFinalRes>(strData);
+                    TxnInitFinalRes objTxnInitFinalRes = objJsonHelper.ConvertJSonToObject<TxnInitFinalRes>(strData);
                     ResponseMessage = objTxnInitFinalRes.txnstatus;
                     if (ResponseMessage.Trim() == "SUCCESS")
                         iResponseCode = 0;
