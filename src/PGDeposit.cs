@@ -97,7 +97,7 @@ namespace LORVETRO.PG.OMSDepositStruct
             byte[] btReserved = Encoding.ASCII.GetBytes(pdepositstruct.Reserved);
 
             byte[] btDeposit = null;
-            if (this.shortMessageCode.ToString() == "13000")
+            if (this.shortMessageCode == (short)PGMessageCode.PAYMENT_UPDATE)
             {
                 //Target size of data
                 btDeposit = new byte[150];
