@@ -178,12 +178,12 @@ namespace LORVETRO.iNetNet
             {
                 int iLen = strRequest.Length;
 
-                byte[] strbyte = System.Text.Encoding.ASCII.GetBytes(strRequest);
-                byte[] sbyte1 = new byte[iLen];
+                byte[] btRequest = System.Text.Encoding.ASCII.GetBytes(strRequest);
+                byte[] btMessage = new byte[iLen];
 
-                System.Buffer.BlockCopy(strbyte, 0, sbyte1, 0, iLen);
+                System.Buffer.BlockCopy(btRequest, 0, btMessage, 0, iLen);
                 MSMQHandler.OrdrEQueuewriter MSMQWriteRef = new MSMQHandler.OrdrEQueuewriter(sQueuePath);
-                MSMQWriteRef.WriteMessage(sbyte1);
+                MSMQWriteRef.WriteMessage(btMessage);
                 return 0;
             }
             catch (Exception localException)
