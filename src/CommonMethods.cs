@@ -830,9 +830,7 @@ namespace LORVETRO.iNetNet
             {
 
                 LORVETRO.iNetNet.Base64Decoder objReqBase64Decoder = new Base64Decoder();
-                StringBuilder sbReqBase64Decoded = new StringBuilder();
-                sbReqBase64Decoded.Append(objReqBase64Decoder.GetDecodedString(strData));
-                strConvertedData = sbReqBase64Decoded.ToString();
+                strConvertedData = objReqBase64Decoder.GetDecodedString(strData);
             }
             catch
             {

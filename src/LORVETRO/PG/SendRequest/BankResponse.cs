@@ -221,9 +221,7 @@ namespace LORVETRO.PG.SendRequest
             try
             {
                 Base64Decoder objBase64Decoder = new Base64Decoder();
-                StringBuilder sb = new StringBuilder();
-                sb.Append(objBase64Decoder.GetDecodedString(strData));
-                strOutput = sb.ToString();
+                strOutput = objBase64Decoder.GetDecodedString(strData);
             }
             catch
             {
