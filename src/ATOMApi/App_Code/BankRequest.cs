@@ -1261,8 +1261,8 @@ namespace LORVETRO.PG.SendRequest
                 #region SBM
                 case "18":
                     strSendString = AgencyId + "|" + TransactionRefNo + "|" + FromAccountNo + "|" + dblAmount.ToString("0.00") + "|" + MappedBankId + "|NA|NA|INR|DIRECT|R|" + AgencyId.ToLower() + "|NA|NA|F|" + Product + "|NA|NA|NA|NA|NA|" + FromCustomerId + "|" + ReturnURL;
-                    string strBills = GenerateCheckSumBillDesk(strSendString, LORVETRO.GenericBL.PGConfigManager.PG_BILLDESK_ENCRYPTION_KEY);
-                    strSendString = "msg=" + strSendString + "|" + strBills;
+                    string strBillDeskCheckSum = GenerateCheckSumBillDesk(strSendString, LORVETRO.GenericBL.PGConfigManager.PG_BILLDESK_ENCRYPTION_KEY);
+                    strSendString = "msg=" + strSendString + "|" + strBillDeskCheckSum;
                     break;
                 #endregion
 
