@@ -178,13 +178,12 @@ namespace LORVETRO.iNetNet
             {
                 int iLen = strRequest.Length;
 
-                byte[] strbyte = new byte[iLen];
-                strbyte = System.Text.Encoding.ASCII.GetBytes(strRequest);
-                byte[] sbyte1 = new byte[iLen];
+                byte[] btRequest = System.Text.Encoding.ASCII.GetBytes(strRequest);
+                byte[] btMessage = new byte[iLen];
 
-                System.Buffer.BlockCopy(strbyte, 0, sbyte1, 0, iLen);
+                System.Buffer.BlockCopy(btRequest, 0, btMessage, 0, iLen);
                 MSMQHandler.OrdrEQueuewriter MSMQWriteRef = new MSMQHandler.OrdrEQueuewriter(sQueuePath);
-                MSMQWriteRef.WriteMessage(sbyte1);
+                MSMQWriteRef.WriteMessage(btMessage);
                 return 0;
             }
             catch (Exception localException)
@@ -830,11 +829,8 @@ namespace LORVETRO.iNetNet
             try
             {
 
-                Char[] EncryptedESignCharAryReq = strData.ToCharArray();
                 LORVETRO.iNetNet.Base64Decoder objReqBase64Decoder = new Base64Decoder();
-                StringBuilder sbReqBase64Decoded = new StringBuilder();
-                sbReqBase64Decoded.Append(objReqBase64Decoder.GetDecodedString(strData));
-                strConvertedData = sbReqBase64Decoded.ToString();
+                strConvertedData = objReqBase64Decoder.GetDecodedString(strData);
             }
             catch
             {
@@ -919,11 +915,11 @@ namespace LORVETRO.iNetNet
 
                 if (strTxnType == "H")
                 {
-                    strRequestBody = "acct_no=" + FormFiller(iTrimCBIAccNo) + strClientAcctNo + "|id=" + strMerchantId + "|inbrefno=" + sFetchInterbankrefNo + "|cust_id=" + FormFiller(iTrimCBIClntID) + strClientCode + "|lien_dt=" + strTxnDate.ToString().Replace("-", "") + "|req_id=" + strTxnRefNo + "|Retry=1";
+                    strRequestBody = "acct_no=" + FormFiller(iTrimCBIAccNo) + strClientAcctNo + "|id=" + strMerchantId + "|inbrefno=" + sFetchInterbankrefNo + "|cust_id=" + FormFiller(iTrimCBIClntID) + strClientCode + "|lien_dt=" + strTxnDate.Replace("-", "") + "|req_id=" + strTxnRefNo + "|Retry=1";
                 }
                 else if (strTxnType == "R")
                 {
-                    strRequestBody = "acct_no=" + FormFiller(iTrimCBIAccNo) + strClientAcctNo + "|unlien_amt=" + dAmount + "|id=" + strMerchantId + "|inbrefno=" + sFetchInterbankrefNo + "|cust_id=" + FormFiller(iTrimCBIClntID) + strClientCode + "|lien_dt=" + strTxnDate.ToString().Replace("-", "") + "|req_id=" + strTxnRefNo + "|cat=unmark" + "|Retry=1";
+                    strRequestBody = "acct_no=" + FormFiller(iTrimCBIAccNo) + strClientAcctNo + "|unlien_amt=" + dAmount + "|id=" + strMerchantId + "|inbrefno=" + sFetchInterbankrefNo + "|cust_id=" + FormFiller(iTrimCBIClntID) + strClientCode + "|lien_dt=" + strTxnDate.Replace("-", "") + "|req_id=" + strTxnRefNo + "|cat=unmark" + "|Retry=1";
                 }
 
                 strRequestBody = "param=" + System.Web.HttpUtility.UrlEncode(BouncyCastleAESEncryptDecrypt.Encrypt(strRequestBody, LORVETRO.GenericBL.PGConfigManager.PG_CBI_ENCRYPTION_KEY));
@@ -955,7 +951,6 @@ namespace LORVETRO.iNetNet
                 if (strBankResponse.Trim().Length > 0)
                 {
                     strBankResponse = System.Web.HttpUtility.UrlDecode(BouncyCastleAESEncryption.BouncyCastleAESEncryptDecrypt.Decrypt(strBankResponse, LORVETRO.GenericBL.PGConfigManager.PG_CBI_ENCRYPTION_KEY));
-                    LORVETRO.PG.SendRequest.StructGen sg1 = new LORVETRO.PG.SendRequest.StructGen();
 
                     strBankResponse = strBankResponse.Substring(strBankResponse.IndexOf("acct_no"), strBankResponse.Length - strBankResponse.IndexOf("acct_no"));
                     string[] strBankData = strBankResponse.Split('|');
@@ -970,10 +965,10 @@ namespace LORVETRO.iNetNet
                             nvc1.Add(strBankSubData[0], strBankSubData[1]);
                         }
                     }
-                    LORVETRO.PG.SendRequest.StructGen strGenData = new LORVETRO.PG.SendRequest.StructGen();
+                    LORVETRO.PG.SendRequest.StructGen objStructGen = new LORVETRO.PG.SendRequest.StructGen();
 
-                    string strBSEReply = strGenData.GetValue(nvc1, "status");
-                    if (strBSEReply == "Y")
+                    string strCBIStatus = objStructGen.GetValue(nvc1, "status");
+                    if (strCBIStatus == "Y")
                     {
                         bRetVal = true;
                         return bRetVal;
@@ -1003,7 +998,7 @@ namespace LORVETRO.iNetNet
                     strRequestBody = strRequestBody + "&PID=" + strMerchantId + "&PRN=" + strTxnRefNo;
                     strRequestBody = strRequestBody + "&ITC=" + strTxnRefNo + "&AMT=" + dAmount;
                     strRequestBody = strRequestBody + "&CRN=" + strCurrency + "&Pmt_Date=" + strTxnDate;
-                    byte[] RequestBodybyte = Encoding.UTF8.GetBytes(strRequestBody.ToString());
+                    byte[] RequestBodybyte = Encoding.UTF8.GetBytes(strRequestBody);
                     request.ContentLength = RequestBodybyte.Length;
                     request.AllowAutoRedirect = true;
                     Stream RequestStreamici = request.GetRequestStream();
@@ -1120,8 +1115,7 @@ namespace LORVETRO.iNetNet
                         xmlBankResponse.XmlResolver = null;
                         xmlBankResponse.LoadXml(strBankResponse.Trim());
                         XmlNode xnVerified = xmlBankResponse.SelectSingleNode("/VerifyOutput/@VERIFIED");
-                        string strVerified = string.Empty;
-                        strVerified = xnVerified.Value.ToUpper().Trim();
+                        string strVerified = xnVerified.Value.ToUpper().Trim();
                         if (strVerified == "SUCCESS")
                         {
                             bRetVal = true;
@@ -1180,28 +1174,17 @@ namespace LORVETRO.iNetNet
             }
             else if (strBankId == "HDFCS2S")
             {
-                string _MerchantID = strMerchantId;
-                string _TxnRefNo = strTxnRefNo;
-                string _AccountCustID = strClientCode;
-                string _FromAccountNo = strClientAcctNo;
-                double _Amount = dAmount;
-                string _Currency = strCurrency;
-
-                char _FlagRepeat = 'Y';
-                short _TransactionId = (short)((strTxnType == "H") ? 1 : 2);
-
-
                 BankRequest brHDFCRequest = new BankRequest();
 
-                brHDFCRequest.AgencyId = _MerchantID;
-                brHDFCRequest.TransactionRefNo = _TxnRefNo;
-                brHDFCRequest.AccountCustId = _AccountCustID;
-                brHDFCRequest.FromAccountNo = _FromAccountNo;
-                brHDFCRequest.Amount = _Amount;
-                brHDFCRequest.Currency = _Currency;
+                brHDFCRequest.AgencyId = strMerchantId;
+                brHDFCRequest.TransactionRefNo = strTxnRefNo;
+                brHDFCRequest.AccountCustId = strClientCode;
+                brHDFCRequest.FromAccountNo = strClientAcctNo;
+                brHDFCRequest.Amount = dAmount;
+                brHDFCRequest.Currency = strCurrency;
                 brHDFCRequest.DateTime = dttmTxnDateTime;
-                brHDFCRequest.FlagRepeat = _FlagRepeat;
-                brHDFCRequest.TransactionId = _TransactionId;
+                brHDFCRequest.FlagRepeat = 'Y';
+                brHDFCRequest.TransactionId = (strTxnType == "H") ? 1 : 2;
 
 
                 string strXML = brHDFCRequest.FormXMLString(sGroupID);
@@ -1291,9 +1274,9 @@ namespace LORVETRO.iNetNet
                 byte[] RequestBodybyte = Encoding.UTF8.GetBytes(strCITIResponse);
                 request.ContentLength = RequestBodybyte.Length;
                 request.AllowAutoRedirect = true;
-                Stream RequestStreamcbi = request.GetRequestStream();
-                RequestStreamcbi.Write(RequestBodybyte, 0, RequestBodybyte.Length);
-                RequestStreamcbi.Close();
+                Stream RequestStreamciti = request.GetRequestStream();
+                RequestStreamciti.Write(RequestBodybyte, 0, RequestBodybyte.Length);
+                RequestStreamciti.Close();
 
                 System.Net.HttpWebResponse  response = (System.Net.HttpWebResponse)request.GetResponse();
                 System.IO.BinaryReader readStream = new System.IO.BinaryReader(response.GetResponseStream());
@@ -1350,13 +1333,13 @@ namespace LORVETRO.iNetNet
                  + "&fldTxnScAmt=0&fldMerchRefNbr=" + strTxnRefNo + "&fldDatTimeTxn=" + dttmTxnDateTime
                  + "&MD=P&RU=" + strReturnURL;
 
-                LogWriter.WriteLog("frmPGUpdateTransaction.cs", "btnCompletetrans_Click", "YES URL[POST] - " + strURL + "?" + yesrequest.ToString(), "PG");
-                byte[] byteRequestBody = Encoding.UTF8.GetBytes(yesrequest.ToString());
+                LogWriter.WriteLog("frmPGUpdateTransaction.cs", "btnCompletetrans_Click", "YES URL[POST] - " + strURL + "?" + yesrequest, "PG");
+                byte[] byteRequestBody = Encoding.UTF8.GetBytes(yesrequest);
                 request.ContentLength = byteRequestBody.Length;
                 request.AllowAutoRedirect = true;
-                Stream RequestStreamcbi = request.GetRequestStream();
-                RequestStreamcbi.Write(byteRequestBody, 0, byteRequestBody.Length);
-                RequestStreamcbi.Close();
+                Stream RequestStreamyes = request.GetRequestStream();
+                RequestStreamyes.Write(byteRequestBody, 0, byteRequestBody.Length);
+                RequestStreamyes.Close();
 
                 System.Net.HttpWebResponse  response = (System.Net.HttpWebResponse)request.GetResponse();
                 System.IO.BinaryReader readStream = new System.IO.BinaryReader(response.GetResponseStream());
@@ -1613,7 +1596,7 @@ namespace LORVETRO.iNetNet
                     CRC32 crc32 = new CRC32();
                     CRC32HASH hash = new CRC32HASH();
                     byte[] bArray = System.Text.Encoding.ASCII.GetBytes(strInputVal);
-                    System.IO.MemoryStream ms = new System.IO.MemoryStream((byte[])bArray);
+                    System.IO.MemoryStream ms = new System.IO.MemoryStream(bArray);
                     strCheckSumValue = crc32.GetCrc32(ms).ToString();
                 }
             }

@@ -69,7 +69,7 @@ namespace LORVETRO.PG.OMSDepositStruct
 
             //Below code is added for Input Variable with diff length for diff manager version
             byte[] btClientId = Encoding.ASCII.GetBytes(pdepositstruct.ManagerId);
-            byte[] btTimeStamp = BitConverter.GetBytes(Convert.ToInt64(lngCurrTime.ToString()));
+            byte[] btTimeStamp = BitConverter.GetBytes(lngCurrTime);
             byte[] btMessageType = BitConverter.GetBytes(shortMessageCode);
             byte[] btDealerID = Encoding.ASCII.GetBytes(pdepositstruct.DealerId);
             byte[] btGroupID = Encoding.ASCII.GetBytes(pdepositstruct.GroupId.Trim());
@@ -97,7 +97,7 @@ namespace LORVETRO.PG.OMSDepositStruct
             byte[] btReserved = Encoding.ASCII.GetBytes(pdepositstruct.Reserved);
 
             byte[] btDeposit = null;
-            if (this.shortMessageCode.ToString() == "13000")
+            if (this.shortMessageCode == (short)PGMessageCode.PAYMENT_UPDATE)
             {
                 //Target size of data
                 btDeposit = new byte[150];

@@ -15,7 +15,7 @@ namespace LORVETRO.PG.SendRequest
         #region private variables
         private double dblAmount;
         private double dblServiceChargeAmount;
-        private TransactionID strTranactionId;
+        private TransactionID enumTransactionId;
         private byte[] bAESEncDecKey;
         private byte[] bAESInitVector;
         private string strSendString = string.Empty;
@@ -279,22 +279,22 @@ namespace LORVETRO.PG.SendRequest
                 switch (value)
                 {
                     case 1:
-                        strTranactionId = TransactionID.Hold;
+                        enumTransactionId = TransactionID.Hold;
                         break;
                     case 2:
-                        strTranactionId = TransactionID.Release;
+                        enumTransactionId = TransactionID.Release;
                         break;
                     case 3:
-                        strTranactionId = TransactionID.FundTransferDirect;
+                        enumTransactionId = TransactionID.FundTransferDirect;
                         break;
                     case 4:
-                        strTranactionId = TransactionID.FundTransfterWithReleaseHold;
+                        enumTransactionId = TransactionID.FundTransfterWithReleaseHold;
                         break;
                 }
             }
             get
             {
-                return (int)strTranactionId;
+                return (int)enumTransactionId;
             }
         }
         public string TransactionRefNo
@@ -312,7 +312,7 @@ namespace LORVETRO.PG.SendRequest
             set;
             get;
         }
-        private static int strTranactionRefKey = 1;
+        private static int iTransactionRefKey = 1;
 
 
         string strClientCodeEncryptionFlag = "1";
@@ -462,7 +462,7 @@ namespace LORVETRO.PG.SendRequest
             return strEncodedData;
         }
 
-        public string DecodeToBase64(string strEncodedData)
+        public string DecodeFromBase64(string strEncodedData)
         {
             string strDecodedData = string.Empty;
             try
@@ -494,7 +494,7 @@ namespace LORVETRO.PG.SendRequest
             strArr[3] = dtNow.Hour.ToString("00");
             strArr[4] = dtNow.Minute.ToString("00");
             strArr[5] = dtNow.Second.ToString("00");
-            strArr[6] = (System.Threading.Interlocked.Increment(ref strTranactionRefKey) % 100000).ToString();   // 19 digits at most
+            strArr[6] = (System.Threading.Interlocked.Increment(ref iTransactionRefKey) % 100000).ToString();   // 19 digits at most
             return long.Parse(String.Concat(strArr));
         }
 
@@ -516,13 +516,13 @@ namespace LORVETRO.PG.SendRequest
         public string AESEncodeDecode(string strOriginal, char cIdentifier, string strKey)
         {
             string strValue = string.Empty;
-            RijndaelManaged SadRijndaelManaged = new RijndaelManaged();
+            RijndaelManaged objRijndaelManaged = new RijndaelManaged();
             try
             {
-                SadRijndaelManaged.Mode = CipherMode.CBC;
-                SadRijndaelManaged.Padding = PaddingMode.PKCS7;
-                SadRijndaelManaged.KeySize = 128;
-                SadRijndaelManaged.BlockSize = 128;
+                objRijndaelManaged.Mode = CipherMode.CBC;
+                objRijndaelManaged.Padding = PaddingMode.PKCS7;
+                objRijndaelManaged.KeySize = 128;
+                objRijndaelManaged.BlockSize = 128;
                 // Convert the key to bytes, padded or truncated to 16 bytes
                 byte[] keyBytes = System.Text.Encoding.UTF8.GetBytes(strKey);
                 byte[] key = new byte[16];
@@ -532,17 +532,17 @@ namespace LORVETRO.PG.SendRequest
                     keyLength = key.Length;
                 }
                 Array.Copy(keyBytes, key, keyLength);
-                SadRijndaelManaged.Key = key;
-                SadRijndaelManaged.IV = key;
+                objRijndaelManaged.Key = key;
+                objRijndaelManaged.IV = key;
                 if (cIdentifier == 'E')
                 {
-                    ICryptoTransform sICrypt = SadRijndaelManaged.CreateEncryptor();
+                    ICryptoTransform sICrypt = objRijndaelManaged.CreateEncryptor();
                     byte[] strOriginalBytes = System.Text.Encoding.UTF8.GetBytes(strOriginal);
                     strValue = Convert.ToBase64String(sICrypt.TransformFinalBlock(strOriginalBytes, 0, strOriginalBytes.Length));
                 }
                 else if (cIdentifier == 'D')
                 {
-                    ICryptoTransform sICrypt = SadRijndaelManaged.CreateDecryptor();
+                    ICryptoTransform sICrypt = objRijndaelManaged.CreateDecryptor();
                     byte[] strEncryptedTextBytes = Convert.FromBase64String(strOriginal);
                     byte[] strDecryptedBytes = (sICrypt.TransformFinalBlock(strEncryptedTextBytes, 0, strEncryptedTextBytes.Length));
                     strValue = System.Text.Encoding.UTF8.GetString(strDecryptedBytes);
@@ -554,10 +554,10 @@ namespace LORVETRO.PG.SendRequest
             }
             finally
             {
-                if (SadRijndaelManaged != null)
+                if (objRijndaelManaged != null)
                 {
-                    SadRijndaelManaged.Clear();
-                    SadRijndaelManaged = null;
+                    objRijndaelManaged.Clear();
+                    objRijndaelManaged = null;
                 }
             }
 
@@ -652,8 +652,7 @@ namespace LORVETRO.PG.SendRequest
                 dctCheckSumKey.Add("8", "W");
                 dctCheckSumKey.Add("9", "X");
 
-                char[] arrChar = new char[strOriginalText.Length];
-                arrChar = strOriginalText.ToCharArray();
+                char[] arrChar = strOriginalText.ToCharArray();
                 for (int i = 0; i < arrChar.Length; i++)
                 {
                     if (dctCheckSumKey.ContainsKey(arrChar[i].ToString()))
@@ -1086,12 +1085,12 @@ namespace LORVETRO.PG.SendRequest
                         }
                         string HashRequestKey = Base64EncodeDecode(ATOMRequestHASHKey, 'D');
                         string strHashValueText = MemberLoginId + MemberPassword + TransactionType + Product + TransactionRefNo + Amount + strCurrency;
-                        Byte[] TransactionRefNoBytes = System.Text.UTF8Encoding.UTF8.GetBytes(HashRequestKey);
-                        Byte[] TransactionRefNoHash = new HMACSHA512(TransactionRefNoBytes).ComputeHash(System.Text.UTF8Encoding.UTF8.GetBytes(strHashValueText));
-                        string TransactionRefNoHashKey = byteToHexString(TransactionRefNoHash).ToLower();
+                        Byte[] HashRequestKeyBytes = System.Text.UTF8Encoding.UTF8.GetBytes(HashRequestKey);
+                        Byte[] SignatureBytes = new HMACSHA512(HashRequestKeyBytes).ComputeHash(System.Text.UTF8Encoding.UTF8.GetBytes(strHashValueText));
+                        string strSignature = byteToHexString(SignatureBytes).ToLower();
 
                         strSendString = strSendString + "&ru=" + ReturnURL;
-                        strSendString = strSendString + "&signature=" + TransactionRefNoHashKey;
+                        strSendString = strSendString + "&signature=" + strSignature;
                     }
                     break;
                 #endregion
@@ -1131,12 +1130,12 @@ namespace LORVETRO.PG.SendRequest
                         }
                         string HashRequestKey = Base64EncodeDecode(ATOMRequestHASHKey, 'D');
                         string strHashValueText = MemberLoginId + MemberPassword + TransactionType + Product + TransactionRefNo + Amount + strCurrency;
-                        Byte[] TransactionRefNoBytes = System.Text.UTF8Encoding.UTF8.GetBytes(HashRequestKey);
-                        Byte[] TransactionRefNoHash = new HMACSHA512(TransactionRefNoBytes).ComputeHash(System.Text.UTF8Encoding.UTF8.GetBytes(strHashValueText));
-                        string TransactionRefNoHashKey = byteToHexString(TransactionRefNoHash).ToLower();
+                        Byte[] HashRequestKeyBytes = System.Text.UTF8Encoding.UTF8.GetBytes(HashRequestKey);
+                        Byte[] SignatureBytes = new HMACSHA512(HashRequestKeyBytes).ComputeHash(System.Text.UTF8Encoding.UTF8.GetBytes(strHashValueText));
+                        string strSignature = byteToHexString(SignatureBytes).ToLower();
 
                         strSendString = strSendString + "&ru=" + ReturnURL;
-                        strSendString = strSendString + "&signature=" + TransactionRefNoHashKey;
+                        strSendString = strSendString + "&signature=" + strSignature;
                     }
                     break;
                 #endregion
@@ -1169,7 +1168,7 @@ namespace LORVETRO.PG.SendRequest
                     IOBPG.JSonHelper jsonHelper = new IOBPG.JSonHelper();
                     string json = jsonHelper.ConvertObjectToJSon(reqTokenObj);
                     IOBPG.EncryptHelper encryptHelper = new IOBPG.EncryptHelper();
-                    string encryptedData = encryptHelper.Encrypt(json.ToString(), LORVETRO.GenericBL.PGConfigManager.PG_IOB_ENCRYPTION_KEY, LORVETRO.GenericBL.PGConfigManager.PG_IOB_ENCRYPTION_IV);
+                    string encryptedData = encryptHelper.Encrypt(json, LORVETRO.GenericBL.PGConfigManager.PG_IOB_ENCRYPTION_KEY, LORVETRO.GenericBL.PGConfigManager.PG_IOB_ENCRYPTION_IV);
 
                     byte[] encryptData = Encoding.ASCII.GetBytes(encryptedData);
                     byte[] key = Encoding.ASCII.GetBytes(LORVETRO.GenericBL.PGConfigManager.PG_IOB_SIGNING_KEY);
@@ -1262,8 +1261,8 @@ namespace LORVETRO.PG.SendRequest
                 #region SBM
                 case "18":
                     strSendString = AgencyId + "|" + TransactionRefNo + "|" + FromAccountNo + "|" + dblAmount.ToString("0.00") + "|" + MappedBankId + "|NA|NA|INR|DIRECT|R|" + AgencyId.ToLower() + "|NA|NA|F|" + Product + "|NA|NA|NA|NA|NA|" + FromCustomerId + "|" + ReturnURL;
-                    string strBills = GenerateCheckSumBillDesk(strSendString, LORVETRO.GenericBL.PGConfigManager.PG_BILLDESK_ENCRYPTION_KEY);
-                    strSendString = "msg=" + strSendString + "|" + strBills;
+                    string strBillDeskCheckSum = GenerateCheckSumBillDesk(strSendString, LORVETRO.GenericBL.PGConfigManager.PG_BILLDESK_ENCRYPTION_KEY);
+                    strSendString = "msg=" + strSendString + "|" + strBillDeskCheckSum;
                     break;
                 #endregion
 
@@ -1611,7 +1610,7 @@ namespace LORVETRO.PG.SendRequest
             switch (strpGroupCode)
             {
                 case "3":
-                    switch (strTranactionId)
+                    switch (enumTransactionId)
                     {
                         //release
                         case TransactionID.Release:
@@ -1721,7 +1720,7 @@ namespace LORVETRO.PG.SendRequest
                 string strRequestJson = jsonHelper.ConvertObjectToJSon(reqToken);
 
                 IOBPG.EncryptHelper EncHelper = new IOBPG.EncryptHelper();
-                string encryptedData = EncHelper.Encrypt(strRequestJson.ToString(), EncryptionKey, EncryptionIV);
+                string encryptedData = EncHelper.Encrypt(strRequestJson, EncryptionKey, EncryptionIV);
 
                 byte[] dtSigningKey = Encoding.ASCII.GetBytes(SigningKey);
                 byte[] dataField = Encoding.ASCII.GetBytes(encryptedData);
@@ -1737,7 +1736,7 @@ namespace LORVETRO.PG.SendRequest
                 req.merchantsubid = merchantSubId;
                 req.action = actionCode;
                 req.data = encryptedData;
-                req.hmac = sbHashValue.ToString();
+                req.hmac = sbHashValue;
 
                 string strReqJson = jsonHelper.ConvertObjectToJSon(req);
 
@@ -1767,13 +1766,11 @@ namespace LORVETRO.PG.SendRequest
                     }
                 }
 
-                IOBPG.TokenHmacRes tokenHmacRes = new IOBPG.TokenHmacRes();
-                tokenHmacRes = jsonHelper.ConvertJSonToObject<IOBPG.TokenHmacRes>(objbuilder.ToString());
+                IOBPG.TokenHmacRes tokenHmacRes = jsonHelper.ConvertJSonToObject<IOBPG.TokenHmacRes>(objbuilder.ToString());
 
                 encryptedData = EncHelper.Decrypt(tokenHmacRes.data, EncryptionKey, EncryptionIV);
 
-                IOBPG.TokenRes tokenResObj = new IOBPG.TokenRes();
-                tokenResObj = jsonHelper.ConvertJSonToObject<IOBPG.TokenRes>(encryptedData);
+                IOBPG.TokenRes tokenResObj = jsonHelper.ConvertJSonToObject<IOBPG.TokenRes>(encryptedData);
 
                 TokenId = tokenResObj.tokenid;
             }

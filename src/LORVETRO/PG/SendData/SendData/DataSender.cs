@@ -176,7 +176,7 @@ namespace LORVETRO.PG.DataSender
                             {
                                 Ingservice.Proxy = wbproxy; //Setting the Proxy IP, Port, UserName,Password
                             }
-                            System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                            System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customCertificateValidation);
                         }
 
                         if (bankrequest.Description.ToUpper() == "HOLD")
@@ -208,7 +208,7 @@ namespace LORVETRO.PG.DataSender
                             //convert the date to dd/MM/yyyy format
                             var expirydate = LORVETRO.iNetNet.Utility.ConvertToDate(bankrequest.ExpiryDate);
                             var dateString = expirydate.ToString("dd/MM/yyyy");
-                            objHoldreq.expiryDate = DateTime.ParseExact(dateString, "dd/MM/yyyy", (IFormatProvider)culture, System.Globalization.DateTimeStyles.None);
+                            objHoldreq.expiryDate = DateTime.ParseExact(dateString, "dd/MM/yyyy", culture, System.Globalization.DateTimeStyles.None);
                             objHoldreq.startDate = DateTime.Now;
                             LORVETRO.LogWriter.WriteLog("DataSender", "Hold", "ApplicantId-" + objHoldreq.applicationId + " - TradingCustomerId-" + objHoldreq.tradingCustomerId + " - HoldCode-" + objHoldreq.holdCode + " - Comment-" + objHoldreq.txnComment + " - Amount-" + objHoldreq.amount + " - ExpiryDate-" + objHoldreq.expiryDate + " - StartDate-" + objHoldreq.startDate, "PG");
                             INGService.CreateOrAddHoldResponse objHoldResponse = Ingservice.CreateOrAddHold(objHoldreq);
@@ -265,7 +265,7 @@ namespace LORVETRO.PG.DataSender
                     else if (Convert.ToString(ipBankGroupID) == "20")
                     {
                         HttpWebRequest webRequest = null;
-                        System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                        System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customCertificateValidation);
                         System.Net.ServicePointManager.Expect100Continue = true;
                         System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                         System.Net.ServicePointManager.DefaultConnectionLimit = 9999;
@@ -446,7 +446,7 @@ namespace LORVETRO.PG.DataSender
                     {
                         #region Request Hdfc UPI Bank
 
-                        System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customXertificateValidation);
+                        System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(customCertificateValidation);
                         System.Net.ServicePointManager.Expect100Continue = true;
                         System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                         System.Net.ServicePointManager.DefaultConnectionLimit = 9999;
@@ -606,7 +606,7 @@ namespace LORVETRO.PG.DataSender
         }
 
         // customize the certification validation
-        private bool customXertificateValidation(object sender, X509Certificate cert, X509Chain chain, System.Net.Security.SslPolicyErrors error)
+        private bool customCertificateValidation(object sender, X509Certificate cert, X509Chain chain, System.Net.Security.SslPolicyErrors error)
         {
             return error == System.Net.Security.SslPolicyErrors.None;
         }

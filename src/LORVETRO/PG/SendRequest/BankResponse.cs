@@ -220,11 +220,8 @@ namespace LORVETRO.PG.SendRequest
             String strOutput = "";
             try
             {
-                char[] base64 = strData.ToCharArray();
-                Base64Decoder ble = new Base64Decoder();
-                StringBuilder sb = new StringBuilder();
-                sb.Append(ble.GetDecodedString(strData));
-                strOutput = sb.ToString();
+                Base64Decoder objBase64Decoder = new Base64Decoder();
+                strOutput = objBase64Decoder.GetDecodedString(strData);
             }
             catch
             {
@@ -339,8 +336,7 @@ namespace LORVETRO.PG.SendRequest
                 dictTGEncryptKey.Add("W", "8");
                 dictTGEncryptKey.Add("X", "9");
 
-                char[] ch = new char[strOriginalText.Length];
-                ch = strOriginalText.ToCharArray();
+                char[] ch = strOriginalText.ToCharArray();
                 for (int i = 0; i < ch.Length; i++)
                 {
                     if (dictTGEncryptKey.ContainsKey(ch[i].ToString()))
@@ -413,7 +409,7 @@ namespace LORVETRO.PG.SendRequest
             String strDecryptedContent = "";
             String strEncrOnlyClientCode = "";
 
-            byte[] YtByteArray;
+            byte[] btRequestBytes;
             String strQuery;
 
             StructGen objStructGen = new StructGen();
@@ -484,8 +480,7 @@ namespace LORVETRO.PG.SendRequest
                             strCheckSum = objStructGen.GetValue(colpResponse, "CheckSum");
 
                             Database objDatabase = DatabaseFactory.CreateDatabase(GenericConfigManager.PG_CONN_STRING, true);
-                            DataSet objDataSet = new DataSet();
-                            objDataSet = objDatabase.ExecuteDataSet("stp_PGGetFundTransferRequest", TransactionReferenceNo);
+                            DataSet objDataSet = objDatabase.ExecuteDataSet("stp_PGGetFundTransferRequest", TransactionReferenceNo);
                             if (objDataSet.Tables[0].Rows.Count > 0)
                             {
                                 NameValueCollection nColl = System.Web.HttpUtility.ParseQueryString(Convert.ToString(objDataSet.Tables[0].Rows[0]["sRequestQuery"]));
@@ -622,7 +617,7 @@ namespace LORVETRO.PG.SendRequest
                     Uri objUri1;
                     HttpWebResponse objHTTPRes1;
                     BinaryReader objStreamReader1;
-                    byte[] YtByteArray1;
+                    byte[] btResponseBytes;
                     string strverifyResponse = "";
 
                     strQuery = "IWQRYTASKOBJNAME=bay_mc_login" + "&BAY_BANKID=" + BankID.Trim() + "&MD=V";
@@ -639,11 +634,11 @@ namespace LORVETRO.PG.SendRequest
 
                         LORVETRO.LogWriter.WriteLog("SendRequest/BankResponse.cs", "FromQueryString", "ICICI URL[POST] - " + sBankURL + "?" + strQuery);
 
-                        YtByteArray = System.Text.Encoding.UTF8.GetBytes(strQuery.ToString());
-                        objHTTPReq1.ContentLength = YtByteArray.Length;
+                        btRequestBytes = System.Text.Encoding.UTF8.GetBytes(strQuery);
+                        objHTTPReq1.ContentLength = btRequestBytes.Length;
                         objHTTPReq1.AllowAutoRedirect = true;
                         objstream1 = objHTTPReq1.GetRequestStream();
-                        objstream1.Write(YtByteArray, 0, YtByteArray.Length);
+                        objstream1.Write(btRequestBytes, 0, btRequestBytes.Length);
                         objstream1.Close();
                     }
                     else
@@ -665,9 +660,9 @@ namespace LORVETRO.PG.SendRequest
                     strverifyResponse = "";
                     while (true)
                     {
-                        YtByteArray1 = objStreamReader1.ReadBytes(4096);
-                        if (YtByteArray1.Length == 0) break;
-                        strverifyResponse += System.Text.ASCIIEncoding.ASCII.GetString(YtByteArray1);
+                        btResponseBytes = objStreamReader1.ReadBytes(4096);
+                        if (btResponseBytes.Length == 0) break;
+                        strverifyResponse += System.Text.ASCIIEncoding.ASCII.GetString(btResponseBytes);
                     }
                     objHTTPRes1.Close();
 
@@ -1243,8 +1238,7 @@ namespace LORVETRO.PG.SendRequest
                                         dblAmount = Double.Parse(pair1[1].Trim());
                                         break;
                                     case "cat":
-                                        string strType = string.Empty;
-                                        strType = pair1[1].Trim();
+                                        string strType = pair1[1].Trim();
                                         if(strType =="unmark")
                                         {
                                             MessageId = "17N";
@@ -1386,18 +1380,18 @@ namespace LORVETRO.PG.SendRequest
                     LORVETRO.LogWriter.WriteLog("SendRequest/BankResponse.cs", "Kotak PG ResponseMessage", ResponseMessage, "PG");
                     ResponseMessage = System.Web.HttpUtility.UrlDecode(ResponseMessage);
                     String strKeyValueKotakPG = PGConfigManager.PG_KOTAK_ENCRYPTION_KEY;
-                    String strResponseDecrptdOTKPG = GenericMethods.DecryptData(ResponseMessage, strKeyValueKotakPG, false);
-                    String[] strResponseSplitKotakPG = strResponseDecrptdOTKPG.Split('=');
-                    String[] strResponseFor12KotakPG = strResponseSplitKotakPG[1].Split('|');
+                    String strKotakDecryptedResponse = GenericMethods.DecryptData(ResponseMessage, strKeyValueKotakPG, false);
+                    String[] strResponseSplitKotakPG = strKotakDecryptedResponse.Split('=');
+                    String[] strKotakResponseFields = strResponseSplitKotakPG[1].Split('|');
 
-                    if (strResponseFor12KotakPG.Length > 0)
+                    if (strKotakResponseFields.Length > 0)
                     {
-                        if (strResponseFor12KotakPG[0] == "0502" || strResponseFor12KotakPG[0] == "502")
+                        if (strKotakResponseFields[0] == "0502" || strKotakResponseFields[0] == "502")
                         {
-                            AgencyID = strResponseFor12KotakPG[3];
-                            TransactionReferenceNo = strResponseFor12KotakPG[4];
-                            dblAmount = Double.Parse(strResponseFor12KotakPG[5]);
-                            if (strResponseFor12KotakPG[6] == "Y")
+                            AgencyID = strKotakResponseFields[3];
+                            TransactionReferenceNo = strKotakResponseFields[4];
+                            dblAmount = Double.Parse(strKotakResponseFields[5]);
+                            if (strKotakResponseFields[6] == "Y")
                             {
                                 iResponseCode = 0;
                                 ResponseMessage = "Success";
@@ -1408,7 +1402,7 @@ namespace LORVETRO.PG.SendRequest
                                 ResponseMessage = "Transaction Failed";
 
                             }
-                            BankRefNo = strResponseFor12KotakPG[7];
+                            BankRefNo = strKotakResponseFields[7];
                         }
                         else
                         {
@@ -1435,13 +1429,10 @@ namespace LORVETRO.PG.SendRequest
                     string strKey = PGConfigManager.PG_IOB_ENCRYPTION_KEY;
                     string strInitVector = PGConfigManager.PG_IOB_ENCRYPTION_IV;
                     JSonHelper objJsonHelper = new JSonHelper();
-                    TxnInitRes objTxnInitRes = new TxnInitRes();
-                    objTxnInitRes = objJsonHelper.ConvertJSonToObject<TxnInitRes>(strResJson);
+                    TxnInitRes objTxnInitRes = objJsonHelper.ConvertJSonToObject<TxnInitRes>(strResJson);
                     EncryptHelper objEncrHelper = new EncryptHelper();
                     string strData = objEncrHelper.Decrypt(objTxnInitRes.data, strKey, strInitVector);
-                    TxnInitFinalRes objTxnInitFinalRes = new TxnInitFinalRes();
-
-                    objTxnInitFinalRes = objJsonHelper.ConvertJSonToObject<TxnInitFinalRes>(strData);
+                    TxnInitFinalRes objTxnInitFinalRes = objJsonHelper.ConvertJSonToObject<TxnInitFinalRes>(strData);
                     ResponseMessage = objTxnInitFinalRes.txnstatus;
                     if (ResponseMessage.Trim() == "SUCCESS")
                         iResponseCode = 0;
@@ -1589,7 +1580,7 @@ namespace LORVETRO.PG.SendRequest
                     strTransStatus = objStructGen.GetValue(colpResponse, "STATUS");
                     ResponseMessage = objStructGen.GetValue(colpResponse, "RESPMSG");
                     INBRefNo = objStructGen.GetValue(colpResponse, "BANKTXNID");
-                    if (strTransStatus.ToString().ToUpper()== "SUCCESS")
+                    if (strTransStatus.ToUpper()== "SUCCESS")
                     {
                         iResponseCode = 0;
                         ResponseMessage = "Transaction Updated Successfully";
