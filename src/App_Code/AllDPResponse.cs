@@ -210,7 +210,7 @@ public class AllDPResponse
                             string[] strRecFlds = strRec.Split(',');
                             string strISIN = strRecFlds[0].ToString().Trim();
                             string strQtySent = strRecFlds[1].ToString().Trim();
-                            bool strSuccess = Convert.ToBoolean(strRecFlds[2]);
+                            bool blSuccess = Convert.ToBoolean(strRecFlds[2]);
                             string strQtyReceived = strRecFlds[3].ToString().Trim();
 
                             int intQtySent = 0;
@@ -225,7 +225,7 @@ public class AllDPResponse
                             }
                             dr["ISIN"] = strISIN;
                             dr["QtySent"] = intQtySent;
-                            dr["Status"] = strSuccess;
+                            dr["Status"] = blSuccess;
                             dr["QtyReceived"] = intQtyReceived;
                             dtHoldings.Rows.Add(dr);
                             dr = null;
@@ -1857,7 +1857,7 @@ public class AllDPResponse
                     {
                         int intQtyReceived = 0;
                         int intQty = 0;
-                        int intAvailQty = 0;
+                        int intResponseCode = 0;
                         string strISIN = string.Empty;
                         string strMsg = string.Empty;
 
@@ -1885,7 +1885,7 @@ public class AllDPResponse
                                 strReq += "'" + QuoteSql(objDPResponse.ClientId) + "', '" + QuoteSql(objDPResponse.DPBenificiaryId) + "', '" + QuoteSql(strISIN) + "', ";
                                 strReq += intQty.ToString() + " ";
                                 result = 0;
-                                intAvailQty = 0;
+                                intResponseCode = 0;
                                 strError = string.Empty;
                                 strMsg = "RELEASE RESPONSE SUCCESS";
 
@@ -1898,7 +1898,7 @@ public class AllDPResponse
                             }
                             else
                             {
-                                intAvailQty = 1;
+                                intResponseCode = 1;
                                 strMsg = "RELEASE RESPONSE FAILURE";
                                 try
                                 {
@@ -1915,7 +1915,7 @@ public class AllDPResponse
                             try
                             {
                                 blDPBankResponse = InsertDPBankResponse(string.Empty, strUserId, strGroupId, strISIN,
-                                    intQtyReceived, objDPResponse, intAvailQty, strMsg);
+                                    intQtyReceived, objDPResponse, intResponseCode, strMsg);
                             }
                             catch (Exception ex)
                             {
@@ -1981,12 +1981,12 @@ public class AllDPResponse
         {
             int result = 0;
             string strError = string.Empty;
-            string strRecordType = string.Empty;
+            string strReq = string.Empty;
             string strFlag = string.Empty;
             dfDPResp = new DataFetcher(GenericConfigManager.DPGATEWAY_CONN_STRING);
             if (objDPResponse.DPBankId == "PNB")
             {
-                strRecordType = "Exec stp_InsertDPBankResponse '" + QuoteSql(strAppId) + "', '" + objDPResponse.MessageValue + "', ";
+                strReq = "Exec stp_InsertDPBankResponse '" + QuoteSql(strAppId) + "', '" + objDPResponse.MessageValue + "', ";
             }
             else if (objDPResponse.DPBankId == "BOM" || objDPResponse.DPBankId == "ING" || objDPResponse.DPBankId == "SIB" || objDPResponse.DPBankId == "CBI" ||
             objDPResponse.DPBankId == "HDFC" || objDPResponse.DPBankId == "ANDHRA" || objDPResponse.DPBankId == "UBI" || objDPResponse.DPBankId == "BOB" ||
@@ -2001,12 +2001,12 @@ public class AllDPResponse
                     strFlag = "2";
                 }
 
-                strRecordType = "Exec stp_InsertDPBankResponse '" + QuoteSql(strAppId) + "', '" + strFlag + "', ";
+                strReq = "Exec stp_InsertDPBankResponse '" + QuoteSql(strAppId) + "', '" + strFlag + "', ";
             }
             else if (objDPResponse.DPBankId == Constants.C_S_BANK_ID_UCOHOLDSYNC)
             {
                 strFlag = "1";
-                strRecordType = "Exec stp_InsertDPBankResponse '" + QuoteSql(strAppId) + "', '" + strFlag + "', ";
+                strReq = "Exec stp_InsertDPBankResponse '" + QuoteSql(strAppId) + "', '" + strFlag + "', ";
             }
             else if (objDPResponse.DPBankId == "FED")
             {
@@ -2018,7 +2018,7 @@ public class AllDPResponse
                 {
                     objDPResponse.MessageValue = 2;
                 }
-                strRecordType = "Exec stp_InsertDPBankResponse '" + QuoteSql(strAppId) + "', '" + objDPResponse.MessageValue + "', ";
+                strReq = "Exec stp_InsertDPBankResponse '" + QuoteSql(strAppId) + "', '" + objDPResponse.MessageValue + "', ";
                 objDPResponse.TransactionReferenceNo = objDPResponse.SMID;
                 objDPResponse.BankRefNo = objDPResponse.strHostMsgId;
             }
@@ -2027,24 +2027,24 @@ public class AllDPResponse
                 objDPResponse.RespCode = Convert.ToString(intResponseCode);
             }
 
-            strRecordType += "'" + QuoteSql(objDPResponse.TransactionReferenceNo) + "', '" + QuoteSql(strUserId) + "', '" + QuoteSql(strGroupId) + "', ";
-            strRecordType += "'" + QuoteSql(objDPResponse.Exchange) + "', '" + QuoteSql(objDPResponse.DPBankId) + "', ";
-            strRecordType += "'" + QuoteSql(objDPResponse.ClientId) + "', '" + QuoteSql(objDPResponse.DPBenificiaryId) + "', ";
-            strRecordType += "'" + QuoteSql(strISINNo) + "', " + intQuantity + ", ";
-            strRecordType += "'" + QuoteSql(objDPResponse.BankRefNo) + "', " + intResponseCode + ", '" + QuoteSql(strResponseMsg) + "', '" + QuoteSql(objDPResponse.RespCode) + "' ";
-            dfDPResp.ExecuteQuery(strRecordType, ref result, ref strError);
+            strReq += "'" + QuoteSql(objDPResponse.TransactionReferenceNo) + "', '" + QuoteSql(strUserId) + "', '" + QuoteSql(strGroupId) + "', ";
+            strReq += "'" + QuoteSql(objDPResponse.Exchange) + "', '" + QuoteSql(objDPResponse.DPBankId) + "', ";
+            strReq += "'" + QuoteSql(objDPResponse.ClientId) + "', '" + QuoteSql(objDPResponse.DPBenificiaryId) + "', ";
+            strReq += "'" + QuoteSql(strISINNo) + "', " + intQuantity + ", ";
+            strReq += "'" + QuoteSql(objDPResponse.BankRefNo) + "', " + intResponseCode + ", '" + QuoteSql(strResponseMsg) + "', '" + QuoteSql(objDPResponse.RespCode) + "' ";
+            dfDPResp.ExecuteQuery(strReq, ref result, ref strError);
             if (result != 0)
             {
                 LogWriter.WriteLog("AllDPResponse.cs", "InsertDPBankResponse", strError, "DP");
             }
             if (objDPResponse.DPBankId == Constants.C_S_BANK_ID_UCOHOLDSYNC)
             {
-                strRecordType = "Exec stp_InsertDPBankRequest '" + QuoteSql(strAppId) + "', '" + objDPResponse.MessageValue + "', ";
-                strRecordType += "'" + QuoteSql(objDPResponse.TransactionReferenceNo) + "', '" + QuoteSql(strUserId) + "', '" + QuoteSql(strGroupId) + "', '" + QuoteSql(objUser.UserCode) + "', ";
-                strRecordType += "'" + QuoteSql(objUser.UserInfo.OMIP) + "', '" + QuoteSql(objDPResponse.Exchange) + "', '" + QuoteSql(objDPResponse.DPBankId) + "', ";
-                strRecordType += "'" + QuoteSql(objDPResponse.ClientId) + "', '" + QuoteSql(objDPResponse.DPBenificiaryId) + "', ' ', ";
-                strRecordType += "'" + QuoteSql(strISINNo) + "', " + intQuantity + ", ' ', ' '";
-                dfDPResp.ExecuteQuery(strRecordType, ref result, ref strError);
+                strReq = "Exec stp_InsertDPBankRequest '" + QuoteSql(strAppId) + "', '" + objDPResponse.MessageValue + "', ";
+                strReq += "'" + QuoteSql(objDPResponse.TransactionReferenceNo) + "', '" + QuoteSql(strUserId) + "', '" + QuoteSql(strGroupId) + "', '" + QuoteSql(objUser.UserCode) + "', ";
+                strReq += "'" + QuoteSql(objUser.UserInfo.OMIP) + "', '" + QuoteSql(objDPResponse.Exchange) + "', '" + QuoteSql(objDPResponse.DPBankId) + "', ";
+                strReq += "'" + QuoteSql(objDPResponse.ClientId) + "', '" + QuoteSql(objDPResponse.DPBenificiaryId) + "', ' ', ";
+                strReq += "'" + QuoteSql(strISINNo) + "', " + intQuantity + ", ' ', ' '";
+                dfDPResp.ExecuteQuery(strReq, ref result, ref strError);
                 if (result != 0)
                 {
                     LogWriter.WriteLog("AllDPResponse.cs", "InsertDPBankResponse", strError, "DP");
