@@ -446,13 +446,13 @@ public class clsDPResponse
                 
                 }
 
-                int iCnt11 = 0;
+                int iBOBTxnCount = 0;
                 TxnNodeList = TXNXmlDoc.GetElementsByTagName("TXNDTL");
 
                 foreach (XmlNode node in TxnNodeList)
                 {
-                    iCnt11 = iCnt11 + 1;
-                    Result = iCnt11.ToString();
+                    iBOBTxnCount = iBOBTxnCount + 1;
+                    Result = iBOBTxnCount.ToString();
                 }
 
                 break;
@@ -480,13 +480,13 @@ public class clsDPResponse
                     CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0]).InnerText;
                 }
 
-                int iCnt11bos = 0;
+                int iAxisTxnCount = 0;
                 TxnNodeList = TXNXmlDoc.GetElementsByTagName("TXNDTL");
 
                 foreach (XmlNode node in TxnNodeList)
                 {
-                    iCnt11bos = iCnt11bos + 1;
-                    Result = iCnt11bos.ToString();
+                    iAxisTxnCount = iAxisTxnCount + 1;
+                    Result = iAxisTxnCount.ToString();
                 }
                 break;
             case "15":
@@ -509,12 +509,12 @@ public class clsDPResponse
                 TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0]).InnerText;
                 CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0]).InnerText;
             }
-            int iCnt14bos = 0;
+            int iSHCILTxnCount = 0;
             TxnNodeList = TXNXmlDoc.GetElementsByTagName("TXNDTL");
             foreach (XmlNode node in TxnNodeList)
             {
-                iCnt14bos = iCnt14bos + 1;
-                Result = iCnt14bos.ToString();
+                iSHCILTxnCount = iSHCILTxnCount + 1;
+                Result = iSHCILTxnCount.ToString();
             }
             break;
 
@@ -584,9 +584,9 @@ public class clsDPResponse
                 }
             }
 
-            XmlNodeList Errornodes = doc.GetElementsByTagName(TXNDTL);
+            XmlNodeList TxnNodeList = doc.GetElementsByTagName(TXNDTL);
 
-            foreach (XmlNode node in Errornodes)
+            foreach (XmlNode node in TxnNodeList)
             {
                 XmlElement element = (XmlElement)node;
 
