@@ -584,7 +584,7 @@ public class AllDPResponse
                                     }
                                     intAvailableQty = intFreeQty - intBlockedQty;
                                     dr = dtHoldings.NewRow();
-                                    dr["ISIN"] = Convert.ToString(strAryMultipleScripsBal[0]).Trim();
+                                    dr["ISIN"] = strAryMultipleScripsBal[0].Trim();
                                     dr["ScripName"] = string.Empty;
                                     dr["FreeQty"] = intFreeQty;
                                     dr["BlockedQty"] = intBlockedQty;
@@ -2359,8 +2359,8 @@ public class AllDPResponse
             Database dbDPGateway = DatabaseFactory.CreateDatabase(GenericConfigManager.DPGATEWAY_CONN_STRING, true);
             dsStatus = dbDPGateway.ExecuteDataSet("stp_DPGetRequestInitiatedFrom", strUserId, strGroupId);
             DataTable dtIntAppDetails = dsStatus.Tables[0];
-            strAryReqDetails[0] = Convert.ToString(dtIntAppDetails.Rows[0]["sCallingProduct"].ToString());
-            strAryReqDetails[1] = Convert.ToString(dtIntAppDetails.Rows[0]["sCallingPage"].ToString());
+            strAryReqDetails[0] = dtIntAppDetails.Rows[0]["sCallingProduct"].ToString();
+            strAryReqDetails[1] = dtIntAppDetails.Rows[0]["sCallingPage"].ToString();
         }
         catch (Exception ex)
         {

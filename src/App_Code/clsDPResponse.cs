@@ -297,13 +297,13 @@ public class clsDPResponse
                     if (tmpResult.Trim().Length > 0)//To get balances
                     {
                         string[] bal = tmpResult.Split('|');
-                        string balType = Convert.ToString(bal[1]).Substring(0, 2).Trim();
+                        string balType = bal[1].Substring(0, 2).Trim();
                         strFreBalType = balType;
-                        strFreBal = Convert.ToString(bal[1].Substring(2).Trim());
+                        strFreBal = bal[1].Substring(2).Trim();
 
-                        strHolBalType = Convert.ToString(bal[2]).Substring(0, 2).Trim();
-                        strHoBal = Convert.ToString(bal[2].Substring(2).Trim());
-                        strResultCode = Convert.ToString(tmpResult.Substring(tmpResult.Length-3)).Trim();
+                        strHolBalType = bal[2].Substring(0, 2).Trim();
+                        strHoBal = bal[2].Substring(2).Trim();
+                        strResultCode = tmpResult.Substring(tmpResult.Length-3).Trim();
                     }
                 SetDPUserDetails(ClientId ,"", "", "");
                }

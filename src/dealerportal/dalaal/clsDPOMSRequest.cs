@@ -234,11 +234,11 @@ public class clsDPOMSRequest
             bIncrementalQuantity = BitConverter.GetBytes(IncrementalQuantity);
             bCollateralQuantity = BitConverter.GetBytes(CollateralQuantity);
             bCollateralPrice = BitConverter.GetBytes(CollateralPrice);
-            bHaircutPercentage = BitConverter.GetBytes(Convert.ToInt32(HaircutPercentage));
-            bReserved = BitConverter.GetBytes(Convert.ToInt32(rsvd));
-            bBlankAddress = BitConverter.GetBytes(Convert.ToInt32(iDPOMSRequestSize));
-            bBlankLength = BitConverter.GetBytes(Convert.ToInt32(iUmsHeaderSers));
-            bProdID = BitConverter.GetBytes(Convert.ToInt32(prdID));
+            bHaircutPercentage = BitConverter.GetBytes(HaircutPercentage);
+            bReserved = BitConverter.GetBytes(rsvd);
+            bBlankAddress = BitConverter.GetBytes(iDPOMSRequestSize);
+            bBlankLength = BitConverter.GetBytes(iUmsHeaderSers);
+            bProdID = BitConverter.GetBytes(prdID);
             bMGRDealerId = System.Text.Encoding.ASCII.GetBytes(MGRDealerId);
             bRequestStatusFlag = System.Text.Encoding.ASCII.GetBytes(RequestStatusFlag);
             if (GenericConfigManager.MANAGER_VERSION_INTEGRATED_10X_LIST.ContainsKey(ManagerVersion) && DPMessageCode == ConfigManager.DP_ALLOCATION_MSGCODE)
@@ -252,11 +252,11 @@ public class clsDPOMSRequest
                     iDPOMSRequestSize = 121 + iExtraDataSize;
                 }
                 iUmsHeaderSers = 144 + iExtraDataSize;
-                bBlankAddress = BitConverter.GetBytes(Convert.ToInt32(iDPOMSRequestSize));
-                bBlankLength = BitConverter.GetBytes(Convert.ToInt32(iUmsHeaderSers));
-                bCVFValue = BitConverter.GetBytes(Convert.ToInt32(CVFValue));
+                bBlankAddress = BitConverter.GetBytes(iDPOMSRequestSize);
+                bBlankLength = BitConverter.GetBytes(iUmsHeaderSers);
+                bCVFValue = BitConverter.GetBytes(CVFValue);
                 bBuyPrice = BitConverter.GetBytes(BuyPrice);
-                bPledgeQuantity = BitConverter.GetBytes(Convert.ToInt32(PledgedQuantity));
+                bPledgeQuantity = BitConverter.GetBytes(PledgedQuantity);
 
                 Byte[] bTemp;
                 if (PGConfigManager.DP_ALLOCATION_NEW_STRUCTURE == "N")

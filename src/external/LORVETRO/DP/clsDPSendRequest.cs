@@ -1098,8 +1098,8 @@ public class clsDPSendRequest
 
             for (int intIndex = 0; intIndex < convertedArray.Length; intIndex++)
             {
-                alphaIndex.Add(convertedArray[intIndex].ToString(), Convert.ToInt32(intIndex + 1));
-                numIndex.Add(Convert.ToInt32(intIndex + 1), convertedArray[intIndex].ToString());
+                alphaIndex.Add(convertedArray[intIndex].ToString(), intIndex + 1);
+                numIndex.Add(intIndex + 1, convertedArray[intIndex].ToString());
             }
 
             int intPosition = alphaIndex[strData.Substring(3, 1)];
