@@ -204,8 +204,6 @@ public class clsDPOMSRequest
                 bDPBenificiaryId, bIncrementalQuantity, bCollateralQuantity, bCollateralPrice,
                 bHaircutPercentage, bRequestStatusFlag, bMGRDealerId,bReserved,bBlankAddress,bBlankLength,bProdID,bPledgeQuantity, bCVFValue, bBuyPrice;
 
-            System.TimeSpan DiffResult = DateTime.Now.Subtract(new DateTime(1980, 01, 01));
-            double TotalSeconds = DiffResult.TotalSeconds;
             int prdID =13;
             int rsvd = 30007;
             if (string.IsNullOrEmpty(ManagerVersion))
@@ -357,7 +355,6 @@ public class clsDPOMSRequest
             string strResult = "";
             int index = 0;
             DataFetcher dataFetcher = new DataFetcher(strDpConnection);
-            DataTable dataTable = new DataTable();
             while (index < iLoopCount)
             {
                 int returnCode = 0;
