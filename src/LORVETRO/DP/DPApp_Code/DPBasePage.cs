@@ -277,14 +277,14 @@ namespace LORVETRO.DP
                 this.Page.Response.Cache.SetNoStore();
                 WriteSessionLogs(this.Page, "2");
 
-                Boolean strIsRedirect = false;
+                Boolean blnIsRedirect = false;
                 if (!LORVETRO.GenericBL.GenericConfigManager.SSO_PRODUCT_LIST.ContainsKey(Convert.ToString(Session["Product"]).ToUpper()))
                 {
-                    strIsRedirect = false;
+                    blnIsRedirect = false;
                     if (this.Page.Form != null)
-                        strIsRedirect = ValidateSession(this.Page);
+                        blnIsRedirect = ValidateSession(this.Page);
 
-                    if (strIsRedirect)
+                    if (blnIsRedirect)
                     {
                         LORVETRO.GenericBL.ErrorLog.WriteLog("DPBasePage", "ONInit", "Session Expires");
                         Server.Transfer("~/SessionExpire.aspx?SessionExpired=1");
