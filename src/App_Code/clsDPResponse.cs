@@ -396,12 +396,12 @@ public class clsDPResponse
                 TXNXmlDoc.XmlResolver = null;
                 TXNXmlDoc.LoadXml(xml);
 
-                 MessageVersion = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGVER")[0]).InnerText;
-                 MessageType = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGTP")[0]).InnerText;
-                 SystemID = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SYSID")[0]).InnerText;
-                 DateTime = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SENDTM")[0]).InnerText;
-                 TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0]).InnerText;
-                 CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("CREFNO")[0]).InnerText;
+                 MessageVersion = TXNXmlDoc.GetElementsByTagName("MSGVER")[0].InnerText;
+                 MessageType = TXNXmlDoc.GetElementsByTagName("MSGTP")[0].InnerText;
+                 SystemID = TXNXmlDoc.GetElementsByTagName("SYSID")[0].InnerText;
+                 DateTime = TXNXmlDoc.GetElementsByTagName("SENDTM")[0].InnerText;
+                 TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0].InnerText;
+                 CRefNo = TXNXmlDoc.GetElementsByTagName("CREFNO")[0].InnerText;
 
                 string strTXNDTL = "TXNDTL";
                 if (MessageType.Trim() == "HDRP")
@@ -428,20 +428,20 @@ public class clsDPResponse
                 TXNXmlDoc.XmlResolver = null;
                 TXNXmlDoc.LoadXml(xml);
 
-                MessageVersion = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGVER")[0]).InnerText;
-                MessageType = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGTP")[0]).InnerText;
-                SystemID = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SYSID")[0]).InnerText;
-                DateTime = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SENDTM")[0]).InnerText;
+                MessageVersion = TXNXmlDoc.GetElementsByTagName("MSGVER")[0].InnerText;
+                MessageType = TXNXmlDoc.GetElementsByTagName("MSGTP")[0].InnerText;
+                SystemID = TXNXmlDoc.GetElementsByTagName("SYSID")[0].InnerText;
+                DateTime = TXNXmlDoc.GetElementsByTagName("SENDTM")[0].InnerText;
 
                 if (MessageType == "HDRP")
                 {
-                    TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("CREFNO")[0]).InnerText;
-                    CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0]).InnerText;
+                    TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("CREFNO")[0].InnerText;
+                    CRefNo = TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0].InnerText;
                 }
                 else
                 {
-                    TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0]).InnerText;
-                    CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0]).InnerText;
+                    TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0].InnerText;
+                    CRefNo = TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0].InnerText;
            
                 
                 }
@@ -464,20 +464,20 @@ public class clsDPResponse
                 TXNXmlDoc.XmlResolver = null;
                 TXNXmlDoc.LoadXml(xml);
 
-                MessageVersion = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGVER")[0]).InnerText;
-                MessageType = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGTP")[0]).InnerText;
-                SystemID = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SYSID")[0]).InnerText;
-                DateTime = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SENDTM")[0]).InnerText;
+                MessageVersion = TXNXmlDoc.GetElementsByTagName("MSGVER")[0].InnerText;
+                MessageType = TXNXmlDoc.GetElementsByTagName("MSGTP")[0].InnerText;
+                SystemID = TXNXmlDoc.GetElementsByTagName("SYSID")[0].InnerText;
+                DateTime = TXNXmlDoc.GetElementsByTagName("SENDTM")[0].InnerText;
 
                 if (MessageType == "HDRP")
                 {
-                    TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("CREFNO")[0]).InnerText;
-                    CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0]).InnerText;
+                    TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("CREFNO")[0].InnerText;
+                    CRefNo = TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0].InnerText;
                 }
                 else
                 {
-                    TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0]).InnerText;
-                    CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0]).InnerText;
+                    TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0].InnerText;
+                    CRefNo = TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0].InnerText;
                 }
 
                 int iAxisTxnCount = 0;
@@ -495,19 +495,19 @@ public class clsDPResponse
             TXNXmlDoc = new XmlDocument();
             TXNXmlDoc.XmlResolver = null;
             TXNXmlDoc.LoadXml(xml);
-            MessageVersion = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGVER")[0]).InnerText;
-            MessageType = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGTP")[0]).InnerText;
-            SystemID = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SYSID")[0]).InnerText;
-            DateTime = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SENDTM")[0]).InnerText;
+            MessageVersion = TXNXmlDoc.GetElementsByTagName("MSGVER")[0].InnerText;
+            MessageType = TXNXmlDoc.GetElementsByTagName("MSGTP")[0].InnerText;
+            SystemID = TXNXmlDoc.GetElementsByTagName("SYSID")[0].InnerText;
+            DateTime = TXNXmlDoc.GetElementsByTagName("SENDTM")[0].InnerText;
             if (MessageType == "HDRP")
             {
-                TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("CREFNO")[0]).InnerText;
-                CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0]).InnerText;
+                TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("CREFNO")[0].InnerText;
+                CRefNo = TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0].InnerText;
             }
             else
             {
-                TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0]).InnerText;
-                CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0]).InnerText;
+                TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0].InnerText;
+                CRefNo = TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0].InnerText;
             }
             int iSHCILTxnCount = 0;
             TxnNodeList = TXNXmlDoc.GetElementsByTagName("TXNDTL");
