@@ -1394,7 +1394,7 @@ public class AllDPResponse
                             }
                         }
                     }
-                    if (objDPResponse.DPBankId == "UCOHOLDSYNC")
+                    if (objDPResponse.DPBankId == Constants.C_S_BANK_ID_UCOHOLDSYNC)
                     {
                         NameValueCollection colValues = new NameValueCollection();
                         colValues.Add("msg", objDPResponse.MessageType.ToString());
