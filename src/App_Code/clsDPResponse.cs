@@ -549,10 +549,9 @@ public class clsDPResponse
     public void FormINGDPResponse(string strResponse, string strBankId)
     {
         DPBankId = strBankId;
-        string strInput = strResponse;
         XmlDocument doc = new XmlDocument();
         doc.XmlResolver = null;
-        doc.LoadXml(strInput);
+        doc.LoadXml(strResponse);
 
         XmlNodeList dataNodes = doc.GetElementsByTagName("OpData");
         XmlNodeList errorNodes = doc.GetElementsByTagName("ErrorData");
