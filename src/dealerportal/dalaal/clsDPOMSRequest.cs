@@ -204,8 +204,6 @@ public class clsDPOMSRequest
                 bDPBenificiaryId, bIncrementalQuantity, bCollateralQuantity, bCollateralPrice,
                 bHaircutPercentage, bRequestStatusFlag, bMGRDealerId,bReserved,bBlankAddress,bBlankLength,bProdID,bPledgeQuantity, bCVFValue, bBuyPrice;
 
-            System.TimeSpan DiffResult = DateTime.Now.Subtract(new DateTime(1980, 01, 01));
-            double TotalSeconds = DiffResult.TotalSeconds;
             int prdID =13;
             int rsvd = 30007;
             if (string.IsNullOrEmpty(ManagerVersion))
@@ -234,11 +232,11 @@ public class clsDPOMSRequest
             bIncrementalQuantity = BitConverter.GetBytes(IncrementalQuantity);
             bCollateralQuantity = BitConverter.GetBytes(CollateralQuantity);
             bCollateralPrice = BitConverter.GetBytes(CollateralPrice);
-            bHaircutPercentage = BitConverter.GetBytes(Convert.ToInt32(HaircutPercentage));
-            bReserved = BitConverter.GetBytes(Convert.ToInt32(rsvd));
-            bBlankAddress = BitConverter.GetBytes(Convert.ToInt32(iDPOMSRequestSize));
-            bBlankLength = BitConverter.GetBytes(Convert.ToInt32(iUmsHeaderSers));
-            bProdID = BitConverter.GetBytes(Convert.ToInt32(prdID));
+            bHaircutPercentage = BitConverter.GetBytes(HaircutPercentage);
+            bReserved = BitConverter.GetBytes(rsvd);
+            bBlankAddress = BitConverter.GetBytes(iDPOMSRequestSize);
+            bBlankLength = BitConverter.GetBytes(iUmsHeaderSers);
+            bProdID = BitConverter.GetBytes(prdID);
             bMGRDealerId = System.Text.Encoding.ASCII.GetBytes(MGRDealerId);
             bRequestStatusFlag = System.Text.Encoding.ASCII.GetBytes(RequestStatusFlag);
             if (GenericConfigManager.MANAGER_VERSION_INTEGRATED_10X_LIST.ContainsKey(ManagerVersion) && DPMessageCode == ConfigManager.DP_ALLOCATION_MSGCODE)
@@ -252,11 +250,11 @@ public class clsDPOMSRequest
                     iDPOMSRequestSize = 121 + iExtraDataSize;
                 }
                 iUmsHeaderSers = 144 + iExtraDataSize;
-                bBlankAddress = BitConverter.GetBytes(Convert.ToInt32(iDPOMSRequestSize));
-                bBlankLength = BitConverter.GetBytes(Convert.ToInt32(iUmsHeaderSers));
-                bCVFValue = BitConverter.GetBytes(Convert.ToInt32(CVFValue));
+                bBlankAddress = BitConverter.GetBytes(iDPOMSRequestSize);
+                bBlankLength = BitConverter.GetBytes(iUmsHeaderSers);
+                bCVFValue = BitConverter.GetBytes(CVFValue);
                 bBuyPrice = BitConverter.GetBytes(BuyPrice);
-                bPledgeQuantity = BitConverter.GetBytes(Convert.ToInt32(PledgedQuantity));
+                bPledgeQuantity = BitConverter.GetBytes(PledgedQuantity);
 
                 Byte[] bTemp;
                 if (PGConfigManager.DP_ALLOCATION_NEW_STRUCTURE == "N")
@@ -357,7 +355,6 @@ public class clsDPOMSRequest
             string strResult = "";
             int index = 0;
             DataFetcher dataFetcher = new DataFetcher(strDpConnection);
-            DataTable dataTable = new DataTable();
             while (index < iLoopCount)
             {
                 int returnCode = 0;

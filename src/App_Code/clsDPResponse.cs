@@ -297,13 +297,13 @@ public class clsDPResponse
                     if (tmpResult.Trim().Length > 0)//To get balances
                     {
                         string[] bal = tmpResult.Split('|');
-                        string balType = Convert.ToString(bal[1]).Substring(0, 2).Trim();
+                        string balType = bal[1].Substring(0, 2).Trim();
                         strFreBalType = balType;
-                        strFreBal = Convert.ToString(bal[1].Substring(2).Trim());
+                        strFreBal = bal[1].Substring(2).Trim();
 
-                        strHolBalType = Convert.ToString(bal[2]).Substring(0, 2).Trim();
-                        strHoBal = Convert.ToString(bal[2].Substring(2).Trim());
-                        strResultCode = Convert.ToString(tmpResult.Substring(tmpResult.Length-3)).Trim();
+                        strHolBalType = bal[2].Substring(0, 2).Trim();
+                        strHoBal = bal[2].Substring(2).Trim();
+                        strResultCode = tmpResult.Substring(tmpResult.Length-3).Trim();
                     }
                 SetDPUserDetails(ClientId ,"", "", "");
                }
@@ -396,12 +396,12 @@ public class clsDPResponse
                 TXNXmlDoc.XmlResolver = null;
                 TXNXmlDoc.LoadXml(xml);
 
-                 MessageVersion = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGVER")[0]).InnerText;
-                 MessageType = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGTP")[0]).InnerText;
-                 SystemID = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SYSID")[0]).InnerText;
-                 DateTime = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SENDTM")[0]).InnerText;
-                 TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0]).InnerText;
-                 CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("CREFNO")[0]).InnerText;
+                 MessageVersion = TXNXmlDoc.GetElementsByTagName("MSGVER")[0].InnerText;
+                 MessageType = TXNXmlDoc.GetElementsByTagName("MSGTP")[0].InnerText;
+                 SystemID = TXNXmlDoc.GetElementsByTagName("SYSID")[0].InnerText;
+                 DateTime = TXNXmlDoc.GetElementsByTagName("SENDTM")[0].InnerText;
+                 TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0].InnerText;
+                 CRefNo = TXNXmlDoc.GetElementsByTagName("CREFNO")[0].InnerText;
 
                 string strTXNDTL = "TXNDTL";
                 if (MessageType.Trim() == "HDRP")
@@ -428,31 +428,31 @@ public class clsDPResponse
                 TXNXmlDoc.XmlResolver = null;
                 TXNXmlDoc.LoadXml(xml);
 
-                MessageVersion = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGVER")[0]).InnerText;
-                MessageType = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGTP")[0]).InnerText;
-                SystemID = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SYSID")[0]).InnerText;
-                DateTime = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SENDTM")[0]).InnerText;
+                MessageVersion = TXNXmlDoc.GetElementsByTagName("MSGVER")[0].InnerText;
+                MessageType = TXNXmlDoc.GetElementsByTagName("MSGTP")[0].InnerText;
+                SystemID = TXNXmlDoc.GetElementsByTagName("SYSID")[0].InnerText;
+                DateTime = TXNXmlDoc.GetElementsByTagName("SENDTM")[0].InnerText;
 
                 if (MessageType == "HDRP")
                 {
-                    TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("CREFNO")[0]).InnerText;
-                    CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0]).InnerText;
+                    TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("CREFNO")[0].InnerText;
+                    CRefNo = TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0].InnerText;
                 }
                 else
                 {
-                    TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0]).InnerText;
-                    CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0]).InnerText;
+                    TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0].InnerText;
+                    CRefNo = TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0].InnerText;
            
                 
                 }
 
-                int iCnt11 = 0;
+                int iBOBTxnCount = 0;
                 TxnNodeList = TXNXmlDoc.GetElementsByTagName("TXNDTL");
 
                 foreach (XmlNode node in TxnNodeList)
                 {
-                    iCnt11 = iCnt11 + 1;
-                    Result = iCnt11.ToString();
+                    iBOBTxnCount = iBOBTxnCount + 1;
+                    Result = iBOBTxnCount.ToString();
                 }
 
                 break;
@@ -464,29 +464,29 @@ public class clsDPResponse
                 TXNXmlDoc.XmlResolver = null;
                 TXNXmlDoc.LoadXml(xml);
 
-                MessageVersion = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGVER")[0]).InnerText;
-                MessageType = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGTP")[0]).InnerText;
-                SystemID = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SYSID")[0]).InnerText;
-                DateTime = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SENDTM")[0]).InnerText;
+                MessageVersion = TXNXmlDoc.GetElementsByTagName("MSGVER")[0].InnerText;
+                MessageType = TXNXmlDoc.GetElementsByTagName("MSGTP")[0].InnerText;
+                SystemID = TXNXmlDoc.GetElementsByTagName("SYSID")[0].InnerText;
+                DateTime = TXNXmlDoc.GetElementsByTagName("SENDTM")[0].InnerText;
 
                 if (MessageType == "HDRP")
                 {
-                    TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("CREFNO")[0]).InnerText;
-                    CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0]).InnerText;
+                    TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("CREFNO")[0].InnerText;
+                    CRefNo = TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0].InnerText;
                 }
                 else
                 {
-                    TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0]).InnerText;
-                    CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0]).InnerText;
+                    TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0].InnerText;
+                    CRefNo = TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0].InnerText;
                 }
 
-                int iCnt11bos = 0;
+                int iAxisTxnCount = 0;
                 TxnNodeList = TXNXmlDoc.GetElementsByTagName("TXNDTL");
 
                 foreach (XmlNode node in TxnNodeList)
                 {
-                    iCnt11bos = iCnt11bos + 1;
-                    Result = iCnt11bos.ToString();
+                    iAxisTxnCount = iAxisTxnCount + 1;
+                    Result = iAxisTxnCount.ToString();
                 }
                 break;
             case "15":
@@ -495,26 +495,26 @@ public class clsDPResponse
             TXNXmlDoc = new XmlDocument();
             TXNXmlDoc.XmlResolver = null;
             TXNXmlDoc.LoadXml(xml);
-            MessageVersion = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGVER")[0]).InnerText;
-            MessageType = ((XmlElement)TXNXmlDoc.GetElementsByTagName("MSGTP")[0]).InnerText;
-            SystemID = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SYSID")[0]).InnerText;
-            DateTime = ((XmlElement)TXNXmlDoc.GetElementsByTagName("SENDTM")[0]).InnerText;
+            MessageVersion = TXNXmlDoc.GetElementsByTagName("MSGVER")[0].InnerText;
+            MessageType = TXNXmlDoc.GetElementsByTagName("MSGTP")[0].InnerText;
+            SystemID = TXNXmlDoc.GetElementsByTagName("SYSID")[0].InnerText;
+            DateTime = TXNXmlDoc.GetElementsByTagName("SENDTM")[0].InnerText;
             if (MessageType == "HDRP")
             {
-                TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("CREFNO")[0]).InnerText;
-                CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0]).InnerText;
+                TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("CREFNO")[0].InnerText;
+                CRefNo = TXNXmlDoc.GetElementsByTagName("TXNREFNO")[0].InnerText;
             }
             else
             {
-                TransactionReferenceNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0]).InnerText;
-                CRefNo = ((XmlElement)TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0]).InnerText;
+                TransactionReferenceNo = TXNXmlDoc.GetElementsByTagName("BOS_REF_NO")[0].InnerText;
+                CRefNo = TXNXmlDoc.GetElementsByTagName("DP_REF_NO")[0].InnerText;
             }
-            int iCnt14bos = 0;
+            int iSHCILTxnCount = 0;
             TxnNodeList = TXNXmlDoc.GetElementsByTagName("TXNDTL");
             foreach (XmlNode node in TxnNodeList)
             {
-                iCnt14bos = iCnt14bos + 1;
-                Result = iCnt14bos.ToString();
+                iSHCILTxnCount = iSHCILTxnCount + 1;
+                Result = iSHCILTxnCount.ToString();
             }
             break;
 
@@ -549,10 +549,9 @@ public class clsDPResponse
     public void FormINGDPResponse(string strResponse, string strBankId)
     {
         DPBankId = strBankId;
-        string strInput = strResponse;
         XmlDocument doc = new XmlDocument();
         doc.XmlResolver = null;
-        doc.LoadXml(strInput);
+        doc.LoadXml(strResponse);
 
         XmlNodeList dataNodes = doc.GetElementsByTagName("OpData");
         XmlNodeList errorNodes = doc.GetElementsByTagName("ErrorData");
@@ -584,9 +583,9 @@ public class clsDPResponse
                 }
             }
 
-            XmlNodeList Errornodes = doc.GetElementsByTagName(TXNDTL);
+            XmlNodeList TxnNodeList = doc.GetElementsByTagName(TXNDTL);
 
-            foreach (XmlNode node in Errornodes)
+            foreach (XmlNode node in TxnNodeList)
             {
                 XmlElement element = (XmlElement)node;
 
