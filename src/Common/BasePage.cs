@@ -99,7 +99,6 @@ namespace LORVETRO.PaymentGateway
                 string strProduct = string.Empty;
                 string strSessionId = string.Empty;
                 string strParamData = string.Empty;
-                string strSessionIdAfterUnCompress = string.Empty;
                 string strGroupCode = string.Empty;
                 string strManagerId = string.Empty;
 
@@ -164,11 +163,8 @@ namespace LORVETRO.PaymentGateway
                 }
                 else
                 {
-                    strParamData = "";
-                    strSessionIdAfterUnCompress = strParam;
-                    strParamData = jZlib.UnCompressDataJZLib(strSessionIdAfterUnCompress);
-                    string strSessionIdBeforeCompress = strParamData;
-                    strSessionId = strSessionIdBeforeCompress.TrimEnd(new Char[] { '\0' });
+                    strParamData = jZlib.UnCompressDataJZLib(strParam);
+                    strSessionId = strParamData.TrimEnd(new Char[] { '\0' });
                     dtblUserDetails = LORVETRO.TradingBL.User.GetUserDetailsDiet(strSessionId);
                     strUserId = Convert.ToString(dtblUserDetails.Rows[0]["sUserId"]);
                 }
