@@ -201,7 +201,7 @@ namespace PGRMS
             {
                 //Handle pre 10.0 code
                 byte[] bytManagerId = System.Text.Encoding.ASCII.GetBytes(ManagerId);
-                byte[] bytDurationSeconds = BitConverter.GetBytes(Convert.ToInt64(iSeconds.ToString()));
+                byte[] bytDurationSeconds = BitConverter.GetBytes(iSeconds);
                 byte[] bytMessageCode = BitConverter.GetBytes(Convert.ToInt32(strAllocationMssgCode));
                 byte[] bytDealerId = System.Text.Encoding.ASCII.GetBytes(DealerId);
                 byte[] bytGroupId = System.Text.Encoding.ASCII.GetBytes(GroupId);
@@ -210,7 +210,7 @@ namespace PGRMS
                 byte[] bytClientRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(ClientRmsNo);
                 byte[] bytGWRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(GWRmsNo);
                 byte[] bytCash = BitConverter.GetBytes(Amount);
-                byte[] bytUtilizedAmt = BitConverter.GetBytes(Convert.ToDouble(UtilizedAmount));
+                byte[] bytUtilizedAmt = BitConverter.GetBytes(UtilizedAmount);
                 byte[] bytErrorDescription = System.Text.Encoding.ASCII.GetBytes(strErrMessage);
                 TxnBytes = new byte[439];
                 System.Buffer.BlockCopy(bytManagerId, 0, TxnBytes, 0, bytManagerId.Length);
@@ -230,7 +230,7 @@ namespace PGRMS
             {
                 #region Pre - Generic Structure
                 byte[] bytManagerId = System.Text.Encoding.ASCII.GetBytes(ManagerId);
-                byte[] bytDurationSeconds = BitConverter.GetBytes(Convert.ToInt64(iSeconds.ToString()));
+                byte[] bytDurationSeconds = BitConverter.GetBytes(iSeconds);
                 byte[] bytMessageCode = BitConverter.GetBytes(Convert.ToInt32(strAllocationMssgCode));
                 byte[] bytDealerId = System.Text.Encoding.ASCII.GetBytes(DealerId);
                 byte[] bytGroupId = System.Text.Encoding.ASCII.GetBytes(GroupId);
@@ -239,7 +239,7 @@ namespace PGRMS
                 byte[] bytClientRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(ClientRmsNo);
                 byte[] bytGWRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(GWRmsNo);
                 byte[] bytCash = BitConverter.GetBytes(Amount);
-                byte[] bytUtilizedAmt = BitConverter.GetBytes(Convert.ToDouble(UtilizedAmount));
+                byte[] bytUtilizedAmt = BitConverter.GetBytes(UtilizedAmount);
                 byte[] bytErrorDescription = System.Text.Encoding.ASCII.GetBytes(strErrMessage);
 
                 TxnBytes = new byte[443];
@@ -261,7 +261,7 @@ namespace PGRMS
             {
                 #region Generic Structure
                 byte[] bytManagerId = System.Text.Encoding.ASCII.GetBytes(ManagerId);
-                byte[] bytDurationSeconds = BitConverter.GetBytes(Convert.ToInt64(iSeconds.ToString()));
+                byte[] bytDurationSeconds = BitConverter.GetBytes(iSeconds);
                 byte[] bytMessageCode = BitConverter.GetBytes(Convert.ToInt32(strAllocationMssgCode));
                 byte[] bytDealerId = System.Text.Encoding.ASCII.GetBytes(DealerId);
                 byte[] bytGroupId = System.Text.Encoding.ASCII.GetBytes(GroupId);
@@ -270,7 +270,7 @@ namespace PGRMS
                 byte[] bytClientRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(ClientRmsNo);
                 byte[] bytGWRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(GWRmsNo);
                 byte[] bytCash = BitConverter.GetBytes(Amount);
-                byte[] bytUtilizedAmt = BitConverter.GetBytes(Convert.ToDouble(UtilizedAmount));
+                byte[] bytUtilizedAmt = BitConverter.GetBytes(UtilizedAmount);
                 byte[] bytErrorDescription = System.Text.Encoding.ASCII.GetBytes(strErrMessage);
 
                 TxnBytes = new byte[447];
@@ -292,7 +292,7 @@ namespace PGRMS
             {
                 #region Generic Structure
                 byte[] bytManagerId = System.Text.Encoding.ASCII.GetBytes(ManagerId);
-                byte[] bytDurationSeconds = BitConverter.GetBytes(Convert.ToInt64(iSeconds.ToString()));
+                byte[] bytDurationSeconds = BitConverter.GetBytes(iSeconds);
                 byte[] bytMessageCode = BitConverter.GetBytes(Convert.ToInt32(strAllocationMssgCode));
                 byte[] bytDealerId = System.Text.Encoding.ASCII.GetBytes(DealerId);
                 byte[] bytGroupId = System.Text.Encoding.ASCII.GetBytes(GroupId);
@@ -301,7 +301,7 @@ namespace PGRMS
                 byte[] bytClientRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(ClientRmsNo);
                 byte[] bytGWRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(GWRmsNo);
                 byte[] bytCash = BitConverter.GetBytes(Amount);
-                byte[] bytUtilizedAmt = BitConverter.GetBytes(Convert.ToDouble(UtilizedAmount));
+                byte[] bytUtilizedAmt = BitConverter.GetBytes(UtilizedAmount);
                 byte[] bytErrorDescription = System.Text.Encoding.ASCII.GetBytes(strErrMessage);
 
                 TxnBytes = new byte[441];
@@ -494,7 +494,7 @@ namespace PGRMS
                         DealerId = strUserId;
                         GroupId = strGroupId;
                         ClientRmsNo = strTxnRefNo.Trim();
-                        GWRmsNo = strManagerDealerId + "_" + strTxnRefNo.ToString();
+                        GWRmsNo = strManagerDealerId + "_" + strTxnRefNo;
                         Amount = dblConvertedAmount;
                         UtilizedAmount = 0;
                         Periodicity = Convert.ToInt64(LORVETRO.iNetNet.CommonMethods.GetAllExchangeCombinedPeriodicity(strUserId, strManagerVersion));
