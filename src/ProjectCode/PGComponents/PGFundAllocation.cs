@@ -848,7 +848,6 @@ namespace PGRMS
                 string strResult = "";
                 int intCnt = 0;
                 GenericDBManipulation.DataFetcher objDataFetcher = new GenericDBManipulation.DataFetcher(strOdinConnection);
-                DataTable dtblPGPriority = new DataTable();
                 LORVETRO.PG.LogWriter.WriteLog("ProcessSendData.aspx", "Page_Load", "Step 18 - Transaction ID - " + sTranReqID, "PG");
                 for (intCnt = 0; intCnt < iFALoops; intCnt++)
                 {
@@ -1036,8 +1035,6 @@ namespace PGRMS
         /// <returns>Unique reference number, empty when it could not be generated</returns>
         public string UniqueRefrenceNo(string strPGConnection)
         {
-            DataTable dtblPGPriority = new DataTable();
-            
             try
             {
                 GenericDBManipulation.DataFetcher objDataFetcher = new GenericDBManipulation.DataFetcher(strPGConnection);
