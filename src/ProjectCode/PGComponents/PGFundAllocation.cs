@@ -1005,14 +1005,14 @@ namespace PGRMS
             {
                 LORVETRO.LogWriter.WriteLog("clsPGFundAllocation.cs", " GetManagerStatus ", " ManagerIp:" + strManagerIp, "PG");
                 GenericDBManipulation.DataFetcher objDataFetcher = new GenericDBManipulation.DataFetcher(strPGConnection);
-                DataTable dtblPGPriority = new DataTable();
+                DataTable dtblManagerStatus = new DataTable();
                 strQuery = "Exec stp_GetManagerStatus '" + SqlText(strManagerIp) + "'";
-                dtblPGPriority = objDataFetcher.ExecuteTable(strQuery, ref intRetVal, ref strErrMsg);
+                dtblManagerStatus = objDataFetcher.ExecuteTable(strQuery, ref intRetVal, ref strErrMsg);
                 objDataFetcher.CloseConnection();
                 if (intRetVal == 0)
                 {
-                    LORVETRO.LogWriter.WriteLog("clsPGFundAllocation.cs", " GetManagerStatus ", " Status: " + dtblPGPriority.Rows[0]["sStatus"].ToString(), "PG");
-                    return dtblPGPriority.Rows[0]["sStatus"].ToString();
+                    LORVETRO.LogWriter.WriteLog("clsPGFundAllocation.cs", " GetManagerStatus ", " Status: " + dtblManagerStatus.Rows[0]["sStatus"].ToString(), "PG");
+                    return dtblManagerStatus.Rows[0]["sStatus"].ToString();
                 }
                 else
                 {
@@ -1075,21 +1075,21 @@ namespace PGRMS
         /// <param name="nFromDate">From Date filter</param>
         /// <param name="nToDate">To Date filter</param>
         /// <param name="strStatus">Status of Requests</param>
-        /// <param name="bAdminUser">Is User Admin</param>
+        /// <param name="nAdminUser">Is User Admin</param>
         /// <returns>DataTable</returns>
-        public DataTable GetFundWithdrawalRequests(string strPGConnection, string strClientId, string strGroupId, long nFromDate, long nToDate, string strStatus, int bAdminUser)
+        public DataTable GetFundWithdrawalRequests(string strPGConnection, string strClientId, string strGroupId, long nFromDate, long nToDate, string strStatus, int nAdminUser)
         {
-            DataTable dtblPGPriority = new DataTable();
+            DataTable dtblRequests = new DataTable();
             string sqlQuery = string.Empty;
             string strError = string.Empty;
             int intRetVal = 0;
             try
             {
                 GenericDBManipulation.DataFetcher objDataFetcher = new GenericDBManipulation.DataFetcher(strPGConnection);
-                sqlQuery = "Exec stp_PGGetFundsWithdrawalRequests '" + SqlText(strClientId) + "','" + SqlText(strGroupId) + "'," + nFromDate + "," + nToDate + ",'" + SqlText(strStatus) + "', " + bAdminUser;
+                sqlQuery = "Exec stp_PGGetFundsWithdrawalRequests '" + SqlText(strClientId) + "','" + SqlText(strGroupId) + "'," + nFromDate + "," + nToDate + ",'" + SqlText(strStatus) + "', " + nAdminUser;
                 try
                 {
-                    dtblPGPriority = objDataFetcher.ExecuteTable(sqlQuery, ref intRetVal, ref strError);
+                    dtblRequests = objDataFetcher.ExecuteTable(sqlQuery, ref intRetVal, ref strError);
                     if (intRetVal != 0)
                     {
                         LORVETRO.PG.LogWriter.WriteLog("clsPGFundAllocation.cs", "GetFundWithdrawalRequests", strError);
@@ -1102,12 +1102,12 @@ namespace PGRMS
                         objDataFetcher.CloseConnection();
                     }
                 }
-                return dtblPGPriority;
+                return dtblRequests;
             }
             catch (Exception ex)
             {
                 LORVETRO.PG.LogWriter.WriteLog("clsPGFundAllocation.cs", "GetFundWithdrawalRequests", ex.ToString());
-                return dtblPGPriority;
+                return dtblRequests;
             }
         }
 
