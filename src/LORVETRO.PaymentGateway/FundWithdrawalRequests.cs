@@ -1,4 +1,5 @@
 using System;
+using LORVETRO.Constant;
 using LORVETRO.GenericBL;
 using LORVETRO.TradingBL;
 using PGRMS;
@@ -24,7 +25,7 @@ namespace LORVETRO.PaymentGateway
                 }
                 clsPGFundAllocation objFund = new clsPGFundAllocation();
                 string strPG = GenericConfigManager.PG_CONN_STRING, strMessage = string.Empty;
-                int nAdmin = PGUser.Category == 8 || PGUser.Category == 16 ? 1 : 0;
+                int nAdmin = PGUser.Category == (int)LoginType.MANAGER || PGUser.Category == (int)LoginType.GROUPADMIN ? 1 : 0;
                 string strClientId = nAdmin == 1 ? Convert.ToString(Request["ClientId"]) : PGUser.UserId;
                 if (Request.HttpMethod == "POST")
                 {

@@ -61,7 +61,7 @@ namespace LORVETRO.PaymentGateway
                 objRequest.ATOMRequestHASHKey = Convert.ToString(drMerchant["sRequestHashKey"]);
                 objRequest.ATOMResponseHASHKey = Convert.ToString(drMerchant["sResponseHashKey"]);
                 objRequest.Amount = dblAmount;
-                objRequest.FromCustomerId = iGroupId == 20 ? Convert.ToString(Request["AccountNo"]) : strUserId;     // SIB blocks the account chosen
+                objRequest.FromCustomerId = iGroupId == (int)EnumBankGroupCode.kvb_Bank ? Convert.ToString(Request["AccountNo"]) : strUserId;     // SIB blocks the account chosen
                 objRequest.AccountCustId = strUserId;
                 objRequest.FromAccountNo = Convert.ToString(Request["AccountNo"]);
                 objRequest.UPIID = Convert.ToString(Request["UPIID"]);
@@ -71,7 +71,7 @@ namespace LORVETRO.PaymentGateway
                 objRequest.FailureFlag = 'N';
                 objRequest.TransactionId = 1;
                 objRequest.Description = "HOLD";
-                objRequest.TransactionType = (iGroupId == 10 || iGroupId == 29 || iGroupId == 34) ? "NBFundTransfer" : "HOLD";
+                objRequest.TransactionType = (iGroupId == (int)EnumBankGroupCode.atomBank || iGroupId == (int)EnumBankGroupCode.atomBankJhk || iGroupId == (int)EnumBankGroupCode.atomUPIBank) ? "NBFundTransfer" : "HOLD";
                 objRequest.TransactionRefNo = objRequest.GenTranactionRefNo().ToString();
                 objRequest.BlockExpiryDate = objRequest.ExpiryDate = DateTime.Now.ToString("dd-MM-yyyy");           // a block lasts the day
                 objRequest.DateTime = objRequest.GetDateQueryString(iGroupId.ToString());
