@@ -30,35 +30,35 @@ namespace LORVETRO.PaymentGateway
             difDateTime = DateTime.Now - new DateTime(1980, 1, 1);
             intTimeResult = Convert.ToInt32(difDateTime.TotalSeconds);
 
-            byte[] outArray0;
-            byte[] outArray1;
-            byte[] outArray2;
-            byte[] outArray3;
-            byte[] outArray4;
-            byte[] outArray5;
-            byte[] outArray6;
-            byte[] outArray7;
+            byte[] bMessageCode;
+            byte[] bUserId;
+            byte[] bGroupId;
+            byte[] bAmount;
+            byte[] bTransactionId;
+            byte[] bAccountNo;
+            byte[] bHoldReleaseFlag;
+            byte[] bProductCode;
 
-            outArray0 = Encoding.ASCII.GetBytes(pAXISPGStruct.MessageCode);
-            outArray1 = Encoding.ASCII.GetBytes(pAXISPGStruct.UserId);
-            outArray2 = Encoding.ASCII.GetBytes(pAXISPGStruct.GroupId.Trim());
-            outArray3 = Encoding.ASCII.GetBytes(pAXISPGStruct.Amount);
-            outArray4 = Encoding.ASCII.GetBytes(pAXISPGStruct.TransactionId);
-            outArray5 = Encoding.ASCII.GetBytes(pAXISPGStruct.AccountNo);
-            outArray6 = Encoding.ASCII.GetBytes(pAXISPGStruct.HoldReleaseFlag);
-            outArray7 = Encoding.ASCII.GetBytes(pAXISPGStruct.ProductCode);
+            bMessageCode = Encoding.ASCII.GetBytes(pAXISPGStruct.MessageCode);
+            bUserId = Encoding.ASCII.GetBytes(pAXISPGStruct.UserId);
+            bGroupId = Encoding.ASCII.GetBytes(pAXISPGStruct.GroupId.Trim());
+            bAmount = Encoding.ASCII.GetBytes(pAXISPGStruct.Amount);
+            bTransactionId = Encoding.ASCII.GetBytes(pAXISPGStruct.TransactionId);
+            bAccountNo = Encoding.ASCII.GetBytes(pAXISPGStruct.AccountNo);
+            bHoldReleaseFlag = Encoding.ASCII.GetBytes(pAXISPGStruct.HoldReleaseFlag);
+            bProductCode = Encoding.ASCII.GetBytes(pAXISPGStruct.ProductCode);
 
             byte[] result = null;
             result = new byte[130];
 
-            System.Buffer.BlockCopy(outArray0, 0, result, 0, outArray0.Length);
-            System.Buffer.BlockCopy(outArray1, 0, result, 10, outArray1.Length);
-            System.Buffer.BlockCopy(outArray2, 0, result, 30, outArray2.Length);
-            System.Buffer.BlockCopy(outArray3, 0, result, 50, outArray3.Length);
-            System.Buffer.BlockCopy(outArray4, 0, result, 70, outArray4.Length);
-            System.Buffer.BlockCopy(outArray5, 0, result, 90, outArray5.Length);
-            System.Buffer.BlockCopy(outArray6, 0, result, 110, outArray6.Length);
-            System.Buffer.BlockCopy(outArray7, 0, result, 120, outArray7.Length);
+            System.Buffer.BlockCopy(bMessageCode, 0, result, 0, bMessageCode.Length);
+            System.Buffer.BlockCopy(bUserId, 0, result, 10, bUserId.Length);
+            System.Buffer.BlockCopy(bGroupId, 0, result, 30, bGroupId.Length);
+            System.Buffer.BlockCopy(bAmount, 0, result, 50, bAmount.Length);
+            System.Buffer.BlockCopy(bTransactionId, 0, result, 70, bTransactionId.Length);
+            System.Buffer.BlockCopy(bAccountNo, 0, result, 90, bAccountNo.Length);
+            System.Buffer.BlockCopy(bHoldReleaseFlag, 0, result, 110, bHoldReleaseFlag.Length);
+            System.Buffer.BlockCopy(bProductCode, 0, result, 120, bProductCode.Length);
 
             return result;
         }
