@@ -201,7 +201,7 @@ namespace PGRMS
             {
                 //Handle pre 10.0 code
                 byte[] bytManagerId = System.Text.Encoding.ASCII.GetBytes(ManagerId);
-                byte[] bytDurationSeconds = BitConverter.GetBytes(Convert.ToInt64(iSeconds.ToString()));
+                byte[] bytDurationSeconds = BitConverter.GetBytes(iSeconds);
                 byte[] bytMessageCode = BitConverter.GetBytes(Convert.ToInt32(strAllocationMssgCode));
                 byte[] bytDealerId = System.Text.Encoding.ASCII.GetBytes(DealerId);
                 byte[] bytGroupId = System.Text.Encoding.ASCII.GetBytes(GroupId);
@@ -210,7 +210,7 @@ namespace PGRMS
                 byte[] bytClientRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(ClientRmsNo);
                 byte[] bytGWRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(GWRmsNo);
                 byte[] bytCash = BitConverter.GetBytes(Amount);
-                byte[] bytUtilizedAmt = BitConverter.GetBytes(Convert.ToDouble(UtilizedAmount));
+                byte[] bytUtilizedAmt = BitConverter.GetBytes(UtilizedAmount);
                 byte[] bytErrorDescription = System.Text.Encoding.ASCII.GetBytes(strErrMessage);
                 TxnBytes = new byte[439];
                 System.Buffer.BlockCopy(bytManagerId, 0, TxnBytes, 0, bytManagerId.Length);
@@ -230,7 +230,7 @@ namespace PGRMS
             {
                 #region Pre - Generic Structure
                 byte[] bytManagerId = System.Text.Encoding.ASCII.GetBytes(ManagerId);
-                byte[] bytDurationSeconds = BitConverter.GetBytes(Convert.ToInt64(iSeconds.ToString()));
+                byte[] bytDurationSeconds = BitConverter.GetBytes(iSeconds);
                 byte[] bytMessageCode = BitConverter.GetBytes(Convert.ToInt32(strAllocationMssgCode));
                 byte[] bytDealerId = System.Text.Encoding.ASCII.GetBytes(DealerId);
                 byte[] bytGroupId = System.Text.Encoding.ASCII.GetBytes(GroupId);
@@ -239,7 +239,7 @@ namespace PGRMS
                 byte[] bytClientRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(ClientRmsNo);
                 byte[] bytGWRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(GWRmsNo);
                 byte[] bytCash = BitConverter.GetBytes(Amount);
-                byte[] bytUtilizedAmt = BitConverter.GetBytes(Convert.ToDouble(UtilizedAmount));
+                byte[] bytUtilizedAmt = BitConverter.GetBytes(UtilizedAmount);
                 byte[] bytErrorDescription = System.Text.Encoding.ASCII.GetBytes(strErrMessage);
 
                 TxnBytes = new byte[443];
@@ -261,7 +261,7 @@ namespace PGRMS
             {
                 #region Generic Structure
                 byte[] bytManagerId = System.Text.Encoding.ASCII.GetBytes(ManagerId);
-                byte[] bytDurationSeconds = BitConverter.GetBytes(Convert.ToInt64(iSeconds.ToString()));
+                byte[] bytDurationSeconds = BitConverter.GetBytes(iSeconds);
                 byte[] bytMessageCode = BitConverter.GetBytes(Convert.ToInt32(strAllocationMssgCode));
                 byte[] bytDealerId = System.Text.Encoding.ASCII.GetBytes(DealerId);
                 byte[] bytGroupId = System.Text.Encoding.ASCII.GetBytes(GroupId);
@@ -270,7 +270,7 @@ namespace PGRMS
                 byte[] bytClientRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(ClientRmsNo);
                 byte[] bytGWRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(GWRmsNo);
                 byte[] bytCash = BitConverter.GetBytes(Amount);
-                byte[] bytUtilizedAmt = BitConverter.GetBytes(Convert.ToDouble(UtilizedAmount));
+                byte[] bytUtilizedAmt = BitConverter.GetBytes(UtilizedAmount);
                 byte[] bytErrorDescription = System.Text.Encoding.ASCII.GetBytes(strErrMessage);
 
                 TxnBytes = new byte[447];
@@ -292,7 +292,7 @@ namespace PGRMS
             {
                 #region Generic Structure
                 byte[] bytManagerId = System.Text.Encoding.ASCII.GetBytes(ManagerId);
-                byte[] bytDurationSeconds = BitConverter.GetBytes(Convert.ToInt64(iSeconds.ToString()));
+                byte[] bytDurationSeconds = BitConverter.GetBytes(iSeconds);
                 byte[] bytMessageCode = BitConverter.GetBytes(Convert.ToInt32(strAllocationMssgCode));
                 byte[] bytDealerId = System.Text.Encoding.ASCII.GetBytes(DealerId);
                 byte[] bytGroupId = System.Text.Encoding.ASCII.GetBytes(GroupId);
@@ -301,7 +301,7 @@ namespace PGRMS
                 byte[] bytClientRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(ClientRmsNo);
                 byte[] bytGWRMSOrderNo = System.Text.Encoding.ASCII.GetBytes(GWRmsNo);
                 byte[] bytCash = BitConverter.GetBytes(Amount);
-                byte[] bytUtilizedAmt = BitConverter.GetBytes(Convert.ToDouble(UtilizedAmount));
+                byte[] bytUtilizedAmt = BitConverter.GetBytes(UtilizedAmount);
                 byte[] bytErrorDescription = System.Text.Encoding.ASCII.GetBytes(strErrMessage);
 
                 TxnBytes = new byte[441];
@@ -494,7 +494,7 @@ namespace PGRMS
                         DealerId = strUserId;
                         GroupId = strGroupId;
                         ClientRmsNo = strTxnRefNo.Trim();
-                        GWRmsNo = strManagerDealerId + "_" + strTxnRefNo.ToString();
+                        GWRmsNo = strManagerDealerId + "_" + strTxnRefNo;
                         Amount = dblConvertedAmount;
                         UtilizedAmount = 0;
                         Periodicity = Convert.ToInt64(LORVETRO.iNetNet.CommonMethods.GetAllExchangeCombinedPeriodicity(strUserId, strManagerVersion));
@@ -848,7 +848,6 @@ namespace PGRMS
                 string strResult = "";
                 int intCnt = 0;
                 GenericDBManipulation.DataFetcher objDataFetcher = new GenericDBManipulation.DataFetcher(strOdinConnection);
-                DataTable dtblPGPriority = new DataTable();
                 LORVETRO.PG.LogWriter.WriteLog("ProcessSendData.aspx", "Page_Load", "Step 18 - Transaction ID - " + sTranReqID, "PG");
                 for (intCnt = 0; intCnt < iFALoops; intCnt++)
                 {
@@ -1006,14 +1005,14 @@ namespace PGRMS
             {
                 LORVETRO.LogWriter.WriteLog("clsPGFundAllocation.cs", " GetManagerStatus ", " ManagerIp:" + strManagerIp, "PG");
                 GenericDBManipulation.DataFetcher objDataFetcher = new GenericDBManipulation.DataFetcher(strPGConnection);
-                DataTable dtblPGPriority = new DataTable();
+                DataTable dtblManagerStatus = new DataTable();
                 strQuery = "Exec stp_GetManagerStatus '" + SqlText(strManagerIp) + "'";
-                dtblPGPriority = objDataFetcher.ExecuteTable(strQuery, ref intRetVal, ref strErrMsg);
+                dtblManagerStatus = objDataFetcher.ExecuteTable(strQuery, ref intRetVal, ref strErrMsg);
                 objDataFetcher.CloseConnection();
                 if (intRetVal == 0)
                 {
-                    LORVETRO.LogWriter.WriteLog("clsPGFundAllocation.cs", " GetManagerStatus ", " Status: " + dtblPGPriority.Rows[0]["sStatus"].ToString(), "PG");
-                    return dtblPGPriority.Rows[0]["sStatus"].ToString();
+                    LORVETRO.LogWriter.WriteLog("clsPGFundAllocation.cs", " GetManagerStatus ", " Status: " + dtblManagerStatus.Rows[0]["sStatus"].ToString(), "PG");
+                    return dtblManagerStatus.Rows[0]["sStatus"].ToString();
                 }
                 else
                 {
@@ -1036,8 +1035,6 @@ namespace PGRMS
         /// <returns>Unique reference number, empty when it could not be generated</returns>
         public string UniqueRefrenceNo(string strPGConnection)
         {
-            DataTable dtblPGPriority = new DataTable();
-            
             try
             {
                 GenericDBManipulation.DataFetcher objDataFetcher = new GenericDBManipulation.DataFetcher(strPGConnection);
@@ -1078,21 +1075,21 @@ namespace PGRMS
         /// <param name="nFromDate">From Date filter</param>
         /// <param name="nToDate">To Date filter</param>
         /// <param name="strStatus">Status of Requests</param>
-        /// <param name="bAdminUser">Is User Admin</param>
+        /// <param name="nAdminUser">Is User Admin</param>
         /// <returns>DataTable</returns>
-        public DataTable GetFundWithdrawalRequests(string strPGConnection, string strClientId, string strGroupId, long nFromDate, long nToDate, string strStatus, int bAdminUser)
+        public DataTable GetFundWithdrawalRequests(string strPGConnection, string strClientId, string strGroupId, long nFromDate, long nToDate, string strStatus, int nAdminUser)
         {
-            DataTable dtblPGPriority = new DataTable();
+            DataTable dtblRequests = new DataTable();
             string sqlQuery = string.Empty;
             string strError = string.Empty;
             int intRetVal = 0;
             try
             {
                 GenericDBManipulation.DataFetcher objDataFetcher = new GenericDBManipulation.DataFetcher(strPGConnection);
-                sqlQuery = "Exec stp_PGGetFundsWithdrawalRequests '" + SqlText(strClientId) + "','" + SqlText(strGroupId) + "'," + nFromDate + "," + nToDate + ",'" + SqlText(strStatus) + "', " + bAdminUser;
+                sqlQuery = "Exec stp_PGGetFundsWithdrawalRequests '" + SqlText(strClientId) + "','" + SqlText(strGroupId) + "'," + nFromDate + "," + nToDate + ",'" + SqlText(strStatus) + "', " + nAdminUser;
                 try
                 {
-                    dtblPGPriority = objDataFetcher.ExecuteTable(sqlQuery, ref intRetVal, ref strError);
+                    dtblRequests = objDataFetcher.ExecuteTable(sqlQuery, ref intRetVal, ref strError);
                     if (intRetVal != 0)
                     {
                         LORVETRO.PG.LogWriter.WriteLog("clsPGFundAllocation.cs", "GetFundWithdrawalRequests", strError);
@@ -1105,12 +1102,12 @@ namespace PGRMS
                         objDataFetcher.CloseConnection();
                     }
                 }
-                return dtblPGPriority;
+                return dtblRequests;
             }
             catch (Exception ex)
             {
                 LORVETRO.PG.LogWriter.WriteLog("clsPGFundAllocation.cs", "GetFundWithdrawalRequests", ex.ToString());
-                return dtblPGPriority;
+                return dtblRequests;
             }
         }
 
