@@ -728,8 +728,7 @@ namespace NetNetSL.Web
         [OperationContract]
         public WebGenericResponse FetchMarginPlusParams(string strRequest, string strOCTransactionId)
         {
-            WebGenericResponse oWebGenericResponse = new WebGenericResponse();
-            oWebGenericResponse = WEBBL.CommDataFetcher.SubmitMarginPlus(strRequest, LORVETRO.Constant.Constants.RequestProduct.SL, strOCTransactionId);
+            WebGenericResponse oWebGenericResponse = WEBBL.CommDataFetcher.SubmitMarginPlus(strRequest, LORVETRO.Constant.Constants.RequestProduct.SL, strOCTransactionId);
             return WEBBL.CommonMethods.ProcessResponseForSL(oWebGenericResponse);
         }
 

@@ -13,8 +13,7 @@ namespace NetNet.Controllers
         public JSONResult UpdateUserLimit(dynamic request)
         {
             var parameters = new QueryParametersJSON(request);
-            NetNetSL.WebGenericResponse response = new NetNetSL.WebGenericResponse();
-            response = PGDataFetcher.UpdateUserLimit(parameters.Request);
+            NetNetSL.WebGenericResponse response = PGDataFetcher.UpdateUserLimit(parameters.Request);
             string jsonResponse = JsonConvert.SerializeObject(CommonMethods.ProcessResponseForHTML5(response));
             return new JSONResult(jsonResponse, this.Request);
         }
