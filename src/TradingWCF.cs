@@ -637,7 +637,7 @@ namespace NetNetSL.Web
                                                  Author = p.Authors.Count > 0 ? p.Authors[0].Name : null,
                                                  AuthorEmail = p.Authors.Count > 0 ? p.Authors[0].Email : null,
                                                  CategoryName = p.Categories.Count > 0 ? p.Categories[0].Name.ToString() : null,
-                                                 Id = p.Id != null ? p.Id : null,
+                                                 Id = p.Id,
                                                  LastUpdatedTime = p.LastUpdatedTime,
                                                  SourceImageLink = p.SourceFeed != null ? p.SourceFeed.ImageUrl : null
                                              };
