@@ -12,8 +12,6 @@ using System.Threading;
 using LORVETRO.GenericBL;
 using System.Security.Cryptography;
 using System.Resources;
-using MActionResult = System.Web.Http.IHttpActionResult;
-using HttpReqMessage = System.Net.Http.HttpRequestMessage;
 using System.Net.Http.Headers;
 
 
