@@ -125,6 +125,8 @@ namespace NetNet.Tests
         public void HandOffOfAnEndedSessionSignsNoOneOn()
         {
             Assert.Contains("Your session has expired", Open("MarketStatus.aspx", C_S_HANDOFF.Replace("WA-SESSION-CLIENT14", "WA-SESSION-ENDED")));
+            // a tablet goes to the tablet's session-expired page
+            Assert.Contains("Code: 2", Open("MarketWatch.aspx", C_S_HANDOFF.Replace("WA-SESSION-CLIENT14", "WA-SESSION-ENDED"), null, "Mozilla/5.0 (iPad; CPU OS 17_0 like Mac OS X)"));
         }
 
         [Fact]

@@ -35,8 +35,14 @@ namespace NetNet.Tests
         [Fact]
         public void PGPageWithoutHandOffOrForUnknownUserGoesToSessionExpire()
         {
-            Assert.Contains("Your session has expired", NewSession("PG/Home.aspx", "").Body);
-            Assert.Contains("Your session has expired", NewSession("PG/Home.aspx", C_S_HANDOFF.Replace("CLIENT1", "NOSUCHUSER")).Body);
+            // a product outside the sign-on list signs no one on either: the page's own guard sends the browser there too, no server error
+            foreach (string strQuery in new[] { "", C_S_HANDOFF.Replace("CLIENT1", "NOSUCHUSER"), C_S_HANDOFF.Replace("NETNETSL", "NETNET") })
+            {
+                WebResponse objResponse = NewSession("PG/Home.aspx", strQuery);
+                Assert.Equal(200, objResponse.Status);
+                Assert.Contains("Your session has expired", objResponse.Body);
+                Assert.Contains("Code: 1", objResponse.Body);
+            }
         }
 
         [Fact]
