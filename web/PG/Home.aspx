@@ -1,9 +1,9 @@
-<%@ Page Language="C#" Inherits="LORVETRO.PaymentGateway.BasePage" %>
+<%@ Page Language="C#" Inherits="LORVETRO.PaymentGateway.PGPage" %>
 <script runat="server">
     // the payment-gateway home of a handed-over user; with no one signed on, or a user that WEBADMIN does not know (or not active), there is no session here
     protected void Page_Load(object sender, EventArgs e)
     {
-        if (LORVETRO.SessionManager.GetLoggedinUser == null || IsInactiveUser) Server.Transfer("~/SessionExpire.aspx?SessionExpired=1");
+        if (PGUser == null) Server.Transfer("~/SessionExpire.aspx?SessionExpired=1");
     }
 </script>
 <html>
